@@ -1,0 +1,25 @@
+using Ixsalin.Core;
+using System.ComponentModel;
+using A = Ixsalin.CoreNET.Internal;
+
+
+namespace Ixsalin.Controls
+{
+	/// <summary>
+	/// Setting Editor RangeValue item.
+	/// </summary>
+	public interface ISettingsEditorRangeValueItem : ISettingsEditorItemManager
+	{
+	    /// <summary>
+	    /// Gets or sets the value.
+	    /// </summary>
+	    /// <value>The value.</value>
+	    double Value { get; set; }
+
+        /// <summary>
+        /// Gets or sets the type of the range value display.
+        /// </summary>
+        /// <value>The type of the range value display.</value>
+        RangeControlValueDisplayType DisplayType { get; set; }
+	}
+}

@@ -1,0 +1,25 @@
+using System;
+using Ixsalin.Core;
+using System.ComponentModel;
+using A = Ixsalin.CoreNET.Internal;
+
+namespace Ixsalin.Controls
+{
+	/// <summary>
+	/// Setting Editor choice item.
+	/// </summary>
+	public interface ISettingsEditorSimpleEnumItem : ISettingsEditorItemManager
+	{
+	    /// <summary>
+	    /// Gets or sets the value.
+	    /// </summary>
+	    /// <value>The value.</value>
+		Enum Value { get; set; }
+
+        /// <summary>
+        /// Gets the options.
+        /// </summary>
+        /// <value>The options.</value>
+		IArray<Enum> Options { get; }
+	}
+}

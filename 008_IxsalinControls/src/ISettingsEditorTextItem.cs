@@ -1,0 +1,18 @@
+using Ixsalin.Core;
+using System.ComponentModel;
+using A = Ixsalin.CoreNET.Internal;
+
+namespace Ixsalin.Controls
+{
+	/// <summary>
+	/// Setting Editor item.
+	/// </summary>
+	public interface ISettingsEditorTextItem : ISettingsEditorItemManager
+	{
+	    /// <summary>
+	    /// Gets or sets the value.
+	    /// </summary>
+	    /// <value>The value.</value>
+	    string Value { get; set; }
+	}
+}

@@ -1,0 +1,13 @@
+namespace Ixsalin.Controls
+{
+	/// <summary>
+	/// Visibility asserter.
+	/// </summary>
+	public interface IVisibilityAsserter
+	{
+	    /// <summary>
+	    /// Performs this instance.
+	    /// </summary>
+	    void Perform();
+	}
+}

@@ -1,0 +1,4 @@
+namespace Ixsalin.Controls
+{
+    public delegate bool SettingsEditorItemVisibilityFunction();
+}

@@ -1,0 +1,6 @@
+namespace App.Imaging;
+
+public class DefaultValues
+{
+	public const int None = 0;
+}

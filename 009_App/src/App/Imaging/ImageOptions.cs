@@ -1,0 +1,11 @@
+namespace App.Imaging
+{
+    using System.Runtime.CompilerServices;
+
+    public class ImageOptions
+    {
+        public ImageOptions()
+        {
+        }
+    }
+}

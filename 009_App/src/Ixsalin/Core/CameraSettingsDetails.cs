@@ -1,0 +1,9 @@
+namespace Ixsalin.Core;
+public class CameraSettingsDetails : ICameraSettingsDetails
+{
+	public CameraSettingsDetails ()
+	{
+		return;
+	}
+
+}

@@ -1,0 +1,11 @@
+using System.Diagnostics.Contracts;
+
+namespace Ixsalin.Core
+{
+    public enum ImageCombineFailType
+    {
+        Ignore,
+        KeepNewer,
+        Continue
+    }
+}

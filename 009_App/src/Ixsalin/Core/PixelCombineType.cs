@@ -1,0 +1,8 @@
+namespace Ixsalin.Core
+{
+    public enum PixelCombineType
+    {
+        Mean,
+        SigmaThrow
+    }
+}

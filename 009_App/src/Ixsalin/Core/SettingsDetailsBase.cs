@@ -1,0 +1,10 @@
+using App.Imaging;
+
+namespace Ixsalin.Core;
+
+public class SettingsDetailsBase<IDetails> : ObservableBase<IDetails>
+{
+	public SettingsDetailsBase()
+	{
+	}
+}

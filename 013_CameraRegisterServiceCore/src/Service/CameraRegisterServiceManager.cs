@@ -1,0 +1,22 @@
+using Ixsalin.Core;
+
+
+namespace CameraRegisterService.Core.Service
+{
+    public class CameraRegisterServiceManager : BaseTimeListener
+    {
+        private ITimingHelper timing;
+        private ServerSocket serverSocket;
+        private CameraRegisterApp app;
+
+        public CameraRegisterServiceManager(ITimingHelper timing)
+            : base(timing)
+        {
+            this.timing = timing;
+            this.app = new CameraRegisterApp(timing);
+            this.serverSocket = new ServerSocket(timing);
+            this.serverSocket.TryOpen(1721);
+            this.serverSocket.SetAppFactory(new CameraRegisterAppServerFactory(app));
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace ValsaRex.Core
+{
+    public static class RemoteManagerMessages
+    {
+		public const int StateUpdated = 101;
+    }
+}

@@ -1,0 +1,8 @@
+using Ixsalin.Core;
+
+namespace Ixsalin.Image {
+	public class CameraHotPixelsEmpty : ICameraHotPixels {
+		public CameraHotPixelsEmpty () {
+		}
+	}
+}

@@ -1,0 +1,9 @@
+using Ixsalin.Core;
+using A = Ixsalin.Core;
+
+namespace Ixsalin.Image
+{
+    public class DORVILIACameraColumnRepair
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Ixsalin.Image
+{
+    public class DORVILIACameraHotPixels
+    {
+    }
+}

@@ -1,0 +1,6 @@
+using System;
+
+namespace Ixsalin.Image
+{
+    public delegate bool DORVILIAFunc<T>(UInt32 handle, out T res);
+}

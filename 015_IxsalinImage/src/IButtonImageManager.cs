@@ -1,0 +1,7 @@
+namespace Ixsalin.Image
+{
+    public interface IButtonImageManager
+    {
+        object GetButton(ButtonType type);
+    }
+}

@@ -1,0 +1,12 @@
+namespace Ixsalin.Image
+{
+    public interface IControlableCamera : ICamera
+    {
+        bool Connect();
+        void Disconnect();
+
+        void TakeImage(IExposureParams exposureSettings);
+
+        void CancelImage();
+    }
+}

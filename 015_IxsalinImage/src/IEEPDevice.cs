@@ -1,0 +1,13 @@
+using Ixsalin.Core;
+
+namespace Ixsalin.Image
+{
+    public interface IEEPDevice
+    {
+        ISmartHandler<bool> CanInteractWithEEPROM { get; }
+
+        ArtemisError WriteToEEPROM(int address, IArray<byte> data);
+
+        ArtemisError ReadFromEEPROM(int addresss, int length, out IArray<byte> data);
+    }  
+}

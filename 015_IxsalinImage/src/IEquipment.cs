@@ -1,0 +1,8 @@
+namespace Ixsalin.Image
+{
+    public interface IEquipment
+    {
+        IImager MainImager { get; }
+        IImager GuideImager { get; }
+    }
+}

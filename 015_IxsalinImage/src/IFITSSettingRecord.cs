@@ -1,0 +1,9 @@
+namespace Ixsalin.Image
+{
+	public interface IFITSSettingRecord
+	{
+		string Title { get; set; }
+		string Value { get; set; }
+		bool Include { get; set; }
+	}
+}

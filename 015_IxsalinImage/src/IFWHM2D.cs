@@ -1,0 +1,8 @@
+namespace Ixsalin.Image
+{
+	public interface IFWHM2D
+	{
+		IFWHM Vertical { get; }
+		IFWHM Horizontal { get; }
+	}
+}

@@ -1,0 +1,9 @@
+namespace Ixsalin.Image
+{
+	public interface IFilter
+	{
+		int Number { get; }
+		string Name { get; set; }
+		int Focus { get; set; }
+	}
+}

@@ -1,0 +1,7 @@
+namespace Ixsalin.Image
+{
+	public interface IFocusVCurveCalcualtor
+	{
+		IFocusVCurveParams Result { get; }
+	}
+}

@@ -1,0 +1,10 @@
+using Ixsalin.Core;
+
+namespace Ixsalin.Image
+{
+	public interface IFocusVCurveInfo
+	{
+		double FocusPosition { get; }
+		double Value { get; }
+	}
+}

@@ -1,0 +1,10 @@
+using Ixsalin.Core;
+
+namespace Ixsalin.Image
+{
+	public interface IHotPixel
+	{		
+		Point2D Position { get; }
+		double Value { get; }
+	}
+}

@@ -1,0 +1,7 @@
+namespace Ixsalin.Image
+{
+	public interface IHotPixelRemoverColour
+	{
+		void RemoveHotPixels(IPixelList red, IPixelList green, IPixelList blue);
+	}
+}

@@ -1,0 +1,7 @@
+namespace Ixsalin.Image
+{
+	public interface IHotPixelRemoverMono
+	{
+		void RemoveHotPixels(IPixelList pixels);
+	}
+}

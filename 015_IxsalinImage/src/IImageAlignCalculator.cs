@@ -1,0 +1,18 @@
+using Ixsalin.Core;
+
+namespace Ixsalin.Image
+{
+	public interface IImageAlignCalculator
+	{
+		void Reset();
+
+		bool Calculate(
+			IImage one, 
+			IImage two, 
+			out IImageAlignParameters param,
+			out IImageAlignCalculatorItermediateResults results,
+			IArray<IImageStar> oneStars = null,
+			IArray<IImageStar> twoStars = null);
+
+	}
+}

@@ -1,0 +1,10 @@
+namespace Ixsalin.Image
+{
+	interface IImageCloner
+	{
+		IImage CloneImage(
+			IPixelListEditor one, 
+			IPixelListEditor two, 
+			IPixelListEditor three);
+	}
+}

@@ -1,0 +1,12 @@
+using Ixsalin.Core;
+
+namespace Ixsalin.Image
+{
+	public interface IImageFilter
+	{
+		ISmartFireAndForget<IPreFilteredImage> PreFilterImage { get; }
+		ISmartHandler<IIxsalinBitmap> Bitmap { get; }
+		IImageFiltersEditor Filters { get; }
+		ISetableSmartHandler<bool> UseMemoryMappedFileForBitmap { get; }
+	}
+}

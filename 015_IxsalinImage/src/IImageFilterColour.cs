@@ -1,0 +1,7 @@
+namespace Ixsalin.Image
+{
+	public interface IImageFilterColour
+	{
+		void FilterImage(IColourImage toFilter, IColourImage result, IImageFilterDetails filterDetails);
+	}
+}

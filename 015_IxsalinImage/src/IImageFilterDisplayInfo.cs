@@ -1,0 +1,10 @@
+using Ixsalin.Core;
+
+namespace Ixsalin.Image
+{
+	public interface IImageFilterDisplayInfo
+	{
+		ISetableSmartHandler<bool> UseDisplayInfo { get; }
+		ISetableSmartHandler<IxsalinSize> DisplaySize { get; }
+	}
+}

@@ -1,0 +1,7 @@
+namespace Ixsalin.Image
+{
+	public interface IImageFilterUpdator : IImageFilter
+	{
+		void Update(IImage image);
+	}
+}

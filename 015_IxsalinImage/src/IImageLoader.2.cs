@@ -1,0 +1,8 @@
+namespace Ixsalin.Image
+{
+	public interface IImageLoader
+	{
+		int NmrImage { get; }
+		IImage GetImage(int i);
+	}
+}

@@ -1,0 +1,7 @@
+namespace Ixsalin.Image
+{
+	public interface IImageSaverFileSelector
+	{
+		bool SelectImageFile(ImageSaveType type, string path);
+	}
+}

@@ -1,0 +1,7 @@
+namespace Ixsalin.Image
+{
+    public interface IManagableCameraConnection : ICameraConnection
+    {
+        void ShutdownConnection();
+    }
+}

@@ -1,0 +1,10 @@
+using System;
+
+namespace Ixsalin.Image
+{
+    public interface IMeanSD
+    {
+        Double Mean { get; }
+        Double SD { get; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace Ixsalin.Image
+{
+    public interface IMonoImage : IImage
+    {
+        IPixelList Pixels { get; }
+        IMonoImage Clone();
+    }
+}

@@ -1,0 +1,7 @@
+namespace Ixsalin.Image
+{
+    public interface IPNGsRGB : IPNGChunk
+    {
+        PNGsRGBRenderingIntent RenderingIntent { get; }
+    }
+}

@@ -1,0 +1,10 @@
+using System;
+using Ixsalin.Core;
+
+namespace Ixsalin.Image
+{
+    public interface IPixelCalculationPerformer<T>
+    {
+        T Perform(Double[] pixels);
+    }
+}

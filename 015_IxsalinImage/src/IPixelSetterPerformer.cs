@@ -1,0 +1,8 @@
+namespace Ixsalin.Image
+{
+    public interface IPixelSetterPerformer
+    {
+        void Perform();
+        double[] Result { get; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Ixsalin.Image
+{
+    public interface IPixelSetterThreadManager
+    {
+        void Perform(IPixelSetterPerformerList infoList);
+    }
+}

@@ -1,0 +1,9 @@
+namespace Ixsalin.Image
+{
+    public interface IPixelStretcherEditor : IPixelStretcher
+    {
+        void SetAutoRangeValues(IImage image);
+
+        void ResetToDefaults();
+    }
+}

@@ -1,0 +1,10 @@
+using Ixsalin.Core;
+
+namespace Ixsalin.Image
+{
+    public interface IRawImageStacker
+    {
+        IAstroImageStacker ImageStacker { get; }
+        ISmartHandler<IImage> StackedImage { get; }
+    }
+}

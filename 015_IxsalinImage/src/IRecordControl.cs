@@ -1,0 +1,10 @@
+using Ixsalin.Core;
+
+namespace Ixsalin.Image
+{
+    public interface IRecordControl
+    {
+        ISetableSmartHandler<bool> IsRecording { get; }
+        IIxsalinDirectory RecordDir { get; }
+    }
+}

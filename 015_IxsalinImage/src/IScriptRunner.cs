@@ -1,0 +1,10 @@
+using Ixsalin.Core;
+
+namespace Ixsalin.Image
+{
+    public interface IScriptRunner
+    {
+        IIxsalinError Error { get; }
+        bool IsDone { get; }
+    }
+}

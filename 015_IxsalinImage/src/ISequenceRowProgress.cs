@@ -1,0 +1,28 @@
+using System;
+using Ixsalin.Core;
+
+namespace Ixsalin.Image
+{
+    public interface ISequenceRowProgress
+    {
+        Boolean On { get; }
+
+        String Filename { get; }
+
+        TimeSpan ExposureTime { get; }
+
+        Int32 Binning { get; }
+
+        Int32 FilterWheel { get; }
+
+        String Script { get; }
+
+        Int32 I { get; }
+
+        Int32 N { get; }
+
+        IProgress Progress { get; }
+
+        ISmartHandler<SequencerRowProgressStatus> Status { get; }
+    }
+}

@@ -1,0 +1,11 @@
+using System.Reflection;
+
+namespace Ixsalin.Image
+{
+    [Obfuscation(Exclude = true, Feature = "renaming")]
+    public enum ImageCombineFailType
+    {
+        KeepNewer,
+        KeepOlder
+    }
+}

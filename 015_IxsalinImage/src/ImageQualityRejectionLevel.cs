@@ -1,0 +1,10 @@
+namespace Ixsalin.Image
+{
+    public enum ImageQualityRejectionLevel
+    {
+        None, 
+        Low,
+        Medium,
+        High
+    }
+}

@@ -1,0 +1,12 @@
+namespace Ixsalin.Image
+{
+    public enum ImageViewerMouseAction
+    {
+        None,
+        Drag,
+        Subframe,
+        ZoomBox,
+        CustomClick,
+        CustomDrag
+    }
+}

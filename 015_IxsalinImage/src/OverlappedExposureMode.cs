@@ -1,0 +1,9 @@
+namespace Ixsalin.Image
+{
+    public enum OverlappedExposureMode
+    {
+        None,
+        MS,
+        Lines
+    }
+}

@@ -1,0 +1,8 @@
+namespace Ixsalin.Image
+{
+    public enum PNGpHYsUnitSpecifier
+    {
+        Unknown = 0,
+        Meter = 1
+    }
+}

@@ -1,0 +1,8 @@
+namespace Ixsalin.Image
+{
+    public enum PermanentHotPixelResultError
+    {
+        Success,
+        Saturated
+    }
+}

@@ -1,0 +1,115 @@
+using Ixsalin.Core;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Ixsalin.Image.Psu
+{
+    /// <summary>
+    /// A Psu Manager, which is responsible for all available Psu (s)
+    /// </summary>
+    public class PsuManager : ArrayBase<IPsu, TenmaPsu>
+    {
+        #region Properties
+
+        private TenmaPsu psu;
+
+        List<string> tList;
+
+        bool found;
+
+        bool canUpdate;
+
+        bool addNewPsu;
+
+        /// <summary>
+        /// The names of the COM ports that have a relevant PSU attached.
+        /// </summary>
+        List<string> RelevantComName = new List<string>();
+
+        #endregion
+
+        #region Constructors
+
+        /// <summary>
+        /// Constructs a PSU Manager using the specified ITimingHelper
+        /// to update repeatedly.
+        /// </summary>
+        /// <param name="timing">An ITimingHelper to use</param>
+        public PsuManager(ITimingHelper timing)
+            : base(timing)
+        {
+            tList = new List<string>();
+            //setup repeat
+            AddRepeat(OnCycle, "PsuManager-Cycle");
+        }
+
+        #endregion
+
+        private void OnCycle()
+        {
+            RelevantComName.Clear();
+            using (var searcher = new System.Management.ManagementObjectSearcher("SELECT * FROM WIN32_PnPEntity WHERE Caption like '%(COM%'"))
+            {
+                string[] portNames = System.IO.Ports.SerialPort.GetPortNames();
+                var ports = searcher.Get().Cast<System.Management.ManagementBaseObject>().ToList().Select(p => p["Caption"].ToString());
+                tList = portNames.Select(n => n + " | " + ports.FirstOrDefault(s => s.Contains(n))).ToList();
+
+                foreach (string data in tList)
+                {
+                    if (data.Contains("USB-K-R"))
+                    {
+                        string[] com = data.Split('|');
+                        RelevantComName.Add(com[0]);
+                        addNewPsu = true;
+                        canUpdate = true;
+                    }
+                }
+            }
+
+            if (Count > 0)
+            {
+                for (int t = 0; t < RelevantComName.Count; t++)
+                {
+                    if (string.Equals(psu.portId, RelevantComName[t]))
+                    {
+                        found = true;
+                        return;
+                    }
+                }
+
+                if (RelevantComName.Count < 1)
+                {
+                    found = false;
+                }
+
+                if (!found)
+                {
+                    RemoveAt(0, false);
+                    canUpdate = true;
+                }
+            }
+            if (addNewPsu)
+            {
+                for (int i = 0; i < RelevantComName.Count; i++)
+                {
+                    psu = new TenmaPsu(this.Timing, RelevantComName[i]);
+                    this.Add(psu, false);
+                }
+            }
+            if (canUpdate)
+            {
+                FireUpdated();
+                canUpdate = false;
+            }
+        }
+
+        /// <summary>
+        /// Destructor for Psu Manager
+        /// </summary>
+        ~PsuManager()
+        {
+            RelevantComName.Clear();
+        }
+    }
+}

@@ -1,0 +1,4 @@
+namespace Ixsalin.Image
+{
+    public delegate void RawImageHandler(IRawImage image);
+}

@@ -1,0 +1,10 @@
+namespace Ixsalin.Image
+{
+    public enum SequencerRowProgressStatus
+    {
+        NotRunning,
+        Waiting,
+        Running,
+        Finished
+    }
+}

@@ -1,0 +1,10 @@
+namespace Ixsalin.Image
+{
+    public enum SequencerState
+    {
+        Idle,
+        Running,
+        Paused,
+        Cancelled
+    }
+}

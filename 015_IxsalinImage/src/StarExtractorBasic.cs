@@ -1,0 +1,94 @@
+using Ixsalin.Core;
+
+namespace Ixsalin.Image
+{
+   /// <summary>
+   /// Standard method for searching stars
+   /// </summary>
+   public class StarExtractorBasic : IStarExtractor
+   {
+      #region Fields
+      private SimpleArray<IImageStar> stars;
+      private StarCreator creator;
+      const int PixelMargin = 5;
+      #endregion
+
+      #region Constructor
+      /// <summary>
+      /// Class Constructor
+      /// </summary>
+      public StarExtractorBasic()
+      {
+         stars = new SimpleArray<IImageStar>();
+         creator = new StarCreator();
+      }
+      #endregion
+
+      #region IStarExtractor Members
+      public unsafe IArray<IImageStar> ExtractStars(IPixelList pixels)
+      {
+         using (var pointer = pixels.CreatePixelPointer())
+         {
+            //get pointer offset
+            ushort* ptr = pointer.Pointer;
+
+            int width = pixels.Width;
+            int height = pixels.Height;
+            var stats = pixels.Stats;
+            //clears the stars
+            stars.Clear();
+            creator.Reset();
+            //calculates the star threshold
+            ushort starThreshold = (ushort) (stats.Mean + 2*stats.SD);
+            int xEnd = width - PixelMargin;
+            int yEnd = height - PixelMargin;
+            //offset by yMargin
+            int offset = PixelMargin*width;
+            //offset by x
+            offset += PixelMargin;
+            int? lastXID = null;
+            for (int y = PixelMargin; y < yEnd; y++)
+            {
+               for (int x = PixelMargin; x < xEnd; x++)
+               {
+                  //get current value
+                  var v = ptr[offset];
+                  //compare to star threshold
+                  if ( v > starThreshold)
+                  {
+                     if (lastXID == null)
+                     {
+                        //record x start
+                        lastXID = x;
+                     }
+                  }
+                  else
+                  {
+                     if (lastXID != null)
+                     {
+                        //not in star section, if we have recorded a star area then move to next stage
+                        creator.AddRegion(y, new StarLineRegion(lastXID.Value, x-1, true, true));
+                        lastXID = null;
+                     }
+                  }
+                  //move offset once
+                  offset++;
+               }
+               //end of row, if in star then find area
+               if (lastXID != null)
+               {
+                  creator.AddRegion(y, new StarLineRegion(lastXID.Value, width - 1, true, true));
+                  lastXID = null;
+               }
+               //move to next line
+               creator.StartNewLine(y+1);
+               //move offset by yMargin
+               offset += 2*PixelMargin;
+            }
+            creator.Complete();
+            return creator.Stars;
+         }
+      }
+      #endregion
+   }
+}

@@ -1,0 +1,12 @@
+using System.Reflection;
+
+namespace Ixsalin.Image
+{
+    [Obfuscation(Exclude = true, Feature = "renaming")]
+    public enum ZoomSpeed
+    {
+        Slow,
+        Medium,
+        Fast
+    }
+}

@@ -1,0 +1,20 @@
+namespace Dusk.Core.VM
+{
+    using Ixsalin.Core.Control;
+    using Ixsalin.Core.VM;
+    using Model;
+
+    /// <summary>
+    /// Backs the advanced settings window, wrapping the shared settings in an editor.
+    /// </summary>
+    public class AdvancedWindowVM : IxsalinWindowVMBase
+    {
+        public AdvancedWindowVM(IAdvancedSettings settings)
+            : base(string.Empty, filter:false)
+        {
+            this.AdvancedSettings = new SettingsEditor(settings);
+        }
+
+        public SettingsEditor AdvancedSettings { get; private set; }
+    }
+}

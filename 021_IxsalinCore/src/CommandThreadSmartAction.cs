@@ -1,0 +1,82 @@
+using System.Reflection;
+
+namespace Ixsalin.Core
+{
+    [Obfuscation(Exclude = true, Feature = "renaming")]
+    public class CommandThreadSmartAction : BaseTimeListener, ISmartAction
+    {
+        private ICommandThread commandThread;
+        private ISmartAction action;
+        private SmartHandler<bool> canPeform;
+        private bool canPerformChanged;
+        private bool canPerformNewValue;
+        private bool hasInvoked;
+        private object padlock;
+
+        public CommandThreadSmartAction(ITimingHelper timing, ICommandThread commandThread, ISmartAction action)
+            : base(timing)
+        {
+            this.commandThread = commandThread;
+            this.action = action;
+            this.canPeform = new SmartHandler<bool>(action.CanPerform.Value);
+            this.canPerformChanged = false;
+            this.hasInvoked = false;
+            this.padlock = new object();
+
+            action.Invoked += OnActionInvoked;
+            AddListen(action.CanPerform, OnCanPerformChanged);
+            AddRepeat(Cycle, "ThreadSafeSmartHandler-Cycle");
+        }
+
+        protected override void DoShutdown()
+        {
+            action.Invoked -= OnActionInvoked;
+        }
+
+        private void Cycle()
+        {
+            if (canPerformChanged)
+            {
+                bool canP;
+
+                lock (padlock)
+                {
+                    canP = canPerformNewValue;
+                    canPerformChanged = false;
+                }
+
+                canPeform.Value = canP;
+            }
+            if (hasInvoked)
+            {
+                lock (padlock) { hasInvoked = false; }
+                Tools.FireHandler(Invoked);
+            }
+        }
+        private void OnCanPerformChanged()
+        {
+            lock (padlock)
+            {
+                canPerformNewValue = action.CanPerform.Value;
+                canPerformChanged = true;
+            }
+        }
+        private void OnActionInvoked()
+        {
+            lock (padlock)
+            {
+                hasInvoked = true;
+            }
+        }
+
+        public void Perform()
+        {
+            commandThread.AddComamnd(new StandardCommandThreadCommand(action.Perform));
+        }
+        public ISmartHandler<bool> CanPerform
+        {
+            get { return canPeform; }
+        }
+        public event SimpleHandler Invoked;
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace Ixsalin.Core
+{
+    public interface IAddable
+    {
+        bool TryAddObject(object toAdd);
+
+        Type AddType { get; }
+    }
+}

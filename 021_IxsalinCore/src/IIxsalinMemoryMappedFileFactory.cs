@@ -1,0 +1,9 @@
+using System;
+
+namespace Ixsalin.Core
+{
+    public interface IIxsalinMemoryMappedFileFactory
+    {
+        IIxsalinMemoryMappedFile Create(String fileName);
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace Ixsalin.Core
+{
+    public interface IIxsalinMessage
+    {
+        IIxsalinMessageHeader Header { get; }
+        IArray<Byte> Bytes { get; }
+        IIxsalinMessageFooter Footer { get; }
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace Ixsalin.Core
+{
+    public interface IIxsalinMessageFooter
+    {
+        IArray<Byte> Bytes { get; }
+    }
+}

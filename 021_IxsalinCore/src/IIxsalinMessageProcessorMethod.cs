@@ -1,0 +1,10 @@
+using System;
+
+namespace Ixsalin.Core
+{
+    public interface IIxsalinMessageProcessorMethod
+    {
+        Int32 MethodID { get; }
+        Boolean ProcessMessage(IIxsalinMessage message);
+    }
+}

@@ -1,0 +1,7 @@
+namespace Ixsalin.Core
+{
+    public interface IIxsalinMessageReader
+    {
+        T Read<T>();
+    }
+}

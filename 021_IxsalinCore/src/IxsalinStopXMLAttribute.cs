@@ -1,0 +1,10 @@
+using System;
+
+namespace Ixsalin.Core
+{
+    public class IxsalinStopXMLAttribute : Attribute
+    {
+        public bool StopXML { get; set; }
+        public IxsalinStopXMLAttribute() { }
+    }
+}

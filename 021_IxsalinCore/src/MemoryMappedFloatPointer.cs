@@ -1,0 +1,58 @@
+using System.IO.MemoryMappedFiles;
+
+namespace Ixsalin.Core
+{
+    /// <summary>
+    /// An Pointer for Pixel Arrays
+    /// </summary>
+    public class MemoryMappedFloatPointer : IFloatPointer
+    {
+        #region IPointer
+        /// <summary>
+        /// Gets the pointer - Unsafe
+        /// </summary>
+        /// <value>The pointer.</value>
+        public unsafe float* Pointer { get; private set; }
+        #endregion
+
+        #region Shutdown
+        /// <summary>
+        /// Releases unmanaged resources and performs other cleanup operations before the
+        /// <see cref="SafePointer"/> is reclaimed by garbage collection.
+        /// </summary>
+        public void Shutdown()
+        {
+            handle.ReleasePointer();
+            handle.Close();
+            accessor.Dispose();
+
+            handle = null;
+            accessor = null;
+        }
+
+        /// <summary>
+        /// Safes the pointer CTOR Implementations
+        /// </summary>
+        public void Dispose()
+        {
+            Shutdown();
+        }
+        #endregion
+
+        #region Private Members
+        private MemoryMappedViewAccessor accessor;
+        private Microsoft.Win32.SafeHandles.SafeMemoryMappedViewHandle handle;
+        #endregion
+        #region IPointer Members
+        /// <summary>
+        /// Pointers At the specified i.
+        /// </summary>
+        /// <param name="i">The i.</param>
+        /// <returns></returns>
+        public unsafe float* PointerAt(int i)
+        {
+            return Pointer + i;
+        }
+        #endregion
+    }
+}

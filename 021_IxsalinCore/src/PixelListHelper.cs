@@ -1,0 +1,9 @@
+namespace Ixsalin.Core
+{
+    class PixelListHelper
+    {
+        public PixelListHelper()
+        {
+        }
+    }
+}

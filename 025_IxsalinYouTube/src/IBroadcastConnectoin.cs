@@ -1,0 +1,23 @@
+using System;
+
+namespace Ixsalin.YouTube {
+    public interface IBroadcastConnectoin {
+        /// <summary>
+        /// Gets whether or not the connection has been initiated.
+        /// </summary>
+        bool IsRunning {
+            get;
+        }
+
+        event EventHandler IsRunningChanged;
+
+        string StreamName {
+            get;
+            set;
+        }
+        
+        void Start();
+        void Stop();
+    }
+
+}

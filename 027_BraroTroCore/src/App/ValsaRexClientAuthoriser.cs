@@ -1,0 +1,129 @@
+using Ixsalin.Core;
+using System.Diagnostics;
+using ValsaRex.Core;
+
+namespace BraroTro.Core.App
+{
+	public class ValsaRexClientAuthoriser
+	{
+		private enum Stage
+		{
+			WaitingForWelcome,
+			WaitingForConfirmation,
+			Finished
+		}
+		private bool authorised;
+		private string host;
+		private IManageableIxsalinSocket socket;
+		private Stage stage;
+		private IxsalinMessageParser parser;
+		private IxsalinMessageSender messageSender;
+		private ValsaRexConnectionType connectionType;
+
+		public ValsaRexClientAuthoriser(IManageableIxsalinSocket socket)
+		{
+			this.host = string.Empty;
+			this.socket = socket;
+			this.stage = Stage.WaitingForWelcome;
+			this.authorised = false;
+			this.connectionType = ValsaRexConnectionType.None;
+			messageSender = new IxsalinMessageSender(socket);
+			parser = new IxsalinMessageParser(socket);
+			parser.MessageReceived += OnMessageReceived;
+		}
+
+		public void Shutdown()
+		{
+			parser.Shutdown();
+			parser.MessageReceived -= OnMessageReceived;
+		}
+		public bool Authorise(string host)
+		{
+			this.host = host;
+			this.stage = Stage.WaitingForWelcome;
+			this.authorised = false;
+			this.connectionType = ValsaRexConnectionType.None;
+			RunAuth();
+			return IsAuthorised;
+		}
+
+		private void RunAuth()
+		{
+			var sw = Stopwatch.StartNew();
+			while (sw.ElapsedMilliseconds < 20000)
+			{
+				if (authorised) break;
+			}
+			Shutdown();
+		}
+
+		private void OnMessageReceived(IIxsalinMessage message)
+		{
+			switch (stage)
+			{
+				case Stage.WaitingForWelcome:
+					if (CheckWelcome(message))
+					{
+						stage = Stage.WaitingForConfirmation;
+						messageSender.Send(new IxsalinMessage<string>(1, 102, host));
+					}
+					break;
+				case Stage.WaitingForConfirmation:
+					if (CheckConfirmation(message))
+					{
+						stage = Stage.Finished;
+					}
+					break;
+			}
+		}
+
+		private bool CheckWelcome(IIxsalinMessage message)
+		{
+			if (message.IsMatch(1, 101))
+			{
+				var bytes = message.Bytes;
+				int index = 0;
+				if (IxsalinMessageHelper.ReadString(bytes, ref index) == "WelcomeToValsaRex")
+				{
+					return true;
+				}
+			}
+			return false;
+		}
+
+		private bool CheckConfirmation(IIxsalinMessage message)
+		{
+			if (message.IsMatch(1, 103))
+			{
+				var bytes = message.Bytes;
+				int index = 0;
+				if (IxsalinMessageHelper.ReadBool(bytes, ref index))
+				{
+					connectionType = ValsaRexConnectionType.ControlAndData;
+				}
+				else
+				{
+					connectionType = ValsaRexConnectionType.ControlOnly;
+				}
+				authorised = true;
+				return true;
+			}
+			return false;
+		}
+
+		public bool IsAuthorised
+		{
+			get
+			{
+				return authorised;
+			}
+		}
+		public ValsaRexConnectionType ConnectionType
+		{
+			get
+			{
+				return connectionType;
+			}
+		}
+	}
+}

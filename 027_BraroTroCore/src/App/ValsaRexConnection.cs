@@ -1,0 +1,89 @@
+using Ixsalin.Core;
+using ValsaRex.Core;
+
+namespace BraroTro.Core.App
+{
+    public class ValsaRexConnection : IValsaRexConnection, IValsaRexConnectionDetails
+    {
+        private ITimingHelper timing;
+        private string host;
+        private ValsaRexConnectionState state;
+        private RemoteWifiSetup wifiConnection;
+
+        public ValsaRexConnection(ITimingHelper timing)
+        {
+            this.timing = timing;
+            this.host = string.Empty;
+            this.state = ValsaRexConnectionState.Disconnected;
+            this.wifiConnection = new RemoteWifiSetup(timing);
+        }
+
+        #region IValsaRexConnection Members
+
+        public void Clear()
+        {
+            wifiConnection.CloseSockets();
+            SetState(ValsaRexConnectionState.Disconnected);
+        }
+
+        public void Set(string host, int port)
+        {
+            if (wifiConnection.SetEthernetConnection(host, port))
+            {
+                SetState(ValsaRexConnectionState.EthernetConnected);
+            }
+            else
+            {
+                SetState(ValsaRexConnectionState.Disconnected);
+            }
+        }
+
+        public bool AssertConnected()
+        {
+            return true;
+        }
+
+        public event SimpleHandler StateChanged;
+
+        #endregion
+
+        private void SetState(ValsaRexConnectionState state)
+        {
+            Tools.UpdateStruct(ref this.state, state, StateChanged);
+        }
+
+        #region IValsaRexConnection Members
+
+
+        public string Name
+        {
+            get { return "Raspberry Pi"; }
+        }
+
+        #endregion
+
+        #region IValsaRexConnection Members
+
+        public string Host { get { return host; } }
+
+        #endregion
+
+        #region IValsaRexConnection Members
+
+        public ValsaRexConnectionState State
+        {
+            get { return state; }
+        }
+
+        #endregion
+
+        #region IValsaRexConnection Members
+
+
+        public IRemoteWifiSetup WifiSetup
+        {
+            get { return wifiConnection; }
+        }
+        #endregion
+    }
+}

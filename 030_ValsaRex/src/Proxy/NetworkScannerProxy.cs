@@ -1,0 +1,57 @@
+using System;
+using System.Collections.Generic;
+using Ixsalin.Core;
+using ValsaRex.Core;
+
+namespace ValsaRex.Proxy
+{
+    public class NetworkScannerProxy : IxsalinMessageProcessorClassBase, INetworkScanner
+    {
+        public event SimpleHandler StateChanged;
+
+        private NetworkScannerState state;
+        private readonly SimpleArray<IValsaRexConnectionInfo> connections; 
+
+        public NetworkScannerState State { get { return state; } }
+        public IArray<IValsaRexConnectionInfo> Connections { get { return connections; } }
+        public IProgressInfo ScanProgress { get { return progressInfo; } }
+
+        private readonly ProgressInfoProxy progressInfo;
+
+        public NetworkScannerProxy(IIxsalinSocket socket)
+            : base(13, socket)
+        {
+            state = NetworkScannerState.NotScanning;
+            connections = new SimpleArray<IValsaRexConnectionInfo>();
+            progressInfo = AddClass(new ProgressInfoProxy(14, socket));
+            AddMethod(201, OnStateChanged);
+        }
+
+        protected override void DoShutdown() { progressInfo.Shutdown(); }
+
+        public void Scan()
+        {
+            Tools.UpdateStruct(ref state, NetworkScannerState.Scanning, StateChanged);
+            progressInfo.Start();
+            SendMessage(101);
+        }
+
+        public void StopScan()
+        {
+            Tools.UpdateStruct(ref state, NetworkScannerState.NotScanning, StateChanged);
+            progressInfo.Stop();
+            SendMessage(102);
+        }
+
+        private Boolean OnStateChanged(IIxsalinMessage message)
+        {
+            Int32 index = 0;
+            state = IxsalinMessageHelper.Read<NetworkScannerState>(message, ref index);
+            IArray<ValsaRexConnectionInfo> list = IxsalinMessageHelper.ReadArray<ValsaRexConnectionInfo>(message, ref index);
+            this.connections.Clear();
+            this.connections.AddRange(list, true);
+            Tools.FireHandler(StateChanged);
+            return true;
+        }
+    }
+}

@@ -1,0 +1,50 @@
+using System;
+using Ixsalin.Core;
+using ValsaRex.Core;
+
+namespace ValsaRex.Proxy
+{
+    public class RemoteWifiSetupProxy : IxsalinMessageProcessorClassBase, IRemoteWifiSetup
+    {
+        public event SimpleHandler StateChanged;
+
+        private RemoteWifiSetupState state;
+        private String connectedWifiName;
+        private String connectedWifiIPAddress;
+        private readonly SimpleArray<IRemoteWifiConnection> connections; 
+
+        public RemoteWifiSetupState State { get { return state; } }
+        public IArray<IRemoteWifiConnection> WifiConnections { get { return connections; } }
+        public String ConnectedWifiName { get { return connectedWifiName; } }
+        public String ConnectedWifiIPAddress { get { return connectedWifiIPAddress; } }
+
+        public RemoteWifiSetupProxy(IIxsalinSocket socket)
+            : base(17, socket)
+        {
+            state = RemoteWifiSetupState.Unknown;
+            connectedWifiName = String.Empty;
+            connectedWifiIPAddress = String.Empty;
+            connections = new SimpleArray<IRemoteWifiConnection>();
+            AddMethod(201, OnStateChanged);
+        }
+
+        public void Search() { SendMessage(101); }
+        public void SetToEthernet() { SendMessage(102); }
+        public void SetWifiNoPassword(String name) { SendMessage(103, name); }
+        public void SetWifiWithPassword(String name, String password) { SendMessage(104, name, password); }
+        public void Resend() { SendMessage(105); }
+
+        private Boolean OnStateChanged(IIxsalinMessage message)
+        {
+            Int32 index = 0;
+            state = IxsalinMessageHelper.Read<RemoteWifiSetupState>(message, ref index);
+            connectedWifiName = IxsalinMessageHelper.ReadString(message.Bytes, ref index);
+            connectedWifiIPAddress = IxsalinMessageHelper.ReadString(message.Bytes, ref index);
+            IArray<RemoteWifiConnection> list = IxsalinMessageHelper.ReadArray<RemoteWifiConnection>(message, ref index);
+            this.connections.Clear();
+            this.connections.AddRange(list, true);
+            Tools.FireHandler(StateChanged);
+            return true;
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace ValsaRex.VM
+{
+    public enum ScanNetworkPageMode
+    {
+        Scanning,
+        NoConnections,
+        WifiOnly,
+        MultipleConnections
+    }
+}

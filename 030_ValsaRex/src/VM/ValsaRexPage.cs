@@ -1,0 +1,11 @@
+namespace ValsaRex.VM
+{
+    public enum ValsaRexPage
+    {
+        Home,
+        ScanNetwork,
+        SelectConnection,
+        SetupWifi,
+        Connecting,
+    }
+}

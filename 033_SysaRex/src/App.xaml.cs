@@ -1,0 +1,11 @@
+using System.Windows;
+
+namespace SysaRex
+{
+    /// <summary>
+    /// App
+    /// </summary>
+    public partial class App : Application
+    {
+    }
+}

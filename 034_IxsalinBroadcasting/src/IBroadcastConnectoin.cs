@@ -1,0 +1,27 @@
+using System;
+
+namespace Ixsalin.Broadcasting
+{
+    /// <summary>
+    /// Start and Stop change IsRunning, and that change raises IsRunningChanged.
+    /// </summary>
+    public interface IBroadcastConnectoin
+    {
+        bool IsRunning
+        {
+            get;
+        }
+
+        event EventHandler IsRunningChanged;
+
+        string StreamName
+        {
+            get;
+            set;
+        }
+
+        void Start();
+
+        void Stop();
+    }
+}
