@@ -37,7 +37,7 @@ namespace Ixsalin.Core
         /// </returns>
         public IntPtr ConnectToCamera(int iDevice)
         {
-            IxsalinMessage<int> sendMessage = new IxsalinMessage<int>(1, Messages.ConnectToCamera, iDevice);
+            IxsalinMessage<int> sendMessage = new IxsalinMessage<int>(1, ArtemisDLLMessageID.Connect, iDevice);
             IIxsalinMessage received = this.serverCaller.WaitForResponse(sendMessage);
             if (received == null)
             {
@@ -48,7 +48,7 @@ namespace Ixsalin.Core
 
             IArtemisDLLCameraProxy artemisDLLCameraProxy = this.ObtainCamera(id);
             
-            IxsalinMessage<int> finishMessage = new IxsalinMessage<int>(1, Messages.FinishConnectToCamera, id);
+            IxsalinMessage<int> finishMessage = new IxsalinMessage<int>(1, ArtemisDLLMessageID.FinishConnectToCamera, id);
             this.serverCaller.WaitForResponse(finishMessage);
 
             return artemisDLLCameraProxy.Handle;
@@ -60,7 +60,7 @@ namespace Ixsalin.Core
         /// <param name="iDevice">The i device.</param>
         public IntPtr QuickConnectToCamera(int iDevice)
         {
-            IxsalinMessage<int> sendMessage = new IxsalinMessage<int>(1, Messages.QuickConnectToCamera, iDevice);
+            IxsalinMessage<int> sendMessage = new IxsalinMessage<int>(1, ArtemisDLLMessageID.QuickConnect, iDevice);
             IIxsalinMessage received = this.serverCaller.WaitForResponse(sendMessage);
             if (received == null)
             {
@@ -71,7 +71,7 @@ namespace Ixsalin.Core
 
             IArtemisDLLCameraProxy artemisDLLCameraProxy = this.ObtainCamera(id);
 
-            IxsalinMessage<int> finishMessage = new IxsalinMessage<int>(1, Messages.FinishConnectToCamera, id);
+            IxsalinMessage<int> finishMessage = new IxsalinMessage<int>(1, ArtemisDLLMessageID.FinishConnectToCamera, id);
             this.serverCaller.WaitForResponse(finishMessage);
 
             return artemisDLLCameraProxy.Handle;
@@ -89,7 +89,7 @@ namespace Ixsalin.Core
                 return ArtemisCameraConnectionState.Unknown;
             }
 
-            IxsalinMessage<int> sendMessage = new IxsalinMessage<int>(1, Messages.GetConnectionState, camera.CameraID);
+            IxsalinMessage<int> sendMessage = new IxsalinMessage<int>(1, ArtemisDLLMessageID.ConnectionState, camera.CameraID);
             IIxsalinMessage received = this.serverCaller.WaitForResponse(sendMessage);
             if (received == null)
             {
@@ -114,7 +114,7 @@ namespace Ixsalin.Core
                 return false;
             }
 
-            IxsalinMessage<int> sendMessage = new IxsalinMessage<int>(1, Messages.DisconnectFromCamera, camera.CameraID);
+            IxsalinMessage<int> sendMessage = new IxsalinMessage<int>(1, ArtemisDLLMessageID.Disconnect, camera.CameraID);
             IIxsalinMessage received = this.serverCaller.WaitForResponse(sendMessage);
             if (received == null)
             {
@@ -134,7 +134,7 @@ namespace Ixsalin.Core
         {
             this.RemoveAll();
 
-            IxsalinMessage sendMessage = new IxsalinMessage(1, Messages.DisconnectAll);
+            IxsalinMessage sendMessage = new IxsalinMessage(1, ArtemisDLLMessageID.DisconnectAll);
             IIxsalinMessage received = this.serverCaller.WaitForResponse(sendMessage);
             if (received == null)
             {
@@ -198,7 +198,7 @@ namespace Ixsalin.Core
         /// </returns>
         public bool DeviceName(int iDevice, out string pName)
         {
-            IxsalinMessage<int> sendMessage = new IxsalinMessage<int>(1, Messages.DeviceName, iDevice);
+            IxsalinMessage<int> sendMessage = new IxsalinMessage<int>(1, ArtemisDLLMessageID.DeviceName, iDevice);
             IIxsalinMessage received = this.serverCaller.WaitForResponse(sendMessage);
             if (received == null)
             {
@@ -226,7 +226,7 @@ namespace Ixsalin.Core
         /// </returns>
         public bool DeviceSerial(int iDevice, out string pSerial)
         {
-            IxsalinMessage<int> sendMessage = new IxsalinMessage<int>(1, Messages.DeviceSerial, iDevice);
+            IxsalinMessage<int> sendMessage = new IxsalinMessage<int>(1, ArtemisDLLMessageID.DeviceSerial, iDevice);
             IIxsalinMessage received = this.serverCaller.WaitForResponse(sendMessage);
             if (received == null)
             {
@@ -250,7 +250,7 @@ namespace Ixsalin.Core
         /// <param name="iDevice">The i device.</param>
         public bool DeviceIsCamera(int iDevice)
         {
-            IxsalinMessage<int> sendMessage = new IxsalinMessage<int>(1, Messages.DeviceIsCamera, iDevice);
+            IxsalinMessage<int> sendMessage = new IxsalinMessage<int>(1, ArtemisDLLMessageID.DeviceIsCamera, iDevice);
             IIxsalinMessage received = this.serverCaller.WaitForResponse(sendMessage);
             if (received == null)
             {
@@ -266,7 +266,7 @@ namespace Ixsalin.Core
         /// <param name="iDevice">The i device.</param>
         public bool DeviceInUse(int iDevice)
         {
-            IxsalinMessage<int> sendMessage = new IxsalinMessage<int>(1, Messages.DeviceInUse, iDevice);
+            IxsalinMessage<int> sendMessage = new IxsalinMessage<int>(1, ArtemisDLLMessageID.DeviceInUse, iDevice);
             IIxsalinMessage received = this.serverCaller.WaitForResponse(sendMessage);
             if (received == null)
             {
@@ -278,7 +278,7 @@ namespace Ixsalin.Core
 
         public bool DeviceGetVIDPID(int iDevice, out int pid, out int vid)
         {
-            IxsalinMessage<int> sendMessage = new IxsalinMessage<int>(1, Messages.DeviceGetVIDPID, iDevice);
+            IxsalinMessage<int> sendMessage = new IxsalinMessage<int>(1, ArtemisDLLMessageID.DeviceGetVIDPID, iDevice);
             IIxsalinMessage received = this.serverCaller.WaitForResponse(sendMessage);
             if (received == null)
             {
@@ -296,7 +296,7 @@ namespace Ixsalin.Core
         /// <param name="iDevice">The i device.</param>
         public bool DeviceIsPresent(int iDevice)
         {
-            IxsalinMessage<int> sendMessage = new IxsalinMessage<int>(1, Messages.DeviceIsPresent, iDevice);
+            IxsalinMessage<int> sendMessage = new IxsalinMessage<int>(1, ArtemisDLLMessageID.DevicePresent, iDevice);
             IIxsalinMessage received = this.serverCaller.WaitForResponse(sendMessage);
             if (received == null)
             {

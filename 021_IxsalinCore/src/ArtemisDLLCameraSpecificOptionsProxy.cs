@@ -37,7 +37,7 @@ namespace Ixsalin.Core
         /// <param name="id">ID of the Camera Specific Option of interest.</param>
         public bool HasCameraSpecificOption(ushort id)
         {
-            IxsalinMessage<int, ushort> sendMessage = new IxsalinMessage<int, ushort>(1, Messages.HasCameraSpecificOption, this.cameraID, id);
+            IxsalinMessage<int, ushort> sendMessage = new IxsalinMessage<int, ushort>(1, ArtemisDLLMessageID.HasCameraSpecificOption, this.cameraID, id);
             IIxsalinMessage received = this.serverCaller.WaitForResponse(sendMessage);
             if (received == null)
             {
@@ -59,7 +59,7 @@ namespace Ixsalin.Core
         /// <param name="actualLength">number of bytes copied, or the buffer length if data is NULL</param>
         public ArtemisError CameraSpecificOptionGetData(ushort id, out IArray<byte> data, int dataLength, out int actualLength)
         {
-            IxsalinMessageCustom sendMessage = new IxsalinMessageCustom(1, Messages.CameraSpecificOptionGetData);
+            IxsalinMessageCustom sendMessage = new IxsalinMessageCustom(1, ArtemisDLLMessageID.CameraSpecificOptionGetData);
             sendMessage.AddData<int>(this.cameraID);
             sendMessage.AddData<ushort>(id);
             sendMessage.AddData<int>(dataLength);
@@ -94,7 +94,7 @@ namespace Ixsalin.Core
         /// <param name="dataLength">length of the data buffer.</param>
         public ArtemisError CameraSpecificOptionSetData(ushort id, IArray<byte> data, int dataLength)
         {
-            IxsalinMessageCustom sendMessage = new IxsalinMessageCustom(1, Messages.CameraSpecificOptionSetData);
+            IxsalinMessageCustom sendMessage = new IxsalinMessageCustom(1, ArtemisDLLMessageID.CameraSpecificOptionSetData);
             sendMessage.AddData<int>(this.cameraID);
             sendMessage.AddData<ushort>(id);
             sendMessage.AddBytes(data, dataLength);

@@ -34,7 +34,7 @@ namespace Ixsalin.Core
         /// <returns>TRUE if the Read/Write EEPROM APIs can be used with the camera</returns>
         public bool CanInteractWithEEPROM()
         {
-            IxsalinMessage<int> sendMessage = new IxsalinMessage<int>(1, Messages.EEPROMCanInteractWithEEPROM, this.cameraID);
+            IxsalinMessage<int> sendMessage = new IxsalinMessage<int>(1, ArtemisDLLMessageID.CanInteractWithEEPROM, this.cameraID);
             IIxsalinMessage received = this.serverCaller.WaitForResponse(sendMessage);
             if (received == null)
             {
@@ -56,7 +56,7 @@ namespace Ixsalin.Core
         /// <param name="data">Data to write to the EEPROM. Can be any length as determined by Length parameter</param>
         public ArtemisError WriteToEEPROM(string password, int address, int length, IArray<byte> data)
         {
-            IxsalinMessageCustom sendMessage = new IxsalinMessageCustom(1, Messages.EEPROMWriteToEEPROM);
+            IxsalinMessageCustom sendMessage = new IxsalinMessageCustom(1, ArtemisDLLMessageID.WriteToEEPROM);
             sendMessage.AddData<int>(this.cameraID);
             sendMessage.AddData<string>(password);
             sendMessage.AddData<int>(address);
@@ -80,7 +80,7 @@ namespace Ixsalin.Core
         /// <param name="data">Buffer to receive the read EEPROM data, must be at least 'Length' bytes long</param>
         public ArtemisError ReadFromEEPROM(string password, int address, int length, out IArray<byte> data)
         {
-            IxsalinMessageCustom sendMessage = new IxsalinMessageCustom(1, Messages.EEPROMReadFromEEPROM);
+            IxsalinMessageCustom sendMessage = new IxsalinMessageCustom(1, ArtemisDLLMessageID.ReadFromEEPROM);
             sendMessage.AddData<int>(this.cameraID);
             sendMessage.AddData<string>(password);
             sendMessage.AddData<int>(address);

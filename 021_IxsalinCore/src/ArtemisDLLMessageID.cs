@@ -12,6 +12,7 @@ namespace Ixsalin.Core
         public const int DisconnectAll = 204;
         public const int QuickConnect = 205;
         public const int ConnectionState = 206;
+        public const int FinishConnectToCamera = 207;
         public const int ConnectionChanged = 210;
         public const int SendCameraDetails = 211;
         public const int DevicesRefreshed = 212;

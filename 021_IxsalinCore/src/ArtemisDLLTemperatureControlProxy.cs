@@ -82,7 +82,7 @@ namespace Ixsalin.Core
         /// <param name="setpoint">The setpoint in centigrade.</param>
         public ArtemisError SetCooling(int setpoint)
         {
-            IxsalinMessage<int, int> sendMessage = new IxsalinMessage<int, int>(1, Messages.SetCooling, this.cameraID, setpoint);
+            IxsalinMessage<int, int> sendMessage = new IxsalinMessage<int, int>(1, ArtemisDLLMessageID.SetCooling, this.cameraID, setpoint);
             IIxsalinMessage received = this.serverCaller.WaitForResponse(sendMessage);
             if (received == null)
             {
@@ -102,7 +102,7 @@ namespace Ixsalin.Core
         /// <param name="setpoint">The setpoint, in increments of 1 for each level supported by the camera.</param>
         public ArtemisError SetFastCooling(int setpoint)
         {
-            IxsalinMessage<int, int> sendMessage = new IxsalinMessage<int, int>(1, Messages.SetFastCooling, this.cameraID, setpoint);
+            IxsalinMessage<int, int> sendMessage = new IxsalinMessage<int, int>(1, ArtemisDLLMessageID.SetFastCooling, this.cameraID, setpoint);
             IIxsalinMessage received = this.serverCaller.WaitForResponse(sendMessage);
             if (received == null)
             {
@@ -122,7 +122,7 @@ namespace Ixsalin.Core
         /// <param name="setpoint">The setpoint.</param>
         public ArtemisError SetCoolingPower(int setpoint)
         {
-            IxsalinMessage<int, int> sendMessage = new IxsalinMessage<int, int>(1, Messages.SetCoolingPower, this.cameraID, setpoint);
+            IxsalinMessage<int, int> sendMessage = new IxsalinMessage<int, int>(1, ArtemisDLLMessageID.SetCoolingPower, this.cameraID, setpoint);
             IIxsalinMessage received = this.serverCaller.WaitForResponse(sendMessage);
             if (received == null)
             {
@@ -141,7 +141,7 @@ namespace Ixsalin.Core
         /// </summary>
         public ArtemisError WarmUp()
         {
-            IxsalinMessage<int> sendMessage = new IxsalinMessage<int>(1, Messages.WarmUp, this.cameraID);
+            IxsalinMessage<int> sendMessage = new IxsalinMessage<int>(1, ArtemisDLLMessageID.CoolerWarmUp, this.cameraID);
             IIxsalinMessage received = this.serverCaller.WaitForResponse(sendMessage);
             if (received == null)
             {
@@ -161,7 +161,7 @@ namespace Ixsalin.Core
         /// <param name="windowHeaterPower">The window heater power.</param>
         public ArtemisError GetWindowHeaterPower(out int windowHeaterPower)
         {
-            IxsalinMessage<int> sendMessage = new IxsalinMessage<int>(1, Messages.GetWindowHeaterPower, this.cameraID);
+            IxsalinMessage<int> sendMessage = new IxsalinMessage<int>(1, ArtemisDLLMessageID.GetWindowHeaterPower, this.cameraID);
             IIxsalinMessage received = this.serverCaller.WaitForResponse(sendMessage);
             if (received == null)
             {
@@ -178,7 +178,7 @@ namespace Ixsalin.Core
         /// <param name="windowHeaterPower">The window heater power.</param>
         public ArtemisError SetWindowHeaterPower(int windowHeaterPower)
         {
-            IxsalinMessage<int, int> sendMessage = new IxsalinMessage<int, int>(1, Messages.SetWindowHeaterPower, this.cameraID, windowHeaterPower);
+            IxsalinMessage<int, int> sendMessage = new IxsalinMessage<int, int>(1, ArtemisDLLMessageID.SetWindowHeaterPower, this.cameraID, windowHeaterPower);
             IIxsalinMessage received = this.serverCaller.WaitForResponse(sendMessage);
             if (received == null)
             {

@@ -269,6 +269,41 @@ namespace Ixsalin.Core
 		}
 
 		/// <summary>
+		/// Adds pixels[start] up to but not including pixels[end], each rounded to the closest int;
+		/// an end below 0 means the end of the array. Values past the last bucket go in the last one.
+		/// </summary>
+		/// <param name="pixels">The pixel values.</param>
+		/// <param name="start">The first index.</param>
+		/// <param name="end">The index after the last.</param>
+		public void AddData(double[] pixels, int start, int end)
+		{
+			if (end < 0 || end > pixels.Length)
+			{
+				end = pixels.Length;
+			}
+			var lastBucket = buckets.Length - 1;
+			for (var i = start; i < end; i++)
+			{
+				var value = Equation.ClosestInt(pixels[i]);
+				if (value < 0)
+				{
+					value = 0;
+				}
+				var iBucket = value / bucketSize;
+				if (iBucket > lastBucket)
+				{
+					iBucket = lastBucket;
+				}
+				buckets[iBucket]++;
+			}
+			isValid = true;
+			startOfData = null;
+			endOfData = null;
+			iMaxBucket = null;
+			FireUpdated();
+		}
+
+		/// <summary>
 		/// Adds the selected data.
 		/// </summary>
 		/// <param name="pointer">The pointer.</param>

@@ -1,5 +1,4 @@
 using ArtemisDLL.NET;
-using ATIKDLL.NET;
 
 namespace Ixsalin.Core
 {

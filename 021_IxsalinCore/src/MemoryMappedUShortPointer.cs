@@ -7,6 +7,21 @@ namespace Ixsalin.Core
     /// </summary>
     public class MemoryMappedUShortPointer : IUShortPointer
     {
+        #region Constructor
+        /// <summary>
+        /// Maps a view of the whole file and points at its start until Shutdown.
+        /// </summary>
+        /// <param name="file">The memory mapped file.</param>
+        public unsafe MemoryMappedUShortPointer(MemoryMappedFile file)
+        {
+            accessor = file.CreateViewAccessor();
+            handle = accessor.SafeMemoryMappedViewHandle;
+            byte* p = null;
+            handle.AcquirePointer(ref p);
+            Pointer = (ushort*)(p + accessor.PointerOffset);
+        }
+        #endregion
+
         #region IPointer
         /// <summary>
         /// Gets the pointer - Unsafe

@@ -130,7 +130,14 @@ namespace Ixsalin.Core {
 			if (fireUpdated)
 				FireUpdated ();
 		}
-		protected void Clear(bool fireChange = true) {
+		protected void Move(T t, int index, bool fireUpdated = true) {
+			if (!array.SimpleArray.Remove (t))
+				return;
+			array.SimpleArray.Insert (Math.Min (index, array.Count), t);
+			if (fireUpdated)
+				FireUpdated ();
+		}
+				protected void Clear(bool fireChange = true) {
 			array.Clear ();
 			if (fireChange)
 				FireUpdated ();

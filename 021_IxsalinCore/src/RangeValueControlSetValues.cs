@@ -37,7 +37,7 @@ namespace Ixsalin.Core
             {
                 SetIndex(values.Count -1);
             }
-            SetMinMax(values[0], values.Last());
+            SetMinMax(values[0], values.Last);
             FireUpdated();
         }
 
@@ -90,7 +90,7 @@ namespace Ixsalin.Core
             {
                 return 0;
             }
-            return values.Last();
+            return values.Last;
         }
 
         public void GoForward()

@@ -16,7 +16,7 @@ namespace Ixsalin.Core
         /// </summary>
         /// <param name="handler">setable handler to get value from</param>
         /// <returns>smart handler</returns>
-        public ISmartHandler<Enum> CreateSmartEnumHandler<T>(ISetableSmartHandler<T> handler)
+        public ISetableSmartHandler<Enum> CreateSmartEnumHandler<T>(ISetableSmartHandler<T> handler)
         {
             return new SmartEnumHandler<T>(handler);
         }

@@ -474,7 +474,7 @@ namespace Ixsalin.Core
 
 			void AssertValue()
 			{
-				Value.Value = maths.Bound( Value.Value, values[0], values.Last() );
+				Value.Value = maths.Bound( Value.Value, values[0], values.Last );
 
 				var toAssert = Value.Value;
 				var length = values.Count;
@@ -506,7 +506,7 @@ namespace Ixsalin.Core
 				else
 				{
 					min.Value = values[0];
-					max.Value = values.Last();
+					max.Value = values.Last;
 				}
 
 				AssertValue();

@@ -253,7 +253,7 @@ namespace Ixsalin.Core
 
 			private void AssertValue()
 			{
-				Value.Value = maths.Bound(Value.Value, values[0], values.Last());
+				Value.Value = maths.Bound(Value.Value, values[0], values.Last);
 
 				T cv = Value.Value;
 				int toAssert = values.Count;
@@ -287,7 +287,7 @@ namespace Ixsalin.Core
 				else
 				{
 					min.Value = values[0];
-					max.Value = values.Last();
+					max.Value = values.Last;
 				}
 
 				AssertValue();

@@ -2,6 +2,16 @@ using System.Runtime.InteropServices;
 
 internal class Module1
 {
+    internal unsafe static void IxsalinFastByteCopy(byte* source, byte* destination, int nByte)
+    {
+        System.Buffer.MemoryCopy(source, destination, nByte, nByte);
+    }
+
+    internal unsafe static void IxsalinFastPixelCopy(ushort* source, ushort* destination, int nPixel)
+    {
+        System.Buffer.MemoryCopy(source, destination, (long)nPixel * sizeof(ushort), (long)nPixel * sizeof(ushort));
+    }
+
     internal unsafe static void IxsalinFastPixelToFloat(ushort* source, float* destination, int nPixel)
     {
         // Ten pixels are handled per step, and the rest after the last full block is done one by

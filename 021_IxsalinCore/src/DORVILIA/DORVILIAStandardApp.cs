@@ -41,6 +41,11 @@ namespace Ixsalin.Core.DORVILIA
             Performance.App.SaveCurrent(performanceFile);
         }
 
+        public string GetAppVersionDescription()
+        {
+            return Version;
+        }
+
         protected void InitDebug()
         {
             DebugReporter.Init(Tools.GetDebugDir(AppName));

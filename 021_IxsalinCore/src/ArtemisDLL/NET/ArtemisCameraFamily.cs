@@ -51,6 +51,16 @@ namespace ArtemisDLL.NET
         /// Titan GP family.
         /// </summary>
         /// <remarks>ARTEMIS_CAMERA_FAMILY_GP</remarks>
-        CAMERA_FAMILY_GP = 7
+        CAMERA_FAMILY_GP = 7,
+
+        /// <summary>
+        /// HX family.
+        /// </summary>
+        HX = 8,
+
+        /// <summary>
+        /// MX family.
+        /// </summary>
+        MX = 9
     }
 }

@@ -20,6 +20,7 @@ namespace Ixsalin.Core
       Reading = 3,
       Downloading = 4,
       Flushing = 5,
+      Finished = 6,
     }
 
     public enum ArtemisCameraConnectionState
@@ -67,6 +68,7 @@ namespace Ixsalin.Core
     public enum ArtemisCCDFlags
     {
         Interlaced = 1,
+        ARTEMIS_PROPERTIES_CCDFLAGS_COLOUR = 2,
     }
 
     public enum ArtemisPrechargeMode
@@ -79,7 +81,8 @@ namespace Ixsalin.Core
     public enum Company
     {
         Ixsalin = 0,
-        DORVILIA = 1
+        DORVILIA = 1,
+        None
     }
 
     public enum IxsalinApplicationType
@@ -88,7 +91,13 @@ namespace Ixsalin.Core
         Linux,
         Mobile,
         Mac,
-        Unknown
+        Unknown,
+        None,
+        NotInCore,
+        Full,
+        Sdk,
+        Astronomy,
+        WPF
     }
     
     public enum IxsalinColour

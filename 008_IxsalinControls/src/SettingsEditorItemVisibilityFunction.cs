@@ -1,4 +1,0 @@
-namespace Ixsalin.Controls
-{
-    public delegate bool SettingsEditorItemVisibilityFunction();
-}

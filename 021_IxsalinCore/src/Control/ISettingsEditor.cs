@@ -1,0 +1,15 @@
+/*
+ * Exposes a list of editable setting items and an event raised on update.
+ */
+using System;
+using Ixsalin.Core;
+
+namespace Ixsalin.Core.Control
+{
+	public interface ISettingsEditor
+	{
+		IArray<ISettingsEditorItem> Items { get; }
+
+		event EventHandler Updated;
+	}
+}

@@ -1,0 +1,12 @@
+/*
+ * Adds a Shutdown call to the shared settings item contract.
+ */
+using Ixsalin.Core;
+
+namespace Ixsalin.Core.Control
+{
+	public interface ISettingsEditorItemManager : ISettingsEditorItem
+	{
+		void Shutdown();
+	}
+}

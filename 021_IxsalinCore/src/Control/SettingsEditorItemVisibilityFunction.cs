@@ -1,0 +1,4 @@
+namespace Ixsalin.Core.Control
+{
+    public delegate bool SettingsEditorItemVisibilityFunction();
+}
