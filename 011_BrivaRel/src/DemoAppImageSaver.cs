@@ -74,7 +74,7 @@ namespace BrivaRel
         {
             // Nothing is written unless the file dialog returns true, and the path read after it
             // comes from the same file object, so the user's choice is reused for the next save.
-            if (IxsalinFileSelector.App.SelectSaveFile(file, new List<FileType> { FileType.Images, FileType.FITS}))
+            if (IxsalinFileSelector.App.SelectSaveFile(file, new List<FileType> { FileType.IMAGE, FileType.FITS}))
             {
                 FileInfo f = new FileInfo(file.Path.Value);
                 // The extension is lower-cased, so "Raw.FITS" gives ".fits". Both ".fits" and

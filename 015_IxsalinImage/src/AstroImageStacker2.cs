@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using Ixsalin.Core;
 using System.Diagnostics;
-using Ixsalin.Core.Performance;
+using static Ixsalin.Core.Performance;
 
 namespace Ixsalin.Image
 {

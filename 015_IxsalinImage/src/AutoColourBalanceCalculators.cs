@@ -1,3 +1,5 @@
+using Ixsalin.Core;
+
 namespace Ixsalin.Image
 {
     public class AutoColourBalanceCalculators

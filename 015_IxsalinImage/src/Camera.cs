@@ -48,7 +48,7 @@ namespace Ixsalin.Image
             lensControl = new LensControl();
             exposureSettings = new ExposureParams();
             hotPixelDetector = new PermanentHotPixelDetector();
-            colourType = ArtemisColourType.Unsupported;
+            colourType = ArtemisColourType.ARTEMIS_COLOUR_UNKNOWN;
             bayerOffsetX = 0;
             bayerOffsetY = 0;
 
@@ -237,7 +237,7 @@ namespace Ixsalin.Image
                 switch (ColourMode.Value)
                 {
                     case CameraColourMode.CameraDefault:
-                        if (colourType == ArtemisColourType.Bayer)
+                        if (colourType == ArtemisColourType.ARTEMIS_COLOUR_RGGB)
                         {
                             colour = true;
                         }

@@ -129,7 +129,7 @@ namespace Ixsalin.Image {
 			var cscExcList = new List<string>() { "EnableAdvancedCooling", "AdvancedCoolingWaypoints", "AdvancedCoolingTimeAtWaypoint" };
 
 			AddSaveFile(coolingControl, Path.Combine(path, "CoolingSettings.txt"),
-							excludeProperties: cscExcList);
+							ignoreProps: cscExcList);
 			#endregion
 
 			AddListen(fmsw.State, OnFMSWUpdate);
@@ -209,10 +209,10 @@ namespace Ixsalin.Image {
 
 			bool isColourType = false;
 			switch (colourMode.Value) {
-				case CameraColourMode.Auto:
+				case CameraColourMode.CameraDefault:
 				case CameraColourMode.Colour:
 					if (colourType.Value == CameraColourType.Colour) {
-						if (binningMode.Value == BinningMode.Colour) {
+						if (binningMode.Value == Ixsalin.Image.BinningMode.Colour) {
 							isColourType = true;
 						} else {
 							if (binx == 1 && biny == 1) {
@@ -381,7 +381,7 @@ namespace Ixsalin.Image {
 					double? optSetTemp = null;
 					double? optCcdTemp = null;
 					if (coolingControl.HasCooling.Value) {
-						if (coolingControl.Status.Value == ArtemisCoolingStatus.CoolingActive) {
+						if (coolingControl.Status.Value == ArtemisCoolingStatus.Cooling) {
 							optSetTemp = coolingControl.SetPoint.Value.Value;
                         }
                         optCcdTemp = coolingControl.Temperature.Value;
@@ -392,7 +392,7 @@ namespace Ixsalin.Image {
 						(double)pixelMicronsX, (double)pixelMicronsY, exposureTime.Value.Value, timing.GetTime(),
 						(int) this.bayerOffsetX,
                         (int) this.bayerOffsetY,
-                        gain.Value, offset.Value,
+                        Gain.Value, Offset.Value,
 						filter.Value == null ? null : (ushort?)(filter.Value.Value + 1),
 						optSetTemp,
 						optCcdTemp);
@@ -402,10 +402,10 @@ namespace Ixsalin.Image {
 
 					bool isColourType = false;
 					switch (this.ColourMode.Value) {
-						case CameraColourMode.Auto:
+						case CameraColourMode.CameraDefault:
 						case CameraColourMode.Colour:
 							if (colourType.Value == CameraColourType.Colour) {
-								if (binningMode.Value == BinningMode.Colour) {
+								if (binningMode.Value == Ixsalin.Image.BinningMode.Colour) {
 									isColourType = true;
 								}	else {
 									if (by == 1 && bx == 1) {
@@ -423,9 +423,9 @@ namespace Ixsalin.Image {
                     if (isColourType) {
 						IBinningInfo binningMode = BinningInfo.Standard;
 
-						if (currentImageParams.BinningMode.Value == BinningMode.Colour) {
+						if (currentImageParams.BinningMode.Value == Ixsalin.Image.BinningMode.Colour) {
 							binningMode = new BinningInfo(
-								BinningMode.Colour, 
+								Ixsalin.Image.BinningMode.Colour, 
 								currentImageParams.XBin.Value.Value, 
 								currentImageParams.YBin.Value.Value);
 							imgParams.XBin = 1;
@@ -549,10 +549,10 @@ namespace Ixsalin.Image {
 			int offsetY;
 			if (artemisDLL.ColourProperties(handle, out colourTypetype, out bayerXOffset, out bayerYOffset, out offsetX, out offsetY)) {
 				switch (colourTypetype) {
-					case ArtemisColourType.Mono:
+					case ArtemisColourType.ARTEMIS_COLOUR_NONE:
 						colourType.Value = CameraColourType.Mono;
 						break;
-					case ArtemisColourType.Colour:
+					case ArtemisColourType.ARTEMIS_COLOUR_RGGB:
 						colourType.Value = CameraColourType.Colour;
 						break;
 					default:
@@ -664,10 +664,10 @@ namespace Ixsalin.Image {
 			artemisDLL.Subframe(handle, subframe.X.Value.Value, subframe.Y.Value.Value, subframe.Width.Value.Value, subframe.Height.Value.Value);
 
 			switch (binningMode.Value) {
-				case BinningMode.Normal:
+				case Ixsalin.Image.BinningMode.Normal:
 					artemisDLL.Bin(handle, xBin.Value.Value, yBin.Value.Value);
 					break;
-				case BinningMode.Colour:
+				case Ixsalin.Image.BinningMode.Colour:
 					if (ColourType.Value == CameraColourType.Colour) {
 						artemisDLL.Bin(handle, 1, 1);
 					} else {

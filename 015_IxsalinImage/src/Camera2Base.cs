@@ -1,6 +1,6 @@
 using System;
 using Ixsalin.Core;
-using Ixsalin.Core.Performance;
+using static Ixsalin.Core.Performance;
 using ArtemisDLL.NET;
 
 namespace Ixsalin.Image

@@ -40,7 +40,7 @@ namespace Ixsalin.Image
             sensorName = new SmartHandlerHolder<ArtemisSensorName>();
             exposureMode = new SmartSettableHandlerHolder<CameraExposureMode>(CameraExposureMode.SingleImage);
             exposureTime = new SmartRangeTimeSpanHolder();
-            binningMode = new SmartSettableHandlerHolder<BinningMode>(BinningMode.Normal);
+            binningMode = new SmartSettableHandlerHolder<BinningMode>(Ixsalin.Image.BinningMode.Normal);
             xBin = new SmartRangeIntHolder();
             yBin = new SmartRangeIntHolder();
             subframe = new SubframeHolder();

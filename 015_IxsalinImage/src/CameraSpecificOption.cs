@@ -73,7 +73,7 @@ namespace Ixsalin.Image
             else
             {
                 ushort value;
-                if (artemisDLL.CameraSpecificOptionGet(handle, id, out value) == ArtemisError.ARTEMIS_OK)
+                if (artemisDLL.CameraSpecificOptionGet(handle, id, out value) == ArtemisError.OK)
                 {
                     this.Value.Value = converter(value);
                 }

@@ -46,7 +46,7 @@ namespace Ixsalin.Image
 
             ushort gain;
             // If the read fails, Value keeps whatever it held before.
-            if(dll.CameraSpecificOptionGet(handle, id, out gain) == ArtemisError.None)
+            if(dll.CameraSpecificOptionGet(handle, id, out gain) == ArtemisError.OK)
             {
                 Value = converter(gain);
             }

@@ -67,7 +67,7 @@ namespace Ixsalin.Image
             else
             {
                 bool value;
-                if (artemisDLL.CameraSpecificOptionGet(handle, id, out value) == ArtemisError.ARTEMIS_OK)
+                if (artemisDLL.CameraSpecificOptionGet(handle, id, out value) == ArtemisError.OK)
                 {
                     this.Value.Value = value;
                 }

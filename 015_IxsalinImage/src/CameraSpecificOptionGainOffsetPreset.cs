@@ -82,7 +82,7 @@ namespace Ixsalin.Image
                 return;
             }
 
-            if (artemisDLL.CameraSpecificOptionSet(handle, id, this.Gain.Value, this.Offset.Value) == ArtemisError.ARTEMIS_OK)
+            if (artemisDLL.CameraSpecificOptionSet(handle, id, this.Gain.Value, this.Offset.Value) == ArtemisError.OK)
             {
                 LoadValues();
             }
@@ -97,7 +97,7 @@ namespace Ixsalin.Image
 
             bool hasPreset;
             ushort gain, offset;
-            if (artemisDLL.CameraSpecificOptionGet(handle, id, out hasPreset, out gain, out offset) != ArtemisError.ARTEMIS_OK)
+            if (artemisDLL.CameraSpecificOptionGet(handle, id, out hasPreset, out gain, out offset) != ArtemisError.OK)
             {
                 return;
             }

@@ -40,7 +40,7 @@ namespace Ixsalin.Image
                 ushort min;
                 ushort max;
                 ushort current;
-                if (this.artemisDLL.CameraSpecificOptionGet(handle, this.id, out min, out max, out current) == ArtemisError.None)
+                if (this.artemisDLL.CameraSpecificOptionGet(handle, this.id, out min, out max, out current) == ArtemisError.OK)
                 {
                     if (options.Count - 1 != max)
                     {
@@ -70,7 +70,7 @@ namespace Ixsalin.Image
             }
 
             ushort current;
-            if (this.artemisDLL.CameraSpecificOptionGet(this.handle, this.id, out current) == ArtemisError.None)
+            if (this.artemisDLL.CameraSpecificOptionGet(this.handle, this.id, out current) == ArtemisError.OK)
             {
                 this.value.SetHandler(new SmartHandlerOptions<ushort>(current, this.options));
             }

@@ -70,7 +70,7 @@ namespace Ixsalin.Image
             else
             {
                 ushort value;
-                if (artemisDLL.CameraSpecificOptionGet(handle, id, out value) == ArtemisError.ARTEMIS_OK)
+                if (artemisDLL.CameraSpecificOptionGet(handle, id, out value) == ArtemisError.OK)
                 {
                     this.value.SetHandler(new SmartHandler<ushort>(value));
                 }
@@ -97,7 +97,7 @@ namespace Ixsalin.Image
                 return;
             }
             ushort value;
-            if (artemisDLL.CameraSpecificOptionGet(handle, id, out value) == ArtemisError.ARTEMIS_OK)
+            if (artemisDLL.CameraSpecificOptionGet(handle, id, out value) == ArtemisError.OK)
             {
                 this.value.SetHandler(new SmartHandler<ushort>(value));
             }

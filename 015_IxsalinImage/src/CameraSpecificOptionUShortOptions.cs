@@ -82,7 +82,7 @@ namespace Ixsalin.Image
             {
                 this.options = options;
                 ushort value;
-                if (artemisDLL.CameraSpecificOptionGet(handle, id, out value) == ArtemisError.ARTEMIS_OK)
+                if (artemisDLL.CameraSpecificOptionGet(handle, id, out value) == ArtemisError.OK)
                 {
                     this.value.SetHandler(new SmartHandlerOptions<ushort>(value, options));
                 }
@@ -109,7 +109,7 @@ namespace Ixsalin.Image
                 return;
             }
             ushort value;
-            if (artemisDLL.CameraSpecificOptionGet(handle, id, out value) == ArtemisError.ARTEMIS_OK)
+            if (artemisDLL.CameraSpecificOptionGet(handle, id, out value) == ArtemisError.OK)
             {
                 this.value.SetHandler(new SmartHandlerOptions<ushort>(value, options));
             }

@@ -38,7 +38,7 @@ namespace Ixsalin.Image
                 ushort min;
                 ushort max;
                 ushort current;
-                if (this.artemisDLL.CameraSpecificOptionGet(handle, this.id, out min, out max, out current) == ArtemisError.None)
+                if (this.artemisDLL.CameraSpecificOptionGet(handle, this.id, out min, out max, out current) == ArtemisError.OK)
                 {
                     this.value.SetFrom(SmartRangeInt.CreateLinear(min, max, current));
                 }

@@ -39,7 +39,7 @@ namespace Ixsalin.Image
                 ushort maj;
                 ushort min;
                 ushort pa;
-                if (this.artemisDLL.CameraSpecificOptionGet(handle, this.id, out maj, out min, out pa) == ArtemisError.None)
+                if (this.artemisDLL.CameraSpecificOptionGet(handle, this.id, out maj, out min, out pa) == ArtemisError.OK)
                 {
                     this.major.Value = maj;
                     this.minor.Value = min;

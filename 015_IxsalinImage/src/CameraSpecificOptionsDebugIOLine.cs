@@ -24,7 +24,7 @@ namespace Ixsalin.Image
             {
                 ushort addr;
                 bool valueX;
-                if (artemisDLL.CameraSpecificOptionGet(handle, id, out addr, out valueX) == ArtemisError.ARTEMIS_OK)
+                if (artemisDLL.CameraSpecificOptionGet(handle, id, out addr, out valueX) == ArtemisError.OK)
                 {
                     this.value.Value = valueX;
                 }

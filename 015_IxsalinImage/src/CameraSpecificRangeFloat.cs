@@ -21,7 +21,7 @@ namespace Ixsalin.Image
                 return;
 
             float min, max, value;
-            if (artemisDLL.CameraSpecificOptionGet(handle, id, out min, out max, out value) == ArtemisError.None)
+            if (artemisDLL.CameraSpecificOptionGet(handle, id, out min, out max, out value) == ArtemisError.OK)
             {
                 Set(min, max, value);
             }

@@ -37,7 +37,7 @@ namespace Ixsalin.Image
                 return;
 
             ushort min, max, value;
-            if (dll.CameraSpecificOptionGet(handle, id, out min, out max, out value) == ArtemisError.None)
+            if (dll.CameraSpecificOptionGet(handle, id, out min, out max, out value) == ArtemisError.OK)
             {
                 // Set probably changes Value, and that fires OnSetValue, which writes the value
                 // just read back to the camera.

@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 using Ixsalin.Core;
-using Ixsalin.Core.Performance;
+using static Ixsalin.Core.Performance;
 
 namespace Ixsalin.Image
 {
@@ -172,6 +172,23 @@ namespace Ixsalin.Image
         public void Save(string path, ImageSaveType saveType)
         {
             BitmapSaver.SaveColour(path, saveType, this);
+        }
+
+        /// <summary>
+        /// Creates a new image of the given region of this one (clipped to the image); an empty region gives this image back.
+        /// </summary>
+        public IImage Crop(int x, int y, int width, int height)
+        {
+            ImageDetails croppedDetails;
+            if (!ImageCropper.TryGetCrop(details, green, ref x, ref y, ref width, ref height, out croppedDetails))
+            {
+                return this;
+            }
+
+            return new ColourImage(croppedDetails,
+                                   ImageCropper.CropPixels(red, x, y, width, height),
+                                   ImageCropper.CropPixels(green, x, y, width, height),
+                                   ImageCropper.CropPixels(blue, x, y, width, height));
         }
 
         public IPixelList RedPixels

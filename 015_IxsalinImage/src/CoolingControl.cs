@@ -51,7 +51,7 @@ namespace Ixsalin.Image
 
             hasCooling = new SmartHandler<bool>(false);
             powerBased = new SmartHandler<bool>(false);
-            status = new SmartHandler<ArtemisCoolingStatus>(ArtemisCoolingStatus.NotInstalled);
+            status = new SmartHandler<ArtemisCoolingStatus>(ArtemisCoolingStatus.Unknown);
             temperature = new SmartHandler<double>(0);
             power = new SmartHandler<double>(0);
             delta = new SmartHandler<double>(0);
@@ -61,7 +61,7 @@ namespace Ixsalin.Image
             var on = new SmartAction(DoStartCooling, new SmartBoolHandler<ArtemisCoolingStatus>(status, ArtemisCoolingStatus.Off));
             var off = new SmartAction(DoWarmUp, null);
             var handler = new SmartBoolHandler<ArtemisCoolingStatus>(status,
-                                                                     s => status.Value != ArtemisCoolingStatus.On);
+                                                                     s => status.Value != ArtemisCoolingStatus.Cooling);
             onOffSwitch = new SmartToggleHolder();
             onOffSwitch.Set(new SmartToggle(on, "Start Cooling", off, "Warm Up", handler));
    
@@ -102,12 +102,12 @@ namespace Ixsalin.Image
 
             
             status.Value = artemisDLL.CoolingStatus(handle);
-            if (status == ArtemisCoolingStatus.Failed || status == ArtemisCoolingStatus.NotInstalled)
+            if (status == ArtemisCoolingStatus.Error || status == ArtemisCoolingStatus.Unknown)
             {
                 if (testBench != null)
                 {
                     status.Value = testBench.CameraPower.IsOn.Value
-                                       ? ArtemisCoolingStatus.On
+                                       ? ArtemisCoolingStatus.Cooling
                                        : ArtemisCoolingStatus.Off;
                 }
                 else status.Value = status;
@@ -164,7 +164,7 @@ namespace Ixsalin.Image
 
             if (nmrSensors == 0 || !temperatureSensorSuccess)
             {
-                if (apiResult != ArtemisError.Success)
+                if (apiResult != ArtemisError.OK)
                 {
                     return;
                 }
@@ -203,7 +203,7 @@ namespace Ixsalin.Image
         private void OnSetPointChanged()
         {
             // make sure we only update when we are in cooling mode!
-            if (status.Value != ArtemisCoolingStatus.On)
+            if (status.Value != ArtemisCoolingStatus.Cooling)
             {
                 return;
             }
@@ -232,7 +232,7 @@ namespace Ixsalin.Image
         private void OnPwrToSendChanged()
         {
             // make sure we only update when we are in cooling mode!
-            if (status.Value != ArtemisCoolingStatus.On)
+            if (status.Value != ArtemisCoolingStatus.Cooling)
             {
                 return;
             }

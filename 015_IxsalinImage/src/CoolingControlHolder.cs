@@ -14,7 +14,7 @@ namespace Ixsalin.Image
         readonly SmartHandlerHolder<double> power = new SmartHandlerHolder<double>();
         readonly SmartHandlerHolder<double> delta = new SmartHandlerHolder<double>();
         readonly SmartRangeIntHolder setPoint = new SmartRangeIntHolder();
-        readonly SmartToggleHolder onOffSwitch = new SmartToggleHolder(null);
+        readonly SmartToggleHolder onOffSwitch = new SmartToggleHolder();
         readonly SmartRangeDoubleHolder pid_P = new SmartRangeDoubleHolder();
         readonly SmartRangeDoubleHolder pid_I = new SmartRangeDoubleHolder();
         readonly SmartRangeDoubleHolder pid_D = new SmartRangeDoubleHolder();

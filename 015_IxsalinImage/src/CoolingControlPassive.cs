@@ -25,7 +25,7 @@ namespace Ixsalin.Image
         {
             this.hasCooling = new SmartHandler<bool>(hasCooling);
             PowerBased = new SmartHandler<bool>(false);
-            status = new SmartHandler<ArtemisCoolingStatus>(hasCooling ? ArtemisCoolingStatus.On : ArtemisCoolingStatus.NotInstalled);
+            status = new SmartHandler<ArtemisCoolingStatus>(hasCooling ? ArtemisCoolingStatus.Cooling : ArtemisCoolingStatus.Unknown);
             temperature = new SmartHandlerHolder<double>();
             if (temp == null) temperature.SetHandler(new SmartHandler<double>(0));
             else temperature.SetHandler(temp);

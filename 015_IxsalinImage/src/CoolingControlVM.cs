@@ -1,7 +1,6 @@
 using System;
 using Ixsalin.Core.Control;
 using Ixsalin.Core;
-using Ixsalin.Core.Queries;
 using System.Linq.Expressions;
 using System.Windows;
 

@@ -136,7 +136,7 @@ namespace Ixsalin.Image
                     }
                     A.DORVILIA.DORVILIA_CameraState camState;
                     this.dll.GetCameraState(this.handle, out camState);
-                    if (camState == A.DORVILIA.DORVILIA_CameraState.DORVILIACameraIdle)
+                    if (camState == A.DORVILIA.DORVILIA_CameraState.DORVILIA_CAMERA_IDLE)
                     {
                         DebugReporter.WriteMessage("Take Image!!");
                        
@@ -156,7 +156,7 @@ namespace Ixsalin.Image
                         break;
                     }
                     Boolean imageReady;
-                    if (this.cameraSpecificOptions.DORVILIAReadoutSpeed.Value.Value == A.DORVILIA.DORVILIA_ReadoutSpeed.DORVILIAFastReadout)
+                    if (this.cameraSpecificOptions.DORVILIAReadoutSpeed.Value.Value == A.DORVILIA.DORVILIA_ReadoutSpeed.DORVILIA_READOUT_FAST)
                     {
                         //the faster readout speed, which is only available on some models, does not use the DORVILIAIsImageReady function
                         //instead, the incoming data stream is constantly monitored with an internal subroutine called whenever a new image is available.
@@ -185,7 +185,7 @@ namespace Ixsalin.Image
                         A.DORVILIA.DORVILIA_CameraState camState2;
                         this.dll.GetCameraState(this.handle, out camState2);
 
-                        if (camState2 == A.DORVILIA.DORVILIA_CameraState.DORVILIACameraImageReady)
+                        if (camState2 == A.DORVILIA.DORVILIA_CameraState.DORVILIA_CAMERA_DOWNLOADING)
                         {
                             DebugReporter.WriteMessage("Downloading!!");
                             this.status.Value = CameraStatus.DownloadingImage;
@@ -406,10 +406,10 @@ namespace Ixsalin.Image
                 this.Subframe.Height.Value.Value / this.YBin.Value.Value);
             switch (this.binningMode.Value)
             {
-                case BinningMode.Normal:
+                case Ixsalin.Image.BinningMode.Normal:
                     A.DORVILIA.IQSIDLLExtender.Bin(this.dll, handle, XBin.Value.Value, YBin.Value.Value);
                     break;
-                case BinningMode.Colour:
+                case Ixsalin.Image.BinningMode.Colour:
                     if (this.ColourType.Value == CameraColourType.Colour)
                     {
                         A.DORVILIA.IQSIDLLExtender.Bin(this.dll, handle, 1, 1);
@@ -434,7 +434,7 @@ namespace Ixsalin.Image
             DebugReporter.WriteMessage("Stop Image");
             this.dll.AbortExposure(handle);
             this.status.Value = CameraStatus.Standby;
-            if (this.cameraSpecificOptions.DORVILIAReadoutSpeed.Value.Value == A.DORVILIA.DORVILIA_ReadoutSpeed.DORVILIAFastReadout)
+            if (this.cameraSpecificOptions.DORVILIAReadoutSpeed.Value.Value == A.DORVILIA.DORVILIA_ReadoutSpeed.DORVILIA_READOUT_FAST)
             {
                 this.fmsw.Stop();
             }
@@ -443,11 +443,11 @@ namespace Ixsalin.Image
         {
             Boolean isColour = false;
             var cm = this.colourMode.Value;
-            if (cm == CameraColourMode.Default || cm == CameraColourMode.Colour)
+            if (cm == CameraColourMode.CameraDefault || cm == CameraColourMode.Colour)
             {
                 if (this.colourType.Value == CameraColourType.Colour)
                 {
-                    if (this.binningMode.Value == BinningMode.Colour)
+                    if (this.binningMode.Value == Ixsalin.Image.BinningMode.Colour)
                     {
                         isColour = true;
                     }
@@ -457,7 +457,7 @@ namespace Ixsalin.Image
                     }
                 }
             }
-            this.fmim.Update(x, y, w, h, binx, biny, imageBuffer, info, isColour ? ImageType.ManualColour : ImageType.Manual,
+            this.fmim.Update(x, y, w, h, binx, biny, imageBuffer, info, isColour ? ImageType.Colour : ImageType.Mono,
                 this.pixelMicronsX, this.pixelMicronsY, this.ExposureTime.Value.Value, this.timing.GetTime(), this.bayerOffsetX, this.bayerOffsetY,
                 this.Gain.Value, 
                 this.Offset.Value, (ushort?)((ushort?)this.filter.Value + (ushort?)1), this.setTemp, this.ccdTemp);
@@ -568,7 +568,7 @@ namespace Ixsalin.Image
             }
         }
 
-        public Ixsalin.Core.IAmpControl Amplifier
+        public IAmpControl Amplifier
         {
             get { return AmpControlEmpty.Empty; }
         }
@@ -621,14 +621,14 @@ namespace Ixsalin.Image
             }
         }
 
-        public Ixsalin.Core.IExternalTriggerControl ExternalTriggerControl
+        public IExternalTriggerControl ExternalTriggerControl
         {
             get { return externalTriggerControl; }
         }
 
         public IVoltageMonitor VoltageMonitor
         {
-            get { return Ixsalin.Core.VoltageMonitorEmpty.Empty; }
+            get { return VoltageMonitorEmpty.Empty; }
         }
 
         public IRawImage TakeQuickImage(TimeSpan time)

@@ -34,14 +34,14 @@ namespace Ixsalin.Image
             this.dll = dll;
             hasCooling = new SmartHandler<bool>(false);
             powerBased = new SmartHandler<bool>(false);
-            status = new SmartHandler<ArtemisCoolingStatus>(ArtemisCoolingStatus.Missing);
+            status = new SmartHandler<ArtemisCoolingStatus>(ArtemisCoolingStatus.Unknown);
             temperature = new SmartHandler<double>(0);
             power = new SmartHandler<double>(0);
             delta = new SmartHandler<double>(0);
             setPoint = SmartRangeInt.CreateLinear(-40, 20, 0, 1);
             startTemp = -100;
 
-            SmartAction startCooling = new SmartAction(DoStartCooling, new SmartBoolHandler<ArtemisCoolingStatus>(status, ArtemisCoolingStatus.Ambient));
+            SmartAction startCooling = new SmartAction(DoStartCooling, new SmartBoolHandler<ArtemisCoolingStatus>(status, ArtemisCoolingStatus.Off));
             SmartAction warmUp = new SmartAction(DoWarmUp);
             SmartBoolHandler<ArtemisCoolingStatus> isCooling = new SmartBoolHandler<ArtemisCoolingStatus>(status, s => (status.Value != ArtemisCoolingStatus.Cooling));
 
@@ -94,12 +94,12 @@ namespace Ixsalin.Image
             if (coolingOn && warmingUp)
                 status.Value = ArtemisCoolingStatus.WarmingUp;
             else
-                status.Value = coolingOn ? ArtemisCoolingStatus.Cooling : ArtemisCoolingStatus.Ambient;
+                status.Value = coolingOn ? ArtemisCoolingStatus.Cooling : ArtemisCoolingStatus.Off;
 
             if (!hasCooling.Value)
             {
                 DebugReporter.WriteMessage("*** DORVILIA No Cooling ***");
-                status.Value = ArtemisCoolingStatus.Ambient;
+                status.Value = ArtemisCoolingStatus.Off;
                 return;
             }
 
@@ -131,13 +131,13 @@ namespace Ixsalin.Image
             if (handle == 0)
             {
                 hasCooling.Value = false;
-                status.Value = ArtemisCoolingStatus.Ambient;
+                status.Value = ArtemisCoolingStatus.Off;
                 temperature.Value = 0;
                 return;
             }
 
             if (AppDomain.CurrentDomain.FriendlyName == "TestBench.exe")
-                dll.SetFanMode(handle, DORVILIA_FanMode.DORVILIAFanFast);
+                dll.SetFanMode(handle, DORVILIA_FanMode.DORVILIA_FAN_FULL);
 
             bool canSet;
             dll.GetCanSetCCDTemperature(handle, out canSet);

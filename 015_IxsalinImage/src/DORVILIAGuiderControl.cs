@@ -59,7 +59,7 @@ namespace Ixsalin.Image
 			if (!hasGuiding.Value)
 				return;
 
-			dll.PulseGuide(handle, direction, ms);
+			dll.PulseGuide(handle, (DORVILIA_GuideDirection)direction, ms);
 		}
 
 		public void StopGuiding()

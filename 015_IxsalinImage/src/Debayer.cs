@@ -1,6 +1,6 @@
 using System;
 using Ixsalin.Core;
-using Ixsalin.Core.Performance;
+using static Ixsalin.Core.Performance;
 
 namespace Ixsalin.Image
 {
@@ -676,6 +676,63 @@ namespace Ixsalin.Image
             }
         }
         #endregion
+        #endregion
+    
+        #region separation and placement
+        /// <summary>
+        /// Splits the mosaic into its four sites: x even/y even, x odd/y even, x even/y odd, x odd/y odd.
+        /// </summary>
+        private static void SeperatePixels(ushort[] rawPixels, ushort[] pixels00, ushort[] pixels10, ushort[] pixels01, ushort[] pixels11, int width, int height)
+        {
+            int halfWidth = width / 2;
+            for (int row = 0; row < height / 2; row++)
+            {
+                int even = 2 * row * width;
+                int odd = even + width;
+                int target = row * halfWidth;
+                for (int column = 0; column < halfWidth; column++)
+                {
+                    pixels00[target] = rawPixels[even + 2 * column];
+                    pixels10[target] = rawPixels[even + 2 * column + 1];
+                    pixels01[target] = rawPixels[odd + 2 * column];
+                    pixels11[target] = rawPixels[odd + 2 * column + 1];
+                    target++;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Puts one site's pixels back at their places in the full-size result.
+        /// </summary>
+        private static void SetRawPixel(ushort[] result, ushort[] rawPixels, bool isOddRow, bool isOddColumn, int width, int height)
+        {
+            int halfWidth = width / 2;
+            for (int row = 0; row < height / 2; row++)
+            {
+                int target = (2 * row + (isOddRow ? 1 : 0)) * width + (isOddColumn ? 1 : 0);
+                int source = row * halfWidth;
+                for (int column = 0; column < halfWidth; column++)
+                {
+                    result[target + 2 * column] = rawPixels[source + column];
+                }
+            }
+        }
+
+        private static unsafe void InterpolateRows(ushort[] result, int width, int height, bool rowIsOdd, bool columnIsOdd)
+        {
+            fixed (ushort* pointer = result)
+            {
+                RenbeLorWrapper.IxsalinFastDebayerInterpolateRows(pointer, width, height, rowIsOdd, columnIsOdd);
+            }
+        }
+
+        private static unsafe void InterpolateColumns(ushort[] result, int width, int height, bool rowIsOdd, bool columnIsOdd)
+        {
+            fixed (ushort* pointer = result)
+            {
+                RenbeLorWrapper.IxsalinFastDebayerInterpolateColumns(pointer, width, height, rowIsOdd, columnIsOdd);
+            }
+        }
         #endregion
     }
 }

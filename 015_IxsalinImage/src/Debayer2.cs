@@ -1,7 +1,7 @@
 using System;
 using System.Diagnostics;
 using Ixsalin.Core;
-using Ixsalin.Core.Performance;
+using static Ixsalin.Core.Performance;
 
 namespace Ixsalin.Image
 {
@@ -930,6 +930,61 @@ namespace Ixsalin.Image
             }
         }
 
+        #endregion
+    
+        #region separation and placement
+        /// <summary>
+        /// Splits the mosaic into its four sites: x even/y even, x odd/y even, x even/y odd, x odd/y odd.
+        /// A mosaic with an extra column has rows one pixel longer than width.
+        /// </summary>
+        private static unsafe void SeperatePixels(IUShortPointer pointer, ushort[] pixels00, ushort[] pixels10, ushort[] pixels01, ushort[] pixels11, int width, int height, bool hasExtraColumn)
+        {
+            ushort* raw = pointer.Pointer;
+            int stride = width + (hasExtraColumn ? 1 : 0);
+            int halfWidth = width / 2;
+            for (int row = 0; row < height / 2; row++)
+            {
+                ushort* even = raw + 2 * row * stride;
+                ushort* odd = even + stride;
+                int target = row * halfWidth;
+                for (int column = 0; column < halfWidth; column++)
+                {
+                    pixels00[target] = even[2 * column];
+                    pixels10[target] = even[2 * column + 1];
+                    pixels01[target] = odd[2 * column];
+                    pixels11[target] = odd[2 * column + 1];
+                    target++;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Puts one site's pixels back at their places in the full-size result.
+        /// </summary>
+        private static unsafe void SetRawPixel(IUShortPointer resultPointer, ushort[] rawPixels, bool isOddRow, bool isOddColumn, int width, int height)
+        {
+            ushort* result = resultPointer.Pointer;
+            int halfWidth = width / 2;
+            for (int row = 0; row < height / 2; row++)
+            {
+                ushort* target = result + (2 * row + (isOddRow ? 1 : 0)) * width + (isOddColumn ? 1 : 0);
+                int source = row * halfWidth;
+                for (int column = 0; column < halfWidth; column++)
+                {
+                    target[2 * column] = rawPixels[source + column];
+                }
+            }
+        }
+
+        private static unsafe void InterpolateRows(IUShortPointer resultPointer, int width, int height, bool rowIsOdd, bool columnIsOdd)
+        {
+            RenbeLorWrapper.IxsalinFastDebayerInterpolateRows(resultPointer.Pointer, width, height, rowIsOdd, columnIsOdd);
+        }
+
+        private static unsafe void InterpolateColumns(IUShortPointer resultPointer, int width, int height, bool rowIsOdd, bool columnIsOdd)
+        {
+            RenbeLorWrapper.IxsalinFastDebayerInterpolateColumns(resultPointer.Pointer, width, height, rowIsOdd, columnIsOdd);
+        }
         #endregion
     }
 }

@@ -1,6 +1,6 @@
 using System;
 using Ixsalin.Core;
-using Ixsalin.Core.Performance;
+using static Ixsalin.Core.Performance;
 
 namespace Ixsalin.Image
 {
@@ -667,6 +667,33 @@ namespace Ixsalin.Image
         }
         #endregion
 
+        #endregion
+    
+        #region separation
+        /// <summary>
+        /// Splits the mosaic into its four sites: x even/y even, x odd/y even, x even/y odd, x odd/y odd.
+        /// A mosaic with an extra column has rows one pixel longer than width.
+        /// </summary>
+        private static unsafe void SeperatePixels(IUShortPointer pointer, ushort[] pixels00, ushort[] pixels10, ushort[] pixels01, ushort[] pixels11, int width, int height, bool hasExtraColumn)
+        {
+            ushort* raw = pointer.Pointer;
+            int stride = width + (hasExtraColumn ? 1 : 0);
+            int halfWidth = width / 2;
+            for (int row = 0; row < height / 2; row++)
+            {
+                ushort* even = raw + 2 * row * stride;
+                ushort* odd = even + stride;
+                int target = row * halfWidth;
+                for (int column = 0; column < halfWidth; column++)
+                {
+                    pixels00[target] = even[2 * column];
+                    pixels10[target] = even[2 * column + 1];
+                    pixels01[target] = odd[2 * column];
+                    pixels11[target] = odd[2 * column + 1];
+                    target++;
+                }
+            }
+        }
         #endregion
     }
 }

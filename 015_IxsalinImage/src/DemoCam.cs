@@ -2,12 +2,12 @@ namespace Ixsalin.Image
 {
     using System;
     using Ixsalin.Core;
-    using Ixsalin.Core.Performance;
+    using static Ixsalin.Core.Performance;
 
     /// <summary>
     /// The demo cam is used to test camera integration quickly and easily
     /// </summary>
-    public class DemoCam : CameraBase, IDemoCamEditor
+    public class DemoCam : CameraBase, IDemoCamEditor, IAvailableCamera
     {
         /// <summary>
         /// The serial number of the demo camera

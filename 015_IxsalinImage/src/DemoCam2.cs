@@ -1,6 +1,7 @@
 namespace Ixsalin.Image {
     using System;
     using Ixsalin.Core;
+    using static Ixsalin.Core.Performance;
 
     /// <summary>
     /// Implementation of IDemoCam2 Interface

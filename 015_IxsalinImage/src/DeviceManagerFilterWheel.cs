@@ -258,7 +258,7 @@ namespace Ixsalin.Image
         /// <summary/>
         public static string GetFilterWheelName(ArtemisExternalFilterWheelType type)
         {
-            if (type == ArtemisExternalFilterWheelType.ArtemisFilterWheelV23)
+            if (type == ArtemisExternalFilterWheelType.EFW2)
             {
                 return "EFW2/3";
             }

@@ -103,14 +103,14 @@ namespace Ixsalin.Image
                 sb.AppendLine(string.Format("\tCamera\t{0}",
                     imager.Camera.Connection.Print()));
             }
-            if (imager.FilterWheelManager.Type.Value != DeviceManagerType.None &&
+            if (imager.FilterWheelManager.Type.Value != FilterWheelSource.None &&
                 imager.FilterWheel.Connection.Status.Value != DeviceConnectionStatus.Connected)
             {
                 ok = false;
                 sb.AppendLine(string.Format("\tFilterwheel\t{0}",
                     imager.FilterWheel.Connection.Print()));
             }
-            if (imager.FocuserManager.Type.Value != DeviceManagerType.None &&
+            if (imager.FocuserManager.Type.Value != FocuserType.None &&
                 imager.Focuser.Connection.Status.Value != DeviceConnectionStatus.Connected)
             {
                 ok = false;
@@ -118,7 +118,7 @@ namespace Ixsalin.Image
                     imager.Focuser.Connection.Print()));
             }
             if (includeGuider && 
-                imager.GuiderManager.Type.Value != DeviceManagerType.None &&
+                imager.GuiderManager.Type.Value != GuiderControlSource.None &&
                 imager.Guider.Connection.Status.Value != DeviceConnectionStatus.Connected)
             {
                 ok = false;

@@ -10,7 +10,7 @@ namespace Ixsalin.Image
     {
       this.ExposureTime = SmartRangeTimeSpan.CreateLinear(
         TimeSpan.FromMilliseconds(1), TimeSpan.MaxValue, TimeSpan.FromSeconds(1), TimeSpan.FromSeconds(1));
-      this.BinningMode = new SmartHandler<BinningMode>(BinningMode.Normal);
+      this.BinningMode = new SmartHandler<BinningMode>(Ixsalin.Image.BinningMode.Normal);
       this.XBin = SmartRangeInt.CreateLinear(1, 16, 1, 1);
       this.YBin = SmartRangeInt.CreateLinear(1, 16, 1, 1);
       this.Subframe = new Subframe();

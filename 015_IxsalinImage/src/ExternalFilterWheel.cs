@@ -97,10 +97,10 @@ namespace Ixsalin.Image
         this.serialNumber.Value = serial;
         switch (type)
         {
-          case ArtemisExternalFilterWheelType.Artemis_External_Filter_Wheel_One:
+          case ArtemisExternalFilterWheelType.EFW1:
             this.type.Value = FilterWheelType.EFW1;
             break;
-          case ArtemisExternalFilterWheelType.Artemis_External_Filter_Wheel_Two:
+          case ArtemisExternalFilterWheelType.EFW2:
             this.type.Value = FilterWheelType.EFW2;
             break;
         }
@@ -130,7 +130,7 @@ namespace Ixsalin.Image
       if (this.nmrPosition.Value != 0 && this.dll.EFWGetPosition(this.handle, out outPosition, out outState))
       {
         this.position.Value = outPosition;
-        this.state.Value = outState ? FilterWheelState.Changing : FilterWheelState.Idle;
+        this.state.Value = outState ? FilterWheelState.Moving : FilterWheelState.Idle;
       }
 
       nmrPosition.Value = this.dll.EFWNmrPosition(this.handle);

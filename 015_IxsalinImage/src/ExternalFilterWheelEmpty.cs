@@ -10,7 +10,7 @@ namespace Ixsalin.Image
         {
             IsConnected = new SmartHandler<bool>(false);
             SerialNumber = new SmartHandler<string>(string.Empty);
-            Type = new SmartHandler<ExternalFilterWheelType>(ExternalFilterWheelType.None);
+            Type = new SmartHandler<FilterWheelType>(FilterWheelType.None);
 
             NmrPosition = new SmartHandler<int>(0);
             Position = new SmartHandler<int>(0);
@@ -23,7 +23,7 @@ namespace Ixsalin.Image
         public ISmartHandler<bool> IsConnected { get; private set; }
         public ISmartHandler<string> SerialNumber { get; private set; }
 
-        public ISmartHandler<ExternalFilterWheelType> Type { get; private set; }
+        public ISmartHandler<FilterWheelType> Type { get; private set; }
 
         public ISmartHandler<int> NmrPosition { get; private set; }
         public ISmartHandler<int> Position { get; private set; }

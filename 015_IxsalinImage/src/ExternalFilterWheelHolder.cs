@@ -8,7 +8,7 @@ namespace Ixsalin.Image
     {
         private SmartHandlerHolder<bool> isConnected;
         private SmartHandlerHolder<string> serialNumber;
-        private SmartHandlerHolder<ExternalFilterWheelType> type;
+        private SmartHandlerHolder<FilterWheelType> type;
 
         private SmartHandlerHolder<int> nmrPosition;
         private SmartHandlerHolder<int> position;
@@ -21,7 +21,7 @@ namespace Ixsalin.Image
         {
             isConnected = new SmartHandlerHolder<bool>(false);
             serialNumber = new SmartHandlerHolder<string>(string.Empty);
-            type = new SmartHandlerHolder<ExternalFilterWheelType>(ExternalFilterWheelType.None);
+            type = new SmartHandlerHolder<FilterWheelType>(FilterWheelType.None);
 
             nmrPosition = new SmartHandlerHolder<int>(0);
             position = new SmartHandlerHolder<int>(0);
@@ -79,7 +79,7 @@ namespace Ixsalin.Image
             }
         }
 
-        public ISmartHandler<ExternalFilterWheelType> Type
+        public ISmartHandler<FilterWheelType> Type
         {
             get
             {

@@ -91,7 +91,7 @@ namespace Ixsalin.Image
                         },
                         receivedImage.Type,
                         new PixelList(longPixels, width, height),
-                        new BinningInfo(BinningMode.Normal, 1, 1),
+                        new BinningInfo(Ixsalin.Image.BinningMode.Normal, 1, 1),
                         null);
                     this.FireImageGenerated(image);
                 }

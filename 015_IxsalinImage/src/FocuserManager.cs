@@ -20,6 +20,9 @@ namespace Ixsalin.Image
             // Consumers get this holder rather than either focuser, so the instance behind Focuser
             // never changes while the underlying device is swapped.
             focuser = new FocuserHolder(emptyFocuser);
+            SelectedFocuser = new SmartHandler<IFocuser>(realFocuser);
+            Focusers = realFocuser != null ? new SimpleArray<IFocuser>(realFocuser) : new SimpleArray<IFocuser>();
+            ChooseFocuser = new SmartAction(realFocuser != null, () => Type.Value = FocuserType.Other);
 
             // Registered after the holder exists, because passing true may run OnTypeChanged at
             // once and it needs focuser to be set.
@@ -47,6 +50,9 @@ namespace Ixsalin.Image
 
         public ISetableSmartHandler<FocuserType> Type { get; private set; }
         public IFocuser Focuser { get { return focuser; } }
+        public ISetableSmartHandler<IFocuser> SelectedFocuser { get; private set; }
+        public IArray<IFocuser> Focusers { get; private set; }
+        public ISmartAction ChooseFocuser { get; private set; }
 
         #endregion
     }

@@ -51,7 +51,7 @@ namespace Ixsalin.Image
         public static void RestartExposure(this ICamera2 camera)
         {
             CameraStatus status = camera.Status.Value;
-            if (status == CameraStatus.NotConnected || status == CameraStatus.Error || status == CameraStatus.Standby)
+            if (status == CameraStatus.NotConnected || status == CameraStatus.Failed || status == CameraStatus.Standby)
             {
                 return;
             }

@@ -98,14 +98,6 @@ namespace Ixsalin.Image
         void SendValue();
     }
 
-    public interface ICameraSpecificOptionVersion
-    {
-        ISmartHandler<bool> HasOption { get; }
-        ISmartHandler<int> Major { get; }
-        ISmartHandler<int> Minor { get; }
-        ISmartHandler<int> Patch { get; }
-    }
-
     public interface ICameraSpecificOptionGainOffsetPreset
     {
         ISmartHandler<bool> HasOption { get; }

@@ -9,7 +9,7 @@ namespace Ixsalin.Image
         ISmartHandler<bool> IsConnected { get; }
         ISmartHandler<string> SerialNumber { get; }
 
-        ISmartHandler<ExternalFilterWheelType> Type { get; }
+        ISmartHandler<FilterWheelType> Type { get; }
 
         ISmartHandler<int> NmrPosition { get; }
         ISmartHandler<int> Position { get; }

@@ -8,7 +8,7 @@ namespace Ixsalin.Image
     {
         public static IImage CreateImage(this IRawImage rawImage, IHotPixelRemoverMono monoHotPixelRemover = null, IDebayer debayer = null)
         {
-            return Performance.App.TimeFunction(IxsalinImagePerformanceSections.Debayer, () =>
+            return Performance.App.TimeFunction<IImage>(IxsalinImagePerformanceSections.Debayer, () =>
             {
                 switch (rawImage.Type)
                 {
@@ -24,7 +24,7 @@ namespace Ixsalin.Image
 
         public static IImage CreateImage(this IRawImage rawImage, IHotPixelRemoverMono monoHotPixelRemover, IDebayer2 debayer, IPixelListEditor p1, IPixelListEditor p2, IPixelListEditor p3)
         {
-            return Performance.App.TimeFunction(IxsalinImagePerformanceSections.Debayer, () =>
+            return Performance.App.TimeFunction<IImage>(IxsalinImagePerformanceSections.Debayer, () =>
             {
                 switch (rawImage.Type)
                 {
@@ -40,7 +40,7 @@ namespace Ixsalin.Image
 
         public static IImage CreateImage(this IRawImage rawImage, IHotPixelRemoverMono monoHotPixelRemover, IDebayer3 debayer, IPixelListEditor p1, IPixelListEditor p2, IPixelListEditor p3)
         {
-            return Performance.App.TimeFunction(IxsalinImagePerformanceSections.Debayer, () =>
+            return Performance.App.TimeFunction<IImage>(IxsalinImagePerformanceSections.Debayer, () =>
             {
                 switch (rawImage.Type)
                 {

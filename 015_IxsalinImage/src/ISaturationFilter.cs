@@ -6,6 +6,9 @@ namespace Ixsalin.Image
     {
         ISmartRangeInt Saturation { get; }
         ISmartRangeInt Brightness { get; }
+
+        void SetFrom(ISaturationFilterDetails details);
+        void ApplyTo(IColourImage image);
     }
 
     public interface ISaturationFilterDetails

@@ -7,5 +7,7 @@ namespace Ixsalin.Image
         ISmartHandler<bool> IsConnectedToService { get; }
         ISmartHandler<int> APIVersion { get; }
         ISmartHandler<int> DLLVersion { get; }
+
+        IDemoCam2 DemoCam { get; }
     }
 }

@@ -15,6 +15,8 @@ namespace Ixsalin.Image
 
         IImage TakeQuickImage(TimeSpan exposureTime);
 
+        ICameraControl CameraControl { get; }
+
         ICoolingControl CoolingControl { get; }
     }
 }

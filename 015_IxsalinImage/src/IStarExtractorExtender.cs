@@ -1,5 +1,5 @@
 using Ixsalin.Core;
-using Ixsalin.Core.Performance;
+using static Ixsalin.Core.Performance;
 
 namespace Ixsalin.Image
 {

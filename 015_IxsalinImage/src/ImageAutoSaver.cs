@@ -130,8 +130,8 @@ namespace Ixsalin.Image
 
                 switch (fmsw.FileType.Value)
                 {
-                    case FastModeStreamWriterFileType.Raw:
-                    case FastModeStreamWriterFileType.RawCompressed:
+                    case FastModeStreamWriterFileType.TIFF:
+                    case FastModeStreamWriterFileType.FIT:
                         fmsw.Start(camera, Folder.Path.Value, FileName.Value);
                         break;
                     case FastModeStreamWriterFileType.SER:
@@ -217,7 +217,7 @@ namespace Ixsalin.Image
 
                 switch (SingleFileType.Value)
                 {
-                    case ImageSaveType.FITS:
+                    case ImageSaveType.FIT:
                         image.SaveFITS(Path.Combine(Folder.Path.Value, filename + ".fit"));
                         break;
                     default:

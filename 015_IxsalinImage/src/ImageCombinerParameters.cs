@@ -6,7 +6,7 @@ namespace Ixsalin.Image
     {
         static public IImage ReturnFailure(this IImageCombinerParameters parameters, IImage one, IImage two)
         {
-            return parameters.ImageCombineFailType == ImageCombineFailType.One ? one : two;
+            return parameters.ImageCombineFailType == ImageCombineFailType.KeepOlder ? one : two;
         }
     }
 

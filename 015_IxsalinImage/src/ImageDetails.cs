@@ -33,7 +33,7 @@ namespace Ixsalin.Image
         /// <param name="filter">The filter.</param>
         /// <param name="setTemp">The set temp.</param>
         /// <param name="ccdTemp">The CCD temp.</param>
-        public ImageDetails(int x, int y, int width, int height, int xBin, int yBin, double xPixelMicrons, double yPixelMicrons, TimeSpan exposureTime, DateTime dateObs, int xBayerOffset, int yBayerOffset, ushort? gain, ushort? offset, ushort? filter, double? setTemp, double? ccdTemp)
+        public ImageDetails(int x, int y, int width, int height, int xBin, int yBin, double xPixelMicrons, double yPixelMicrons, TimeSpan exposureTime, DateTime dateObs, int xBayerOffset, int yBayerOffset, ushort? gain = null, ushort? offset = null, ushort? filter = null, double? setTemp = null, double? ccdTemp = null)
         {
             this.X = x;
             this.Y = y;

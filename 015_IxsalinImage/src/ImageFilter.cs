@@ -108,10 +108,20 @@ namespace Ixsalin.Image
 
             base.AddListen(this.filterThread.FilteredImage, this.OnFilteredImage);
 
+            this.preFilter = new SmartHandler<IImage>(null);
+            base.AddListen(this.filterThread.PreFilterImage, p => { this.preFilter.Value = p.Image; });
+
             base.AddRepeat(() => { this.filterThread.Cycle(); }, "ImageFilter-Cycle");
         }
 
         #endregion
+
+        private SmartHandler<IImage> preFilter;
+
+        /// <summary>
+        /// The latest image given to the filter.
+        /// </summary>
+        public ISmartHandler<IImage> PreFilter { get { return this.preFilter; } }
 
         #region IImageFilterUpdator Members
 

@@ -20,11 +20,6 @@ namespace Ixsalin.Image {
 		static ColourImageObtainer colour = new ColourImageObtainer();
 	}
 
-	public interface IImageObtainer {
-		IImage GetImage(string file);
-		IImage GetImage(string file, FileType fileType);
-	}
-
 	public class MonoImageObtainer : IImageObtainer {
 
 
@@ -41,17 +36,17 @@ namespace Ixsalin.Image {
 		public IImage GetImage(string file, FileType fileType) {
 			IMonoImage image = null;
 			switch (fileType) {
-				case FileType.Fits:
+				case FileType.FITS:
 					FITSParser.TryReadFitsFileMono(file, out image, null, 1.0);
 					break;
-				case FileType.Tiff:
+				case FileType.TIFF:
 					try {
 						image = TiffToIImageConverter.ConvertMono(file);
 					} catch {
 						throw;
 					}
 					break;
-				case FileType.Raw:
+				case FileType.RAW:
 				case FileType.Any:
 					throw new NotSupportedException();
 				default:

@@ -36,7 +36,7 @@ namespace Ixsalin.Image
             settingsEditor.SetVisibilityFunction("BoundToRange", boundToVisibility);
             settingsEditor.SetRangeControlDisplayType("NmrSD", RangeControlValueDisplayType.Text);
 
-            SmartHandler<bool> hasColourImage = new SmartHandler<bool>(false);
+            ISetableSmartHandler<bool> hasColourImage = new SmartHandler<bool>(false);
             settingsEditor.SetVisibilityFunction("ColourBalType", hasColourImage);
             settingsEditor.SetVisibilityFunction("Saturation", hasColourImage);
             settingsEditor.SetVisibilityFunction("Brightness", hasColourImage);

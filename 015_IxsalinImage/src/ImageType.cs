@@ -3,6 +3,7 @@ namespace Ixsalin.Image
     public enum ImageType
     {
         Mono,
-        Colour
+        Colour,
+        Pseudocolour
     }
 }

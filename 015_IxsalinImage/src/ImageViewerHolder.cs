@@ -53,7 +53,7 @@ namespace Ixsalin.Image
             yFlip = new SmartSettableHandlerHolder<bool>(false);
             quality = new SmartSettableHandlerHolder<ImageQualityType>(ImageQualityType.RawPixels);
             zoomValue = new SmartRangeDoubleHolder();
-            crosshairMode = new SmartSettableHandlerHolder<CrosshairMode>(CrosshairMode.None);
+            crosshairMode = new SmartSettableHandlerHolder<CrosshairMode>(Ixsalin.Image.CrosshairMode.None);
             subFrameMode = new SmartSettableHandlerHolder<bool>(false);
             leftMouseAction = new SmartSettableHandlerHolder<ImageViewerMouseAction>(ImageViewerMouseAction.None);
             rightMouseAction = new SmartSettableHandlerHolder<ImageViewerMouseAction>(ImageViewerMouseAction.None);

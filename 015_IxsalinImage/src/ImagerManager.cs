@@ -137,7 +137,7 @@ namespace Ixsalin.Image
         private bool FilterWheelIsOK()
         {
             FilterWheelSource type = this.FilterWheelManager.Type.Value;
-            if (type == FilterWheelSource.No_FilterWheel)
+            if (type == FilterWheelSource.None)
                 return true;
 
             return FilterWheel.Connection.IsConnected();
@@ -146,7 +146,7 @@ namespace Ixsalin.Image
         private bool FocuserIsOK()
         {
             FocuserType type = this.FocuserManager.Type.Value;
-            if (type == FocuserType.No_Focuser)
+            if (type == FocuserType.None)
                 return true;
 
             return Focuser.IsConnected();
@@ -155,7 +155,7 @@ namespace Ixsalin.Image
         private bool GuiderIsOK()
         {
             GuiderControlSource type = this.GuiderManager.Type.Value;
-            if (type == GuiderControlSource.No_Guider)
+            if (type == GuiderControlSource.None)
                 return true;
 
             return Guider.Connection.IsConnected();

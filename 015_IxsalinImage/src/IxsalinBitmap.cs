@@ -37,11 +37,6 @@ namespace Ixsalin.Image
         }
     }
 
-    public interface IIxsalinImageStream
-    {
-        byte[] Bytes { get; }
-    }
-
     public class IxsalinImageStream : IIxsalinImageStream, IIxsalinSerialiser
     {
         private byte[] bytes;
@@ -54,20 +49,20 @@ namespace Ixsalin.Image
         {
             if (bytes == null)
             {
-                data.AddInt(0);
+                BytesHelper.AddInt(0, data);
             }
             else
             {
-                data.AddInt(bytes.Length);
+                BytesHelper.AddInt(bytes.Length, data);
                 data.AddRange(bytes);
             }
         }
 
         public void ReadFrom(IArray<byte> data, ref int index)
         {
-            int num = data.ReadInt(ref index);
+            int num = BytesHelper.ReadInt(data, ref index);
             bytes = new byte[num];
-            data.Copy(bytes, index, 0, num);
+            MemoryHelper.Copy(data, bytes, index, 0, num);
             index += num;
         }
 

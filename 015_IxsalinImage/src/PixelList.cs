@@ -102,7 +102,8 @@ namespace Ixsalin.Image
             var widthMargin = Equation.ClosestInt(margin * this.width);
             var heightMargin = Equation.ClosestInt(margin * this.height);
             var histogram = new Ixsalin.Core.Histogram(16, -1);
-            histogram.AddSelectedData(this.pixels, this.width, this.height, widthMargin, heightMargin, ignoreZero);
+            using (var pointer = PixelListHelper.GetUShortPointer(this.pixels))
+                histogram.AddSelectedData(pointer, this.width, this.height, widthMargin, heightMargin, ignoreZero);
             return histogram;
         }
 

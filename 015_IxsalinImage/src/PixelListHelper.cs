@@ -555,6 +555,31 @@ namespace Ixsalin.Image
             return results;
         }
 
+        public static ushort[] MakeCopy(IUShortPointer pixels, int nPixel)
+        {
+            ushort[] results = new ushort[nPixel];
+
+            using (var resultPointer = GetUShortPointer(results))
+            {
+                MemoryHelper.Copy(pixels, resultPointer, nPixel);
+            }
+
+            return results;
+        }
+
+        public static ushort[] MakeUShortCopy(IntPtr handle, int nPixel)
+        {
+            ushort[] results = new ushort[nPixel];
+
+            using (var originalPointer = new SafeUShortPointerIntPtr(handle))
+            using (var resultPointer = GetUShortPointer(results))
+            {
+                MemoryHelper.Copy(originalPointer, resultPointer, nPixel);
+            }
+
+            return results;
+        }
+
         public static IPixelList MakeUShortCopy(IntPtr handle, int width, int height, IPixelListEditor result)
         {
             int nPixel = width * height;

@@ -110,7 +110,7 @@ namespace Ixsalin.Image
                         imageCombiner.Combine(stackFirst, pixelsPointer, this.output.Stats, alignParameters, combineParameters);
                         sw.Restart();
 
-                        RenbeLorWrapper.IxsalinFastFloatToPixel(s, o, nPixel);
+                        RenbeLorWrapper.IxsalinFastFloatToPixel(s, o, nPixel, true);
 
                         sw.Restart();
 

@@ -216,7 +216,7 @@ namespace Ixsalin.Image
                 ushort maxPixelValue = 65535;//16bit * 1
                 if (camera.CameraSpecificOptions.PadData.HasOption.Value && camera.CameraSpecificOptions.PadData.Value.Value == false)
                     maxPixelValue = 4095;//12bit * 1
-                else if (camera.CameraSpecificOptions.HDRMode.HasOption.Value && camera.CameraSpecificOptions.HDRMode.Value.Value == HDRMode.PixelSummingMode)
+                else if (camera.CameraSpecificOptions.HDRMode.HasOption.Value && camera.CameraSpecificOptions.HDRMode.Value.Value == CameraSpecificOptionsHDRMode.Stretch)
                     maxPixelValue = 16383;//12bit * 4
                 using (var usp = image.GetMainPixelList().CreatePixelPointer())
                 {

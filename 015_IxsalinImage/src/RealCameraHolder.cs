@@ -5,7 +5,7 @@ namespace Ixsalin.Image
 	public class RealCameraHolder : CameraHolderBase<IRealCamera>, IRealCamera
 	{
 		public RealCameraHolder(IRealCamera value = null)
-			: base(Camera.EmptyReal)
+			: base(Ixsalin.Image.Camera.EmptyReal)
 		{
 			this.clearHotPixels = new SmartActionHolder();
 			this.reCalcHotPixels = new SmartActionHolder();

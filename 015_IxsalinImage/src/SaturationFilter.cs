@@ -1,14 +1,6 @@
 using Ixsalin.Core;
 
 namespace Ixsalin.Image {
-	public interface ISaturationFilter : ISimpleUpdatable {
-		ISmartRangeInt Saturation { get; }
-		ISmartRangeInt Brightness { get; }
-
-		void SetFrom(ISaturationFilterDetails details);
-		void ApplyTo(IColourImage image);
-	}
-
 	public class SaturationFilter : BaseSimpleUpdatable, ISaturationFilter {
 
 		public const int SaturationMinDefault = -100;

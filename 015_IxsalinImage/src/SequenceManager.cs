@@ -47,7 +47,7 @@ namespace Ixsalin.Image
 
         protected override void DoShutdown()
         {
-            foreach (var item in this)
+            foreach (ISequence item in this)
             {
                 item.Save.Perform();
             }

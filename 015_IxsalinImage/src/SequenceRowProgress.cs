@@ -40,7 +40,7 @@ namespace Ixsalin.Image
             if(On)
                 this.progress.Start(0);
 
-            this.status = new SmartHandler<SequencerRowProgressStatus>(On ? SequencerRowProgressStatus.Waiting : SequencerRowProgressStatus.Idle);
+            this.status = new SmartHandler<SequencerRowProgressStatus>(On ? SequencerRowProgressStatus.Waiting : SequencerRowProgressStatus.NotRunning);
 
             this.camera = camera;
 
@@ -49,7 +49,7 @@ namespace Ixsalin.Image
 
         private void Cycle()
         {
-            if (status.Value == SequencerRowProgressStatus.Idle)
+            if (status.Value == SequencerRowProgressStatus.NotRunning)
                 this.progress.UpdatePercent(0);
 
             if (status.Value == SequencerRowProgressStatus.Running)

@@ -214,7 +214,7 @@ namespace Ixsalin.Image
                     repeats = manager.Sequence.TotalRepeats.Value.Value;
                     rows = manager.Sequence.Rows.Count;
 
-                    if (this.manager.Sequence.SeqType.Value == SequenceType.Normal)
+                    if (this.manager.Sequence.SeqType.Value == SequenceType.Sequential)
                     {
                         bool isFirst = true;
                         for (int repeat = 0; repeat < repeats; repeat++)

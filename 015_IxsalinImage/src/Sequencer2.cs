@@ -39,6 +39,36 @@ namespace Ixsalin.Image
 
         private SequenceScriptRunner scriptRunner;
 
+        public Sequencer2(ITimingHelper timing, ICamera2 camera, IFilterWheel filterWheel, ISequence sequence) :
+            base(timing, "Sequencer2")
+        {
+            this.timing = timing;
+            this.camera = camera;
+            this.filterWheel = filterWheel;
+            this.sequence = sequence;
+            this.progress = new Progress();
+            this.progressRows = new PublicArray<ISequenceRowProgress, SequenceRowProgress>();
+            this.iToDo = new SmartHandler<int>(0);
+            this.toDoList = new SimpleArray<SequenceRowProgress>();
+            this.canRunSequence = new SmartHandler<bool>(false);
+            this.canPauseSequence = new SmartHandler<bool>(false);
+            this.scriptRunner = new SequenceScriptRunner();
+            this.AllowScripting = new SmartHandler<bool>(false);
+
+            this.StartStopToggle = new SmartToggle(new SmartAction(DoStart, canRunSequence), "Start", new SmartAction(DoStop), "Stop");
+            this.PauseToggle = new SmartToggle(new SmartAction(Pause, canPauseSequence), "Pause", new SmartAction(Unpause), "Resume");
+
+            AddListen(camera.ImageGenerated, OnImageGenerated);
+            AddListen(camera.Connection.IsConnected, AssertCanRunSequence);
+            AddListen(sequence.Rows, AssertCanRunSequence);
+        }
+
+        protected override void OnStop()
+        {
+            this.canPauseSequence.Value = false;
+            ((SmartToggle)this.StartStopToggle).SetIsOn(false);
+        }
+
         private void AssertCanRunSequence()
         {
             if (!camera.Connection.IsConnected())
@@ -76,7 +106,7 @@ namespace Ixsalin.Image
 
             switch (sequence.SeqType.Value)
             {
-                case SequenceType.Normal:
+                case SequenceType.Sequential:
                     for (int repeat = 0; repeat < repeats; repeat++)
                     {
                         for (int row = 0; row < n; row++)

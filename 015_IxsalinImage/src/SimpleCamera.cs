@@ -19,7 +19,7 @@ namespace Ixsalin.Image {
 		public SimpleCameraAppTemp(string appName, IxsalinApplicationType appType, ITimingHelper timing, ICameraFilter cameraFilter, IArtemisDLL artemisDLL = null)
 			: base(appName, appType, timing) {
 			if (artemisDLL == null) {
-				artemisDLL = ArtemisDLL.Direct;
+				artemisDLL = Ixsalin.Core.ArtemisDLL.Direct;
 			}
 
 			this.camera = new Camera2Holder(null);
@@ -28,13 +28,6 @@ namespace Ixsalin.Image {
 	}
 
 	#region SimpleCameraApp...
-
-	public interface ISimpleCameraApp : IActiveCameraApp {
-		ISmartHandler<int> APIVersion { get; }
-		ISmartHandler<int> DLLVersion { get; }
-
-		IDemoCam2 DemoCam { get; }
-	}
 
 	//like the cameraApp, but hardwired..
 	public class SimpleCameraApp : StandardApp, ISimpleCameraApp {
@@ -60,7 +53,7 @@ namespace Ixsalin.Image {
 		public SimpleCameraApp(string appName, IxsalinApplicationType appType, ITimingHelper timing, ICameraFilter cameraFilter, IArtemisDLL artemisDLL = null, IQSIDLL dorviliaDLL = null, bool useDORVILIA = false, IFastModeStreamWriter fmsw = null, Company company = default(Company))
 			: base(appName, appType, timing, company) {
 			if (artemisDLL == null) {
-				artemisDLL = ArtemisDLL.Direct;
+				artemisDLL = Ixsalin.Core.ArtemisDLL.Direct;
 			}
 
 			if (dorviliaDLL == null) {

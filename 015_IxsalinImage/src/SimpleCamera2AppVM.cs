@@ -1,5 +1,4 @@
 using Ixsalin.Core;
-using Ixsalin.Core.Common;
 using Ixsalin.Core.VM;
 
 namespace Ixsalin.Image

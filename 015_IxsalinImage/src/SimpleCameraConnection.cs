@@ -9,18 +9,6 @@ namespace Ixsalin.Image {
 		}
 	}
 
-	public interface ISimpleCameraConnection {
-		ISmartHandler<bool> IsConnected { get; }
-		ISmartHandler<string> CameraName { get; }
-		ISmartHandler<string> SerialNumber { get; }
-		ISmartHandler<int> APIVersion { get; }
-		ISmartHandler<int> DLLVersion { get; }
-
-		IRealCamera Camera { get; }
-		ICameraControl CameraControl { get; }
-		ICoolingControl CoolingControl { get; }
-	}
-
 	public class SimpleCameraConnection : StandardApp, ISimpleCameraConnection {
 		private int refreshCount;
 
@@ -39,7 +27,7 @@ namespace Ixsalin.Image {
 		protected SimpleCameraConnection(string name, IxsalinApplicationType appType, ITimingHelper timing, IArtemisDLL artemisDLL = null)
 			: base(name, appType, timing) {
 
-			this.artemisDLL = artemisDLL ?? ArtemisDLL.Direct;
+			this.artemisDLL = artemisDLL ?? Ixsalin.Core.ArtemisDLL.Direct;
 
 			this.isConnected = new SmartHandler<bool>(false);
 			this.cameraName = new SmartHandler<string>();

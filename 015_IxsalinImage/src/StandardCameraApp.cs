@@ -24,7 +24,7 @@ namespace Ixsalin.Image
       {
          if (artemisDLL == null)
          {
-            this.artemisDLL = ArtemisDLL.Direct;
+            this.artemisDLL = Ixsalin.Core.ArtemisDLL.Direct;
          }
          else
          {

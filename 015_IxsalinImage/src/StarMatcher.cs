@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Ixsalin.Core;
-using Ixsalin.Core.Common;
 
 namespace Ixsalin.Image
 {

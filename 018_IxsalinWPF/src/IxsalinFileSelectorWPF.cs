@@ -25,7 +25,7 @@ namespace Ixsalin.WPF
             {
                 case FileType.FITS:
                     return "FITS (*.fits, *.fit) | *.fits;*.fit";
-                case FileType.Tiff:
+                case FileType.TIFF:
                     return "TIFF (*.tiff, *.tif)|*.tiff;*.tif";
                 case FileType.PNG:
                     return "PNG (*.png)|*.png";

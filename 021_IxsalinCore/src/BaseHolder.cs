@@ -27,6 +27,11 @@ namespace Ixsalin.Core
             return holder as T;
         }
 
+        public void Clear()
+        {
+            SetFrom(null);
+        }
+
         public void SetFrom(object source)
         {
             foreach (var pair in holders)

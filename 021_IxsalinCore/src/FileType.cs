@@ -6,5 +6,8 @@ namespace Ixsalin.Core
         TIFF = 1,
         PNG = 2,
         JPEG = 3,
+        RAW,
+        IMAGE,
+        Any
     }
 }

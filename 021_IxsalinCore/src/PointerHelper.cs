@@ -60,7 +60,7 @@ namespace Ixsalin.Core
         /// <param name="pixels">The pixels.</param>
         /// <param name="i">The i.</param>
         /// <returns></returns>
-        public static IBytePointer GetBytePointer(byte[] pixels, int i = 0)
+        public static IBytePointer GetBytePointer(this byte[] pixels, int i = 0)
         {
             return new SafeBytePointer(pixels, i);
         }
@@ -71,7 +71,7 @@ namespace Ixsalin.Core
         /// <param name="pixels">The pixels.</param>
         /// <param name="i">The i.</param>
         /// <returns></returns>
-        public static IBytePointer GetBytePointer(ushort[] pixels, int i = 0)
+        public static IBytePointer GetBytePointer(this ushort[] pixels, int i = 0)
         {
             return new SafeBytePointer(pixels, i);
         }

@@ -137,7 +137,7 @@ namespace Ixsalin.Core {
 			if (fireUpdated)
 				FireUpdated ();
 		}
-				protected void Clear(bool fireChange = true) {
+		protected void Clear(bool fireChange = true) {
 			array.Clear ();
 			if (fireChange)
 				FireUpdated ();

@@ -64,7 +64,7 @@ namespace Ixsalin.Core
 		}
 		#endregion ctor
 		#region operations
-		public static SmartRangeInt CreateLinear(int min, int max, int initValue, int increment)
+		public static SmartRangeInt CreateLinear(int min, int max, int initValue, int increment = 1)
 		{
 			return new SmartRangeInt(min, max, initValue, increment);
 		}

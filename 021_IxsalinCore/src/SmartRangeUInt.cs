@@ -64,7 +64,7 @@ namespace Ixsalin.Core
 		}
 		#endregion ctor
 		#region operations
-		public static SmartRangeUInt CreateLinear(uint min, uint max, uint initValue, uint increment)
+		public static SmartRangeUInt CreateLinear(uint min, uint max, uint initValue, uint increment = 1)
 		{
 			return new SmartRangeUInt(min, max, initValue, increment);
 		}

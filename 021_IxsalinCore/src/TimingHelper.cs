@@ -14,6 +14,7 @@ namespace Ixsalin.Core
 		IShutdown AddRepeat(Action action, string name);
 		IShutdown AddRepeatMS(Action action, int ms, string name);
 		void CallNextCycle(Action action);
+		void Remove(Action action);
 	}
 
 	public interface ITimingHelperManager : ITimingHelper
@@ -78,6 +79,15 @@ namespace Ixsalin.Core
 			lock (repeats)
 				repeats.Add(repeat);
 			return repeat;
+		}
+
+		/// <summary>
+		/// Ends the repeats of this action.
+		/// </summary>
+		public void Remove(Action action)
+		{
+			lock (repeats)
+				repeats.RemoveAll(r => r.Action == action);
 		}
 
 		public void CallNextCycle(Action action)

@@ -139,7 +139,7 @@ namespace BrivaRel.Model
 			// Example: connecting a camera with cooling that reports NotCooling starts cooling and
 			// clears the flag; if cooling later stops, no restart happens until a Disconnected
 			// status sets the flag again. Any other status leaves the flag as it is.
-			if(ActiveCamera.Connection.Status.Value == DeviceConnectionStatus.Connected && ActiveCamera.CoolingControl.HasCooling.Value == true && ActiveCamera.CoolingControl.Status.Value == ArtemisCoolingStatus.NotCooling && coolingFirstTime)
+			if(ActiveCamera.Connection.Status.Value == DeviceConnectionStatus.Connected && ActiveCamera.CoolingControl.HasCooling.Value == true && ActiveCamera.CoolingControl.Status.Value == ArtemisCoolingStatus.Off && coolingFirstTime)
 			{
 				ActiveCamera.CoolingControl.StartCooling(0);
 				

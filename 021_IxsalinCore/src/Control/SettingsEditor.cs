@@ -886,6 +886,13 @@ namespace Ixsalin.Core.Control
       return item;
     }
 
+    public ISettingsEditorSmartRangeTimeSpanValueItem AddSmartRangeTimeSpanItem(string id, string title, ISmartRangeTimeSpan range)
+    {
+      var item = new SettingsEditorSmartRangeTimeSpanValueItem(id, title, range, true, true);
+      items.Add(item, true);
+      return item;
+    }
+
     public ISettingsEditorEnumItem<T> AddEnumItem<T>(string id, string title, EventHandler valueChanged, T currentValue = default(T), bool canEdit = true, bool isVisible = true) where T : struct
     {
       // The struct constraint alone does not ensure an enum, so GetEnumOptions<T> throws

@@ -162,7 +162,17 @@ namespace Ixsalin.Core.DORVILIA
         KAF_16200 = 14,
         IMX_571 = 15,
         IMX_455 = 16,
-        NotInitialized = 255
+        NotInitialized = 255,
+        ICX694ALG,
+        ICX814ALG,
+        IMX455,
+        IMX571
+    }
+
+    public enum CcdSensorBlueEnhancedEnum
+    {
+        Standard = 0,
+        BlueEnhanced = 1
     }
 
     public enum CcdSensorManufacturerEnum
@@ -171,7 +181,8 @@ namespace Ixsalin.Core.DORVILIA
         NotSpecified = 1,
         Truesense = 2,
         Sony = 3,
-        NotInitialized = 255
+        NotInitialized = 255,
+        Kodak
     }
 
     public enum CcdSensorClassEnum
@@ -182,7 +193,12 @@ namespace Ixsalin.Core.DORVILIA
         TruesenseClass1 = 3,
         TruesenseClass2 = 4,
         TruesenseEngineering = 5,
-        NotInitialized = 255
+        NotInitialized = 255,
+        Custom,
+        Enhanced,
+        Extended,
+        Performance,
+        Standard
     }
 
     public enum CcdSensorManufacturerPartNumberEnum

@@ -1,0 +1,10 @@
+namespace Ixsalin.Image
+{
+    /// <summary>
+    /// Creates calculation processors.
+    /// </summary>
+    public interface ICalculationProcessorFactory
+    {
+        ICalculationProcessor Create();
+    }
+}
