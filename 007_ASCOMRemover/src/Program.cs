@@ -44,7 +44,7 @@ namespace ASCOMRemover
         {
             try
             {
-                ASCOM.Helper.Profile profile = (ASCOM.Helper.Profile)Activator.CreateInstance(Marshal.GetTypeFromCLSID(new Guid("EDEBAAF9-E097-4D30-AA5F-6A4B0F17DC6D")));
+                ASCOM.Helper.Profile profile = new ASCOM.Helper.Profile();
                 profile.DeviceTypeV = "FilterWheel";
                 profile.Register(name, description);
                 profile.Unregister(name);

@@ -41,7 +41,7 @@ namespace Ixsalin.Efw.Driver
         {
             get
             {
-                return ((string)comboBox1.SelectedItem).Substring(8,1)=="1" ? "EFW1" : "EFW2";
+                return ((string)comboBox1.SelectedItem).Substring(11,1)=="1" ? "EFW1" : "EFW2";
             }
         }
 
@@ -51,7 +51,7 @@ namespace Ixsalin.Efw.Driver
             {
                 string selectedItem = comboBox1.SelectedItem as string;
 
-                return selectedItem.Substring(21, selectedItem.Length - 21);
+                return selectedItem.Substring(24, selectedItem.Length - 24);
             }
         }
 
