@@ -4,6 +4,8 @@ using Ixsalin.Image;
 
 namespace ASCOM.Ixsalin
 {
+    using ArtemisDLL = global::Ixsalin.Core.ArtemisDLL;
+
     internal class ArtCamera : IComparable<ArtCamera>, IEquatable<ArtCamera>
     {
         string usbSerial;

@@ -1,5 +1,5 @@
 using System.Text;
-using Ixsalin.Core;
+using ArtemisDLL.NET;
 
 namespace ASCOM.Ixsalin
 {

@@ -7,9 +7,12 @@ using ASCOM;
 using ASCOM.DeviceInterface;
 using ASCOM.Utilities;
 using Ixsalin.Core;
+using ArtemisDLL.NET;
 
 namespace ASCOM.Ixsalin
 {
+    using ArtemisDLL = global::Ixsalin.Core.ArtemisDLL;
+
     [ServedClassName("Ixsalin Camera 2")]
     [ProgId("ASCOM.Ixsalin2.Camera")]
     [Guid("55F55852-04F7-43E2-9A54-38B99DB612F7")]
@@ -209,31 +212,31 @@ namespace ASCOM.Ixsalin
                 CameraStates ret;
                 switch (artState)
                 {
-                    case ArtemisCameraState.EXPOSING:
+                    case ArtemisCameraState.Exposing:
                         ret = CameraStates.cameraExposing;
                         break;
 
-                    case ArtemisCameraState.IDLE:
+                    case ArtemisCameraState.Idle:
                         ret = CameraStates.cameraIdle;
                         break;
 
-                    case ArtemisCameraState.READING:
+                    case ArtemisCameraState.Reading:
                         ret = CameraStates.cameraReading;
                         break;
 
-                    case ArtemisCameraState.BUSY:
+                    case ArtemisCameraState.Waiting:
                         ret = CameraStates.cameraWaiting;
                         break;
 
-                    case ArtemisCameraState.DOWNLOADING:
+                    case ArtemisCameraState.Downloading:
                         ret = CameraStates.cameraDownload;
                         break;
 
-                    case ArtemisCameraState.FLUSHING:
+                    case ArtemisCameraState.Flushing:
                         ret = CameraStates.cameraWaiting;
                         break;
 
-                    case ArtemisCameraState.ERROR:
+                    case ArtemisCameraState.Error:
                     default:
                         ret = CameraStates.cameraError;
                         break;
@@ -295,8 +298,8 @@ namespace ASCOM.Ixsalin
                     try
                     {
                         GetCoolingInfo("CanGetCoolerPower", false);
-                        canGetCoolerPower = (CheckBits((int) coolerdata.flags, (int) ArtemisCoolerFlags.ARTEMIS_COOLING_ENABLED)
-                                             | CheckBits((int) coolerdata.flags, (int) ArtemisCoolerFlags.ARTEMIS_COOLING_POWER));
+                        canGetCoolerPower = (CheckBits((int) coolerdata.flags, (int) ArtemisCoolerFlags.SelectablePower)
+                                             | CheckBits((int) coolerdata.flags, (int) ArtemisCoolerFlags.SetPointCooling));
 
                         Log.LogMessage("CanGetCoolerPower", "first get {0}", canGetCoolerPower.ToString());
                     }
@@ -326,8 +329,8 @@ namespace ASCOM.Ixsalin
 
                     Log.LogMessage("GetCoolingInfo", "{0} - flags {1}, level {2}, minlvl {3}, maxlvl {4}, setpoint {5}",
                         message, coolerdata.flags, coolerdata.level, coolerdata.minlvl, coolerdata.maxlvl, coolerdata.setpoint);
-                    canGetCoolerPower = CheckBits((int)coolerdata.flags, (int)ArtemisCoolerFlags.ARTEMIS_COOLING_ENABLED) | CheckBits((int)coolerdata.flags, (int)ArtemisCoolerFlags.ARTEMIS_COOLING_POWER);
-                    canSetCCDTemperature = CheckBits((int)coolerdata.flags, (int)ArtemisCoolerFlags.ARTEMIS_COOLING_POWER);
+                    canGetCoolerPower = CheckBits((int)coolerdata.flags, (int)ArtemisCoolerFlags.SelectablePower) | CheckBits((int)coolerdata.flags, (int)ArtemisCoolerFlags.SetPointCooling);
+                    canSetCCDTemperature = CheckBits((int)coolerdata.flags, (int)ArtemisCoolerFlags.SetPointCooling);
                 }
             }
             catch (ApplicationException e)
@@ -361,7 +364,7 @@ namespace ASCOM.Ixsalin
                     try
                     {
                         GetCoolingInfo("CanSetCCDTemperature", false);
-                        canSetCCDTemperature = CheckBits((int)coolerdata.flags, (int)ArtemisCoolerFlags.ARTEMIS_COOLING_POWER);
+                        canSetCCDTemperature = CheckBits((int)coolerdata.flags, (int)ArtemisCoolerFlags.SetPointCooling);
 
                         Log.LogMessage("CanSetCCDTemperature", "first get {0}", canSetCCDTemperature.ToString());
                     }
@@ -526,7 +529,7 @@ namespace ASCOM.Ixsalin
                         Log.LogStart("Properties", "properties {0}, ", ArtemisPropertyStringHelper.Create(artProps));
 
                         where = "artCamera.PrechargeMode";
-                        ArtemisDLLWrapper.PrechargeMode(hCamera, ArtemisPrechargeMode.ARTEMIS_PRECHARGE_ICPS);
+                        ArtemisDLLWrapper.PrechargeMode(hCamera, ArtemisPrechargeMode.ICPS);
                         Log.LogContinue("set PrechargeMode to ICPS, ");
 
                         where = "artCamera.FIFO";
@@ -592,10 +595,10 @@ namespace ASCOM.Ixsalin
                         bool ignoreCameraColour = true;
                         if (!ignoreCameraColour)
                         {
-                            if (IxsalinCamera.IsColour != (colourType == ArtemisColourType.ARTEMIS_COLOUR_TYPE_RGGB))
+                            if (IxsalinCamera.IsColour != (colourType == ArtemisColourType.ARTEMIS_COLOUR_RGGB))
                             {
                                 profileChanged = true;
-                                IxsalinCamera.IsColour = (colourType == ArtemisColourType.ARTEMIS_COLOUR_TYPE_RGGB);
+                                IxsalinCamera.IsColour = (colourType == ArtemisColourType.ARTEMIS_COLOUR_RGGB);
                             }
                         }
                         if (IxsalinCamera.BayerOffsetX != (short)bayerx || IxsalinCamera.BayerOffsetY != (short)bayery)
@@ -671,8 +674,8 @@ namespace ASCOM.Ixsalin
                     if (coolerOn.UpdateRequired)
                     {
                         GetCoolingInfo("CoolerOn", true);
-                        coolerOn.Value = CheckBits((int)coolerdata.flags, (int)ArtemisCoolerFlags.ARTEMIS_COOLING_ON)
-                                         && !CheckBits((int)coolerdata.flags, (int)ArtemisCoolerFlags.ARTEMIS_COOLING_WARMING_UP);
+                        coolerOn.Value = CheckBits((int)coolerdata.flags, (int)ArtemisCoolerFlags.CoolerOn)
+                                         && !CheckBits((int)coolerdata.flags, (int)ArtemisCoolerFlags.Warming);
                         Log.LogMessage("CoolerOn", "get CoolerOn {0}", coolerOn.Value.ToString(System.Globalization.CultureInfo.InvariantCulture));
                     }
                     return coolerOn.Value;
@@ -690,7 +693,7 @@ namespace ASCOM.Ixsalin
                 
                 try
                 {
-                    if (!CheckBits((int) coolerdata.flags, (int) ArtemisCoolerFlags.ARTEMIS_COOLING_CONTROLLABLE))
+                    if (!CheckBits((int) coolerdata.flags, (int) ArtemisCoolerFlags.Controllable))
                     {
                         Log.LogIssue("CoolerOn", "set CoolerOn not implemented");
                         throw new PropertyNotImplementedException("CoolerOn", true);
@@ -716,17 +719,17 @@ namespace ASCOM.Ixsalin
 
                 if (value)
                 {
-                    if (CheckBits((int) coolerdata.flags, (int) ArtemisCoolerFlags.ARTEMIS_COOLING_POWER))
+                    if (CheckBits((int) coolerdata.flags, (int) ArtemisCoolerFlags.SetPointCooling))
                     {
                         ArtemisDLL.Direct.SetCooling(hCamera, (double)(int)targetCcdTemperature);
                         Log.LogMessage("SetCooler", "set {0}", targetCcdTemperature);
                     }
-                    else if (CheckBits((int) coolerdata.flags, (int) ArtemisCoolerFlags.ARTEMIS_COOLING_ENABLED))
+                    else if (CheckBits((int) coolerdata.flags, (int) ArtemisCoolerFlags.SelectablePower))
                     {
                         ArtemisDLL.Direct.SetCooling(hCamera, (double)coolerdata.maxlvl);
                         Log.LogMessage("SetCooler", "set max");
                     }
-                    else if (CheckBits((int) coolerdata.flags, (int) ArtemisCoolerFlags.ARTEMIS_COOLING_FULL_POWER))
+                    else if (CheckBits((int) coolerdata.flags, (int) ArtemisCoolerFlags.OnOffControl))
                     {
                         ArtemisDLL.Direct.SetCooling(hCamera, (double)coolerdata.maxlvl);
                         Log.LogMessage("SetCooler", "set max");
@@ -739,7 +742,7 @@ namespace ASCOM.Ixsalin
                 }
                 else
                 {
-                    if (CheckBits((int) coolerdata.flags, (int) ArtemisCoolerFlags.ARTEMIS_COOLING_ON))
+                    if (CheckBits((int) coolerdata.flags, (int) ArtemisCoolerFlags.CoolerOn))
                     {
                         ArtemisDLL.Direct.CoolerWarmUp(hCamera);
                         Log.LogMessage("SetCooler", "warm CCD");
@@ -764,8 +767,8 @@ namespace ASCOM.Ixsalin
                     {
                         coolerdata.isValid = false;
                         GetCoolingInfo("CoolerPower", false);
-                        bool fullPower = CheckBits((int) coolerdata.flags, (int) ArtemisCoolerFlags.ARTEMIS_COOLING_ON) ||
-                                         CheckBits((int) coolerdata.flags, (int) ArtemisCoolerFlags.ARTEMIS_COOLING_WARMING_UP);
+                        bool fullPower = CheckBits((int) coolerdata.flags, (int) ArtemisCoolerFlags.CoolerOn) ||
+                                         CheckBits((int) coolerdata.flags, (int) ArtemisCoolerFlags.Warming);
                         if (fullPower)
                         {
                             coolerPower.Value = coolerdata.level * 100.0 / coolerdata.maxlvl;
@@ -829,7 +832,7 @@ namespace ASCOM.Ixsalin
             {
                 CheckConnected("HeatSinkTemperature", false);
                 GetCoolingInfo("HeatSinkTemperature", false);
-                if (!CheckBits((int) coolerdata.flags, (int) ArtemisCoolerFlags.ARTEMIS_COOLING_POWER))
+                if (!CheckBits((int) coolerdata.flags, (int) ArtemisCoolerFlags.SetPointCooling))
                 {
                     Log.LogIssue("HeatSinkTemperature", "not available");
                     return 0.0;
@@ -843,7 +846,7 @@ namespace ASCOM.Ixsalin
                 {
                     double txt = 0;
                     ArtemisDLL.Direct.GetTemperatureSensorInfo(hCamera, 1, out txt);
-                    heatSinkTemperature.Value = txt / 100.0;
+                    heatSinkTemperature.Value = txt;
                     Log.LogMessage("HeatSinkTemperature", "get {0}, LastCount {1}", heatSinkTemperature.Value, heatSinkTemperature.LastCount);
                 }
                 return heatSinkTemperature.Value;
@@ -896,6 +899,42 @@ namespace ASCOM.Ixsalin
                 }
                 Log.LogIssue("artCamera.ImageReady", "return false in ImageArrayVariant");
                 throw new InvalidOperationException("ImageArraVariant failed");
+            }
+        }
+
+        public unsafe Object ImageArray
+        {
+            get
+            {
+                CheckConnected("ImageArray", true);
+                if (ImageReady)
+                {
+                    try
+                    {
+                        lock (imageLock)
+                        {
+                            ArtemisDLL.Direct.GetImageData(hCamera, out sx, out sy, out width, out height, out bx, out by);
+                            Log.LogMessage("ImageArray", "Array {0},{1}", width, height);
+                            int[,] arr = new int[width, height];
+                            ushort* pBuffer = (ushort*)ArtemisDLL.Direct.ImageBuffer(hCamera);
+                            for (int iy = 0; iy < height; iy++)
+                            {
+                                for (int ix = 0; ix < width; ix++)
+                                {
+                                    arr[ix, iy] = *pBuffer++;
+                                }
+                            }
+                            return arr;
+                        }
+                    }
+                    catch (Exception e)
+                    {
+                        Log.LogIssue("ImageArray", "exception {0}", e);
+                        throw new DriverException("Get ImageArray exception", e);
+                    }
+                }
+                Log.LogIssue("artCamera.ImageReady", "return false in ImageArray");
+                throw new InvalidOperationException("ImageArray failed");
             }
         }
 

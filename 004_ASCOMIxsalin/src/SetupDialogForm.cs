@@ -444,7 +444,7 @@ namespace ASCOM.Ixsalin
                                 if (handle != IntPtr.Zero)
                                 {
                                     camInfo.CameraHandle = handle;
-                                    global::Ixsalin.Core.ArtemisPropertiesWrapper propertiesWrapper;
+                                    global::ArtemisDLL.NET.ArtemisPropertiesWrapper propertiesWrapper;
                                     // Connects only long enough to read the description used as
                                     // the display name, then disconnects.
                                     global::Ixsalin.Core.ArtemisDLL.Direct.Properties(handle, out propertiesWrapper);

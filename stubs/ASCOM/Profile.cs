@@ -26,7 +26,7 @@ namespace ASCOM.Utilities
         }
 
         /// <summary>The stored value, or defaultValue when none is stored.</summary>
-        public string GetValue(string driverId, string name, string subKey, string defaultValue)
+        public virtual string GetValue(string driverId, string name, string subKey, string defaultValue)
         {
             return ProfileStore.GetValue(DeviceType, driverId, name, subKey) ?? defaultValue;
         }
@@ -36,7 +36,7 @@ namespace ASCOM.Utilities
             WriteValue(driverId, name, value, "");
         }
 
-        public void WriteValue(string driverId, string name, string value, string subKey)
+        public virtual void WriteValue(string driverId, string name, string value, string subKey)
         {
             ProfileStore.WriteValue(DeviceType, driverId, name, value, subKey);
         }

@@ -294,9 +294,10 @@ void ArtemisSetAllowBlankCameras(bool allow)
 
 /* ---------------------------------------------------------------- connection */
 
+/* Device -1 is the first camera present. */
 void *ArtemisConnect(int device)
 {
-    if (device != 0)
+    if (device != 0 && device != -1)
         return NULL;
     pthread_mutex_lock(&lock);
     initialise(&camera);
