@@ -242,6 +242,9 @@ namespace Ixsalin.Image
                     break;
 
                 case FCCDTemp:
+                    ccdTemp.TryReadFrom(item.Value);
+                    break;
+
                 default:
                     otherItems.Add(item, true);
                     break;
