@@ -66,7 +66,7 @@ namespace Ixsalin.Core
                             new SecurityIdentifier(WellKnownSidType.WorldSid, null),
                             MemoryMappedFileRights.FullControl,
                             InheritanceFlags.None,
-                            PropagationFlags.NoPropagateInherit,
+                            PropagationFlags.None,
                             System.Security.AccessControl.AccessControlType.Allow);
 
                         MemoryMappedFileSecurity security = new MemoryMappedFileSecurity();

@@ -28,12 +28,71 @@ namespace Ixsalin.Tests.Image
         }
     }
 
+    public class ProcessingTests
+    {
+        [Fact]
+        public void RawFramesGoThroughProcessorAndFilterToMonoAndDebayeredValues()
+        {
+            T.Dir();
+            var timing = T.Timing();
+            var mmf = new IxsalinMemoryMappedFileFactory("Tests", false);
+            var processor = new ImageProcessor(timing, new AutoSaverBase(), mmf);
+            var filter = new ImageFilter(timing, OSHelperImageStandard.App, null, mmf, BitmapType.WritableBitmap);
+            processor.Image.Updated += () => filter.Update(processor.Image.Value);
+            filter.Filters.PixelStretcher.Black.Value.Value = 1000;
+            filter.Filters.PixelStretcher.White.Value.Value = 5000;
+            filter.Filters.ColourBalance.ColourBalanceType.Value = AutoColourBalanceCalculatorType.Manual;
+
+            // mono: left half under the black level, right half over the white level
+            processor.Update(RawImage.CreateMono(T.Details(8, 4, bin: 1), T.Frame(8, 4, (x, y) => x < 4 ? 500 : 6000), BinningInfo.Standard));
+            var bytes = T.Bitmap(timing, filter, ImageType.Mono);
+            var mono = (IMonoImage)processor.Image.Value;
+            Assert.Equal(6000, mono.Pixels[5, 2]);
+            Assert.Equal(new byte[] { 0, 0, 0, 255, 255, 255 }, bytes.Skip(54 + 9).Take(6));
+
+            // colour: an RGGB mosaic of red 4000, green 2000, blue 600 debayers to those values at every pixel
+            processor.Update(RawImage.CreateColour(T.Details(8, 4, bin: 1), T.Frame(8, 4, (x, y) => x % 2 == 0 && y % 2 == 0 ? 4000 : x % 2 == 1 && y % 2 == 1 ? 600 : 2000), BinningInfo.Standard));
+            bytes = T.Bitmap(timing, filter, ImageType.Colour);
+            var colour = (IColourImage)processor.Image.Value;
+            Assert.All(new[] { colour.RedPixels, colour.GreenPixels, colour.BluePixels }.Zip(new[] { 4000, 2000, 600 }, (p, v) => p.ClonePixels().All(q => Math.Abs(q - v) <= 1)), Assert.True);
+            Assert.Equal(new byte[] { 0, 64, 191 }, bytes.Skip(54).Take(3));
+            processor.Shutdown(); filter.Shutdown(); mmf.Shutdown();
+        }
+    }
+
     static class T
     {
+        public static TimingHelper Timing()
+        {
+            return new TimingHelper(() => null);
+        }
+
+        public static void Until(TimingHelper timing, Func<bool> done, int seconds = 10)
+        {
+            var end = DateTime.Now.AddSeconds(seconds);
+            while (!done())
+            {
+                Assert.True(DateTime.Now < end, "timed out");
+                timing.Cycle();
+                System.Threading.Thread.Sleep(5);
+            }
+        }
+
+        public static byte[] Bitmap(TimingHelper timing, ImageFilter filter, ImageType type)
+        {
+            int n = 0;
+            SimpleHandler fired = () => n++;
+            filter.Bitmap.Updated += fired;
+            Until(timing, () => n > 0 && filter.Bitmap.Value != null && filter.PreFilter.Value?.Type == type);
+            filter.Bitmap.Updated -= fired;
+            return filter.Bitmap.Value.GetBitmapAs<BitmapCreator>().Bytes;
+        }
+
         public static string Dir()
         {
             var dir = ProgramRunner.TempDir();
             Environment.SetEnvironmentVariable(Tools.DataDirVariable, dir);
+            CrashReporter.Init(Path.Combine(dir, "Errors"));
             return dir;
         }
 
