@@ -1,0 +1,114 @@
+using System;
+using System.IO;
+using System.Linq;
+using Ixsalin.Core;
+using Ixsalin.Image;
+using Xunit;
+
+namespace Ixsalin.Tests.Image
+{
+    public class FitsTests
+    {
+        [Fact]
+        public void FitsFileWrittenAndReadBackKeepsPixelsAndHeader()
+        {
+            var details = T.Details(40, 30, gain: 7, ccdTemp: -10.5);
+            var pixels = T.Frame(40, 30, (x, y) => 1000 + x * 31 + y * 7);
+            var image = new MonoImage(details, pixels);
+            var path = Path.Combine(T.Dir(), "a.fit");
+            image.Save(path, ImageSaveType.FIT);
+            ushort[] raw = null;
+
+            var read = new FITSReader(HotPixelRemoversMono.None, Debayer.Empty).ReadImage(path, ref raw, -1);
+            var d = read.Details;
+            Assert.Equal(ImageType.Mono, read.Type);
+            Assert.Equal(pixels, ((IMonoImage)read).Pixels.ClonePixels());
+            Assert.Equal(new object[] { 40, 30, 2, 2, 5.0, 3.0, 7, (ushort?)7, (ushort?)20, (ushort?)3, -5.0, -10.5, details.DateObs },
+                new object[] { d.Width, d.Height, d.XBin, d.YBin, d.ExposureTime.TotalSeconds, d.XPixelMicrons, (int)d.Gain, d.Gain, d.Offset, d.Filter, d.SetTemp, d.CCDTemp, d.DateObs });
+        }
+    }
+
+    public class ProcessingTests
+    {
+        [Fact]
+        public void RawFramesGoThroughProcessorAndFilterToMonoAndDebayeredValues()
+        {
+            T.Dir();
+            var timing = T.Timing();
+            var mmf = new IxsalinMemoryMappedFileFactory("Tests", false);
+            var processor = new ImageProcessor(timing, new AutoSaverBase(), mmf);
+            var filter = new ImageFilter(timing, OSHelperImageStandard.App, null, mmf, BitmapType.WritableBitmap);
+            processor.Image.Updated += () => filter.Update(processor.Image.Value);
+            filter.Filters.PixelStretcher.Black.Value.Value = 1000;
+            filter.Filters.PixelStretcher.White.Value.Value = 5000;
+            filter.Filters.ColourBalance.ColourBalanceType.Value = AutoColourBalanceCalculatorType.Manual;
+
+            // mono: left half under the black level, right half over the white level
+            processor.Update(RawImage.CreateMono(T.Details(8, 4, bin: 1), T.Frame(8, 4, (x, y) => x < 4 ? 500 : 6000), BinningInfo.Standard));
+            var bytes = T.Bitmap(timing, filter, ImageType.Mono);
+            var mono = (IMonoImage)processor.Image.Value;
+            Assert.Equal(6000, mono.Pixels[5, 2]);
+            Assert.Equal(new byte[] { 0, 0, 0, 255, 255, 255 }, bytes.Skip(54 + 9).Take(6));
+
+            // colour: an RGGB mosaic of red 4000, green 2000, blue 600 debayers to those values at every pixel
+            processor.Update(RawImage.CreateColour(T.Details(8, 4, bin: 1), T.Frame(8, 4, (x, y) => x % 2 == 0 && y % 2 == 0 ? 4000 : x % 2 == 1 && y % 2 == 1 ? 600 : 2000), BinningInfo.Standard));
+            bytes = T.Bitmap(timing, filter, ImageType.Colour);
+            var colour = (IColourImage)processor.Image.Value;
+            Assert.All(new[] { colour.RedPixels, colour.GreenPixels, colour.BluePixels }.Zip(new[] { 4000, 2000, 600 }, (p, v) => p.ClonePixels().All(q => Math.Abs(q - v) <= 1)), Assert.True);
+            Assert.Equal(new byte[] { 0, 64, 191 }, bytes.Skip(54).Take(3));
+            processor.Shutdown(); filter.Shutdown(); mmf.Shutdown();
+        }
+    }
+
+    static class T
+    {
+        public static TimingHelper Timing()
+        {
+            return new TimingHelper(() => null);
+        }
+
+        public static void Until(TimingHelper timing, Func<bool> done, int seconds = 10)
+        {
+            var end = DateTime.Now.AddSeconds(seconds);
+            while (!done())
+            {
+                Assert.True(DateTime.Now < end, "timed out");
+                timing.Cycle();
+                System.Threading.Thread.Sleep(5);
+            }
+        }
+
+        public static byte[] Bitmap(TimingHelper timing, ImageFilter filter, ImageType type)
+        {
+            int n = 0;
+            SimpleHandler fired = () => n++;
+            filter.Bitmap.Updated += fired;
+            Until(timing, () => n > 0 && filter.Bitmap.Value != null && filter.PreFilter.Value?.Type == type);
+            filter.Bitmap.Updated -= fired;
+            return filter.Bitmap.Value.GetBitmapAs<BitmapCreator>().Bytes;
+        }
+
+        public static string Dir()
+        {
+            var dir = ProgramRunner.TempDir();
+            Environment.SetEnvironmentVariable(Tools.DataDirVariable, dir);
+            CrashReporter.Init(Path.Combine(dir, "Errors"));
+            return dir;
+        }
+
+        public static ImageDetails Details(int w, int h, ushort? gain = null, double? ccdTemp = null, int bin = 2)
+        {
+            return new ImageDetails(0, 0, w, h, bin, bin, 3.0, 3.0, TimeSpan.FromSeconds(5), new DateTime(2024, 3, 4, 5, 6, 7, 890),
+                0, 0, gain, 20, 3, -5.0, ccdTemp);
+        }
+
+        public static ushort[] Frame(int w, int h, Func<int, int, double> value)
+        {
+            var p = new ushort[w * h];
+            for (int y = 0; y < h; y++)
+                for (int x = 0; x < w; x++)
+                    p[y * w + x] = (ushort)Math.Round(value(x, y));
+            return p;
+        }
+    }
+}
