@@ -24,5 +24,10 @@ namespace IxsalinCamerasDLLDebug
             app = new IxsalinCamerasDLLDebugApp();
             this.DataContext = app;
         }
+
+        private void OnToggle(object sender, RoutedEventArgs e)
+        {
+            app.AllowDebugToggle.Toggle.Perform();
+        }
     }
 }
