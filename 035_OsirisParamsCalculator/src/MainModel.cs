@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Input;
 using Ixsalin.Core;
-using Ixsalin.WPF;
 using OsirisParamsCalculator.Properties;
 
 namespace OsirisParamsCalculator
