@@ -86,10 +86,10 @@ namespace BrivaRel
                     // FITS output goes through a FileStream opened with FileMode.Create, which
                     // replaces any existing file, and is written as 16-bit mono like the other
                     // branch.
-                    image.Save(new FileStream(file.Path.Value, FileMode.Create), null, ImageSaveType.Mono16, false);
+                    image.Save(new FileStream(file.Path.Value, FileMode.Create), null, ImageSaveType.FIT, false);
                 } else
                 {
-                    image.Save(file.Path.Value, ImageSaveType.Mono16);
+                    image.Save(file.Path.Value, ImageSaveType.TIFF);
                 }
             }
         }

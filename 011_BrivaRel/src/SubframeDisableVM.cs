@@ -37,7 +37,7 @@ namespace BrivaRel
         {
             // This is recomputed only when Status changes. FastExposure with Fast2 while exposing
             // gives false; the same mode back at Idle, or any other mode or speed, gives true.
-            if (camera.ExposureMode.Value == CameraExposureMode.FastExposure && camera.CameraSpecificOptions.ExposureSpeed.Value.Value == CameraSpecificOptionsExposureSpeed.Fast2 && camera.Status.Value != CameraStatus.Idle)
+            if (camera.ExposureMode.Value == CameraExposureMode.LiveStream && camera.CameraSpecificOptions.ExposureSpeed.Value.Value == CameraSpecificOptionsExposureSpeed.Fast && camera.Status.Value != CameraStatus.Standby)
             {
                 fastModeSettingsEnabled.Value = false;
             } else

@@ -97,7 +97,7 @@ namespace BrivaRel.Model
 			canSetCurrentImageAsDarkFrame = new SmartHandler<bool>(false);
 			SetCurrentImageAsDarkFrame = new SmartAction(CopyRawToDark, canSetCurrentImageAsDarkFrame);
 			
-			this.Processing = AddChild<Ixsalin.Image.Processing>(new Processing(DataDir));
+			this.Processing = AddChild<Ixsalin.Image.Processing>(new Processing(DataDir, ActiveCamera, AppName));
 			// The image fields are still null at this point; later images reach the saver only
 			// through its UpdateRawImage, UpdateDarkImage and UpdateProcessedImage calls.
 			DemoAppImageSaver = AddChild<DemoAppImageSaver>(new DemoAppImageSaver(DataDir, image, darkImage, processedImage));
@@ -108,7 +108,7 @@ namespace BrivaRel.Model
 			canRevertToRealCamera = new SmartHandler<bool>(false);
 			RevertToRealCamera = new SmartAction(OnRevertToRealCamera, canRevertToRealCamera);
 
-			((IImageSettingsDetails)ImageSettings).AutoRangeType.Value = AutoRangeCalculatorType.BoxMullerPow2;
+			((IImageSettingsDetails)ImageSettings).AutoRangeType.Value = AutoRangeCalculatorType.MeanSD;
 			
 			DemoAppImageSettings = AddChild<DemoAppImageSettings>(new DemoAppImageSettings(DataDir, imageFilter.Filters, ImageHistogram));
 			
@@ -145,7 +145,7 @@ namespace BrivaRel.Model
 				
 				coolingFirstTime = false;
 			}
-			else if(ActiveCamera.Connection.Status.Value == DeviceConnectionStatus.Disconnected)
+			else if(ActiveCamera.Connection.Status.Value == DeviceConnectionStatus.NotConnected)
 			{
 				coolingFirstTime = true;
 			}

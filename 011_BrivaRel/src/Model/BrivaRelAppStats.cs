@@ -147,7 +147,7 @@ namespace BrivaRel.Model
 		{
 			// Starting a capture run resets the window and clears all accumulated section
 			// statistics, so the means shown afterwards cover only the new run.
-			if(status == CameraStatus.Capturing)
+			if(status == CameraStatus.WaitingToStartExposure)
 			{
 				nImage = 0;
 				Ixsalin.Core.Performance.App.Reset();

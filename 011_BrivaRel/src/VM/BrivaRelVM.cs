@@ -30,8 +30,8 @@ public class BrivaRelVM : CameraAppWPFVM
         // Looping is a mode switch, not a timer: switching the toggle on puts the camera in
         // external-trigger mode, and switching it off returns it to user-controlled exposure,
         // which also drives FPSVisible.
-        this.LoopExposure = new SmartToggle(() => { app.ActiveCamera.ExposureMode.Value = CameraExposureMode.ExternalTrigger; },
-            string.Empty, () => { app.ActiveCamera.ExposureMode.Value = CameraExposureMode.UserControlled; }, string.Empty);
+        this.LoopExposure = new SmartToggle(() => { app.ActiveCamera.ExposureMode.Value = CameraExposureMode.LiveStream; },
+            string.Empty, () => { app.ActiveCamera.ExposureMode.Value = CameraExposureMode.SingleImage; }, string.Empty);
             
         this.AppSettings = new IxvaVexAppSettingsVM(app.Settings);
         this.AppInfo = new InfoDisplayVM(app.Info);
@@ -256,8 +256,8 @@ public class BrivaRelVM : CameraAppWPFVM
     {
         // True only when looping (external-trigger mode, set by LoopExposure) and the high-speed
         // exposure option are both active; any other combination hides the FPS readout.
-        get { return this.app.ActiveCamera.ExposureMode.Value == CameraExposureMode.ExternalTrigger &&
-                     this.app.ActiveCamera.CameraSpecificOptions.ExposureSpeed.Value.Value == CameraSpecificOptionsExposureSpeed.HighSpeed; }
+        get { return this.app.ActiveCamera.ExposureMode.Value == CameraExposureMode.LiveStream &&
+                     this.app.ActiveCamera.CameraSpecificOptions.ExposureSpeed.Value.Value == CameraSpecificOptionsExposureSpeed.Fast; }
     }
 
     public bool Force9MP

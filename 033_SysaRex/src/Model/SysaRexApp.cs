@@ -47,6 +47,24 @@ namespace SysaRex.Model
         private PixelList p2;
         private PixelList p3;
 
+        public SysaRexApp(ITimingHelper timing)
+            : base("SysaRex", timing)
+        {
+            imageControlSettings = new ImageControlSettings();
+            zoomLevel = new ZoomLevelControl();
+            settings = new ColumnRepairAppSettings(ActiveCamera, imageFilter.Filters, zoomLevel);
+            coolerSettings = new CoolerSettings(ActiveCamera.CoolingControl);
+            canTakeImage = new SmartHandler<bool>(false);
+            takeImage = new SmartAction(OnTakeImage, canTakeImage);
+            debayer = new Debayer3();
+            p1 = new PixelList();
+            p2 = new PixelList();
+            p3 = new PixelList();
+
+            AddListen(ActiveCamera.Connection.IsConnected, OnCameraConnectedChanged, true);
+            AddListen(settings.ShowInColour, OnColourChange, false);
+        }
+
         private void OnCameraConnectedChanged()
         {
             if (ActiveCamera.Connection.IsConnected.Value)
@@ -75,6 +93,8 @@ namespace SysaRex.Model
         protected override void OnImageGenerated(IRawImage image)
         {
             canTakeImage.Value = true;
+            imageDetails = image.Details;
+            pixels = (PixelList)image.Pixels;
 
             // Colour passes the debayer field and p1, p2 and p3 to CreateImage, while mono uses
             // none of them.
