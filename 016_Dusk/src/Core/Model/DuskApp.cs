@@ -54,7 +54,7 @@ namespace Dusk.Core.Model
             // From here on, new stretchers start with a black level of 0.
             PixelStretcher.BlackLevelDefault = 0;
 
-           this.ImageSaver = new ImageSaver(this.AppName, this.DataDir, mainImager.ImageFilter);
+           this.ImageSaver = new ImageSaver(this.AppName, this.DataDir, mainImager.ImageFilter, base.MemoryMappedFileFactory);
 
             this.ImageHistogramControl = new ImageHistogramViewerControl(mainImager.ImageFilter);
             this.GuideImageHistogramControl = new ImageHistogramViewerControl(guideImager.ImageFilter);

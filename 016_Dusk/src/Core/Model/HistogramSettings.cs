@@ -4,7 +4,7 @@ using Ixsalin.Image;
 namespace Dusk.Core.Model
 {
     /// <summary>
-    /// Both axes start as Percentage.
+    /// Both axes start as Normal.
     /// </summary>
     public class HistogramSettings : IHistogramSettings
     {
@@ -12,8 +12,8 @@ namespace Dusk.Core.Model
         public HistogramSettings()
         {
 
-            this.XAxisType = new SmartHandler<HistogramAxisType>(HistogramAxisType.Percentage);
-            this.YAxisType = new SmartHandler<HistogramAxisType>(HistogramAxisType.Percentage);
+            this.XAxisType = new SmartHandler<HistogramAxisType>(HistogramAxisType.Normal);
+            this.YAxisType = new SmartHandler<HistogramAxisType>(HistogramAxisType.Normal);
 
         }
 
@@ -22,9 +22,9 @@ namespace Dusk.Core.Model
         /// </summary>
         public void ResetToFactorySettings()
         {
-            // Resets both axes to Percentage, the same values the constructor sets.
-            this.XAxisType.Value = HistogramAxisType.Percentage;
-            this.YAxisType.Value = HistogramAxisType.Percentage;
+            // Resets both axes to Normal, the same values the constructor sets.
+            this.XAxisType.Value = HistogramAxisType.Normal;
+            this.YAxisType.Value = HistogramAxisType.Normal;
         }
 
         public ISetableSmartHandler<Ixsalin.Image.HistogramAxisType> XAxisType { get; private set; }

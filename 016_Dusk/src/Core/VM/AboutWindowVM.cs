@@ -9,7 +9,7 @@ namespace Dusk.Core.VM
     public class AboutWindowVM : IxsalinWindowVMBase
     {
         public AboutWindowVM(IDuskApp app)
-            : base(string.Empty, filter:false)
+            : base(string.Empty, isVisible:false)
         {
             // The values are read once here and do not refresh later.
             this.DuskVersion = app.DuskVersion.Value;

@@ -10,7 +10,7 @@ namespace Dusk.Core.VM
     public class AdvancedWindowVM : IxsalinWindowVMBase
     {
         public AdvancedWindowVM(IAdvancedSettings settings)
-            : base(string.Empty, filter:false)
+            : base(string.Empty, isVisible:false)
         {
             this.AdvancedSettings = new SettingsEditor(settings);
         }

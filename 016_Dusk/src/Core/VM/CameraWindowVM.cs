@@ -39,7 +39,7 @@ namespace Dusk.Core.VM
         private readonly MainCameraTabVM mainCameraTab;
         private readonly CameraInfoVM cameraInfoVM;
 
-        private readonly IAdvancedSettings advancedSettings;
+        private readonly Model.IAdvancedSettings advancedSettings;
         private TabPage currentTab;
 
         private readonly SmartToggle goMainCameraTab;
@@ -62,18 +62,18 @@ namespace Dusk.Core.VM
                                 SubframeVM mainSubFrameVM,
                                 SubframeVM guideSubFrameVM,
                                 SequencerTabVM sequenceWindowVM)
-            : base(string.Empty, timing, filter:false)
+            : base(string.Empty, timing, isVisible:false)
         {
             this.app = app;
             var mainCamera = app.EquipmentManager.MainImager;
             var guideCamera = app.EquipmentManager.GuideImager;
             // Each toggle's action makes its own tab the only one on, so the tab toggles behave as
             // a radio group.
-            this.goMainCameraTab = new SmartToggle(new SmartAction(() => AssertTabPage(TabPage.MainCamera)));
-            this.goGuideCameraTab = new SmartToggle(new SmartAction(() => AssertTabPage(TabPage.GuideCamera)));
-            this.goFocuserTab = new SmartToggle(new SmartAction(() => AssertTabPage(TabPage.Focuser)));
-            this.goSequencerTab = new SmartToggle(new SmartAction(() => AssertTabPage(TabPage.Sequencer)));
-            this.goSetupTab = new SmartToggle(new SmartAction(() => AssertTabPage(TabPage.Setup)));
+            this.goMainCameraTab = new SmartToggle(new SmartAction(() => AssertTabPage(TabPage.MainCamera)), string.Empty, SmartAction.Empty, string.Empty);
+            this.goGuideCameraTab = new SmartToggle(new SmartAction(() => AssertTabPage(TabPage.GuideCamera)), string.Empty, SmartAction.Empty, string.Empty);
+            this.goFocuserTab = new SmartToggle(new SmartAction(() => AssertTabPage(TabPage.Focuser)), string.Empty, SmartAction.Empty, string.Empty);
+            this.goSequencerTab = new SmartToggle(new SmartAction(() => AssertTabPage(TabPage.Sequencer)), string.Empty, SmartAction.Empty, string.Empty);
+            this.goSetupTab = new SmartToggle(new SmartAction(() => AssertTabPage(TabPage.Setup)), string.Empty, SmartAction.Empty, string.Empty);
             this.goFocusMain = new SmartToggle(new SmartAction(() => AssertFocusPage(TabPageFocus.MainCamera)), "Main", SmartAction.Empty, "Main");
             this.goFocusGuide = new SmartToggle(new SmartAction(() => AssertFocusPage(TabPageFocus.GuideCamera)), "Guide", SmartAction.Empty, "Guide");
             this.showSequencer = new SmartHandler<string>();
@@ -207,7 +207,7 @@ namespace Dusk.Core.VM
         /// <summary>
         /// These return fixed button types, for the view to bind images from ButtonImageManager.
         /// </summary>
-        public ButtonType LAI { get { return ButtonType.LAI; }}
-        public ButtonType RAI { get { return ButtonType.RAI; } }
+        public ButtonType LAI { get { return ButtonType.LeftArrowUp; }}
+        public ButtonType RAI { get { return ButtonType.RightArrowUp; } }
     }
 }

@@ -34,19 +34,19 @@ namespace Dusk.Core.VM
 			this.HistSettings = new SettingsEditor(histSettings);
 			this.Title = title;
 			this.ButtonImageManager = imageManager;
-            // NmrSD and BoundToRange only apply while auto range is on and uses the IRAS
+            // NmrSD and BoundToRange only apply while auto range is on and uses the MeanSD
             // calculator, so both rows share this one check.
             Func<bool> bFunc = () =>
                 {
                     return
                     imageSettings.AutoRange.Value &&
-                    imageSettings.AutoRangeType.Value == AutoRangeCalculatorType.IRAS;
+                    imageSettings.AutoRangeType.Value == AutoRangeCalculatorType.MeanSD;
                 };
 
 			// settings editor
 			this.SettingsEditor = new SettingsEditor(imageControlSettings);
-			// Every bool setting in the control settings is shown only while sub frame mode is on.
-			this.SettingsEditor.SetVisibilityFunction<ISetableSmartHandler<bool>>(() => imageControlSettings.SubFrameMode);
+			// The sub frame mode row is hidden.
+			this.SettingsEditor.SetVisibilityFunction<ISetableSmartHandler<bool>>(() => imageControlSettings.SubFrameMode, false);
             this.ImageSettings.SetVisibilityFunction("NmrSD", bFunc);
             this.ImageSettings.SetVisibilityFunction("BoundToRange", bFunc);
 			// show the sat and bri if we have colour
@@ -138,7 +138,7 @@ namespace Dusk.Core.VM
 		/// <value>The LAI.</value>
 		public ButtonType LAI
 		{
-			get { return ButtonType.GliderSelectLeft;	}
+			get { return ButtonType.LeftArrowUp;	}
 		}
 		#endregion
 
@@ -149,14 +149,14 @@ namespace Dusk.Core.VM
 		/// <value>The RAI.</value>
 		public ButtonType RAI
 		{
-			get { return ButtonType.GliderSelectRight; }
+			get { return ButtonType.RightArrowUp; }
 		}
 		#endregion
 		#endregion
 
 		#region Variables
 		private ISetableSmartHandler<bool> showPixelValue = null;
-		private SmartHandler<bool> hasColour = null;
+		private ISetableSmartHandler<bool> hasColour = null;
 		// setting
             private IImageControlSettings imageControlSettings = null;
          

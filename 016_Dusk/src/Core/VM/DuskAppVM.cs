@@ -115,19 +115,19 @@ namespace Dusk.Core.VM
 			// reading through those gaps.
 			switch (this.Camera.Status.Value)
 			{
-				case CameraStatus.Idle:
-				// Idle and disconnected show zero percent with "Standby" in place of download
+				case CameraStatus.Standby:
+				// Standby and not connected show zero percent with "Standby" in place of download
 				// text.
-				case CameraStatus.Disconnected:
+				case CameraStatus.NotConnected:
 					this.UpdateStruct(ref this.exposurePercent, 0, Tools.GetPropertyName<DuskAppVM>(a => a.ExposurePercent));
 					this.UpdateString(ref this.downloadPercent, "Standby", Tools.GetPropertyName<DuskAppVM>(a => a.DownloadPercent));
 					break;
-				case CameraStatus.Exposing:
+				case CameraStatus.TakingImage:
 					// Exposing sets only the exposure percent and leaves the download text as it
 					// was.
 					this.UpdateStruct(ref this.exposurePercent, this.Camera.ExposurePercent(), Tools.GetPropertyName<DuskAppVM>(a => a.ExposurePercent));
 					break;
-				case CameraStatus.Downloading:
+				case CameraStatus.DownloadingImage:
 					int percent = this.Camera.DownloadPercent.Value;
 					// A reading of zero shows plain "Downloading" instead of "Downloading 0%".
 					this.UpdateString(
@@ -135,8 +135,7 @@ namespace Dusk.Core.VM
 						(percent > 0) ? string.Format("Downloading {0}%", percent) : "Downloading", 
 						Tools.GetPropertyName<DuskAppVM>(a => a.DownloadPercent));
 					break;
-				case CameraStatus.Waiting:
-				case CameraStatus.WaitingDs:
+				case CameraStatus.WaitingToStartExposure:
 				default:
 					break;
 			}
@@ -148,7 +147,7 @@ namespace Dusk.Core.VM
 		/// </summary>
 		private void UpdateDownloadInfo()
 		{
-			if (this.Camera.Status.Value == CameraStatus.Downloading)
+			if (this.Camera.Status.Value == CameraStatus.DownloadingImage)
 			{
 				int percent = this.Camera.DownloadPercent.Value;
 				UpdateString(ref this.downloadPercent, (percent > 0) ? string.Format("Downloading {0}%", percent) : "Downloading", Tools.GetPropertyName<DuskAppVM>(a => a.DownloadPercent));

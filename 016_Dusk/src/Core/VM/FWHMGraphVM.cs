@@ -21,8 +21,8 @@ namespace Dusk.Core.VM
 			this.monitor = monitor;
 			this.stackSettings = stackSettings;
 			this.graph = new SimpleGraph();
-			this.fwhmLimit = graph.AddLine(IxsalinColour.Red);
-			this.line = graph.AddLine(IxsalinColour.Green);
+			this.fwhmLimit = graph.AddLine(IxsalinColour.Red, 1.0);
+			this.line = graph.AddLine(IxsalinColour.Green, 1.0);
 			this.graphParam = new GraphParam();
 
 			// attach to monitor

@@ -21,7 +21,7 @@ namespace Dusk.Core.VM
 		{
 			this.fw = filterWheel;
 			this.devMan = devMan;
-			this.Target = new RangeValueControlLinearMinMax(1, filterWheel.NmrPosition.Value);
+			this.Target = new RangeValueControlLinearMinMax(1, filterWheel.NmrPosition.Value, 1, 1);
 
 			// this is easy
 			this.AddListen(this.Target, () => filterWheel.Target.Value = (int)this.Target.Value - 1);

@@ -16,7 +16,7 @@ namespace Dusk.Core.VM
 		/// Wires the focus tab to one imager; every display property below reads the auto focuser
 		/// live, and AddFireChange re-raises each of them when its source changes.
 		/// </summary>
-		public FocusTabVM(IImager imager, IAdvancedSettings advancedSettings)
+		public FocusTabVM(IImager imager, Model.IAdvancedSettings advancedSettings)
 			: base()
 		{
 			this.imager = imager;
@@ -125,7 +125,7 @@ namespace Dusk.Core.VM
 		{
 			get
 			{
-				return this.AutoFocuser.AutoFocusType.Value == AutoFocusType.Graph;
+				return this.AutoFocuser.AutoFocusType.Value == AutoFocusType.Auto;
 			}
 		}
 		// is autofocustype fwhm
@@ -133,7 +133,7 @@ namespace Dusk.Core.VM
 		{
 			get
 			{
-				return this.AutoFocuser.AutoFocusType.Value == AutoFocusType.FWHM;
+				return this.AutoFocuser.AutoFocusType.Value == AutoFocusType.Manual;
 			}
 		}
 		public string ManualFWHM
@@ -147,7 +147,7 @@ namespace Dusk.Core.VM
 
 		#region Variables
 		private IImager imager = null;
-		private IAdvancedSettings advancedSettings = null;
+		private Model.IAdvancedSettings advancedSettings = null;
 
 		#endregion
 		#endregion

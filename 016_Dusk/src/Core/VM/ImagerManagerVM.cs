@@ -44,11 +44,13 @@ namespace Dusk.Core.VM
             //Focuser
             this.FocuserSettings = new SettingsEditor(deviceManager.FocuserManager, true);
             AddFireChange(deviceManager.FocuserManager.Type, () => ShowChooseFocuser);
+            AddListen(deviceManager.FocuserManager.Focusers, () => UpdateFocusers(), true);
 
             //Guider
             ShowGuider = showGuider;
             this.GuiderSettings = new SettingsEditor(deviceManager.GuiderManager, true);
             AddFireChange(deviceManager.GuiderManager.Type, () => ShowChooseGuider);
+            AddListen(deviceManager.GuiderManager.Telescopes, () => UpdateTelescopes(), true);
 
             // can edit
             AddFireChange(canEdit, () => CanEdit);
@@ -117,7 +119,7 @@ namespace Dusk.Core.VM
 
         public SettingsEditor FilterWheelSettings { get; private set; }
 
-        public bool ShowFilterWheelDevices { get { return this.deviceManager.FilterWheelManager.Type.Value == FilterWheelSource.ASCOM; } }
+        public bool ShowFilterWheelDevices { get { return this.deviceManager.FilterWheelManager.Type.Value == FilterWheelSource.External; } }
 
         public ObservableCollection<IDevice> FilterWheelDevices { get { return filterWheelDevices; } }
 
@@ -132,7 +134,7 @@ namespace Dusk.Core.VM
         /// <summary>
         /// The focuser chooser is shown for any focuser source other than None.
         /// </summary>
-        public bool ShowChooseFocuser { get { return this.deviceManager.FocuserManager.Type.Value != FocuserControlSource.None; } }
+        public bool ShowChooseFocuser { get { return this.deviceManager.FocuserManager.Type.Value != FocuserType.None; } }
 
         public ISmartAction ChooseFocuser { get { return this.deviceManager.FocuserManager.Focuser.ChooseFocuser; } }
 
@@ -147,7 +149,7 @@ namespace Dusk.Core.VM
         /// <summary>
         /// Only an ASCOM guider gets a telescope chooser.
         /// </summary>
-        public bool ShowChooseGuider { get { return this.deviceManager.GuiderManager.Type.Value == GuiderControlSource.ASCOM; } }
+        public bool ShowChooseGuider { get { return this.deviceManager.GuiderManager.Type.Value == GuiderControlSource.Telescope; } }
 
         public ISmartAction ChooseGuider { get { return this.deviceManager.GuiderManager.ChooseTelescope; } }
 

@@ -17,8 +17,8 @@ namespace Dusk.Core.VM
             TakeImage = mainImager.Camera.StartStopImage;
             // Turning the toggle on switches the camera to looping exposures; turning it off
             // returns it to single exposures.
-            LoopExposure = new SmartToggle(() => mainImager.Camera.ExposureMode.Value = CameraExposureMode.Looping, string.Empty,
-                                            () => mainImager.Camera.ExposureMode.Value = CameraExposureMode.Single, string.Empty);
+            LoopExposure = new SmartToggle(() => mainImager.Camera.ExposureMode.Value = CameraExposureMode.LiveStream, string.Empty,
+                                            () => mainImager.Camera.ExposureMode.Value = CameraExposureMode.SingleImage, string.Empty);
             AutoSave = mainImager.AutoSaver.AutoSave;
             ExposureSettings = new ExposureSettingsVM(mainImager.Camera, true, true, true, false, false, false);
             FilterWheel = new FilterWheelVM(mainImager.FilterWheel);

@@ -19,8 +19,8 @@ namespace Dusk.Core.VM
         {
             Row = row;
             ButtonImageManager = imageManager;
-            LAI = ButtonType.ArrowLeft;
-            RAI = ButtonType.ArrowRight;
+            LAI = ButtonType.LeftArrowUp;
+            RAI = ButtonType.RightArrowUp;
             // Each action reads Row.ID when run, not when built, so replacing Row through its
             // public setter redirects later actions to the new row.
             SeqDelete = new SmartAction(() => sequence.DeleteRow(Row.ID));
@@ -28,9 +28,9 @@ namespace Dusk.Core.VM
             MoveDown = new SmartAction(() => sequence.MoveDown(Row.ID));
             SwitchRowOnOff = new SmartAction(() => sequence.SwitchRowOnOff(Row.ID));
             // Button images are fetched once, when the row is created.
-            upArrowImage = new SmartHandler<object>(imageManager.GetButton(ButtonType.ArrowUp));
-            downArrowImage = new SmartHandler<object>(imageManager.GetButton(ButtonType.ArrowDown));
-            crossImage = new SmartHandler<object>(imageManager.GetButton(ButtonType.Cross));
+            upArrowImage = new SmartHandler<object>(imageManager.GetButton(ButtonType.UpArrowUp));
+            downArrowImage = new SmartHandler<object>(imageManager.GetButton(ButtonType.DownArrowUp));
+            crossImage = new SmartHandler<object>(imageManager.GetButton(ButtonType.CrossUp));
             // Each row starts at zero percent.
             ImagePercent = 0;
         }

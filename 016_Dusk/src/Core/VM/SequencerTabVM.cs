@@ -14,9 +14,20 @@ namespace Dusk.Core.VM
         private ISmartHandler<bool> sequencerIsRunning;
 
         /// <summary>
-        /// Reads straight from the handler, so this throws until sequencerIsRunning has been
-        /// assigned.
+        /// Every view model works on the manager's current sequence, which follows the selected one.
         /// </summary>
+        public SequencerTabVM(ISequenceManager manager, ISequencer2 sequencer)
+        {
+            SequenceRowsVM = new SequenceRowsVM(manager.Sequence, sequencer);
+            SequenceRowsROVM = new SequenceRowsROVM(manager.Sequence, sequencer);
+            SequenceManagerVM = new SequenceManagerVM(manager, sequencer);
+            SequenceVM = new SequenceVM(manager.Sequence, sequencer);
+            SequencerVM = new SequencerVM(sequencer, manager);
+            AddRow = manager.Sequence.AddRow;
+            sequencerIsRunning = sequencer.Progress.IsRunning;
+            AddFireChange(sequencerIsRunning, () => SequencerIsRunning);
+        }
+
         public bool SequencerIsRunning { get { return sequencerIsRunning.Value; } }
 
         public SequenceRowsVM SequenceRowsVM { get; private set; }

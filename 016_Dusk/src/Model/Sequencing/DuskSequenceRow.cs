@@ -105,7 +105,7 @@ namespace Dusk.Model.Sequencing
             this.ExposureTime = new RangeValueControlSetValues(DuskSequenceRow.longExposureValues, 1.0, null, null);
             this.Binning = new RangeValueControlSetValues(DuskSequenceRow.binningValues, 4, null, null);
             // Filter positions run from 1 to fwNmrPositions in whole steps.
-            this.filterWheel = new RangeValueControlLinearMinMax(1, fwNmrPositions, step:1d, value: 1d);
+            this.filterWheel = new RangeValueControlLinearMinMax(1, fwNmrPositions, increment:1d, value: 1d);
             // Zero means no filter position was restored from disk.
             this.SavedFWValue = 0.0;
             this.Filename = string.Format("Image_{0}", this.ID);
@@ -121,7 +121,7 @@ namespace Dusk.Model.Sequencing
             this.On = new SmartHandler<Boolean>(On);
             this.ExposureTime = new RangeValueControlSetValues(DuskSequenceRow.longExposureValues, ExposureTime, null, null);
             this.Binning = new RangeValueControlSetValues(DuskSequenceRow.binningValues, Binning, null, null);
-            this.filterWheel = new RangeValueControlLinearMinMax(1, fwNmrPositions, step: 1d, value: FilterWheel);
+            this.filterWheel = new RangeValueControlLinearMinMax(1, fwNmrPositions, increment: 1d, value: FilterWheel);
             this.SavedFWValue = FilterWheel;
             this.Filename = Filename;
             this.Script = script;
@@ -143,7 +143,7 @@ namespace Dusk.Model.Sequencing
             this.On = new SmartHandler<Boolean>(row.On.Value);
             this.ExposureTime = new RangeValueControlSetValues(DuskSequenceRow.longExposureValues, row.ExposureTime.Value, null, null);
             this.Binning = new RangeValueControlSetValues(DuskSequenceRow.binningValues, row.Binning.Value, null, null);
-            this.filterWheel = new RangeValueControlLinearMinMax(1, fwMax, step: 1d, value: row.FilterWheel.Value);
+            this.filterWheel = new RangeValueControlLinearMinMax(1, fwMax, increment: 1d, value: row.FilterWheel.Value);
             // A copied row does not inherit the source's saved filter value.
             this.SavedFWValue = 0.0;
             this.Script = row.Script;
@@ -160,7 +160,7 @@ namespace Dusk.Model.Sequencing
             this.ExposureTime = new RangeValueControlSetValues(DuskSequenceRow.longExposureValues, ExposureTime,
                                                                null, null);
             this.Binning = new RangeValueControlSetValues(DuskSequenceRow.binningValues, Binning, null, null);
-            this.filterWheel = new RangeValueControlLinearMinMax(1, fwNmrPositions, step: 1d, value: FilterWheel);
+            this.filterWheel = new RangeValueControlLinearMinMax(1, fwNmrPositions, increment: 1d, value: FilterWheel);
             this.SavedFWValue = 0.0;
             this.Filename = string.Format("Image_{0}", this.ID);
         }
@@ -176,7 +176,7 @@ namespace Dusk.Model.Sequencing
             this.ExposureTime = new RangeValueControlSetValues(DuskSequenceRow.longExposureValues, 0.01,
                                                                null, null);
             this.Binning = new RangeValueControlSetValues(DuskSequenceRow.binningValues, 4, null, null);
-            this.filterWheel = new RangeValueControlLinearMinMax(1, 5, step: 1d, value: 1d);
+            this.filterWheel = new RangeValueControlLinearMinMax(1, 5, increment: 1d, value: 1d);
             this.SavedFWValue = 0.0;
             this.Filename = string.Format("Image_{0}", this.ID);
         }
