@@ -60,8 +60,41 @@ namespace Ixsalin.Tests.Image
         }
     }
 
+    public class StackingTests
+    {
+        [Fact]
+        public void ShiftedStarFieldFramesAreAlignedAndCombined()
+        {
+            T.Dir();
+            var timing = T.Timing();
+            var stacker = new RawImageStacker(timing, new AutoSaverBase(), new IxsalinMemoryMappedFileFactory("Tests", false));
+            stacker.ImageStacker.StackImage.Value = true;
+            stacker.ImageStacker.PixelCombineType.Value = PixelCombineType.Average;
+            int[][] shifts = { new[] { 0, 0 }, new[] { 3, -2 }, new[] { -4, 3 } };
+            for (int i = 0; i < shifts.Length; i++)
+            {
+                stacker.Update(RawImage.CreateMono(T.Details(160, 120, bin: 1), T.StarField(160, 120, 1.5, shifts[i][0], shifts[i][1], i), BinningInfo.Standard));
+                T.Until(timing, () => stacker.ImageStacker.Stats.NmrImages == i + 1);
+            }
+
+            // each star of the first frame stands at full height: the shifted frames were moved onto it
+            var stacked = ((IMonoImage)stacker.StackedImage.Value).Pixels;
+            Assert.All(T.Stars, s => Assert.InRange((int)stacked[(int)s[0], (int)s[1]], 9000, 11100));
+            stacker.Shutdown();
+        }
+    }
+
     static class T
     {
+        public static readonly double[][] Stars = { new[] { 30.0, 25 }, new[] { 120.0, 30 }, new[] { 75.0, 60 }, new[] { 40.0, 95 }, new[] { 130.0, 90 }, new[] { 95.0, 40 }, new[] { 55.0, 45 } };
+
+        /// <summary>The star field (peak 10000 over a background of 1000 with a little noise), moved by dx, dy.</summary>
+        public static ushort[] StarField(int w, int h, double sigma, double dx, double dy, int seed = 0)
+        {
+            var noise = new Random(seed);
+            return Frame(w, h, (x, y) => 1000 + noise.Next(-20, 20) + Stars.Sum(s => 10000 * Math.Exp(-(Math.Pow(x - s[0] - dx, 2) + Math.Pow(y - s[1] - dy, 2)) / (2 * sigma * sigma))));
+        }
+
         public static TimingHelper Timing()
         {
             return new TimingHelper(() => null);
