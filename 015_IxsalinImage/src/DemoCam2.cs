@@ -69,7 +69,7 @@ namespace Ixsalin.Image {
                     return;
 
                 case CameraStatus.WaitingToStartExposure:
-                    if (!externalTrigger.CanTakeImage.Value) { return; }
+                    if (externalTrigger != null && !externalTrigger.CanTakeImage.Value) { return; }
                     exposureStartTime.Value = Timing.GetTime();
                     exposureEndTime.Value = exposureStartTime.Value.Add(exposureTime.Value.Value);
                     status.Value = CameraStatus.TakingImage;

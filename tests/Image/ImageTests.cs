@@ -84,15 +84,59 @@ namespace Ixsalin.Tests.Image
         }
     }
 
+    public class StarTests
+    {
+        [Fact]
+        public void FwhmAndHfrOfASyntheticStarMatchTheWidthItWasDrawnWith()
+        {
+            T.Dir();
+            const double sigma = 2.0;
+            var image = new MonoImage(T.Details(64, 64, bin: 1), T.Frame(64, 64, (x, y) => 1000 + T.Gauss(x, y, 32.3, 31.6, sigma)));
+            var fwhm = new FWHMCalculator().Calculate(image, new StarExtractorBasic().ExtractStars(image));
+            var hfr = new HFRCalculator(new IxsalinMemoryMappedFileFactory("Tests", false)).CalculateForStarImage(image);
+
+            Assert.InRange(fwhm, 2.3548 * sigma * 0.9, 2.3548 * sigma * 1.1);
+            Assert.InRange(hfr, 1.2533 * sigma * 0.85, 1.2533 * sigma * 1.15);
+        }
+    }
+
+    public class DemoCamTests
+    {
+        [Fact]
+        public void DemoCamReplaysTheFitFilesOfItsReplayDirInOrder()
+        {
+            var dir = Path.Combine(T.Dir(), "Replay");
+            for (int i = 0; i < 3; i++)
+                new MonoImage(T.Details(16, 12), T.Frame(16, 12, (x, y) => 1000 * (i + 1) + x)).Save(Path.Combine(dir, "f" + i + ".fit"), ImageSaveType.FIT);
+            var timing = T.Timing();
+            var cam = new DemoCam2(timing, new IxsalinMemoryMappedFileFactory("Tests", false));
+            var seen = new System.Collections.Generic.List<int>();
+            cam.ImageGenerated.Updated += image => { if (image != null) seen.Add(image.Pixels[5, 6]); };
+            cam.IgnoreExposureTime.Value = true;
+
+            cam.ReplayControl.ReplayDir.Path.Value = dir;
+            cam.StartStopImage.DoOn();
+            T.Until(timing, () => cam.Status.Value == CameraStatus.Standby && seen.Count == 3);
+
+            Assert.Equal(new[] { 1005, 2005, 3005 }, seen);
+            Assert.Equal(TimeSpan.FromSeconds(5), cam.ExposureTime.Value.Value);
+        }
+    }
+
     static class T
     {
+        public static double Gauss(double x, double y, double cx, double cy, double sigma)
+        {
+            return 10000 * Math.Exp(-(Math.Pow(x - cx, 2) + Math.Pow(y - cy, 2)) / (2 * sigma * sigma));
+        }
+
         public static readonly double[][] Stars = { new[] { 30.0, 25 }, new[] { 120.0, 30 }, new[] { 75.0, 60 }, new[] { 40.0, 95 }, new[] { 130.0, 90 }, new[] { 95.0, 40 }, new[] { 55.0, 45 } };
 
         /// <summary>The star field (peak 10000 over a background of 1000 with a little noise), moved by dx, dy.</summary>
         public static ushort[] StarField(int w, int h, double sigma, double dx, double dy, int seed = 0)
         {
             var noise = new Random(seed);
-            return Frame(w, h, (x, y) => 1000 + noise.Next(-20, 20) + Stars.Sum(s => 10000 * Math.Exp(-(Math.Pow(x - s[0] - dx, 2) + Math.Pow(y - s[1] - dy, 2)) / (2 * sigma * sigma))));
+            return Frame(w, h, (x, y) => 1000 + noise.Next(-20, 20) + Stars.Sum(s => Gauss(x, y, s[0] + dx, s[1] + dy, sigma)));
         }
 
         public static TimingHelper Timing()
