@@ -123,6 +123,30 @@ namespace Ixsalin.Tests.Image
         }
     }
 
+    public class CameraTests
+    {
+        [Fact]
+        public void CameraFromTheSdkTakesAnImageThroughCamera2()
+        {
+            var dir = T.Dir();
+            var timing = T.Timing();
+            var manager = new Camera2Manager(timing, Path.Combine(dir, "Cameras"), Ixsalin.Core.ArtemisDLL.Direct);
+            T.Until(timing, () => manager.Count == 1 && manager[0].Status.Value == CameraStatus.Standby);
+            var cam = manager[0];
+            IRawImage image = null;
+            cam.ImageGenerated.Updated += i => image = i;
+            cam.ExposureTime.Value.Value = TimeSpan.FromSeconds(0.1);
+
+            cam.StartStopImage.DoOn();
+            T.Until(timing, () => image != null);
+
+            Assert.Equal(new object[] { "Infinity", "1001", 1392, 1040, 2000 + (5 * 7 + 6 * 13) % 32 },
+                new object[] { cam.Name.Value, cam.SerialNumber.Value, image.Details.Width, image.Details.Height, (int)image.Pixels[5, 6] });
+            Assert.Equal(CameraStatus.Standby, cam.Status.Value);
+            manager.Shutdown();
+        }
+    }
+
     static class T
     {
         public static double Gauss(double x, double y, double cx, double cy, double sigma)
