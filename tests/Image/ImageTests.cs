@@ -145,6 +145,41 @@ namespace Ixsalin.Tests.Image
             Assert.Equal(CameraStatus.Standby, cam.Status.Value);
             manager.Shutdown();
         }
+
+        [Fact]
+        public void SequenceRunsItsRowsAgainstTheCamera()
+        {
+            var dir = T.Dir();
+            var timing = T.Timing();
+            var manager = new Camera2Manager(timing, Path.Combine(dir, "Cameras"), Ixsalin.Core.ArtemisDLL.Direct);
+            T.Until(timing, () => manager.Count == 1 && manager[0].Status.Value == CameraStatus.Standby);
+            var cam = manager[0];
+            var sequence = new Sequence(dir);
+            sequence.ImageSaveLocation.Path.Value = Path.Combine(dir, "Out");
+            sequence.TotalRepeats.Value.Value = 2;
+            var sequencer = new Sequencer2(timing, cam, cam.FilterWheel, sequence);
+            foreach (var name in new[] { "L", "B" })
+            {
+                sequence.AddRow.Perform();
+                var row = sequence[sequence.Count - 1];
+                row.Filename.Value = name;
+                row.ExposureTime.Value.Value = TimeSpan.FromSeconds(name == "L" ? 0.1 : 0.2);
+                row.Binning.Value.Value = name == "L" ? 1 : 2;
+                row.FilterWheel.Value.Value = name == "L" ? 2 : 4;
+            }
+
+            sequencer.StartStopToggle.DoOn();
+            T.Until(timing, () => sequencer.CurrentState.Value == Sequencer2State.Finished, 20);
+
+            // rows run in turn, each twice, at the row's binning, exposure and filter
+            var files = Directory.GetFiles(Path.Combine(dir, "Out")).Select(Path.GetFileName).OrderBy(f => f);
+            Assert.Equal(new[] { "B_2_1_of_2.fit", "B_2_2_of_2.fit", "L_1_1_of_2.fit", "L_1_2_of_2.fit" }, files);
+            IMonoImage image;
+            Assert.True(FITSParser.TryReadFitsFileMono(Path.Combine(dir, "Out", "B_2_2_of_2.fit"), out image, null, -1));
+            Assert.Equal(new object[] { 696, 520, 0.2, 3000 + (10 * 7 + 12 * 13) % 32, 3 },
+                new object[] { image.Details.Width, image.Details.Height, Math.Round(image.Details.ExposureTime.TotalSeconds, 3), (int)image.Pixels[5, 6], cam.FilterWheel.Position.Value });
+            manager.Shutdown();
+        }
     }
 
     static class T
