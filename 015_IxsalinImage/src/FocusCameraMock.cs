@@ -19,7 +19,7 @@ namespace Ixsalin.Image
             this.infos = new SimpleArray<ImageInfo>();
             //load images from folder.
             IFITSReader reader = new FITSReader(HotPixelRemoversMono.None, Debayer.Empty);
-            foreach(String file in Directory.GetFiles(imageDir))
+            foreach(String file in Directory.GetFiles(imageDir).OrderBy(f => f))
             {
                 if(Path.GetExtension(file) != ".fit")
                 {
