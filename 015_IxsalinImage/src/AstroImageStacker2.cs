@@ -379,6 +379,7 @@ namespace Ixsalin.Image
             private IImage Thread_AddFirstImage(IImage image)
             {
                 Thread_ResetStacking();
+                this.t_iImage = 1;
                 return this.Thread_AddImage(image, null, null);
             }
 
@@ -392,7 +393,6 @@ namespace Ixsalin.Image
                         {
                             this.t_StackedImage = this.t_ImageStack.UpdateMono(monoImage, alignParameters, combineParameters);
                             this.t_PrevImage = this.t_ImageStack.CreatePrevMono();
-                            this.t_iImage++;
                         }
                         break;
                     case ImageType.Colour:
@@ -401,7 +401,6 @@ namespace Ixsalin.Image
                         {
                             this.t_StackedImage = this.t_ImageStack.UpdateColour(colourImage, alignParameters, combineParameters);
                             this.t_PrevImage = this.t_ImageStack.CreatePrevColour();
-                            this.t_iImage++;
                         }
                         break;
                 }

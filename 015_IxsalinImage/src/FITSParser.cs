@@ -115,7 +115,7 @@ namespace Ixsalin.Image
             header = new FITSHeader();
             bool end = false;
 
-            while (!end)
+            while (!end && index + 80 <= bytes.Length)
             {
                 StringBuilder sb = new StringBuilder();
                 for (int byteIndex = 0; byteIndex < 80; byteIndex++)

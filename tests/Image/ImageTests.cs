@@ -28,6 +28,24 @@ namespace Ixsalin.Tests.Image
         }
     }
 
+    public class FitsErrorTests
+    {
+        [Fact]
+        public void FilesThatCannotBeReadGiveNoImage()
+        {
+            var dir = T.Dir();
+            var path = Path.Combine(dir, "a.fit");
+            new MonoImage(T.Details(40, 30), T.Frame(40, 30, (x, y) => x)).Save(path, ImageSaveType.FIT);
+            var bytes = File.ReadAllBytes(path);
+            File.WriteAllBytes(Path.Combine(dir, "header.fit"), bytes.Take(400).ToArray());
+            File.WriteAllBytes(Path.Combine(dir, "pixels.fit"), bytes.Take(3000).ToArray());
+            var reader = new FITSReader(HotPixelRemoversMono.None, Debayer.Empty);
+            ushort[] raw = null;
+
+            Assert.All(new[] { "none.fit", "header.fit", "pixels.fit" }, f => Assert.Null(reader.ReadImage(Path.Combine(dir, f), ref raw)));
+        }
+    }
+
     public class ProcessingTests
     {
         [Fact]
@@ -80,6 +98,36 @@ namespace Ixsalin.Tests.Image
             // each star of the first frame stands at full height: the shifted frames were moved onto it
             var stacked = ((IMonoImage)stacker.StackedImage.Value).Pixels;
             Assert.All(T.Stars, s => Assert.InRange((int)stacked[(int)s[0], (int)s[1]], 9000, 11100));
+            stacker.Shutdown();
+        }
+
+        [Fact]
+        public void StackIsTheMeanOfItsFramesRestartsOnANewSizeAndRejectsWideStars()
+        {
+            T.Dir();
+            var timing = T.Timing();
+            var stacker = new RawImageStacker(timing, new AutoSaverBase(), new IxsalinMemoryMappedFileFactory("Tests", false));
+            var s = stacker.ImageStacker;
+            s.StackImage.Value = true;
+            s.PixelCombineType.Value = PixelCombineType.Average;
+            Action<int, int> add = (width, level) => stacker.Update(RawImage.CreateMono(T.Details(width, 120, bin: 1),
+                T.StarField(width, 120, 1.5, 0, 0, level).Select(v => (ushort)(v + level)).ToArray(), BinningInfo.Standard));
+
+            for (int i = 0; i < 4; i++)
+            {
+                add(160, 1000 * i);
+                T.Until(timing, () => s.Stats.NmrImages == i + 1);
+            }
+            Assert.InRange(((IMonoImage)stacker.StackedImage.Value).Pixels[5, 5], 2490, 2510);
+
+            add(150, 0);
+            T.Until(timing, () => s.Stats.NmrImages == 1 && stacker.StackedImage.Value.Details.Width == 150);
+
+            s.RejectFWHM.Value = true;
+            s.FWHMRejectionLevel.Value.Value = 1.0;
+            add(150, 1);
+            T.Until(timing, () => s.Stats.NmrRejected == 1);
+            Assert.Equal(1, s.Stats.NmrImages);
             stacker.Shutdown();
         }
     }
