@@ -74,7 +74,7 @@ namespace Ixsalin.Image
 
         public static void SaveFITS(this IRawImage rawImage, string path, bool is8Bit = false)
         {
-            FITSHeader fitsHeader = new FITSHeader(rawImage.Details, false, false);
+            FITSHeader fitsHeader = new FITSHeader(rawImage.Details, rawImage.Type == ImageType.Colour, is8Bit);
 
             FITSSaverAction.App.Save(rawImage.Pixels, path, fitsHeader, is8Bit);
         }

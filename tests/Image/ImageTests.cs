@@ -23,13 +23,22 @@ namespace Ixsalin.Tests.Image
             var d = read.Details;
             Assert.Equal(ImageType.Mono, read.Type);
             Assert.Equal(pixels, ((IMonoImage)read).Pixels.ClonePixels());
-            Assert.Equal(new object[] { 40, 30, 2, 2, 5.0, 3.0, 7, (ushort?)7, (ushort?)20, (ushort?)3, -5.0, -10.5, details.DateObs },
-                new object[] { d.Width, d.Height, d.XBin, d.YBin, d.ExposureTime.TotalSeconds, d.XPixelMicrons, (int)d.Gain, d.Gain, d.Offset, d.Filter, d.SetTemp, d.CCDTemp, d.DateObs });
+            Assert.Equal(new object[] { 40, 30, 2, 2, 5.0, 3.0, (ushort?)7, (ushort?)20, (ushort?)3, -5.0, -10.5, details.DateObs },
+                new object[] { d.Width, d.Height, d.XBin, d.YBin, d.ExposureTime.TotalSeconds, d.XPixelMicrons, d.Gain, d.Offset, d.Filter, d.SetTemp, d.CCDTemp, d.DateObs });
         }
-    }
 
-    public class FitsErrorTests
-    {
+        [Fact]
+        public void RawColourFrameSavedAsFitsReadsBackAsColour()
+        {
+            var path = Path.Combine(T.Dir(), "c.fit");
+            var pixels = T.Frame(40, 30, (x, y) => 500 + x + 100 * (y % 2));
+            RawImage.CreateColour(T.Details(40, 30, bin: 1), pixels, BinningInfo.Standard).SaveFITS(path);
+
+            var read = new FITSReader(HotPixelRemoversMono.None, Debayer.Empty).ReadRawImage(path);
+            Assert.Equal(ImageType.Colour, read.Type);
+            Assert.Equal(pixels, read.Pixels.ClonePixels());
+        }
+
         [Fact]
         public void FilesThatCannotBeReadGiveNoImage()
         {
