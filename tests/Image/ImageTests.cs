@@ -23,8 +23,35 @@ namespace Ixsalin.Tests.Image
             var d = read.Details;
             Assert.Equal(ImageType.Mono, read.Type);
             Assert.Equal(pixels, ((IMonoImage)read).Pixels.ClonePixels());
-            Assert.Equal(new object[] { 40, 30, 2, 2, 5.0, 3.0, 7, (ushort?)7, (ushort?)20, (ushort?)3, -5.0, -10.5, details.DateObs },
-                new object[] { d.Width, d.Height, d.XBin, d.YBin, d.ExposureTime.TotalSeconds, d.XPixelMicrons, (int)d.Gain, d.Gain, d.Offset, d.Filter, d.SetTemp, d.CCDTemp, d.DateObs });
+            Assert.Equal(new object[] { 40, 30, 2, 2, 5.0, 3.0, (ushort?)7, (ushort?)20, (ushort?)3, -5.0, -10.5, details.DateObs },
+                new object[] { d.Width, d.Height, d.XBin, d.YBin, d.ExposureTime.TotalSeconds, d.XPixelMicrons, d.Gain, d.Offset, d.Filter, d.SetTemp, d.CCDTemp, d.DateObs });
+        }
+
+        [Fact]
+        public void RawColourFrameSavedAsFitsReadsBackAsColour()
+        {
+            var path = Path.Combine(T.Dir(), "c.fit");
+            var pixels = T.Frame(40, 30, (x, y) => 500 + x + 100 * (y % 2));
+            RawImage.CreateColour(T.Details(40, 30, bin: 1), pixels, BinningInfo.Standard).SaveFITS(path);
+
+            var read = new FITSReader(HotPixelRemoversMono.None, Debayer.Empty).ReadRawImage(path);
+            Assert.Equal(ImageType.Colour, read.Type);
+            Assert.Equal(pixels, read.Pixels.ClonePixels());
+        }
+
+        [Fact]
+        public void FilesThatCannotBeReadGiveNoImage()
+        {
+            var dir = T.Dir();
+            var path = Path.Combine(dir, "a.fit");
+            new MonoImage(T.Details(40, 30), T.Frame(40, 30, (x, y) => x)).Save(path, ImageSaveType.FIT);
+            var bytes = File.ReadAllBytes(path);
+            File.WriteAllBytes(Path.Combine(dir, "header.fit"), bytes.Take(400).ToArray());
+            File.WriteAllBytes(Path.Combine(dir, "pixels.fit"), bytes.Take(3000).ToArray());
+            var reader = new FITSReader(HotPixelRemoversMono.None, Debayer.Empty);
+            ushort[] raw = null;
+
+            Assert.All(new[] { "none.fit", "header.fit", "pixels.fit" }, f => Assert.Null(reader.ReadImage(Path.Combine(dir, f), ref raw)));
         }
     }
 
@@ -60,8 +87,220 @@ namespace Ixsalin.Tests.Image
         }
     }
 
+    public class StackingTests
+    {
+        [Fact]
+        public void ShiftedStarFieldFramesAreAlignedAndCombined()
+        {
+            T.Dir();
+            var timing = T.Timing();
+            var stacker = new RawImageStacker(timing, new AutoSaverBase(), new IxsalinMemoryMappedFileFactory("Tests", false));
+            stacker.ImageStacker.StackImage.Value = true;
+            stacker.ImageStacker.PixelCombineType.Value = PixelCombineType.Average;
+            int[][] shifts = { new[] { 0, 0 }, new[] { 3, -2 }, new[] { -4, 3 } };
+            for (int i = 0; i < shifts.Length; i++)
+            {
+                stacker.Update(RawImage.CreateMono(T.Details(160, 120, bin: 1), T.StarField(160, 120, 1.5, shifts[i][0], shifts[i][1], i), BinningInfo.Standard));
+                T.Until(timing, () => stacker.ImageStacker.Stats.NmrImages == i + 1);
+            }
+
+            // each star of the first frame stands at full height: the shifted frames were moved onto it
+            var stacked = ((IMonoImage)stacker.StackedImage.Value).Pixels;
+            Assert.All(T.Stars, s => Assert.InRange((int)stacked[(int)s[0], (int)s[1]], 9000, 11100));
+            stacker.Shutdown();
+        }
+
+        [Fact]
+        public void StackIsTheMeanOfItsFramesRestartsOnANewSizeAndRejectsWideStars()
+        {
+            T.Dir();
+            var timing = T.Timing();
+            var stacker = new RawImageStacker(timing, new AutoSaverBase(), new IxsalinMemoryMappedFileFactory("Tests", false));
+            var s = stacker.ImageStacker;
+            s.StackImage.Value = true;
+            s.PixelCombineType.Value = PixelCombineType.Average;
+            Action<int, int> add = (width, level) => stacker.Update(RawImage.CreateMono(T.Details(width, 120, bin: 1),
+                T.StarField(width, 120, 1.5, 0, 0, level).Select(v => (ushort)(v + level)).ToArray(), BinningInfo.Standard));
+
+            for (int i = 0; i < 4; i++)
+            {
+                add(160, 1000 * i);
+                T.Until(timing, () => s.Stats.NmrImages == i + 1);
+            }
+            Assert.InRange(((IMonoImage)stacker.StackedImage.Value).Pixels[5, 5], 2490, 2510);
+
+            add(150, 0);
+            T.Until(timing, () => s.Stats.NmrImages == 1 && stacker.StackedImage.Value.Details.Width == 150);
+
+            s.RejectFWHM.Value = true;
+            s.FWHMRejectionLevel.Value.Value = 1.0;
+            add(150, 1);
+            T.Until(timing, () => s.Stats.NmrRejected == 1);
+            Assert.Equal(1, s.Stats.NmrImages);
+            stacker.Shutdown();
+        }
+    }
+
+    public class StarTests
+    {
+        [Fact]
+        public void FwhmAndHfrOfASyntheticStarMatchTheWidthItWasDrawnWith()
+        {
+            T.Dir();
+            const double sigma = 2.0;
+            var image = new MonoImage(T.Details(64, 64, bin: 1), T.Frame(64, 64, (x, y) => 1000 + T.Gauss(x, y, 32.3, 31.6, sigma)));
+            var fwhm = new FWHMCalculator().Calculate(image, new StarExtractorBasic().ExtractStars(image));
+            var hfr = new HFRCalculator(new IxsalinMemoryMappedFileFactory("Tests", false)).CalculateForStarImage(image);
+
+            Assert.InRange(fwhm, 2.3548 * sigma * 0.9, 2.3548 * sigma * 1.1);
+            Assert.InRange(hfr, 1.2533 * sigma * 0.85, 1.2533 * sigma * 1.15);
+        }
+    }
+
+    public class DemoCamTests
+    {
+        [Fact]
+        public void DemoCamReplaysTheFitFilesOfItsReplayDirInOrder()
+        {
+            var dir = Path.Combine(T.Dir(), "Replay");
+            for (int i = 0; i < 3; i++)
+                new MonoImage(T.Details(16, 12), T.Frame(16, 12, (x, y) => 1000 * (i + 1) + x)).Save(Path.Combine(dir, "f" + i + ".fit"), ImageSaveType.FIT);
+            var timing = T.Timing();
+            var cam = new DemoCam2(timing, new IxsalinMemoryMappedFileFactory("Tests", false));
+            var seen = new System.Collections.Generic.List<int>();
+            cam.ImageGenerated.Updated += image => { if (image != null) seen.Add(image.Pixels[5, 6]); };
+            cam.IgnoreExposureTime.Value = true;
+
+            cam.ReplayControl.ReplayDir.Path.Value = dir;
+            cam.StartStopImage.DoOn();
+            T.Until(timing, () => cam.Status.Value == CameraStatus.Standby && seen.Count == 3);
+
+            Assert.Equal(new[] { 1005, 2005, 3005 }, seen);
+            Assert.Equal(TimeSpan.FromSeconds(5), cam.ExposureTime.Value.Value);
+        }
+    }
+
+    public class CameraTests
+    {
+        [Fact]
+        public void CameraFromTheSdkTakesAnImageThroughCamera2()
+        {
+            var dir = T.Dir();
+            var timing = T.Timing();
+            var manager = new Camera2Manager(timing, Path.Combine(dir, "Cameras"), Ixsalin.Core.ArtemisDLL.Direct);
+            T.Until(timing, () => manager.Count == 1 && manager[0].Status.Value == CameraStatus.Standby);
+            var cam = manager[0];
+            IRawImage image = null;
+            cam.ImageGenerated.Updated += i => image = i;
+            cam.ExposureTime.Value.Value = TimeSpan.FromSeconds(0.1);
+
+            cam.StartStopImage.DoOn();
+            T.Until(timing, () => image != null);
+
+            Assert.Equal(new object[] { "Infinity", "1001", 1392, 1040, 2000 + (5 * 7 + 6 * 13) % 32 },
+                new object[] { cam.Name.Value, cam.SerialNumber.Value, image.Details.Width, image.Details.Height, (int)image.Pixels[5, 6] });
+            Assert.Equal(CameraStatus.Standby, cam.Status.Value);
+            manager.Shutdown();
+        }
+
+        [Fact]
+        public void SequenceRunsItsRowsAgainstTheCamera()
+        {
+            var dir = T.Dir();
+            var timing = T.Timing();
+            var manager = new Camera2Manager(timing, Path.Combine(dir, "Cameras"), Ixsalin.Core.ArtemisDLL.Direct);
+            T.Until(timing, () => manager.Count == 1 && manager[0].Status.Value == CameraStatus.Standby);
+            var cam = manager[0];
+            var sequence = new Sequence(dir);
+            sequence.ImageSaveLocation.Path.Value = Path.Combine(dir, "Out");
+            sequence.TotalRepeats.Value.Value = 2;
+            var sequencer = new Sequencer2(timing, cam, cam.FilterWheel, sequence);
+            foreach (var name in new[] { "L", "B" })
+            {
+                sequence.AddRow.Perform();
+                var row = sequence[sequence.Count - 1];
+                row.Filename.Value = name;
+                row.ExposureTime.Value.Value = TimeSpan.FromSeconds(name == "L" ? 0.1 : 0.2);
+                row.Binning.Value.Value = name == "L" ? 1 : 2;
+                row.FilterWheel.Value.Value = name == "L" ? 2 : 4;
+            }
+
+            sequencer.StartStopToggle.DoOn();
+            T.Until(timing, () => sequencer.CurrentState.Value == Sequencer2State.Finished, 20);
+
+            // rows run in turn, each twice, at the row's binning, exposure and filter
+            var files = Directory.GetFiles(Path.Combine(dir, "Out")).Select(Path.GetFileName).OrderBy(f => f);
+            Assert.Equal(new[] { "B_2_1_of_2.fit", "B_2_2_of_2.fit", "L_1_1_of_2.fit", "L_1_2_of_2.fit" }, files);
+            IMonoImage image;
+            Assert.True(FITSParser.TryReadFitsFileMono(Path.Combine(dir, "Out", "B_2_2_of_2.fit"), out image, null, -1));
+            Assert.Equal(new object[] { 696, 520, 0.2, 3000 + (10 * 7 + 12 * 13) % 32, 3 },
+                new object[] { image.Details.Width, image.Details.Height, Math.Round(image.Details.ExposureTime.TotalSeconds, 3), (int)image.Pixels[5, 6], cam.FilterWheel.Position.Value });
+            manager.Shutdown();
+        }
+    }
+
+    public class AutoFocusTests
+    {
+        /// <summary>A focuser that is at once where it is sent.</summary>
+        class Focuser : IFocuser
+        {
+            SmartHandler<int> position = new SmartHandler<int>(0);
+            DeviceConnection connection = new DeviceConnection(() => { }, () => { });
+            public Focuser() { connection.SetConnected(); SetPosition = new SmartAction(() => position.Value = TargetPosition.Value.Value); }
+            public IDeviceConnection Connection { get { return connection; } }
+            public ISmartAction ChooseFocuser { get { return SmartAction.Empty; } }
+            public ISmartHandler<int> Position { get { return position; } }
+            public ISmartRangeInt TargetPosition { get; } = SmartRangeInt.CreateLinear(0, 10000, 0, 1);
+            public ISmartAction SetPosition { get; private set; }
+            public ISmartHandler<bool> IsMoving { get { return SmartHandler.AlwaysFalse; } }
+        }
+
+        [Fact]
+        public void AutoFocusFindsTheMinimumOfTheVCurve()
+        {
+            // star images whose width grows either side of focuser step 5300
+            var dir = T.Dir();
+            for (int step = 4000; step <= 6000; step += 100)
+            {
+                double sigma = Math.Sqrt(1.44 + Math.Pow((step - 5300) / 250.0, 2));
+                new MonoImage(T.Details(64, 64, bin: 1), T.Frame(64, 64, (x, y) => 1000 + T.Gauss(x, y, 32, 32, sigma))).Save(Path.Combine(dir, "Stars", "Star " + step + ".fit"), ImageSaveType.FIT);
+            }
+            var timing = T.Timing();
+            var focuser = new Focuser();
+            var cam = new FocusCameraMock(timing, focuser, Path.Combine(dir, "Stars"));
+            cam.ExposureTime.Value.Value = TimeSpan.FromSeconds(0.01);
+            var focus = new AutoFocuser(timing, dir, focuser, cam, new IxsalinMemoryMappedFileFactory("Tests", false));
+            cam.ImageGenerated.Updated += raw => focus.SetLatestImage(new MonoImage(raw.Details, raw.Pixels));
+            focus.AutoFocusType.Value = AutoFocusType.Auto;
+            focus.Range.Value.Value = 2000;
+            focus.NmrPosition.Value.Value = 10;
+            cam.StartExposure();
+            T.Until(timing, () => focus.AutoFocusStartStop.On.CanPerform.Value);
+
+            focus.AutoFocusStartStop.DoOn();
+            T.Until(timing, () => !focus.AutoFocusStartStop.IsOn.Value);
+
+            Assert.Equal(10, focus.FocusVCurvePoints.Count);
+            Assert.InRange(focuser.Position.Value, 5200, 5400);
+        }
+    }
+
     static class T
     {
+        public static double Gauss(double x, double y, double cx, double cy, double sigma)
+        {
+            return 10000 * Math.Exp(-(Math.Pow(x - cx, 2) + Math.Pow(y - cy, 2)) / (2 * sigma * sigma));
+        }
+
+        public static readonly double[][] Stars = { new[] { 30.0, 25 }, new[] { 120.0, 30 }, new[] { 75.0, 60 }, new[] { 40.0, 95 }, new[] { 130.0, 90 }, new[] { 95.0, 40 }, new[] { 55.0, 45 } };
+
+        /// <summary>The star field (peak 10000 over a background of 1000 with a little noise), moved by dx, dy.</summary>
+        public static ushort[] StarField(int w, int h, double sigma, double dx, double dy, int seed = 0)
+        {
+            var noise = new Random(seed);
+            return Frame(w, h, (x, y) => 1000 + noise.Next(-20, 20) + Stars.Sum(s => Gauss(x, y, s[0] + dx, s[1] + dy, sigma)));
+        }
+
         public static TimingHelper Timing()
         {
             return new TimingHelper(() => null);
