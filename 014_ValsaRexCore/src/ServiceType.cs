@@ -6,6 +6,7 @@ namespace ValsaRex.Core
 	public enum ServiceType
 	{
 		Local,
-		Remote
+		Remote,
+		None
 	}
 }

@@ -38,7 +38,7 @@ namespace Ixsalin.Core
         public static ILocationInfo GetLocal()
         {
             WebClient client = new WebClient();
-            String[] lines = Tools.GetStringBetween(client.DownloadString("http://register.example/CameraRegister/Location.php"), DataStart, DataEnd, false).Split('\n');
+            String[] lines = Tools.GetStringBetween(client.DownloadString((Environment.GetEnvironmentVariable("IXSALIN_REGISTER_SERVER") ?? "http://register.example") + "/CameraRegister/Location.php"), DataStart, DataEnd, false).Split('\n');
             TabValueList valueList = new TabValueList();
             foreach (String line in lines)
                 valueList.AddLine(line);

@@ -7,13 +7,13 @@ namespace Ixsalin.Tests.Core
 {
     static class Poll
     {
-        /// <summary>Waits, checking every 10 ms, until the condition holds; fails after 5 s.</summary>
-        public static void Until(Func<bool> condition)
+        /// <summary>Waits, checking every 10 ms, until the condition holds; fails after 5 s or the seconds given.</summary>
+        public static void Until(Func<bool> condition, int seconds = 5)
         {
             var clock = Stopwatch.StartNew();
             while (!condition())
             {
-                Assert.True(clock.Elapsed < TimeSpan.FromSeconds(5), "timed out");
+                Assert.True(clock.Elapsed < TimeSpan.FromSeconds(seconds), "timed out");
                 Thread.Sleep(10);
             }
         }

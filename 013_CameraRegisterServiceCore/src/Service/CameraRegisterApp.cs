@@ -3,10 +3,12 @@ using Ixsalin.Core;
 using System.Net;
 using CameraRegisterService.Core.Defn;
 using System.IO;
+using ArtemisDLL.NET;
 
 
 namespace CameraRegisterService.Core.Service
 {
+    using ArtemisDLL = global::Ixsalin.Core.ArtemisDLL;
     public class CameraRegisterApp : BaseTimeListener, ICameraRegisterAppEditor
     {
         private const string SuccessText = "CameraRegister - Success";
@@ -93,7 +95,7 @@ namespace CameraRegisterService.Core.Service
                     this.encoder.EncodeHex(local.Longitude),
                     this.encoder.EncodeHex(this.userDetails.SignUpForEmail.ToString()),
                     this.encoder.EncodeHex(DateTime.Now.ToString()));
-                string address = "http://registration.example/CameraRegister/index.php?" + str;
+                string address = (Environment.GetEnvironmentVariable("IXSALIN_REGISTER_SERVER") ?? "http://registration.example") + "/CameraRegister/index.php?" + str;
                 string data = webClient.DownloadString(address);
                 System.Console.WriteLine(data);
                 var index = data.IndexOf(SuccessText);

@@ -14,7 +14,7 @@ namespace CameraRegisterService.Core.Service
         {
             this.timing = timing;
             this.app = new CameraRegisterApp(timing);
-            this.serverSocket = new ServerSocket(timing);
+            this.serverSocket = this.AddChild(new ServerSocket(timing));
             this.serverSocket.TryOpen(1721);
             this.serverSocket.SetAppFactory(new CameraRegisterAppServerFactory(app));
         }

@@ -8,7 +8,7 @@ namespace BraroTro.Core.App {
 
     using ValsaRex.Core;
 
-    using BraroTro.Core;
+    using global::BraroTro.Core;
 
     public class BraroTroApp : IValsaRexApp {
         private const string XnAutoScan = "AutoScan";
@@ -48,7 +48,7 @@ namespace BraroTro.Core.App {
 
             var permCorrect = false;
 
-            if (File.Exists(this.saveFile)) {
+            if (File.Exists(this.saveFile) && Environment.OSVersion.Platform == PlatformID.Win32NT) {
                 var fi = File.GetAccessControl(this.saveFile);
                 var everyoneID = new SecurityIdentifier(WellKnownSidType.WorldSid, null);
                 var currentUserOwnerID = WindowsIdentity.GetCurrent().Owner;

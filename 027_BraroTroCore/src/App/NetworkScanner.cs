@@ -16,7 +16,7 @@ namespace BraroTro.Core.App
         public NetworkScanner(ITimingHelper timing)
         {
             this.timing = timing;
-            state = NetworkScannerState.Ready;
+            state = NetworkScannerState.Idle;
             connections = new SimpleArray<IValsaRexConnectionInfo>();
             progressThread = new ProgressThread(timing, "NetworkScanner");
             progressThread.IsRunningChanged += OnProgressThreadIsRunningChanged;
@@ -32,7 +32,7 @@ namespace BraroTro.Core.App
             if (progressThread.IsRunning) return;
             connections.Clear();
             connections.AddRange(command.NewConnections);
-            SetState(NetworkScannerState.Done);
+            SetState(NetworkScannerState.Complete);
         }
 
         #region INetworkScanner Members
@@ -46,7 +46,7 @@ namespace BraroTro.Core.App
 
         public void StopScan()
         {
-            SetState(NetworkScannerState.StopScanning);
+            SetState(NetworkScannerState.Cancelled);
             progressThread.CancelCurrent();
         }
 
@@ -156,7 +156,7 @@ namespace BraroTro.Core.App
             {
                 this.timing = timing;
                 this.newConnections = new SimpleArray<IValsaRexConnectionInfo>();
-                threadPool = new ThreadPoolHelper(true);
+                threadPool = new ThreadPoolHelper(true, false);
                 calculations = new SimpleArray<ConnectToValsaRexCalculation>();
                 for (int i = 0; i < NmrCalcs; i++)
                 {

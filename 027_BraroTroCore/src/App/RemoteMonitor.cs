@@ -5,7 +5,7 @@ namespace BraroTro.Core.App {
 
     using ValsaRex.Core;
 
-    using BraroTro.Core;
+    using global::BraroTro.Core;
 
     public class RemoteMonitor : IRemoteMonitor {
         private ITimingHelper timing;
@@ -27,8 +27,8 @@ namespace BraroTro.Core.App {
             this.timing = timing;
 
             this.host = string.Empty;
-            this.state = RemoteMonitorState.NoHost;
-            this.autoScanState = RemoteMonitorAutoScanState.None;
+            this.state = RemoteMonitorState.NotSet;
+            this.autoScanState = RemoteMonitorAutoScanState.NotScanning;
             this.isRunning = false;
             this.autoScan = false;
 
@@ -49,20 +49,20 @@ namespace BraroTro.Core.App {
             }
 
             switch (this.state) {
-                case RemoteMonitorState.NoHost:
+                case RemoteMonitorState.NotSet:
                 break; // we don't have a host to connect to do nothing!
 
-                case RemoteMonitorState.CannotConnect:
+                case RemoteMonitorState.NotAvailable:
                 if (this.clientSocket.TryOpen(this.host, 1708)) {
-                    this.SetState(RemoteMonitorState.Connected);
+                    this.SetState(RemoteMonitorState.Available);
                 }
                 break;
 
-                case RemoteMonitorState.Connected:
-                case RemoteMonitorState.RemoteTurnedOff:
+                case RemoteMonitorState.Available:
+                case RemoteMonitorState.ShuttingDown:
                 this.networkScanner.StopScan();
                 if (!this.clientSocket.IsConnected.Value) {
-                    this.SetState(RemoteMonitorState.CannotConnect);
+                    this.SetState(RemoteMonitorState.NotAvailable);
                 }
                 break;
             }
@@ -75,7 +75,7 @@ namespace BraroTro.Core.App {
                 return; // we don't care about auto scanning
             }
 
-            if (this.state != RemoteMonitorState.CannotConnect) {
+            if (this.state != RemoteMonitorState.NotAvailable) {
                 return; // we don't try to connect to people until our state is back to normal!
             }
 
@@ -93,7 +93,7 @@ namespace BraroTro.Core.App {
                 break;
 
                 case NetworkScannerState.Complete:
-                this.SetAutoScanState(RemoteMonitorAutoScanState.None);
+                this.SetAutoScanState(RemoteMonitorAutoScanState.NotScanning);
                 var connections = this.networkScanner.Connections;
 
                 switch (connections.Count) {
@@ -119,7 +119,7 @@ namespace BraroTro.Core.App {
 
                 // we don't care about anything else
                 default:
-                this.SetAutoScanState(RemoteMonitorAutoScanState.None);
+                this.SetAutoScanState(RemoteMonitorAutoScanState.NotScanning);
                 break;
             }
         }
@@ -145,7 +145,7 @@ namespace BraroTro.Core.App {
 
         public void ShutdownRemote() {
             this.messageSender.Send(new IxsalinMessage(MessageID.ValsaRexClassID, MessageID.Shutdown));
-            this.SetState(RemoteMonitorState.RemoteTurnedOff);
+            this.SetState(RemoteMonitorState.ShuttingDown);
             // we won't stop the client, because ixsalin will just fix it if it's still running!
         }
 
@@ -159,11 +159,11 @@ namespace BraroTro.Core.App {
             this.nextScanTime = DateTime.Now.AddMinutes(2);
 
             if (this.host == string.Empty) {
-                this.SetState(RemoteMonitorState.NoHost);
+                this.SetState(RemoteMonitorState.NotSet);
                 return;
             }
 
-            this.SetState(RemoteMonitorState.CannotConnect);
+            this.SetState(RemoteMonitorState.NotAvailable);
             this.Cycle();
         }
 

@@ -5,7 +5,7 @@ namespace BraroTro.Core.App {
 
     using ValsaRex.Core;
 
-    using BraroTro.Core;
+    using global::BraroTro.Core;
 
     public class RemoteWifiSetup : IRemoteWifiSetup {
         private class RemoteWifiMessageProcessor : IxsalinMessageProcessorTopClassBase {
@@ -45,10 +45,10 @@ namespace BraroTro.Core.App {
                 this.connections.Clear();
 
                 var index = 0;
-                var count = bytes.ReadInt(ref index);
+                var count = IxsalinMessageHelper.ReadInt(bytes, ref index);
                 for (var i = 0; i < count; ++i) {
-                    var name = bytes.ReadString(ref index);
-                    var hasPassword = bytes.ReadBool(ref index);
+                    var name = IxsalinMessageHelper.ReadString(bytes, ref index);
+                    var hasPassword = IxsalinMessageHelper.ReadBool(bytes, ref index);
 
                     this.connections.Add(new RemoteWifiConnection(name, hasPassword));
                 }
@@ -60,7 +60,7 @@ namespace BraroTro.Core.App {
 
             private bool OnWLAN0Address(IIxsalinMessage message) {
                 var index = 0;
-                var remoteIP = message.Bytes.ReadString(ref index);
+                var remoteIP = IxsalinMessageHelper.ReadString(message.Bytes, ref index);
 
                 var parts = remoteIP.Split('.');
                 if (parts.Length != 4) {
@@ -96,7 +96,7 @@ namespace BraroTro.Core.App {
             this.wifiName = string.Empty;
             this.wifiPassword = string.Empty;
             this.remoteIPAddress = string.Empty;
-            this.state = RemoteWifiSetupState.None;
+            this.state = RemoteWifiSetupState.Idle;
 
             // we seperate these two socket connections, because we want to keep the ethernet connection purley for setting wifi information
             this.ethernetConnection = new ClientSocket(timing);
@@ -114,13 +114,13 @@ namespace BraroTro.Core.App {
         }
 
         private void Cycle() {
-            if (this.state != RemoteWifiSetupState.WifiConnecting) {
+            if (this.state != RemoteWifiSetupState.Connecting) {
                 return;
             }
 
             var time = DateTime.Now;
             if (time > this.giveUpTime) {
-                this.SetState(RemoteWifiSetupState.ConnectionFailed);
+                this.SetState(RemoteWifiSetupState.FailedToConnect);
             }
             else {
                 if (string.IsNullOrEmpty(this.remoteIPAddress)) {
@@ -129,7 +129,7 @@ namespace BraroTro.Core.App {
 
                 if (time > this.reconnectTime) {
                     if (this.wifiConnection.TryOpen(this.remoteIPAddress, 1708)) {
-                        this.SetState(RemoteWifiSetupState.ConnectedToWifi);
+                        this.SetState(RemoteWifiSetupState.Connected);
                     }
                     else {
                         this.reconnectTime = this.reconnectTime.AddSeconds(5);
@@ -140,7 +140,7 @@ namespace BraroTro.Core.App {
 
         private void SetState(RemoteWifiSetupState value) {
             if (this.state.UpdateStruct(value, this.StateChanged)) {
-                if (state == RemoteWifiSetupState.WifiConnecting) {
+                if (state == RemoteWifiSetupState.Connecting) {
                     this.reconnectTime = DateTime.Now;
                     this.giveUpTime = this.reconnectTime.AddMinutes(1);
                 }
@@ -177,14 +177,14 @@ namespace BraroTro.Core.App {
             this.withPassword = false;
             this.wifiName = "Ethernet";
             this.remoteIPAddress = this.ethernetConnection.Host;
-            this.SetState(RemoteWifiSetupState.ConnectedToWifi);
+            this.SetState(RemoteWifiSetupState.Connected);
         }
 
         public void SetWifiNoPassword(string name) {
             this.withPassword = false;
             this.wifiName = name;
             this.remoteIPAddress = string.Empty;
-            this.SetState(RemoteWifiSetupState.WifiConnecting);
+            this.SetState(RemoteWifiSetupState.Connecting);
 
             this.messageProcessor.SetWifiNoPassword(name);
         }
@@ -194,7 +194,7 @@ namespace BraroTro.Core.App {
             this.wifiName = name;
             this.wifiPassword = password;
             this.remoteIPAddress = string.Empty;
-            this.SetState(RemoteWifiSetupState.WifiConnecting);
+            this.SetState(RemoteWifiSetupState.Connecting);
 
             this.messageProcessor.SetWifiWithPassword(name, password);
         }
@@ -209,7 +209,7 @@ namespace BraroTro.Core.App {
         }
 
         private void OnMessageProcessorConnectionsUpdated() {
-            this.SetState(RemoteWifiSetupState.None);
+            this.SetState(RemoteWifiSetupState.Idle);
         }
 
         private void OnMessageProcessorWifiIPAddressUpdated() {

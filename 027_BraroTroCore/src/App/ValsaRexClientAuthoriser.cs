@@ -14,19 +14,19 @@ namespace BraroTro.Core.App
 		}
 		private bool authorised;
 		private string host;
-		private IManageableIxsalinSocket socket;
+		private IIxsalinSocket socket;
 		private Stage stage;
 		private IxsalinMessageParser parser;
 		private IxsalinMessageSender messageSender;
 		private ValsaRexConnectionType connectionType;
 
-		public ValsaRexClientAuthoriser(IManageableIxsalinSocket socket)
+		public ValsaRexClientAuthoriser(IIxsalinSocket socket)
 		{
 			this.host = string.Empty;
 			this.socket = socket;
 			this.stage = Stage.WaitingForWelcome;
 			this.authorised = false;
-			this.connectionType = ValsaRexConnectionType.None;
+			this.connectionType = ValsaRexConnectionType.Unknown;
 			messageSender = new IxsalinMessageSender(socket);
 			parser = new IxsalinMessageParser(socket);
 			parser.MessageReceived += OnMessageReceived;
@@ -42,7 +42,7 @@ namespace BraroTro.Core.App
 			this.host = host;
 			this.stage = Stage.WaitingForWelcome;
 			this.authorised = false;
-			this.connectionType = ValsaRexConnectionType.None;
+			this.connectionType = ValsaRexConnectionType.Unknown;
 			RunAuth();
 			return IsAuthorised;
 		}

@@ -14,7 +14,7 @@ namespace BraroTro.Core.App
         {
             this.timing = timing;
             this.host = string.Empty;
-            this.state = ValsaRexConnectionState.Disconnected;
+            this.state = ValsaRexConnectionState.NotSet;
             this.wifiConnection = new RemoteWifiSetup(timing);
         }
 
@@ -23,18 +23,18 @@ namespace BraroTro.Core.App
         public void Clear()
         {
             wifiConnection.CloseSockets();
-            SetState(ValsaRexConnectionState.Disconnected);
+            SetState(ValsaRexConnectionState.NotSet);
         }
 
         public void Set(string host, int port)
         {
             if (wifiConnection.SetEthernetConnection(host, port))
             {
-                SetState(ValsaRexConnectionState.EthernetConnected);
+                SetState(ValsaRexConnectionState.Set);
             }
             else
             {
-                SetState(ValsaRexConnectionState.Disconnected);
+                SetState(ValsaRexConnectionState.NotSet);
             }
         }
 

@@ -21,7 +21,7 @@ namespace ValsaRex.Proxy
         public NetworkScannerProxy(IIxsalinSocket socket)
             : base(13, socket)
         {
-            state = NetworkScannerState.NotScanning;
+            state = NetworkScannerState.Idle;
             connections = new SimpleArray<IValsaRexConnectionInfo>();
             progressInfo = AddClass(new ProgressInfoProxy(14, socket));
             AddMethod(201, OnStateChanged);
@@ -38,7 +38,7 @@ namespace ValsaRex.Proxy
 
         public void StopScan()
         {
-            Tools.UpdateStruct(ref state, NetworkScannerState.NotScanning, StateChanged);
+            Tools.UpdateStruct(ref state, NetworkScannerState.Idle, StateChanged);
             progressInfo.Stop();
             SendMessage(102);
         }

@@ -21,7 +21,7 @@ namespace ValsaRex.Proxy
         {
             name = new UpdateVal<String>(String.Empty);
             host = new UpdateVal<String>(String.Empty);
-            state = new UpdateVal<RemoteManagerState>(RemoteManagerState.Unreachable);
+            state = new UpdateVal<RemoteManagerState>(RemoteManagerState.None);
 
             AddUpdateMethod<String, String, RemoteManagerState>(
                 101,

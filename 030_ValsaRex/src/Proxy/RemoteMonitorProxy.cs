@@ -27,8 +27,8 @@ namespace ValsaRex.Proxy
             : base(12, socket)
         {
             host = new UpdateVal<string>(String.Empty);
-            state = new UpdateVal<RemoteMonitorState>(RemoteMonitorState.Unreachable);
-            autoScanState = new UpdateVal<RemoteMonitorAutoScanState>(RemoteMonitorAutoScanState.NotRunning);
+            state = new UpdateVal<RemoteMonitorState>(RemoteMonitorState.NotAvailable);
+            autoScanState = new UpdateVal<RemoteMonitorAutoScanState>(RemoteMonitorAutoScanState.NotScanning);
             AddUpdateMethod<string, RemoteMonitorState>(
                 101,
                 host, state, () => FireHandler(StateChanged));

@@ -21,7 +21,7 @@ namespace ValsaRex.Proxy
         public RemoteWifiSetupProxy(IIxsalinSocket socket)
             : base(17, socket)
         {
-            state = RemoteWifiSetupState.Unknown;
+            state = RemoteWifiSetupState.Idle;
             connectedWifiName = String.Empty;
             connectedWifiIPAddress = String.Empty;
             connections = new SimpleArray<IRemoteWifiConnection>();

@@ -25,7 +25,7 @@ namespace ValsaRex.Proxy
         {
             name = new UpdateVal<String>(String.Empty);
             host = new UpdateVal<string>(String.Empty);
-            state = new UpdateVal<ValsaRexConnectionState>(ValsaRexConnectionState.Unknown);
+            state = new UpdateVal<ValsaRexConnectionState>(ValsaRexConnectionState.NotSet);
 
             AddUpdateMethod<string, string, ValsaRexConnectionState>(
                 201,

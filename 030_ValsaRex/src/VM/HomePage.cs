@@ -105,7 +105,7 @@ namespace ValsaRex.VM
         string.Format("On ({0})", remoteMonitor.State.ToString().RemoveCamelCase()),
         "RemoteTitle");
 
-      shutdownPi.SetCanExecute(remoteMonitor.State == RemoteMonitorState.Connected);
+      shutdownPi.SetCanExecute(remoteMonitor.State == RemoteMonitorState.Available);
     }
 
     #region App event listeners

@@ -64,7 +64,7 @@ namespace ValsaRex.VM
         SetMode(ScanNetworkPageMode.Scanning);
         break;
 
-        case NetworkScannerState.ScanComplete:
+        case NetworkScannerState.Complete:
         {
             var connections = this.app.NetworkScanner.Connections;
 

@@ -31,10 +31,10 @@ namespace ValsaRex.VM
     public void Close()
     {
       this.isOnPage = false;
+      DoClose();
     }
     protected virtual void DoClose()
     {
-      DoClose();
     }
     
     protected void GoToPage(ValsaRexPage page)

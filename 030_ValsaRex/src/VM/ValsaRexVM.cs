@@ -77,14 +77,14 @@ namespace ValsaRex.VM
     {
       switch (app.RemoteMonitor.State)
       {
-        case RemoteMonitorState.Unavailable:
+        case RemoteMonitorState.NotAvailable:
         if (hasBeenAvailable)
         {
           ballonTextHelper.Notify("ValsaRex", "Remote Connection Lost");
         }
         break;
 
-        case RemoteMonitorState.Connected:
+        case RemoteMonitorState.Available:
         hasBeenAvailable = true;
         ballonTextHelper.Notify("ValsaRex", "Remote Connection Availble");
         break;
@@ -93,7 +93,7 @@ namespace ValsaRex.VM
 
     void OnRemoteMonitorAutoScanStateChanged()
     {
-      if (app.RemoteMonitor.AutoScanState == RemoteMonitorAutoScanState.Started)
+      if (app.RemoteMonitor.AutoScanState == RemoteMonitorAutoScanState.Scanning)
       {
         ballonTextHelper.Notify("ValsaRex", "Auto Scan Started");
       }

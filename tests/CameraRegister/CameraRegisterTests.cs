@@ -1,0 +1,128 @@
+using System;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using CameraRegisterService.Core.Client;
+using CameraRegisterService.Core.Defn;
+using CameraRegisterService.Core.Service;
+using Ixsalin.Core;
+using Ixsalin.Tests.Core;
+using Xunit;
+
+namespace Ixsalin.Tests.CameraRegister
+{
+    // Issue 9: camera registration (013) between a client and the service over 127.0.0.1:1721, with the
+    // camera found through the native camera stand-in and the maker's web endpoints replaced by
+    // stubs/CameraRegisterWeb, which IXSALIN_REGISTER_SERVER points at.
+    public class CameraRegisterTests
+    {
+        static readonly string[] Fields =
+        {
+            "FirstName", "LastName", "Email", "CameraName", "CameraSerial", "IP", "CountryName",
+            "Region", "City", "Latitude", "Longitude", "SignUp", "Date"
+        };
+
+        [Fact]
+        public void UserDetailsReachTheServiceAndTheRegistrationStateComesBack()
+        {
+            Register(null, (client, web) =>
+            {
+                var request = web.WaitFor(line => line.StartsWith("/CameraRegister/index.php?"));
+                Poll.Until(() => client.RegState.Value == RegistrationState.Success);
+                Assert.Equal(string.Empty, client.RegError.Value);
+
+                // The service took the details (and sends them back), then asked the web stand-in
+                // for the location and registered the camera with each value encrypted in hex.
+                Poll.Until(() => client.HasRegisteredCameras);
+                Assert.Equal("Ada", client.FirstName.Value);
+                Assert.Equal("/CameraRegister/Location.php", web.Lines[1]);
+                var values = request.Substring(request.IndexOf('?') + 1).Split('&').Select(v => v.Split('='));
+                Assert.Equal(Fields, values.Select(v => v[0]));
+                Assert.All(values, v => Assert.Matches("^[0-9A-Fa-f]{256}$", v[1]));
+            });
+        }
+
+        [Fact]
+        public void ARegistrationTheServerRefusesComesBackFailedWithItsReason()
+        {
+            Register("Serial already registered", (client, web) =>
+            {
+                Poll.Until(() => client.RegState.Value == RegistrationState.Failed);
+                Assert.Equal("Serial already registered", client.RegError.Value);
+            });
+        }
+
+        [Fact]
+        public void RegisteringIsRefusedWithoutANameOrWithABadEmail()
+        {
+            // The timing never runs, so the client stays unconnected.
+            var client = new CameraRegisterClientApp(TimingHelperFactory.Create(5), () => { });
+            SetDetails(client);
+            Assert.True(client.RegisterCameras.CanPerform.Value);
+
+            client.FirstName.Value = string.Empty;
+            Assert.False(client.RegisterCameras.CanPerform.Value);
+            client.FirstName.Value = "Ada";
+            client.LastName.Value = string.Empty;
+            Assert.False(client.RegisterCameras.CanPerform.Value);
+            client.LastName.Value = "Lovelace";
+            client.Email.Value = "ada.example.org";
+            Assert.False(client.RegisterCameras.CanPerform.Value);
+
+            client.RegisterCameras.Perform();
+            Assert.Equal(RegistrationState.Idle, client.RegState.Value);
+        }
+
+        static void SetDetails(CameraRegisterClientApp client)
+        {
+            client.FirstName.Value = "Ada";
+            client.LastName.Value = "Lovelace";
+            client.Email.Value = "ada@example.org";
+            client.SignUpForEmail.Value = true;
+        }
+
+        /// <summary>
+        /// Runs the service and a client with a fresh data folder and the web stand-in, registers
+        /// through the client and hands both to the check.
+        /// </summary>
+        static void Register(string refusal, Action<CameraRegisterClientApp, StandIn> check)
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var port = ((IPEndPoint)listener.LocalEndpoint).Port.ToString();
+            listener.Stop();
+
+            var dataDir = Environment.GetEnvironmentVariable(Tools.DataDirVariable);
+            var server = Environment.GetEnvironmentVariable("IXSALIN_REGISTER_SERVER");
+            using (var web = refusal == null ? new StandIn("CameraRegisterWeb.exe", port) : new StandIn("CameraRegisterWeb.exe", port, refusal))
+            {
+                Environment.SetEnvironmentVariable(Tools.DataDirVariable, ProgramRunner.TempDir());
+                Environment.SetEnvironmentVariable("IXSALIN_REGISTER_SERVER", "http://127.0.0.1:" + port);
+                var timing = TimingHelperFactory.Create(5);
+                var manager = new CameraRegisterServiceManager(timing);
+                var client = new CameraRegisterClientApp(timing, () => { });
+                var detailsReceived = false;
+                client.DetailsUpdated += () => detailsReceived = true;
+                timing.Start();
+                try
+                {
+                    // The service sends its user details when the client connects.
+                    Poll.Until(() => detailsReceived);
+                    TimingCycle.Run(timing, () =>
+                    {
+                        SetDetails(client);
+                        client.RegisterCameras.Perform();
+                    });
+                    check(client, web);
+                }
+                finally
+                {
+                    timing.Stop();
+                    manager.Shutdown();
+                    Environment.SetEnvironmentVariable(Tools.DataDirVariable, dataDir);
+                    Environment.SetEnvironmentVariable("IXSALIN_REGISTER_SERVER", server);
+                }
+            }
+        }
+    }
+}

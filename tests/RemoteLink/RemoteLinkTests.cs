@@ -1,0 +1,152 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Linq;
+using System.Net;
+using BraroTro.Core.App;
+using Ixsalin.Core;
+using Ixsalin.Tests.Core;
+using ValsaRex.Core;
+using Xunit;
+
+namespace Ixsalin.Tests.RemoteLink
+{
+    // Issue 9: the remote-camera link of 027 with the device stand-in (stubs/RemoteDevice) on 127.0.0.1.
+    public class RemoteLinkTests
+    {
+        const string InOwnNamespace = "IXSALIN_TEST_IN_OWN_NETNS";
+
+        [Fact]
+        public void ScannerFindsTheDeviceInsideItsOwnNetworkNamespace()
+        {
+            if (Environment.GetEnvironmentVariable(InOwnNamespace) == null)
+            {
+                RunInOwnNetworkNamespace(nameof(ScannerFindsTheDeviceInsideItsOwnNetworkNamespace));
+                return;
+            }
+
+            // The scanner probes every address of the /24 of each address the host name resolves to:
+            // go on only when these are loopback addresses, as in the namespace made below.
+            var addresses = Dns.GetHostEntry(Dns.GetHostName()).AddressList;
+            Assert.NotEmpty(addresses);
+            Assert.All(addresses, a => Assert.True(IPAddress.IsLoopback(a), a + " is not a loopback address"));
+
+            var timing = TimingHelperFactory.Create(5);
+            var scanner = new NetworkScanner(timing);
+            using (var device = new StandIn("RemoteDevice.exe"))
+            {
+                timing.Start();
+                try
+                {
+                    TimingCycle.Run(timing, scanner.Scan);
+                    Poll.Until(() => scanner.State == NetworkScannerState.Complete, 60);
+
+                    var found = Assert.Single(scanner.Connections);
+                    Assert.Equal("127.0.0.1", found.Host);
+                    Assert.Equal(ValsaRexConstants.ValsaRexPort, found.Port);
+                    Assert.Equal(ValsaRexConnectionType.ControlAndData, found.ConnectionType);
+                    // The handshake sent the device the host it was reached at.
+                    Assert.Equal(new[] { "host 127.0.0.1" }, device.Lines.Skip(1));
+                }
+                finally
+                {
+                    scanner.Shutdown();
+                    timing.Stop();
+                }
+            }
+        }
+
+        /// <summary>
+        /// Runs the named test of this class again in a new network namespace that has only its own
+        /// loopback, with the host name "localhost", so that nothing the scan sends can leave it.
+        /// </summary>
+        static void RunInOwnNetworkNamespace(string test)
+        {
+            var runner = Environment.GetCommandLineArgs()[0];
+            Assert.EndsWith("xunit.console.exe", runner);
+            var info = new ProcessStartInfo("unshare",
+                "--net --uts sh -c \"ip link set lo up && hostname localhost && exec mono \\\"$0\\\" \\\"$1\\\" -noshadow -method \\\"$2\\\"\" " +
+                string.Format("\"{0}\" \"{1}\" \"{2}.{3}\"", runner, typeof(RemoteLinkTests).Assembly.Location, typeof(RemoteLinkTests).FullName, test))
+            {
+                UseShellExecute = false,
+                RedirectStandardOutput = true,
+                RedirectStandardError = true,
+            };
+            info.EnvironmentVariables[InOwnNamespace] = "1";
+            using (var process = Process.Start(info))
+            {
+                var error = process.StandardError.ReadToEndAsync();
+                var output = process.StandardOutput.ReadToEnd();
+                Assert.True(process.WaitForExit(120000));
+                Assert.True(process.ExitCode == 0 && output.Contains("Total: 1, Errors: 0, Failed: 0, Skipped: 0"), output + error.Result);
+            }
+        }
+
+        [Fact]
+        public void WifiSetupListsTheNetworksAndSetsOne()
+        {
+            var timing = TimingHelperFactory.Create(5);
+            var setup = new RemoteWifiSetup(timing);
+            using (var device = new StandIn("RemoteDevice.exe"))
+            {
+                timing.Start();
+                try
+                {
+                    var opened = false;
+                    TimingCycle.Run(timing, () => opened = setup.SetEthernetConnection("127.0.0.1", ValsaRexConstants.ValsaRexPort));
+                    Assert.True(opened);
+                    Poll.Until(() => setup.WifiConnections.Count == 2 && setup.State == RemoteWifiSetupState.Idle);
+                    Assert.Equal(new[] { "Observatory True", "Garden False" },
+                        setup.WifiConnections.Select(c => c.Name + " " + c.NeedsPassword));
+
+                    TimingCycle.Run(timing, () => setup.SetWifiWithPassword("Observatory", "m42"));
+                    // The device answers with its Wi-Fi address, which the setup then connects to.
+                    Poll.Until(() => setup.State == RemoteWifiSetupState.Connected);
+                    Assert.Equal("Observatory", setup.ConnectedWifiName);
+                    Assert.Equal("127.0.0.1", setup.ConnectedWifiIPAddress);
+                    Assert.Equal(new[] { "search", "wifi Observatory m42" }, device.Lines.Skip(1));
+                }
+                finally
+                {
+                    setup.CloseSockets();
+                    timing.Stop();
+                }
+            }
+        }
+
+        [Fact]
+        public void MonitorNoticesTheDeviceGoAway()
+        {
+            var timing = TimingHelperFactory.Create(5);
+            var monitor = new RemoteMonitor(timing);
+            var states = new List<string>();
+            monitor.StateChanged += () => { lock (states) states.Add(monitor.State.ToString()); };
+            using (var device = new StandIn("RemoteDevice.exe"))
+            {
+                timing.Start();
+                try
+                {
+                    TimingCycle.Run(timing, () =>
+                    {
+                        monitor.Start();
+                        monitor.Host = "127.0.0.1";
+                    });
+                    Poll.Until(() => monitor.State == RemoteMonitorState.Available);
+
+                    // Shutting the device down turns it off; the monitor sees its connection end.
+                    TimingCycle.Run(timing, monitor.ShutdownRemote);
+                    Assert.True(device.Process.WaitForExit(5000));
+                    Assert.Equal("shutdown", device.Lines.Last());
+                    Poll.Until(() => monitor.State == RemoteMonitorState.NotAvailable, 10);
+                    lock (states)
+                        Assert.Equal(new[] { "NotAvailable", "Available", "ShuttingDown", "NotAvailable" }, states);
+                }
+                finally
+                {
+                    monitor.Stop();
+                    timing.Stop();
+                }
+            }
+        }
+    }
+}
