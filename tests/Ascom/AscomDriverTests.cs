@@ -1,0 +1,113 @@
+using System;
+using System.Diagnostics;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using ASCOM.Utilities;
+using Xunit;
+
+namespace Ixsalin.Tests.Ascom
+{
+    // The drivers run against the ASCOM stand-in (profile in a fresh folder) and the camera SDK
+    // stand-in: camera 0 "Infinity", serial 1001, 1392x1040, binning up to 4; one 7-slot EFW2.
+    public class AscomDriverTests
+    {
+        public AscomDriverTests()
+        {
+            Environment.SetEnvironmentVariable("ASCOM_PROFILE_DIR", ProgramRunner.TempDir());
+        }
+
+        static ASCOM.Ixsalin.Camera Connect(string usbSerial)
+        {
+            new Profile { DeviceType = "Camera" }.WriteValue("ASCOM.Ixsalin2.Camera", "UsbSerial", usbSerial);
+            return new ASCOM.Ixsalin.Camera { Connected = true };
+        }
+
+        [Fact]
+        public void CameraTakesABinnedSubframe()
+        {
+            var camera = Connect("1001");
+            try
+            {
+                camera.BinX = camera.BinY = 2;
+                camera.StartX = 10;
+                camera.NumX = 100;
+                camera.NumY = 60;
+                camera.StartExposure(0.2, true);
+                while (!camera.ImageReady) Thread.Sleep(20);
+                var image = (int[,])camera.ImageArray;
+                Assert.Equal(new[] { 100, 60 }, new[] { image.GetLength(0), image.GetLength(1) });
+                Assert.InRange(image[0, 0], 3000, 3031);
+            }
+            finally
+            {
+                camera.Connected = false;
+            }
+        }
+
+        [Fact]
+        public void CameraRefusesBadSettingsWithAscomErrors()
+        {
+            Assert.Throws<ASCOM.NotConnectedException>(() => new ASCOM.Ixsalin.Camera().BinX = 2);
+            var camera = Connect("1001");
+            try
+            {
+                Assert.Throws<ASCOM.InvalidValueException>(() => camera.BinX = 5);
+                camera.StartX = 1000;
+                Assert.Throws<ASCOM.InvalidValueException>(() => camera.StartExposure(1, true));
+                camera.StartX = 0;
+                Assert.Throws<ASCOM.InvalidValueException>(() => camera.StartExposure(0.1, true));
+                Assert.Equal(ASCOM.DeviceInterface.CameraStates.cameraIdle, camera.CameraState);
+            }
+            finally
+            {
+                camera.Connected = false;
+            }
+        }
+
+        [Fact]
+        public void CamerasOfOneSerialShareTheConnection()
+        {
+            var first = Connect("1001");
+            var second = Connect("1001");
+            var shared = ASCOM.Ixsalin.SharedResources.ConnectedCameras["1001"];
+            Assert.Equal(new[] { 0, 2 }, new[] { shared.CameraId, shared.Connections });
+            first.Connected = false;
+            Assert.True(second.Connected);
+            second.Connected = false;
+            Assert.False(ASCOM.Ixsalin.SharedResources.ConnectedCameras.ContainsKey("1001"));
+        }
+
+        [Fact]
+        public void WheelReadsMinusOneWhileMoving()
+        {
+            // Made off xunit's synchronization context, which would wait for the wheel's endless worker.
+            var wheel = Task.Run(() => new ASCOM.SelmeZa.FilterWheel { Connected = true }).Result;
+            try
+            {
+                Assert.Equal(7, wheel.Names.Length);
+                wheel.Position = 4;
+                Assert.Equal(-1, wheel.Position);
+                var clock = Stopwatch.StartNew();
+                while (wheel.Position == -1 && clock.ElapsedMilliseconds < 5000) Thread.Sleep(50);
+                Assert.Equal(4, wheel.Position);
+                Assert.Throws<ASCOM.InvalidValueException>(() => wheel.Position = 7);
+            }
+            finally
+            {
+                wheel.Connected = false;
+            }
+        }
+
+        [Fact]
+        public void RemoverUnregistersItsFilterWheelDriversOnly()
+        {
+            var helper = new ASCOM.Helper.ProfileClass { DeviceTypeV = "FilterWheel" };
+            helper.Register("ASCOM.SelmeZa.FilterWheel", "Ixsalin FilterWheel EFW2");
+            helper.Register("ASCOM.Other.FilterWheel", "Other");
+            ProgramRunner.Run("ASCOMRemover");
+            var left = new Profile().RegisteredDevices("FilterWheel").Cast<KeyValuePair>().Select(kv => kv.Key);
+            Assert.Equal(new[] { "ASCOM.Other.FilterWheel" }, left);
+        }
+    }
+}
