@@ -41,22 +41,7 @@ namespace ASCOM.Utilities
             ProfileStore.WriteValue(DeviceType, driverId, name, value, subKey);
         }
 
-        public void Register(string driverId, string description)
-        {
-            ProfileStore.Register(DeviceType, driverId, description);
-        }
-
-        public void Unregister(string driverId)
-        {
-            ProfileStore.Unregister(DeviceType, driverId);
-        }
-
-        public bool IsRegistered(string driverId)
-        {
-            return ProfileStore.IsRegistered(DeviceType, driverId);
-        }
-
-        /// <summary>The registered drivers of a device type, as KeyValuePair(ProgId, description).</summary>
+        /// <summary>The registered drivers of a device type, as KeyValuePairs of their ProgIds.</summary>
         public ArrayList RegisteredDevices(string deviceType)
         {
             return ProfileStore.RegisteredDevices(deviceType);
@@ -67,18 +52,15 @@ namespace ASCOM.Utilities
         }
     }
 
-    /// <summary>A key and its value, as RegisteredDevices lists them.</summary>
+    /// <summary>A registered driver, as RegisteredDevices lists them.</summary>
     public class KeyValuePair
     {
-        public KeyValuePair(string key, string value)
+        public KeyValuePair(string key)
         {
             Key = key;
-            Value = value;
         }
 
         public string Key { get; private set; }
-
-        public string Value { get; private set; }
     }
 
     /// <summary>General helper object; the suite only creates and disposes it.</summary>

@@ -75,16 +75,7 @@ namespace ASCOM.Utilities
             }
         }
 
-        internal static bool IsRegistered(string deviceType, string driverId)
-        {
-            lock (sync)
-            {
-                XElement driver = FindDriver(Load(), deviceType, driverId);
-                return driver != null && (string)driver.Attribute("Registered") == "true";
-            }
-        }
-
-        /// <summary>KeyValuePairs of ProgId and description of the registered drivers of one type.</summary>
+        /// <summary>KeyValuePairs of the ProgIds of the registered drivers of one type.</summary>
         internal static ArrayList RegisteredDevices(string deviceType)
         {
             lock (sync)
@@ -93,8 +84,7 @@ namespace ASCOM.Utilities
                 foreach (XElement driver in Load().Root.Elements("Driver"))
                 {
                     if (!Same((string)driver.Attribute("Type"), deviceType) || (string)driver.Attribute("Registered") != "true") continue;
-                    XElement description = FindValue(driver, "", "");
-                    list.Add(new KeyValuePair((string)driver.Attribute("Id"), description == null ? "" : description.Value));
+                    list.Add(new KeyValuePair((string)driver.Attribute("Id")));
                 }
                 return list;
             }
