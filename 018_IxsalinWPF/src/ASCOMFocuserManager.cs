@@ -55,7 +55,7 @@ namespace Ixsalin.WPF
                 case FocuserType.None:
                     this.focuser.Set(this.emptyFocuser);
                     break;
-                case FocuserType.ASCOM:
+                case FocuserType.Other:
                     this.focuser.Set(this.realFocuser);
                     break;
                 default:

@@ -130,7 +130,7 @@ namespace Ixsalin.WPF
                 return;
             }
 
-            this.telescope.PulseGuide(direction, int.MaxValue);
+            this.telescope.PulseGuide((ASCOM.DeviceInterface.GuideDirections)direction, int.MaxValue);
   
         }
 
@@ -153,7 +153,7 @@ namespace Ixsalin.WPF
             DebugReporter.WriteMessage(string.Format("\tPrePulse"));
             try
             {
-                this.telescope.PulseGuide(direction, ms);
+                this.telescope.PulseGuide((ASCOM.DeviceInterface.GuideDirections)direction, ms);
                 DebugReporter.WriteMessage(string.Format("\tPostPulse")); 
                 
             }

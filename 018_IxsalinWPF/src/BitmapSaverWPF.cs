@@ -14,7 +14,6 @@ using System.Windows.Media.Imaging;
 using Ixsalin.Core;
 using Ixsalin.Image;
 using System.Windows.Media;
-using Ixsalin.Image.Formats.FIT;
 using System.Windows;
 
 namespace Ixsalin.WPF
@@ -55,13 +54,13 @@ namespace Ixsalin.WPF
 
             switch (type)
             {
-                case ImageSaveType.Jpeg:
+                case ImageSaveType.JPEG:
                     SaveAsJPEG(path, bitmapsrc);
                     break;
-                case ImageSaveType.Png:
+                case ImageSaveType.PNG:
                     SaveAsPNG(path, bitmapsrc);
                     break;
-                case ImageSaveType.Tiff:
+                case ImageSaveType.TIFF:
                     SaveAsTIFF(path, bitmapsrc);
                     break;
 				// Covers any ImageSaveType value other than the three handled; nothing is written
@@ -87,13 +86,13 @@ namespace Ixsalin.WPF
 
             switch (type)
             {
-                case ImageSaveType.Jpeg:
+                case ImageSaveType.JPEG:
                     SaveAsJPEG(path, bitmapsrc);
                     break;
-                case ImageSaveType.Png:
+                case ImageSaveType.PNG:
                     SaveAsPNG(path, bitmapsrc);
                     break;
-                case ImageSaveType.Tiff:
+                case ImageSaveType.TIFF:
                     SaveAsTIFF(path, bitmapsrc);
                     break;
 				default:
@@ -116,13 +115,13 @@ namespace Ixsalin.WPF
 
             switch (type)
             {
-                case ImageSaveType.Jpeg:
+                case ImageSaveType.JPEG:
                     SaveAsJPEG(writer, bitmapsrc);
                     break;
-                case ImageSaveType.Png:
+                case ImageSaveType.PNG:
                     SaveAsPNG(writer, bitmapsrc);
                     break;
-                case ImageSaveType.Tiff:
+                case ImageSaveType.TIFF:
                     SaveAsTIFF(writer, bitmapsrc);
                     break;
 				default:
@@ -144,13 +143,13 @@ namespace Ixsalin.WPF
 
             switch (type)
             {
-                case ImageSaveType.Jpeg:
+                case ImageSaveType.JPEG:
                     SaveAsJPEG(writer, bitmapsrc);
                     break;
-                case ImageSaveType.Png:
+                case ImageSaveType.PNG:
                     SaveAsPNG(writer, bitmapsrc);
                     break;
-                case ImageSaveType.Tiff:
+                case ImageSaveType.TIFF:
                     SaveAsTIFF(writer, bitmapsrc);
                     break;
 				default:
@@ -177,13 +176,13 @@ namespace Ixsalin.WPF
 
             switch (type)
             {
-                case ImageSaveType.Jpeg:
+                case ImageSaveType.JPEG:
                     this.SaveAsJPEG(path, bitmapSource);
                     break;
-                case ImageSaveType.Png:
+                case ImageSaveType.PNG:
                     this.SaveAsPNG(path, bitmapSource);
                     break;
-                case ImageSaveType.Tiff:
+                case ImageSaveType.TIFF:
                     this.SaveAsTIFF(path, bitmapSource);
                     break;
                 default:
@@ -205,13 +204,13 @@ namespace Ixsalin.WPF
 
             switch (type)
             {
-                case ImageSaveType.Jpeg:
+                case ImageSaveType.JPEG:
                     this.SaveAsJPEG(path, bitmapSource);
                     break;
-                case ImageSaveType.Png:
+                case ImageSaveType.PNG:
                     this.SaveAsPNG(path, bitmapSource);
                     break;
-                case ImageSaveType.Tiff:
+                case ImageSaveType.TIFF:
                     this.SaveAsTIFF(path, bitmapSource);
                     break;
                 default:

@@ -34,12 +34,12 @@ namespace Ixsalin.WPF
             // Every ButtonType that GetButton can serve must appear in this list. A missing type
             // makes the lookup throw KeyNotFoundException, and a type listed twice makes Add throw
             // ArgumentException.
-            AddImage(ButtonType.Play, "pack://application:,,,/Resources/play_up.png");
-            AddImage(ButtonType.Stop, "pack://application:,,,/Resources/stop_up.png");
+            AddImage(ButtonType.ExposureStart, "pack://application:,,,/Resources/play_up.png");
+            AddImage(ButtonType.ExposureStop, "pack://application:,,,/Resources/stop_up.png");
             AddImage(ButtonType.LoopUp, "pack://application:,,,/Resources/loop_up.png");
             AddImage(ButtonType.LoopDown, "pack://application:,,,/Resources/loop_down.png");
-            AddImage(ButtonType.AutoUp, "pack://application:,,,/Resources/auto_up.png");
-            AddImage(ButtonType.AutoDown, "pack://application:,,,/Resources/auto_down.png");
+            AddImage(ButtonType.AutoSaveUp, "pack://application:,,,/Resources/auto_up.png");
+            AddImage(ButtonType.AutoSaveDown, "pack://application:,,,/Resources/auto_down.png");
             AddImage(ButtonType.SaveUp, "pack://application:,,,/Resources/save_up.png");
             AddImage(ButtonType.SaveDown, "pack://application:,,,/Resources/save_down.png");
             AddImage(ButtonType.UpArrowUp, "pack://application:,,,/Resources/upArrow_up.png");
@@ -50,8 +50,8 @@ namespace Ixsalin.WPF
             AddImage(ButtonType.BinDown, "pack://application:,,,/Resources/bin_down.png");
             AddImage(ButtonType.AddUp, "pack://application:,,,/Resources/add_up.png");
             AddImage(ButtonType.AddDown, "pack://application:,,,/Resources/add_down.png");
-            AddImage(ButtonType.CloseDown, "pack://application:,,,/Resources/close_down.png");
-            AddImage(ButtonType.CloseUp, "pack://application:,,,/Resources/close_up.png");
+            AddImage(ButtonType.CrossDown, "pack://application:,,,/Resources/close_down.png");
+            AddImage(ButtonType.CrossUp, "pack://application:,,,/Resources/close_up.png");
             AddImage(ButtonType.PlainUp, "pack://application:,,,/Resources/plain_up.png");
             AddImage(ButtonType.PlainDown, "pack://application:,,,/Resources/plain_down.png");
             AddImage(ButtonType.LeftArrowUp, "pack://application:,,,/Resources/leftArrow_up.png");

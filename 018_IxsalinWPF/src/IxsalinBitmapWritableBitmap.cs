@@ -19,7 +19,7 @@ namespace Ixsalin.WPF
         /// </summary>
         private int width = 0;
         private int height = 0;
-        private ImageType type = ImageType.MONO;
+        private ImageType type = ImageType.Mono;
         private WriteableBitmap bitmap = null;
 
         /// <summary>
@@ -47,11 +47,11 @@ namespace Ixsalin.WPF
             IPixelList pixels = image.GetMainPixelList();
 
             switch (image.Type) {
-                case ImageType.MONO:
+                case ImageType.Mono:
                     // mono
                     SetMono(pixels, is8Bit);
                     break;
-                case ImageType.COLOUR:
+                case ImageType.Colour:
                     // colour
                     SetColour(image as IColourImage, is8Bit);
                     break;
@@ -65,11 +65,11 @@ namespace Ixsalin.WPF
             AssertWritableBitmap(imageDetails, type, is8Bit);
 
             switch (type) {
-                case ImageType.MONO:
+                case ImageType.Mono:
                     // mono
                     SetMono(bytesFile, imageDetails);
                     break;
-                case ImageType.COLOUR:
+                case ImageType.Colour:
                     // colour
                     SetColour(bytesFile, imageDetails);
                     break;
@@ -93,11 +93,11 @@ namespace Ixsalin.WPF
             this.type = type;
 
             switch(type) {
-                case ImageType.MONO:
+                case ImageType.Mono:
                     // mono
                     bitmap = new WriteableBitmap(width, height, 96, 96, is8Bit ? PixelFormats.Gray8 : PixelFormats.Gray16, null);
                     break;
-                case ImageType.COLOUR:
+                case ImageType.Colour:
                     // colour
                     bitmap = new WriteableBitmap(width, height, 96, 96, is8Bit ? PixelFormats.Bgr24 : PixelFormats.Rgb48, null);
                     break;
@@ -116,7 +116,7 @@ namespace Ixsalin.WPF
             using(IBytePointer bytePointer = bytesFile.CreateBytePointer()) {
                 // The mapped file must already hold nPixel bytes in Gray8 layout; no conversion
                 // happens on this path.
-                Write(new IntPtr(bytePointer.Pointer), nPixel, ImageType.MONO);
+                Write(new IntPtr(bytePointer.Pointer), nPixel, ImageType.Mono);
             }
         }
 
@@ -183,7 +183,7 @@ namespace Ixsalin.WPF
                 }
             }
             // write all of the pixels at once.
-            Write(new IntPtr(bytes), nByte, ImageType.MONO);
+            Write(new IntPtr(bytes), nByte, ImageType.Mono);
         }
 
         /// <summary>
@@ -198,7 +198,7 @@ namespace Ixsalin.WPF
             using(IBytePointer bytePointer = bytesFile.CreateBytePointer()) {
                 // Three bytes per pixel, matching Bgr24, so 1000 pixels need 3000 bytes already
                 // laid out as blue, green, red.
-                Write(new IntPtr(bytePointer.Pointer), 3 * nPixel, ImageType.COLOUR);
+                Write(new IntPtr(bytePointer.Pointer), 3 * nPixel, ImageType.Colour);
             }
         }
 
@@ -304,7 +304,7 @@ namespace Ixsalin.WPF
                 }
             }
             // write all of the pixels at once.
-            Write(new IntPtr(bytePtr), nByte, ImageType.COLOUR);
+            Write(new IntPtr(bytePtr), nByte, ImageType.Colour);
         }
 
         /// <summary>
@@ -316,7 +316,7 @@ namespace Ixsalin.WPF
             switch (type) {
                 // Stride is the row width in bytes, so 100 pixels of Gray8 give 100 and of Bgr24
                 // give 300; length must cover height times stride.
-                case ImageType.MONO:
+                case ImageType.Mono:
                     // 8 Bit colour and Mono are effectively the same copy
                     // as they have the same stride
                     bitmap.WritePixels(
@@ -327,7 +327,7 @@ namespace Ixsalin.WPF
                     );
                     break;
 
-                case ImageType.COLOUR:
+                case ImageType.Colour:
                     // colour is slightly different stride then mono.
                     bitmap.WritePixels(
                         new Int32Rect(0, 0, bitmap.PixelWidth, bitmap.PixelHeight),

@@ -1,7 +1,7 @@
 /*
  * Maps the program's colour codes to WPF brushes for data binding. Each brush is built on first
  * request and cached in a static dictionary, so later requests for the same code return the same
- * brush instance. Regular maps to a null brush, which is cached too, and any code not listed
+ * brush instance. None maps to a null brush, which is cached too, and any code not listed
  * throws. A shared instance is exposed for use from bindings.
  */
 using System;
@@ -37,7 +37,7 @@ namespace Ixsalin.WPF
         public static Brush Convert(IxsalinColour colour)
         {
             Brush convert;
-            // A cached null for Regular also matches here, so after the first request Regular
+            // A cached null for None also matches here, so after the first request None
             // returns null without reaching the switch.
             if (colours.TryGetValue(colour, out convert))
             {
@@ -48,7 +48,7 @@ namespace Ixsalin.WPF
                 case IxsalinColour.Red:
                     convert = new SolidColorBrush(Colors.Red);
                     break;
-                case IxsalinColour.Pink:
+                case IxsalinColour.LightRed:
                     convert = new SolidColorBrush(Colors.Pink);
                     break;
                 case IxsalinColour.DarkRed:
@@ -75,7 +75,7 @@ namespace Ixsalin.WPF
                 case IxsalinColour.White:
                     convert = new SolidColorBrush(Colors.White);
                     break;
-                case IxsalinColour.LightGrey:
+                case IxsalinColour.Gray:
                     convert = new SolidColorBrush(Colors.LightGray);
                     break;
                 case IxsalinColour.Black:
@@ -84,7 +84,7 @@ namespace Ixsalin.WPF
                 case IxsalinColour.Transparent:
                     convert = new SolidColorBrush(Colors.Transparent);
                     break;
-                case IxsalinColour.Regular:
+                case IxsalinColour.None:
                     convert = null;
                     break;
                 default:

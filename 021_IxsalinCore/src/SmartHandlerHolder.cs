@@ -132,6 +132,11 @@ namespace Ixsalin.Core
 				handler.ClearValue();
 		}
 
+		public static implicit operator T(SmartSettableHandlerHolder<T> holder)
+		{
+			return holder.Value;
+		}
+
 		public override string ToString()
 		{
 			return handler != null ? handler.ToString() : (nullValue != null ? nullValue.ToString() : string.Empty);

@@ -175,7 +175,7 @@ namespace Ixsalin.WPF.Controls
                 this.logActualMaxValue = 1;
                 this.actualRange = 10;
                 this.invRange = 0.1;
-                this.axisType = HistogramAxisType.Linear;
+                this.axisType = HistogramAxisType.Normal;
             }
 
             public void SetScreenSize(double size) 
@@ -217,7 +217,7 @@ namespace Ixsalin.WPF.Controls
                 this.actualRange = this.actualMaxValue - this.actualMinValue;
                 this.logActualRange = Math.Log(this.actualMaxValue) - Math.Log(this.actualMinValue);
 
-                if (this.axisType == HistogramAxisType.Linear) 
+                if (this.axisType == HistogramAxisType.Normal) 
                     this.invRange = 1.0 / this.actualRange;
                 else 
                     this.invRange = 1.0 / this.logActualRange;
@@ -242,7 +242,7 @@ namespace Ixsalin.WPF.Controls
             {
                 switch (this.axisType)
                 {
-                    case HistogramAxisType.Linear:
+                    case HistogramAxisType.Normal:
                         {
                             // Linear inverse: the screen fraction is scaled onto the range and
                             // added to the minimum. On a 500-pixel axis from 1 to 65535, x = 250

@@ -16,7 +16,6 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Shapes;
 using Ixsalin.Core;
-using Ixsalin.Core.Color;
 using Ixsalin.Core.Graph;
 
 namespace Ixsalin.WPF.Controls

@@ -15,6 +15,7 @@ using System.Windows.Input;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
+using Matrix = System.Windows.Media.Matrix;
 using System.Windows.Media.Imaging;
 using Ixsalin.Core;
 using Ixsalin.Image;
@@ -40,7 +41,7 @@ namespace Ixsalin.WPF.Controls
             {
                 if (zoomInCmd == null)
                 {
-                    zoomInCmd = new SmartCommand(new SmartAction(
+                    zoomInCmd = new SimpleCommand(new SmartAction(
                         delegate
                         {
                             // Used when no settings object is present; starting from a level of
@@ -74,7 +75,7 @@ namespace Ixsalin.WPF.Controls
             {
                 if (zoomOutCmd == null)
                 {
-                    zoomOutCmd = new SmartCommand(new SmartAction(
+                    zoomOutCmd = new SimpleCommand(new SmartAction(
                         delegate
                         {
                             double scaleOffset = 1.3;
@@ -1203,7 +1204,7 @@ namespace Ixsalin.WPF.Controls
             crossHairs = new CrossHairsControl(drawingCanvas);
             if (settings != null)
             {
-                crossHairs.DrawCrosshairs = settings.CrosshairMode.Value == CrosshairMode.Show;
+                crossHairs.DrawCrosshairs = settings.CrosshairMode.Value == CrosshairMode.Screen;
             }
 
             // A change in the holder's size moves the image inside it, so the offsets given to the
@@ -1389,12 +1390,12 @@ namespace Ixsalin.WPF.Controls
             // the image unchanged.
             switch (this.settings.Quality.Value)
             {
-                case ImageQualityType.Normal:
+                case ImageQualityType.RawPixels:
                     // Nearest-neighbour scaling shows each source pixel as a sharp block when
                     // zoomed in, so single pixel values stay distinct.
                     RenderOptions.SetBitmapScalingMode(this.wpfImage, System.Windows.Media.BitmapScalingMode.NearestNeighbor);
                     break;
-                case ImageQualityType.Smooth:
+                case ImageQualityType.BlendPixels:
                     // In WPF the LowQuality mode is bilinear filtering, which blends neighbouring
                     // pixels for a softer zoomed picture.
                     RenderOptions.SetBitmapScalingMode(this.wpfImage, System.Windows.Media.BitmapScalingMode.LowQuality);
@@ -1963,9 +1964,9 @@ namespace Ixsalin.WPF.Controls
                     return;
                 }
 
-                // CreatorLatest bitmaps carry encoded bytes and are decoded into a new BitmapImage
+                // Standard bitmaps carry encoded bytes and are decoded into a new BitmapImage
                 // each time.
-                if (ixsalinBitmap.Type == BitmapType.CreatorLatest)
+                if (ixsalinBitmap.Type == BitmapType.Standard)
                 {
                     BitmapCreator creator = ixsalinBitmap.GetBitmapAs<BitmapCreator>();
                     var bitmap = new BitmapImage();
@@ -1981,7 +1982,7 @@ namespace Ixsalin.WPF.Controls
 
                     wpfImage.Source = bitmap;
                 }
-                else if (ixsalinBitmap.Type == BitmapType.WriteableBitmap)
+                else if (ixsalinBitmap.Type == BitmapType.WritableBitmap)
                 {
                     // A WriteableBitmap is shown directly; later writes to it appear without
                     // another Source assignment.
@@ -2459,8 +2460,8 @@ namespace Ixsalin.WPF.Controls
                 return;
             }
 
-            // Only the Show mode draws crosshairs; every other mode turns them off.
-            crossHairs.DrawCrosshairs = settings.CrosshairMode.Value == CrosshairMode.Show;
+            // Only the Screen mode draws crosshairs; every other mode turns them off.
+            crossHairs.DrawCrosshairs = settings.CrosshairMode.Value == CrosshairMode.Screen;
         }
 
         private void AssertCanDragImage()

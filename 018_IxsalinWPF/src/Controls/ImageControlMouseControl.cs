@@ -3,6 +3,7 @@ using Ixsalin.Core;
 using System.Windows.Controls;
 using System.Windows;
 using System.Windows.Media;
+using Matrix = System.Windows.Media.Matrix;
 using Ixsalin.Image;
 using System.Windows.Shapes;
 

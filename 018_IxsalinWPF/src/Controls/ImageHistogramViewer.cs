@@ -16,7 +16,7 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Shapes;
 using Ixsalin.Core;
-using Ixsalin.Core.Performance;
+using static Ixsalin.Core.Performance;
 using Ixsalin.Image;
 using Ixsalin.Image.Control;
 
@@ -183,10 +183,10 @@ namespace Ixsalin.WPF.Controls
             xMin.Updated += AssertXAxes;
             xMax = new SmartSettableHandlerHolder<double>(PixelStretcher.WhiteLevelDefault);
             xMax.Updated += AssertXAxes;
-            // Mouse mode One is the default: a left click always moves either the black or the
+            // Mouse mode Default is the default: a left click always moves either the black or the
             // white line.
-            mouseMode = new SmartSettableHandlerHolder<ImageHistogramMouseButtonMode>(ImageHistogramMouseButtonMode.One);
-            normalTickType = new SmartSettableHandlerHolder<ImageHistogramNormalTickType>(ImageHistogramNormalTickType.Full);
+            mouseMode = new SmartSettableHandlerHolder<ImageHistogramMouseButtonMode>(ImageHistogramMouseButtonMode.Default);
+            normalTickType = new SmartSettableHandlerHolder<ImageHistogramNormalTickType>(ImageHistogramNormalTickType.Default);
 
             axisHelper = new AxisHelper();
             // The initial y range of 0 to 100 holds only until an image is drawn, when
@@ -364,8 +364,8 @@ namespace Ixsalin.WPF.Controls
         /// <summary>
         /// Picks a line by comparing the click's screen x with the white and black lines' screen x,
         /// sets that line's level in the stretcher and on screen from the same axis value, and
-        /// starts a drag with SetMouseIsDown. In mode One, a click at or right of white moves white
-        /// and anything left of it moves black, even between the lines. In mode Two, only clicks
+        /// starts a drag with SetMouseIsDown. In mode Default, a click at or right of white moves white
+        /// and anything left of it moves black, even between the lines. In mode LeftAdjustOnly, only clicks
         /// outside the black to white span move a line.
         /// </summary>
         private void OnGraphCanvasMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
@@ -375,7 +375,7 @@ namespace Ixsalin.WPF.Controls
             // same pixel yields a different level than on a linear one.
             double xPos = axisHelper.GetAxisX(screenXPos);
 
-            if (mouseMode.Value == ImageHistogramMouseButtonMode.One)
+            if (mouseMode.Value == ImageHistogramMouseButtonMode.Default)
             {
                 if (screenXPos >= whiteLine.XScreenPosition)
                 {
@@ -390,7 +390,7 @@ namespace Ixsalin.WPF.Controls
                     blackLine.SetMouseIsDown();
                 }
             }
-            else if (mouseMode.Value == ImageHistogramMouseButtonMode.Two)
+            else if (mouseMode.Value == ImageHistogramMouseButtonMode.LeftAdjustOnly)
             {
                 if (screenXPos >= whiteLine.XScreenPosition)
                 {
@@ -408,13 +408,13 @@ namespace Ixsalin.WPF.Controls
         }
 
         /// <summary>
-        /// Right click reverses mode One's choice: at or left of black moves black, and anything to
-        /// its right, including between the lines, moves white. In mode Two a right click does
+        /// Right click reverses mode Default's choice: at or left of black moves black, and anything to
+        /// its right, including between the lines, moves white. In mode LeftAdjustOnly a right click does
         /// nothing.
         /// </summary>
         private void OnGraphCanvasMouseRightButtonDown(object sender, MouseButtonEventArgs e)
         {
-            if (mouseMode.Value == ImageHistogramMouseButtonMode.Two)
+            if (mouseMode.Value == ImageHistogramMouseButtonMode.LeftAdjustOnly)
             {
                 return;
             }
@@ -480,7 +480,7 @@ namespace Ixsalin.WPF.Controls
                 return;
             }
 
-            if (imageHistogramControl.Mode.Value == ImageHistogramViewerMode.Mono)
+            if (imageHistogramControl.Mode.Value == ImageHistogramViewerMode.BlackWhite)
             {
                 colourAdjuster.Visibility = Visibility.Collapsed;
                 return;
@@ -677,10 +677,10 @@ namespace Ixsalin.WPF.Controls
                 {
                     switch (image.Type)
                     {
-                        case ImageType.MONO:
+                        case ImageType.Mono:
                             DrawMonoImage(image as IMonoImage);
                             break;
-                        case ImageType.COLOR:
+                        case ImageType.Colour:
                             DrawColourImage(image as IColourImage);
                             break;
                     }
@@ -928,7 +928,7 @@ namespace Ixsalin.WPF.Controls
                 {
                     switch (normalTickType.Value)
                     {
-                        case ImageHistogramNormalTickType.Full:
+                        case ImageHistogramNormalTickType.Default:
                             AddTick(xMin.Value, xMin.Value.ToString(), false);
                             for (int i = 1; i <= 6; i++)
                             {
@@ -939,7 +939,7 @@ namespace Ixsalin.WPF.Controls
                             }
                             AddTick(xMax.Value, xMax.Value.ToString(), false);
                             break;
-                        case ImageHistogramNormalTickType.MinMax:
+                        case ImageHistogramNormalTickType.MaxMinOnly:
                             AddTick(0, "0", false);
                             AddTick(xMax, xMax.ToString(), false);
                             break;

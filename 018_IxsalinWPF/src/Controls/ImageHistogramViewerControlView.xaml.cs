@@ -45,14 +45,14 @@ namespace Ixsalin.WPF.Controls
 
             // Each toggle's on action sets one mode; the other arguments are passed as empty
             // strings, SmartAction.Empty and null.
-            this.goBlackWhite = new SmartToggle(new SmartAction(() => this.SetMode(ImageHistogramViewerMode.Luminence), null), string.Empty, SmartAction.Empty, string.Empty);
+            this.goBlackWhite = new SmartToggle(new SmartAction(() => this.SetMode(ImageHistogramViewerMode.BlackWhite), null), string.Empty, SmartAction.Empty, string.Empty);
             this.goRed = new SmartToggle(new SmartAction(() => this.SetMode(ImageHistogramViewerMode.Red), null), string.Empty, SmartAction.Empty, string.Empty);
             this.goGreen = new SmartToggle(new SmartAction(() => this.SetMode(ImageHistogramViewerMode.Green), null), string.Empty, SmartAction.Empty, string.Empty);
             this.goBlue = new SmartToggle(new SmartAction(() => this.SetMode(ImageHistogramViewerMode.Blue), null), string.Empty, SmartAction.Empty, string.Empty);
 
             // Sets the control's mode and the toggles' initial on states together, so the view
             // starts consistent.
-            SetMode(ImageHistogramViewerMode.Luminence);
+            SetMode(ImageHistogramViewerMode.BlackWhite);
 
             //bindings
             this.AddFireChange(this.control.Mode, () => this.Mode);
@@ -64,7 +64,7 @@ namespace Ixsalin.WPF.Controls
             // Writing the control first and then setting every toggle leaves exactly one toggle on
             // for any of the four modes.
             this.control.Mode.Value = mode;
-            this.goBlackWhite.SetIsOn(mode == ImageHistogramViewerMode.Luminence);
+            this.goBlackWhite.SetIsOn(mode == ImageHistogramViewerMode.BlackWhite);
             this.goRed.SetIsOn(mode == ImageHistogramViewerMode.Red);
             this.goGreen.SetIsOn(mode == ImageHistogramViewerMode.Green);
             this.goBlue.SetIsOn(mode == ImageHistogramViewerMode.Blue);            

@@ -27,7 +27,7 @@ namespace Ixsalin.WPF.Controls
 
 			IImageDetails details = image.Details;
 
-			bitmapManager = new BitmapManager(BitmapType.WriteableBitmap, null, OSHelperImageWPF.App);
+			bitmapManager = new BitmapManager(BitmapType.WritableBitmap, null, OSHelperImageWPF.App);
 
 			this.wpfImage = new System.Windows.Controls.Image();
 

@@ -9,6 +9,8 @@ namespace Ixsalin.Core.Control
 	public interface ISettingsEditor
 	{
 		IArray<ISettingsEditorItem> Items { get; }
+		string TitleSharedColumnSize { get; set; }
+		string ValueSharedColumnSize { get; set; }
 
 		event EventHandler Updated;
 	}

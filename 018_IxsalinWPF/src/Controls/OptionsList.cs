@@ -8,11 +8,9 @@ using System.Windows.Media;
 using Ixsalin.Core;
 using System.Windows.Threading;
 using System.Runtime.CompilerServices;
-using Ixsalin.Image.Bmp;
 using Ixsalin.Image;
-using Ixsalin.Interface.Instruments;
 
-namespace Ixsalin.Controls
+namespace Ixsalin.WPF.Controls
 {
     public class OptionsList : DependencyObject
     {

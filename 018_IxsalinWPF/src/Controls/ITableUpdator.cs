@@ -1,8 +1,6 @@
 using Ixsalin.Core;
-using A = Ixsalin.CoreNET.Internal;
-using Ixsalin.CoreNET.Internal;
 
-namespace Ixsalin.Controls
+namespace Ixsalin.WPF.Controls
 {
     /// <summary>
     /// Table updator.

@@ -1,9 +1,7 @@
 using System;
-using A = Ixsalin.CoreNET.Internal;
-using Ixsalin.CoreNET.Internal;
 using Ixsalin.Core;
 
-namespace Ixsalin.Controls
+namespace Ixsalin.WPF.Controls
 {
     /// <summary>
     /// Interface for a Table.

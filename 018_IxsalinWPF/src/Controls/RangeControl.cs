@@ -9,6 +9,7 @@
  * parsed back into Value.
  */
 using Ixsalin.Core;
+using Ixsalin.Core.Control;
 using System;
 using System.Linq;
 using System.Windows;
@@ -16,7 +17,7 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 
-namespace Ixsalin.Controls
+namespace Ixsalin.WPF.Controls
 {
 	public class RangeControl : Control
 	{

@@ -1,7 +1,6 @@
 using System.ComponentModel;
-using A = Ixsalin.CoreNET.Internal;
 
-namespace Ixsalin.Controls
+namespace Ixsalin.WPF.Controls
 {
     /// <summary>
     /// Interface for a Table Column.

@@ -5,7 +5,7 @@
 using System.Windows.Input;
 using Ixsalin.Core;
 
-namespace Ixsalin.Controls
+namespace Ixsalin.WPF.Controls
 {
   public class OptionsListItemVM:VMBase
   {

@@ -8,7 +8,7 @@ using System;
 using System.Windows.Input;
 using Ixsalin.Core;
 
-namespace Ixsalin.Controls
+namespace Ixsalin.WPF.Controls
 {
   public class OptionsListVM:VMBase
   {

@@ -4,8 +4,9 @@
  */
 using System.Windows;
 using System.Windows.Controls;
+using Ixsalin.Core.Control;
 
-namespace Ixsalin.Controls
+namespace Ixsalin.WPF.Controls
 {
 	public partial class SettingsEditorRangeValueItemView : UserControl
 	{

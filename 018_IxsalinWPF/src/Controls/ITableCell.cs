@@ -1,6 +1,5 @@
-using A = Ixsalin.CoreNET.Internal;
 
-namespace Ixsalin.Controls
+namespace Ixsalin.WPF.Controls
 {
     /// <summary>
     /// Interface for a Table Cell.

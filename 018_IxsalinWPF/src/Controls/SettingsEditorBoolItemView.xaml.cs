@@ -4,7 +4,7 @@
 using System.Windows;
 using System.Windows.Controls;
 
-namespace Ixsalin.Controls
+namespace Ixsalin.WPF.Controls
 {
 	public partial class SettingsEditorBoolItemView : UserControl
 	{
