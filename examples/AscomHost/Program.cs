@@ -22,6 +22,11 @@ namespace AscomHost
                 new Form { ShowInTaskbar = false, Opacity = 0 }.Show();
             }
             Camera("ASCOM.Ixsalin2.Camera", new ASCOM.Ixsalin.Camera(), setup);
+            // The camera that the WPF setup window of ASCOM.BrireRia.Camera would store; that window cannot open here.
+            var profile = new ASCOM.Utilities.Profile { DeviceType = "Camera" };
+            profile.WriteValue("ASCOM.BrireRia.Camera", "Name", "Infinity");
+            profile.WriteValue("ASCOM.BrireRia.Camera", "FilterWheel", "1001");
+            Camera("ASCOM.BrireRia.Camera", new ASCOM.IxsalinCameras.Camera(), false);
             Wheel("ASCOM.SelmeZa.FilterWheel", new ASCOM.SelmeZa.FilterWheel(), setup);
             Wheel("ASCOM.SelvaRo.FilterWheel", new ASCOM.SelvaRo.FilterWheel(), setup);
         }

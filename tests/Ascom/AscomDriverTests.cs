@@ -78,6 +78,78 @@ namespace Ixsalin.Tests.Ascom
             Assert.False(ASCOM.Ixsalin.SharedResources.ConnectedCameras.ContainsKey("1001"));
         }
 
+        static ASCOM.IxsalinCameras.Camera ConnectIxsalinCameras(string serial)
+        {
+            var profile = new Profile { DeviceType = "Camera" };
+            profile.WriteValue("ASCOM.BrireRia.Camera", "Name", "Infinity");
+            profile.WriteValue("ASCOM.BrireRia.Camera", "FilterWheel", serial);
+            return new ASCOM.IxsalinCameras.Camera { Connected = true };
+        }
+
+        [Fact]
+        public void IxsalinCamerasTakesABinnedSubframe()
+        {
+            var camera = ConnectIxsalinCameras("1001");
+            try
+            {
+                camera.BinX = camera.BinY = 4;
+                camera.StartY = 10;
+                camera.NumX = 50;
+                camera.NumY = 40;
+                camera.StartExposure(0.2, true);
+                while (!camera.ImageReady) Thread.Sleep(20);
+                var image = (int[,])camera.ImageArray;
+                Assert.Equal(new[] { 50, 40 }, new[] { image.GetLength(0), image.GetLength(1) });
+                Assert.Equal(image[3, 5], ((object[,])camera.ImageArrayVariant)[3, 5] is ushort v ? v : -1);
+            }
+            finally
+            {
+                camera.Connected = false;
+            }
+        }
+
+        [Fact]
+        public void IxsalinCamerasRefusesBadSettingsAndOtherCameras()
+        {
+            Assert.Throws<ASCOM.NotConnectedException>(() => ConnectIxsalinCameras("1002"));
+            var camera = ConnectIxsalinCameras("1001");
+            try
+            {
+                Assert.Throws<ASCOM.ValueNotSetException>(() => camera.BinX = 9);
+                camera.BinX = camera.BinY = 1;
+                camera.StartX = 1300;
+                camera.NumX = 100;
+                Assert.Throws<ASCOM.InvalidValueException>(() => camera.StartExposure(1, true));
+            }
+            finally
+            {
+                camera.Connected = false;
+            }
+        }
+
+        [Fact]
+        public void FilterWheelCoreConnectsByNameAndSerialAndMoves()
+        {
+            var chooser = new FilterWheelDriver.Core.Model.FilterWheelChooser("Test", Ixsalin.Core.ArtemisDLL.Direct, FilterWheelDriver.Core.Model.TraceLoggerEmpty.Empty)
+            {
+                FilterWheelName = "EFW2/3",
+                FilterWheelSerial = "EFW0001",
+            };
+            Assert.True(chooser.Connect());
+            try
+            {
+                Assert.Equal(7, chooser.FilterWheel.Filters.Values.Count);
+                chooser.FilterWheel.Position = 2;
+                Assert.Equal(-1, chooser.FilterWheel.Position);
+                Thread.Sleep(500);
+                Assert.Equal(2, chooser.FilterWheel.Position);
+            }
+            finally
+            {
+                chooser.Disconnect();
+            }
+        }
+
         [Fact]
         public void WheelReadsMinusOneWhileMoving()
         {

@@ -9,6 +9,8 @@ namespace FilterWheelDriver.Core.Model
     public interface IFilterWheelSetupWindowApp : IStandardApp
     {
         #region Properties
+        string AppName { get; }
+        string Version { get; }
         ISmartHandler<bool> IsASCOM { get; }
         ISmartAction OK { get; }
         ISmartAction Cancel { get; }

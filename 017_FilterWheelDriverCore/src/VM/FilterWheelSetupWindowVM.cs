@@ -12,7 +12,7 @@ namespace FilterWheelDriver.Core.VM
     /// View model for the filter wheel setup dialog; it mirrors the device manager's list and
     /// selection and shows the selected wheel's filters.
     /// </summary>
-    public class FilterWheelSetupWindowVM : StandardAppWPFVM
+    public class FilterWheelSetupWindowVM : Ixsalin.Core.VM.StandardAppVM
     {
         #region Members
         private FilterWheelDriver.Core.Model.IFilterWheelSetupWindowApp app;

@@ -247,7 +247,7 @@ namespace CameraDriver.Core.Model
             this.handle = handle;
             this.dll = dll;
 
-            ArtemisDLL.NET.ArtemisPropertiesWrapper pw;
+            global::ArtemisDLL.NET.ArtemisPropertiesWrapper pw;
 
             // Properties fills the wrapper once. Sensor size, pixel pitch and the preview,
             // guide-port and shutter capabilities are copied from it here and are never re-read by
@@ -295,7 +295,7 @@ namespace CameraDriver.Core.Model
             this.highPriority = false;
 
             // Other properties.
-            ArtemisDLL.NET.ArtemisColourType act;
+            global::ArtemisDLL.NET.ArtemisColourType act;
             int ox, oy, dsub, cw;
             // Of the six outputs, only the colour type and the two Bayer offsets are kept in
             // fields.
@@ -308,7 +308,7 @@ namespace CameraDriver.Core.Model
                 out cw);
             // Only the Bayer colour type counts as colour. Any other type makes the camera
             // monochrome, and the BayerOffset getters then return 0 whatever offsets were read.
-            this.isColour = act == ArtemisDLL.NET.ArtemisColourType.Bayer;
+            this.isColour = act == global::ArtemisDLL.NET.ArtemisColourType.ARTEMIS_COLOUR_RGGB;
             // Uses the name set just above, so the order of these two calls matters.
             GetSensorType(sensorName, isColour, out sensorType);
             // The offsets are narrowed to short to match the ASCOM property type.
@@ -1291,24 +1291,24 @@ namespace CameraDriver.Core.Model
                 {
                     try
                     {
-                        int exposureDuration;
+                        int left;
+                        int top;
                         int xSize;
                         int ySize;
                         int binx;
                         int biny;
-                        int startTime;
 
                         // The dimensions come from the image actually held by the DLL, not from
                         // NumX or NumY, so the array always matches the buffer contents. Only
                         // xSize and ySize are used below.
                         this.dll.GetImageData(
                             this.handle,
-                            out exposureDuration,
+                            out left,
+                            out top,
                             out xSize,
                             out ySize,
                             out binx,
-                            out biny,
-                            out startTime);
+                            out biny);
 
                         // An object[,] is built, so every pixel is stored boxed as a ushort. It is
                         // indexed [x, y], column first, as ASCOM image arrays are.
@@ -1346,6 +1346,35 @@ namespace CameraDriver.Core.Model
             }
         }
         
+        /// <summary>
+        /// Gets the image as int[x, y].
+        /// </summary>
+        public unsafe object ImageArray
+        {
+            get
+            {
+                this.CheckConnected();
+                if (!this.ImageReady)
+                {
+                    throw new ASCOM.InvalidOperationException("ImageArray failed");
+                }
+
+                int x, y, xSize, ySize, binx, biny;
+                this.dll.GetImageData(this.handle, out x, out y, out xSize, out ySize, out binx, out biny);
+                var imageArray = new int[xSize, ySize];
+                var bufferPtr = (ushort*)this.dll.ImageBuffer(this.handle);
+                for (int iy = 0; iy < ySize; ++iy)
+                {
+                    for (int ix = 0; ix < xSize; ++ix)
+                    {
+                        imageArray[ix, iy] = *bufferPtr++;
+                    }
+                }
+
+                return imageArray;
+            }
+        }
+
         /// <summary>
         /// Gets a value indicating whether m_ImageReady.
         /// </summary>
@@ -1612,16 +1641,16 @@ namespace CameraDriver.Core.Model
             switch (direction)
             {
                 case ASCOM.DeviceInterface.GuideDirections.guideEast:
-                    dir = ArtemisDLL.Constants.ARTEMIS_GUIDE_EAST;
+                    dir = global::ArtemisDLL.Constants.ARTEMIS_GUIDE_EAST;
                     break;
                 case ASCOM.DeviceInterface.GuideDirections.guideNorth:
-                    dir = ArtemisDLL.Constants.ARTEMIS_GUIDE_NORTH;
+                    dir = global::ArtemisDLL.Constants.ARTEMIS_GUIDE_NORTH;
                     break;
                 case ASCOM.DeviceInterface.GuideDirections.guideSouth:
-                    dir = ArtemisDLL.Constants.ARTEMIS_GUIDE_SOUTH;
+                    dir = global::ArtemisDLL.Constants.ARTEMIS_GUIDE_SOUTH;
                     break;
                 case ASCOM.DeviceInterface.GuideDirections.guideWest:
-                    dir = ArtemisDLL.Constants.ARTEMIS_GUIDE_WEST;
+                    dir = global::ArtemisDLL.Constants.ARTEMIS_GUIDE_WEST;
                     break;
             }
 
@@ -1725,7 +1754,7 @@ namespace CameraDriver.Core.Model
                 // For every camera family except MX, the target must be between -40 and 20
                 // inclusive. This test runs before the capability test, so -45 on such a camera
                 // throws InvalidValueException even if it cannot set a temperature at all.
-                if (dll.CameraFamily(handle) != ArtemisDLL.NET.ArtemisCameraFamily.MX)
+                if (dll.CameraFamily(handle) != global::ArtemisDLL.NET.ArtemisCameraFamily.MX)
                 {
                     if ((value < -40.0) || (value > 20.0))
                     {

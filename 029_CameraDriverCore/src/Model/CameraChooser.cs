@@ -4,8 +4,8 @@
  * matching device. Choose starts the window thread and, when choosing is allowed, blocks on an
  * AutoResetEvent until Thread_Main has copied the dialog results. Connect scans device indices for
  * the stored name and serial and wraps the opened handle in an ASCOMCamera. Disconnect releases it
- * and closes any open window. The setup field is shared between the window thread and Disconnect
- * and is guarded by padLock.
+ * and closes any open window. The closeSetup field is shared between the window thread and
+ * Disconnect and is guarded by padLock; it alone refers to the window, so the class loads where WPF is absent.
  */
 namespace CameraDriver.Core.Model
 {
@@ -54,9 +54,9 @@ namespace CameraDriver.Core.Model
         private object padLock;
 
         /// <summary>
-        /// Camera setup window.
+        /// Closes the camera setup window on its own thread; null while no window is open.
         /// </summary>
-        private CameraSetupWindow setup;
+        private Action closeSetup;
 
         /// <summary>
         /// Camera manager - available when the window has been loaded.
@@ -136,27 +136,29 @@ namespace CameraDriver.Core.Model
         /// </param>
         private void Thread_Main(bool canChoose)
         {
+            CameraSetupWindow setup;
             lock (this.padLock)
             {
                 // Built under the lock so that Disconnect sees either null or a fully constructed
                 // window, never one half-built.
-                this.setup = new CameraSetupWindow(
+                setup = new CameraSetupWindow(
                     this.appName,
                     this.dll,
                     this.traceLogger,
                     canChoose,
                     this.ShowCameraSettings);
+                this.closeSetup = () => setup.Dispatcher.Invoke(DispatcherPriority.Normal, new ThreadStart(setup.Close));
             }
 
             // cameraManager stays set after the window closes, so OnCameraConnected can still find
             // it later.
-            this.cameraManager = this.setup.App.CameraManager;
+            this.cameraManager = setup.App.CameraManager;
             var connection = this.cameraManager.Camera.Connection;
             ((ISimpleUpdatable)connection.IsConnected).Updated += this.OnCameraConnected;
             // ShowDialog blocks this thread until the window closes. The handler is attached only
             // for that time, so the stored preview choice is applied each time the camera connects
             // inside the window.
-            this.result = this.setup.ShowDialog();
+            this.result = setup.ShowDialog();
             ((ISimpleUpdatable)connection.IsConnected).Updated -= this.OnCameraConnected;
 
             // Only true, meaning confirmed, copies the selection. False or null clears the name,
@@ -167,7 +169,7 @@ namespace CameraDriver.Core.Model
                 this.CameraName = device.Name;
                 this.CameraSerial = device.Serial;
                 this.IsPreview = this.cameraManager.Camera.PreviewModeControl.Preview.Value;
-                this.ShowCameraSettings = this.setup.App.ShowCameraSettings.Value;
+                this.ShowCameraSettings = setup.App.ShowCameraSettings.Value;
             }
             else
             {
@@ -178,7 +180,7 @@ namespace CameraDriver.Core.Model
 
             lock (this.padLock)
             {
-                this.setup = null;
+                this.closeSetup = null;
             }
 
             // The event is signalled only after every result field is written, so a caller waiting
@@ -306,11 +308,11 @@ namespace CameraDriver.Core.Model
 
             lock (this.padLock)
             {
-                if (this.setup != null)
+                if (this.closeSetup != null)
                 {
                     // The window belongs to its own thread, so Close is marshalled through its
                     // Dispatcher. Invoke blocks until Close has run there.
-                    this.setup.Dispatcher.Invoke(DispatcherPriority.Normal, new ThreadStart(this.setup.Close));
+                    this.closeSetup();
                 }
             }
         }

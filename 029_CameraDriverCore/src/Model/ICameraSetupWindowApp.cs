@@ -8,6 +8,10 @@ namespace CameraDriver.Core.Model
     /// </summary>
     public interface ICameraSetupWindowApp : IStandardApp
     {
+        string AppName { get; }
+
+        string Version { get; }
+
         /// <summary>
         /// Gets the OK.
         /// </summary>

@@ -182,7 +182,7 @@ namespace CameraDriver.Core.VM
 
         private void OnCameraStatusChanged()
         {
-            expSpeedEnabled.Value = camera.Status.Value == CameraStatus.Idle;
+            expSpeedEnabled.Value = camera.Status.Value == CameraStatus.Standby;
             expSpeedEnabled.FireUpdated();
         }
 

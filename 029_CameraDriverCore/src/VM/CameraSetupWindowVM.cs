@@ -11,7 +11,7 @@ namespace CameraDriver.Core.VM
     /// <summary>
     /// A VM for Camera Selection
     /// </summary>
-    public class CameraSetupWindowVM : StandardAppWPFVM
+    public class CameraSetupWindowVM : Ixsalin.Core.VM.StandardAppVM
     {
         private ICameraSetupWindowApp app;
 
