@@ -304,8 +304,10 @@ namespace Ixsalin.Core
 
         private static bool IsSettingsObject(Type type)
         {
+            // The suite's own objects: Ixsalin's, and those of the programs built on it.
             return (type.IsInterface || type.IsClass)
-                && type.Namespace != null && type.Namespace.StartsWith("Ixsalin")
+                && (type.Namespace != null && type.Namespace.StartsWith("Ixsalin")
+                    || type.Assembly.GetReferencedAssemblies().Any(a => a.Name == typeof(XMLHelper).Assembly.GetName().Name))
                 && !typeof(ISmartHandler).IsAssignableFrom(type)
                 && !typeof(ISmartAction).IsAssignableFrom(type)
                 && !typeof(ISmartToggle).IsAssignableFrom(type)

@@ -132,14 +132,14 @@ namespace Dusk.WPF
 		#endregion
 
 		/// <summary>
-		/// Runs on every status update; only the Error status shows a box, with the connection's
+		/// Runs on every status update; only the FailedToConnect status shows a box, with the connection's
 		/// error message as text.
 		/// </summary>
 		private void EquimentManagerStatusChanged()
 			{
 			var conn = this.app.EquipmentManager.Connection;
 
-			if (conn.Status.Value == DeviceConnectionStatus.Error)
+			if (conn.Status.Value == DeviceConnectionStatus.FailedToConnect)
 				{
 				System.Windows.MessageBox.Show(conn.ErrorMessage.Value, "Failed to Connect");
 				}
