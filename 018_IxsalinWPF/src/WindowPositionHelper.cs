@@ -14,6 +14,10 @@ namespace Ixsalin.WPF
         double Left { get; set; }
         WindowState WindowState { get; set; }
         bool Topmost { get; set; }
+        double Width { get; set; }
+        double Height { get; set; }
+        double OldWidth { get; set; }
+        double OldHeight { get; set; }
     }
 
     public class WindowPositionHelper : IShutdown
@@ -57,6 +61,10 @@ namespace Ixsalin.WPF
             public double Left { get { return window.Left; } set { window.Left = value; } }
             public WindowState WindowState { get { return window.WindowState; } set { window.WindowState = value; } }
             public bool Topmost { get { return window.Topmost; } set { window.Topmost = value; } }
+            public double Width { get { return window.Width; } set { window.Width = value; } }
+            public double Height { get { return window.Height; } set { window.Height = value; } }
+            public double OldWidth { get; set; }
+            public double OldHeight { get; set; }
         }
     }
 }

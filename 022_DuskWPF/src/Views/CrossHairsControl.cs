@@ -55,7 +55,7 @@ namespace Dusk.WPF.Views
             circle.Width = 2 * circleRadius;
             circle.Height = 2 * circleRadius;
 
-            if (crosshairMode == CrosshairMode.Fixed)
+            if (crosshairMode == CrosshairMode.Screen)
             {
                 l1.Y1 = 0;
                 l1.Y2 = canvas.ActualHeight;
@@ -63,7 +63,7 @@ namespace Dusk.WPF.Views
                 l2.X2 = canvas.ActualWidth;
                 canvas.RenderTransform = null;
             }
-            else if (crosshairMode == CrosshairMode.Relative)
+            else if (crosshairMode == CrosshairMode.Image)
             {
                 l1.Y1 = -2 * canvas.ActualHeight;
                 l1.Y2 = 2 * canvas.ActualHeight;

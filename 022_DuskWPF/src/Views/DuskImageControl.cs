@@ -74,7 +74,7 @@ namespace Dusk.WPF.Views
             get
             {
                 if (this.zoomInCmd == null)
-                    this.zoomInCmd = new SmartCommand(new SmartAction(delegate
+                    this.zoomInCmd = new SimpleCommand(new SmartAction(delegate
                     {
                         double scale = 1.3;
                         if (settings != null)
@@ -92,7 +92,7 @@ namespace Dusk.WPF.Views
             get
             {
                 if (this.zoomOutCmd == null)
-                    this.zoomOutCmd = new SmartCommand(new SmartAction(delegate
+                    this.zoomOutCmd = new SimpleCommand(new SmartAction(delegate
                     {
                         double scale = 1.3;
                         if (settings != null)
@@ -605,7 +605,7 @@ namespace Dusk.WPF.Views
             this.leftMouseControl.Mode = ImageControlMouseMode.ZoomBox;
             this.rightMouseControl = new ImageControlMouseControl(AssertNeedResize,
                 ZoomIn, ZoomOut, DrawRect);
-            this.rightMouseControl.Mode = ImageControlMouseMode.Drag;
+            this.rightMouseControl.Mode = ImageControlMouseMode.DragImage;
         }
 
         public override void OnApplyTemplate()
@@ -699,6 +699,7 @@ namespace Dusk.WPF.Views
             {
                 drawingCanvas.Children.Add(zoomBoxRectangle);
             }
+            leftMouseControl.SetZoomBoxRect(zoomBoxRectangle);
             rightMouseControl.SetZoomBoxRect(zoomBoxRectangle);
 
             this.selectRectangle = new Rectangle();
@@ -795,10 +796,10 @@ namespace Dusk.WPF.Views
             if (image == null) return;
             switch (settings.Quality.Value)
             {
-                case ImageQualityType.LowQuality:
+                case ImageQualityType.RawPixels:
                     RenderOptions.SetBitmapScalingMode(image, BitmapScalingMode.NearestNeighbor);
                     break;
-                case ImageQualityType.HighQuality:
+                case ImageQualityType.BlendPixels:
                     RenderOptions.SetBitmapScalingMode(image, BitmapScalingMode.LowQuality);
                     break;
             }
@@ -834,7 +835,7 @@ namespace Dusk.WPF.Views
         {
             leftMouseControl.Mode = this.LeftButtonMode;
             rightMouseControl.Mode = this.RightButtonMode;
-            if(leftMouseControl.Mode != ImageControlMouseMode.Drag)
+            if(leftMouseControl.Mode != ImageControlMouseMode.DragImage)
             {
                 if (this.subFrameRectCanvas != null && oldRect != null)
                 {
@@ -869,7 +870,7 @@ namespace Dusk.WPF.Views
                 if (rect.Contains(leftPt))
                 {
                     leftMouseControl.SetSubframeDrag(oldPoint, oldRect);
-                    leftMouseControl.Mode = ImageControlMouseMode.SubframeDrag;
+                    leftMouseControl.Mode = ImageControlMouseMode.SubFrameMove;
                 }
                 else
                 {
@@ -1096,6 +1097,8 @@ namespace Dusk.WPF.Views
 
         private void PreFilterImage_Updated(IPreFilteredImage t)
         {
+            leftMouseControl.SetImage(t.Image);
+            rightMouseControl.SetImage(t.Image);
             if(t.Image == null)
             {
                 hasImage = false;
@@ -1230,7 +1233,7 @@ namespace Dusk.WPF.Views
                 }
                 switch (bitmap.Type)
                 {
-                    case BitmapType.Creator:
+                    case BitmapType.Standard:
                         {
                             var bytes = bitmap.GetBitmapAs<BitmapCreator>();
                             BitmapImage image = new BitmapImage();
@@ -1276,7 +1279,7 @@ namespace Dusk.WPF.Views
                             imageAdorner.Add(imageBorderAdorner);
                             break;
                         }
-                    case BitmapType.Writeable:
+                    case BitmapType.WritableBitmap:
                         {
                             var image = bitmap.GetBitmapAs<WriteableBitmap>();
                             if (this.isSubFrameImage)

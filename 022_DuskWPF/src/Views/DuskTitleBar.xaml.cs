@@ -334,6 +334,13 @@ namespace Dusk.WPF.Views
         public POINT ptMaxTrackSize;
     };
 
+    [StructLayout(LayoutKind.Sequential)]
+    public struct POINT
+    {
+        public int x;
+        public int y;
+    };
+
 
 
     #endregion DUSK TITLEBAR

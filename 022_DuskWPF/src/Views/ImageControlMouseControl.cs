@@ -10,7 +10,7 @@ namespace Dusk.WPF.Views
 {
     internal class ImageControlMouseControl
     {
-        public Ixsalin.Core.ImageControlMouseMode Mode { get; set; }
+        public ImageControlMouseMode Mode { get; set; }
         public ImageControlRelativeMouseMode RelativeMode { get; set; }
         public IMouseClickAction CustomClick { get; set; }
         public IMouseDragAction CustomDrag { get; set; }

@@ -20,7 +20,7 @@ namespace Dusk.WPF.Views
         {
             this.subFrameCanvas = subFrameCanvas;
             IImageDetails details = image.Details;
-            bitmapManager = new BitmapManager(BitmapType.WriteableBitmap, null, OSHelperImageWPF.App);
+            bitmapManager = new BitmapManager(BitmapType.WritableBitmap, null, OSHelperImageWPF.App);
             wpfImage = new Image();
             wpfImage.Source = bitmapManager.Update(image).GetBitmapAs<WriteableBitmap>();
             wpfImage.Width = details.Width;

@@ -84,7 +84,7 @@ namespace Dusk.Core.VM
 			this.ImageHistogramViewerControlVM = this.AddChild<ImageHistogramViewerControlVM>(
 				new ImageHistogramViewerControlVM(this.ImageHistogramViewerControl));
 
-			this.lmbMode = this.CreateSmartHandler<ImageControlMouseMode>(ImageControlMouseMode.Drag, Tools.GetPropertyName((() => this.LMBMode)));
+			this.lmbMode = this.CreateSmartHandler<ImageControlMouseMode>(ImageControlMouseMode.DragImage, Tools.GetPropertyName((() => this.LMBMode)));
 			this.rmbMode = this.CreateSmartHandler<ImageControlMouseMode>(ImageControlMouseMode.ZoomInOut, Tools.GetPropertyName((() => this.RMBMode)));
 
             this.fullScreenControl = fullScreenControl;
