@@ -207,7 +207,8 @@ namespace Ixsalin.Image
             }
 
             nImagesSoFar++;
-            progress.UpdatePercent(100 * ((double)nImagesSoFar) / (9 * nDir));
+            // Each axis takes 4 * nDir + 2 images after the start image.
+            progress.UpdatePercent(100 * ((double)nImagesSoFar) / (8 * nDir + 4));
             return GetNextPulseState();
         }
 

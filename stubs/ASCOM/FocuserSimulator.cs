@@ -1,0 +1,38 @@
+// Stand-in for the ASCOM platform's focuser simulator (own minimal code, not a rebuild): an
+// absolute focuser of 0 to 50000 steps that moves toward the position asked for at 10000 steps a
+// second, reporting IsMoving until it gets there.
+using System;
+using System.Runtime.InteropServices;
+
+namespace ASCOM.Simulator
+{
+    [ProgId("ASCOM.Simulator.Focuser")]
+    public class Focuser
+    {
+        const double StepsPerSecond = 10000;
+        int from = 25000, target = 25000;
+        DateTime start = DateTime.Now;
+
+        public bool Absolute { get { return true; } }
+        public bool Connected { get; set; }
+        public bool Link { get { return Connected; } set { Connected = value; } }
+        public int MaxStep { get { return 50000; } }
+        public bool IsMoving { get { return Position != target; } }
+
+        public int Position
+        {
+            get
+            {
+                double moved = (DateTime.Now - start).TotalSeconds * StepsPerSecond;
+                return moved >= Math.Abs(target - from) ? target : from + Math.Sign(target - from) * (int)moved;
+            }
+        }
+
+        public void Move(int position)
+        {
+            from = Position;
+            target = Math.Max(0, Math.Min(MaxStep, position));
+            start = DateTime.Now;
+        }
+    }
+}
