@@ -1568,6 +1568,7 @@ namespace Dusk.WPF.Views
 
         private void AssertContextMenu()
         {
+            this.ContextMenu = EnableContextMenu ? contextMenu : null;
         }
 
         private void AssertShowPixelValue()
