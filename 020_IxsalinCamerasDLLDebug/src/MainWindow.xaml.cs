@@ -24,10 +24,5 @@ namespace IxsalinCamerasDLLDebug
             app = new IxsalinCamerasDLLDebugApp();
             this.DataContext = app;
         }
-
-        private void OnToggle(object sender, RoutedEventArgs e)
-        {
-            app.AllowDebugToggle.Toggle.Perform();
-        }
     }
 }

@@ -94,7 +94,7 @@ namespace SysaRex.Model
         {
             canTakeImage.Value = true;
             imageDetails = image.Details;
-            pixels = (PixelList)image.Pixels;
+            pixels = new PixelList(image.Pixels.ClonePixels(), image.Pixels.Width, image.Pixels.Height);
 
             // Colour passes the debayer field and p1, p2 and p3 to CreateImage, while mono uses
             // none of them.
