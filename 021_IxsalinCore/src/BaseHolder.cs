@@ -25,11 +25,6 @@ namespace Ixsalin.Core
             this.copyProperties = copyProperties;
         }
 
-        // The holder types HolderCreator emits call the parameterless base constructor.
-        public BaseHolder() : this(true)
-        {
-        }
-
         protected T AddHolder<T>(string propertyName) where T : class
         {
             var holder = HolderCreator.CreateHolder<T>();

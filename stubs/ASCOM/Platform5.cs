@@ -20,7 +20,7 @@ namespace ASCOM.Helper
 {
     /// <summary>Driver registration; `new Profile()` creates a ProfileClass.</summary>
     [ComImport]
-    [Guid("ACDD750E-F731-4C95-B38B-CBBF3CD9781C")]
+    [Guid("90FE9BEB-CFD7-4873-B8AE-F18D047703F1")]
     [CoClass(typeof(ProfileClass))]
     public interface Profile
     {

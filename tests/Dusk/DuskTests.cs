@@ -60,7 +60,7 @@ namespace Ixsalin.Tests.Dusk
         public DuskRig Connect()
         {
             Environment.SetEnvironmentVariable("ASCOM_PROFILE_DIR", Dir);
-            new ASCOM.Utilities.Profile { DeviceType = "Focuser" }.Register("ASCOM.Simulator.Focuser", "Focuser Simulator");
+            new ASCOM.Helper.Profile { DeviceTypeV = "Focuser" }.Register("ASCOM.Simulator.Focuser", "Focuser Simulator");
             App.HiddenSettings.AllowMockGuideCamera.Value = true;
             var main = Setup.MainCameraImagerManagerVM;
             var guide = Setup.GuideCameraImagerManagerVM;
