@@ -15,5 +15,9 @@ namespace Ixsalin.Image
         High = 4,
         MeanSD = 5,
         MaxPeak = 6,
+        ConvolutionTemporalLinear = 7,
+        ConvolutionTemporalCameraResponse = 8,
+        Linear = 9,
+        AdvancedLinear = 10,
     }
 }

@@ -7,5 +7,6 @@ namespace Ixsalin.Image
     {
         Linear = 0,
         Power2 = 1,
+        RestrictToSymmetricBinning = 2,
     }
 }

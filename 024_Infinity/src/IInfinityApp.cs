@@ -10,6 +10,12 @@ namespace Infinity
   /// </summary>
   public interface IInfinityApp : ISimpleCameraApp
   {
+    string DataDir { get; }
+
+    void SetToDemoCam();
+
+    void RevertFromDemoCam();
+
     /// <summary>
     /// Gets the replay control
     /// </summary>

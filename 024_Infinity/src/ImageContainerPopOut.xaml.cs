@@ -9,7 +9,6 @@ using Ixsalin.Image;
 using Infinity.Model;
 using Ixsalin.Core;
 using Ixsalin.WPF;
-using Infinity.Data.Settings;
 using Ixsalin.WPF.Controls;
 using Infinity.VM;
 using System.Runtime.ExceptionServices;

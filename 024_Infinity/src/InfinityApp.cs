@@ -19,7 +19,7 @@ namespace Infinity
   /// <summary>
   /// The infinity application class
   /// </summary>
-  public class InfinityApp : SimpleCameraApp, IInfinityApp
+  public class InfinityApp : SimpleCameraApp, IInfinityApp, ICameraSelector
   {
     private const string DeveloperKey = "YOUR_DEVELOPER_KEY";
     private const string ClientID = "YOUR_CLIENT_ID";

@@ -17,14 +17,11 @@ using Infinity.Model;
 using Infinity.VM;
 using Ixsalin.Core;
 using Ixsalin.Broadcasting;
-using Infinity.VM.Controls;
 using System.Windows.Media.Effects;
 using Ixsalin.WPF.Controls;
-using Infinity.Data;
 using System.Windows.Interop;
 using Ixsalin.Image;
 using System.ComponentModel;
-using Ixsalin.Core.Extensions;
 using System.Security.Cryptography;
 
 namespace Infinity

@@ -15,7 +15,7 @@ namespace Infinity.Model
         {
             this.exposureSettings = new ExposureSettingsDetails();
             this.imageSettings = new ImageSettingsDetails();
-            this.stackingSettings = new AstroImageStackerSettingsDetails(null);
+            this.stackingSettings = new AstroImageStackerSettingsDetails();
         }
 
         public InfinityModeSettingsDetails(IInfinityModeSettingsDetails details)
@@ -54,6 +54,7 @@ namespace Infinity.Model
                 case SettingsMode.Video:
                     return CreateVideo();
                 case SettingsMode.Live:
+                case SettingsMode.Replay:
                     return CreateVideo();
             }
 

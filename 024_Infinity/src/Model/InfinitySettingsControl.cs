@@ -1,5 +1,5 @@
 /*
- * Keeps one stored copy of the per-mode settings for each of Finder, Guide and Planetary and swaps
+ * Keeps one stored copy of the per-mode settings for each of Finder, Video and Replay and swaps
  * them into the live settings object as the mode changes. Each copy starts from its preset and is
  * then overwritten by its file at settingsDir\<Mode>\Settings.txt, after the old Settings.txt and
  * Configs folder in the data directory are migrated. Switching mode first writes the live values
@@ -31,7 +31,7 @@ namespace Infinity.Model
 
     private ICamera2 camera;
     /// <summary>
-    /// Holds only Finder, Guide and Planetary; any other mode value finds no entry, so it is
+    /// Holds only Finder, Video and Replay; any other mode value finds no entry, so it is
     /// neither loaded, applied nor saved.
     /// </summary>
     private Dictionary<SettingsMode, InfinityModeSettingsDetails> modeSettings;
@@ -59,8 +59,8 @@ namespace Infinity.Model
       // Presets are filled in before Load so that a missing or unreadable mode file leaves that
       // mode at its preset.
       this.modeSettings.Add(SettingsMode.Finder, new InfinityModeSettingsDetails(InfinityModeSettingsFactory.App.CreatePreset(SettingsMode.Finder)));
-      this.modeSettings.Add(SettingsMode.Guide, new InfinityModeSettingsDetails(InfinityModeSettingsFactory.App.CreatePreset(SettingsMode.Guide)));
-      this.modeSettings.Add(SettingsMode.Planetary, new InfinityModeSettingsDetails(InfinityModeSettingsFactory.App.CreatePreset(SettingsMode.Planetary)));
+      this.modeSettings.Add(SettingsMode.Video, new InfinityModeSettingsDetails(InfinityModeSettingsFactory.App.CreatePreset(SettingsMode.Video)));
+      this.modeSettings.Add(SettingsMode.Replay, new InfinityModeSettingsDetails(InfinityModeSettingsFactory.App.CreatePreset(SettingsMode.Replay)));
 
       foreach (InfinityModeSettingsDetails mode in this.modeSettings.Values)
       {

@@ -26,7 +26,7 @@ namespace Infinity.Model
       // another.
       this.exposureSettings = new ExposureSettingsDetails();
       this.imageSettings = new ImageSettingsDetails();
-      this.stackingSettings = new AstroImageStackerSettingsDetails(null);
+      this.stackingSettings = new AstroImageStackerSettingsDetails();
     }
     
     /// <summary>

@@ -7,7 +7,6 @@
  * running.
  */
 using System;
-using Ixsalin.WPF.Extensions;
 using Ixsalin.Core;
 using System.Windows.Threading;
 using Ixsalin.WPF;
@@ -131,17 +130,17 @@ namespace Infinity.VM
                     }
                 case BroadcastManagerPage.VAL:
                     {
-                        this.CanGoToMain = this.valVM.Status != VALBroadcastStatus.Streaming;
+                        this.CanGoToMain = this.valVM.Status != VALBroadcastStatus.Connected;
                         break;
                     }
                 case BroadcastManagerPage.RTMP:
                     {
-                        this.CanGoToMain = this.rtmpVM.Status != RTMPBroadcastStatus.Streaming;
+                        this.CanGoToMain = this.rtmpVM.Status != RTMPBroadcastStatus.Connected;
                         break;
                     }
                 case BroadcastManagerPage.Local:
                     {
-                        this.CanGoToMain = this.localVM.Status != LocalBroadcastStatus.Streaming;
+                        this.CanGoToMain = this.localVM.Status != LocalBroadcastStatus.Recording;
                         break;
                     }
                 default:

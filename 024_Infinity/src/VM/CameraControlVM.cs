@@ -88,7 +88,7 @@ namespace Infinity.VM {
 			if(this.mode == MainPageMode.Replay) {
 				this.isVisible.Value = true;
 			} else {
-				this.isVisible.Value = this.camera.Status.Value != CameraStatus.NotAttached;
+				this.isVisible.Value = this.camera.Status.Value != CameraStatus.NotConnected;
 			}
 		}
 
@@ -133,16 +133,16 @@ namespace Infinity.VM {
 				this.takeImage.SetCanExecute(false);
 			} else {
 				var cstat = this.camera.Status.Value;
-				this.UpdateStruct(ref this.isPlaying, !(cstat == CameraStatus.Idle), "IsPlaying");
-				this.stop.SetCanExecute(!(cstat == CameraStatus.Idle));
-				this.takeImage.SetCanExecute(cstat == CameraStatus.Idle);
+				this.UpdateStruct(ref this.isPlaying, !(cstat == CameraStatus.Standby), "IsPlaying");
+				this.stop.SetCanExecute(!(cstat == CameraStatus.Standby));
+				this.takeImage.SetCanExecute(cstat == CameraStatus.Standby);
 			}
 		}
 
 		private void AssertInfo() {
 			var cstat = this.camera.Status.Value;
 
-			if(cstat == CameraStatus.NotAttached || cstat == CameraStatus.Idle) {
+			if(cstat == CameraStatus.NotConnected || cstat == CameraStatus.Standby) {
 				this.UpdateString(ref this.timeToGo, string.Empty, "TimeToGo");
 				this.UpdateStruct(ref this.imagePercent, 0, "ImagePercent");
 				return;
@@ -160,7 +160,7 @@ namespace Infinity.VM {
 			MainPageMode m = this.mode.Value;
 
 			if(m == MainPageMode.Finder || m == MainPageMode.Video) {
-				this.camera.ExposureMode.Value = CameraExposureMode.Bulb;
+				this.camera.ExposureMode.Value = CameraExposureMode.LiveStream;
 				this.camera.StartExposure();
 			}
 		}

@@ -28,7 +28,7 @@ namespace Infinity.VM
 		{
 			var cstat = camera.Status.Value;
 
-			if (cstat == CameraStatus.Exposing || cstat == CameraStatus.Downloading) {
+			if (cstat == CameraStatus.TakingImage || cstat == CameraStatus.DownloadingImage) {
 				UpdateString(ref info, camera.ExposureTimeRemainingString(), "Info");
 			} else {
 				UpdateString(ref info, string.Empty, "Info");

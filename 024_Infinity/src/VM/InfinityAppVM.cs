@@ -375,7 +375,7 @@ namespace Infinity.VM
 
         public bool ShowCrossHairs
         {
-            get { return this.settings.AdvancedSettings.ShowCrossHairs.Value != Ixsalin.Image.ShowCrossHair.No; }
+            get { return this.settings.AdvancedSettings.ShowCrossHairs.Value != Ixsalin.Image.CrosshairMode.None; }
         }
 
         private string GetCameraName(ICameraDetails2 details)
@@ -402,7 +402,7 @@ namespace Infinity.VM
         {
             get
             {
-                if (this.infinityApp.ActiveCamera.Status.Value == CameraStatus.Exposing)
+                if (this.infinityApp.ActiveCamera.Status.Value == CameraStatus.TakingImage)
                 {
                     return OrangeButtonStyle;
                 }
@@ -439,26 +439,26 @@ namespace Infinity.VM
         {
             var youTubeStatus = this.infinityApp.BroadcastManager.YouTube.State;
 
-            if (youTubeStatus == YouTubeBroadcasterStatus.Broadcasting)
+            if (youTubeStatus == YouTubeBroadcasterStatus.Connected)
             {
                 this.UpdateString(ref this.broadcastButtonStyle, OrangeButtonStyle, "BroadcastButtonStyle");
                 return;
             }
 
-            if (youTubeStatus == YouTubeBroadcasterStatus.Testing)
+            if (youTubeStatus == YouTubeBroadcasterStatus.Connecting)
             {
                 this.UpdateString(ref this.broadcastButtonStyle, GreenButtonStyle, "BroadcastButtonStyle");
                 return;
             }
 
             //either valstatus or rtmpstatus bring it on
-            if (this.infinityApp.BroadcastManager.VAL.Status == VALBroadcastStatus.Broadcasting)
+            if (this.infinityApp.BroadcastManager.VAL.Status == VALBroadcastStatus.Connected)
             {
                 this.UpdateString(ref this.broadcastButtonStyle, GreenButtonStyle, "BroadcastButtonStyle");
                 return;
             }
 
-            if (this.infinityApp.BroadcastManager.RTMP.Status == RTMPBroadcastStatus.Broadcasting)
+            if (this.infinityApp.BroadcastManager.RTMP.Status == RTMPBroadcastStatus.Connected)
             {
                 this.UpdateString(ref this.broadcastButtonStyle, GreenButtonStyle, "BroadcastButtonStyle");
                 return;
@@ -539,8 +539,8 @@ namespace Infinity.VM
 
                 switch (fullScreenMode)
                 {
-                    case FWHMFullScreenMode.HalfFullWith:
-                    case FWHMFullScreenMode.NumberOnlyGraphTransparent:
+                    case FWHMFullScreenMode.Hybrid:
+                    case FWHMFullScreenMode.GraphOnly:
                         return true;
                 }
 
@@ -559,7 +559,7 @@ namespace Infinity.VM
 
                 var fullScreenMode = this.fwhmSettings.FullScreen.Value;
 
-                return (fullScreenMode == FWHMFullScreenMode.NumberOnlyGraphOpaque);
+                return (fullScreenMode == FWHMFullScreenMode.NumberOnly);
             }
         }
 
@@ -586,10 +586,10 @@ namespace Infinity.VM
 
                 switch (fullScreenMode)
                 {
-                    case FWHMFullScreenMode.HalfFullWith:
+                    case FWHMFullScreenMode.Hybrid:
                         return 0.5;
 
-                    case FWHMFullScreenMode.NumberOnlyGraphTransparent:
+                    case FWHMFullScreenMode.GraphOnly:
                         return 1.0;
                 }
 

@@ -1,27 +1,11 @@
 using System.Windows;
 using System.Windows.Controls;
-using Ixsalin.Calc;
-using Ixsalin.Camera;
 using Ixsalin.Core;
-using Ixsalin.Core.Sky;
-using Ixsalin.Core.Utilities;
 using Ixsalin.Image;
-using Ixsalin.Image.Broadcasting;
-using Ixsalin.Image.Broadcasting.OffAxisGuider;
-using Ixsalin.Image.Finders;
-using Ixsalin.Platform;
 using Ixsalin.WPF;
-using Infinity.Home;
-using Infinity.Motor;
-using Infinity.Persist;
-using Infinity.Image;
 using Infinity.Properties;
-using Infinity.Scope;
-using Infinity.Bus;
-using Ixsalin.Image.Filtering;
 using Infinity.Model;
 using Ixsalin.View;
-using Ixsalin.WPF.Controls.Input;
 
 namespace Infinity.VM {
     public class SettingsVM : VMBase {

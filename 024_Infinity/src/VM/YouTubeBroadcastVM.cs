@@ -92,7 +92,7 @@ namespace Infinity.VM
         {
             switch (youTubeBroadcaster.State)
             {
-                case YouTubeBroadcasterStatus.NoData:
+                case YouTubeBroadcasterStatus.Idle:
                     SetMode(YouTubeBroadcastMode.Main);
                     break;
                 case YouTubeBroadcasterStatus.LoadingBroadcasts:

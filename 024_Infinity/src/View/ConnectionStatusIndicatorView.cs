@@ -9,7 +9,7 @@ namespace Infinity.View
     public class ConnectionStatusIndicatorView : Control
     {
         public static readonly DependencyProperty StatusProperty = DependencyProperty.RegisterAttached("Status",
-              typeof(CameraControlStatus), typeof(ConnectionStatusIndicatorView), new FrameworkPropertyMetadata(CameraControlStatus.Disconnected, OnStatusChanged));
+              typeof(CameraControlStatus), typeof(ConnectionStatusIndicatorView), new FrameworkPropertyMetadata(CameraControlStatus.NotConnected, OnStatusChanged));
 
         public static readonly DependencyProperty InfoProperty = DependencyProperty.RegisterAttached("Info",
             typeof(string), typeof(ConnectionStatusIndicatorView), new FrameworkPropertyMetadata(string.Empty, OnInfoChanged));
@@ -64,14 +64,14 @@ namespace Infinity.View
         {
             switch (Status)
             {
-                case CameraControlStatus.Disconnected:
+                case CameraControlStatus.NotConnected:
                     circle.Fill = Brushes.DarkRed; 
                     break;
-                case CameraControlStatus.Connecting:
+                case CameraControlStatus.NotRunning:
                     circle.Fill = Brushes.Chocolate; 
                     break;
-                case CameraControlStatus.Connected:
-                case CameraControlStatus.Active: 
+                case CameraControlStatus.SingleImage:
+                case CameraControlStatus.LiveStream: 
                     circle.Fill = Brushes.DarkGreen; 
                     break;
             }
