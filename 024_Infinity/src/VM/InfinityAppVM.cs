@@ -428,6 +428,7 @@ namespace Infinity.VM
 
         private void OnBroadcast()
         {
+            this.broadcastManagerVM.Open();
         }
 
         private void OnBroadcastStatusUpdated(object sender, EventArgs e)

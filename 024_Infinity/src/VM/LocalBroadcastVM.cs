@@ -20,6 +20,9 @@ namespace Infinity.VM {
 
 			this.AddListen<LocalBroadcastStatus>(broadcaster.Status, (LocalBroadcastStatus a) => {
 					canChangePath.Value = a == LocalBroadcastStatus.Idle;
+					this.Status = a;
+					this.FireChange("Status");
+					this.FireStatusUpdated();
 			});
 
 			this.Settings.SetEnabledFunction("FileName", canChangePath);
