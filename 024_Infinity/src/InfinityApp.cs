@@ -44,7 +44,14 @@ namespace Infinity
     /// Creates an instance of this class
     /// </summary>
     /// <param name="timing">The timing helper</param>
-    public InfinityApp(ITimingHelper timing) :
+    public InfinityApp(ITimingHelper timing) : this(timing, OSHelperImageWPF.App)
+    {
+    }
+
+    /// <summary>
+    /// Creates an instance of this class whose image filter makes its bitmaps with the given helper
+    /// </summary>
+    public InfinityApp(ITimingHelper timing, IOSHelperImage osHelper) :
       base("Infinity", IxsalinApplicationType.Astronomy, timing, new InfinityCameraFilter())
     {
       // These static settings are set first, before any camera or exposure settings are built
@@ -66,7 +73,7 @@ namespace Infinity
 
       this.AddListen(this.ActiveCamera.ImageGenerated, this.OnImageGenerated);
 
-      this.imageFilter = this.AddChild(new ImageFilter(timing, OSHelperImageWPF.App, null, this.MemoryMappedFileFactory, BitmapType.BitmapSource));
+      this.imageFilter = this.AddChild(new ImageFilter(timing, osHelper, null, this.MemoryMappedFileFactory, BitmapType.WritableBitmap));
       this.imageFilter.UseMemoryMappedFileForBitmap.Value = true;
 
       // Built from imageFilter, so it must follow it; the same histogram is then passed into the
