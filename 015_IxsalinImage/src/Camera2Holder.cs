@@ -73,6 +73,8 @@ namespace Ixsalin.Image
             CameraGain = AddHolder<ICameraGain>(Tools.GetPropertyName<ICameraGain>(() => this.CameraGain));
             PreviewModeControl = AddHolder<IPreviewModeControl>(Tools.GetPropertyName<IPreviewModeControl>(() => this.PreviewModeControl));
             ExternalTriggerControl = AddHolder<IExternalTriggerControl>(Tools.GetPropertyName<IExternalTriggerControl>(() => this.ExternalTriggerControl));
+            // Until a camera is set, the generated holders show the empty camera's parts.
+            SetFrom(Camera2s.Empty);
         }
 
         public void Clear()

@@ -732,7 +732,7 @@ namespace Ixsalin.Image
                 new SecurityIdentifier(WellKnownSidType.WorldSid, null),
                 FileSystemRights.FullControl,
                 InheritanceFlags.None,
-                PropagationFlags.NoPropagateInherit,
+                PropagationFlags.None,
                 AccessControlType.Allow);
             fileSecurity.AddAccessRule(rule);
             using (FileStream outstream = File.Create(path, 4096,
@@ -894,7 +894,7 @@ namespace Ixsalin.Image
                 new SecurityIdentifier(WellKnownSidType.WorldSid, null),
                 FileSystemRights.FullControl,
                 InheritanceFlags.None,
-                PropagationFlags.NoPropagateInherit,
+                PropagationFlags.None,
                 AccessControlType.Allow);
             fileSecurity.AddAccessRule(rule);
             using (FileStream outstream = File.Create(path, 4096,

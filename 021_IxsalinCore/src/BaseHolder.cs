@@ -15,6 +15,11 @@ namespace Ixsalin.Core
         private readonly bool copyProperties;
         private readonly Dictionary<string, BaseHolder> holders = new Dictionary<string, BaseHolder>();
 
+        // The holders HolderCreator emits derive from this one, and need a constructor without parameters.
+        public BaseHolder() : this(true)
+        {
+        }
+
         public BaseHolder(bool copyProperties = true)
         {
             this.copyProperties = copyProperties;

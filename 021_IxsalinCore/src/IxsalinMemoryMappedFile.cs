@@ -66,7 +66,7 @@ namespace Ixsalin.Core
                             new SecurityIdentifier(WellKnownSidType.WorldSid, null),
                             MemoryMappedFileRights.FullControl,
                             InheritanceFlags.None,
-                            PropagationFlags.NoPropagateInherit,
+                            PropagationFlags.None,
                             System.Security.AccessControl.AccessControlType.Allow);
 
                         MemoryMappedFileSecurity security = new MemoryMappedFileSecurity();
@@ -75,8 +75,12 @@ namespace Ixsalin.Core
 
                         if (isPersisted)
                         {
+                            // Mono maps no more than the file holds, so the file is made as large as the map first.
+                            var stream = new FileStream(file, FileMode.OpenOrCreate, FileAccess.ReadWrite);
+                            if (stream.Length < nBytes)
+                                stream.SetLength(nBytes);
                             memoryMappedFile = MemoryMappedFile
-                                        .CreateFromFile(new FileStream(file, FileMode.OpenOrCreate, FileAccess.ReadWrite)
+                                        .CreateFromFile(stream
                                         , Path.GetFileName(file), nBytes, MemoryMappedFileAccess.ReadWrite, 
                                         security, 
                                         HandleInheritability.None, false);

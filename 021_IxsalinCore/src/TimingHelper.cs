@@ -233,14 +233,17 @@ namespace Ixsalin.Core
 
 		protected ITimingHelper Timing { get; private set; }
 
+		// Without a timing helper (the empty devices are built with none) nothing repeats.
 		protected void AddRepeat(Action action, string name)
 		{
-			AddChild(Timing.AddRepeat(action, name));
+			if (Timing != null)
+				AddChild(Timing.AddRepeat(action, name));
 		}
 
 		protected void AddRepeat(Action action, string name, int ms)
 		{
-			AddChild(Timing.AddRepeatMS(action, ms, name));
+			if (Timing != null)
+				AddChild(Timing.AddRepeatMS(action, ms, name));
 		}
 	}
 }
