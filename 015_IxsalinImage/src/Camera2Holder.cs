@@ -83,7 +83,7 @@ namespace Ixsalin.Image
         }
         public void Set(ICamera2 camera)
         {
-            SetFrom(camera);
+            SetFrom(camera ?? Camera2s.Empty);
 
             this.camera = camera;
             if (camera == null)

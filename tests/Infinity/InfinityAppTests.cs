@@ -28,12 +28,24 @@ namespace Ixsalin.Tests.Infinity
             return app;
         }
 
+        internal static void Until(Action tick, Func<bool> done)
+        {
+            for (var i = 0; i < 400 && !done(); i++)
+            {
+                tick();
+                System.Threading.Thread.Sleep(20);
+            }
+            Assert.True(done());
+        }
+
         [Fact]
         public void AppStartsInFinderModeWithItsPreset()
         {
             Action tick;
             var app = Start(ProgramRunner.TempDir(), out tick);
             Assert.Equal(SettingsMode.Finder, app.Settings.Mode.Value);
+            Until(tick, () => app.ActiveCamera.Connection.IsConnected.Value);
+            Assert.Equal("1001", app.ActiveCamera.SerialNumber.Value);
             Assert.Equal(4, app.Settings.Settings.ExposureSettings.Binning.Value.Value);
             app.Shutdown();
         }
