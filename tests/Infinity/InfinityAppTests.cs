@@ -49,5 +49,71 @@ namespace Ixsalin.Tests.Infinity
             Assert.Equal(4, app.Settings.Settings.ExposureSettings.Binning.Value.Value);
             app.Shutdown();
         }
+
+        [Fact]
+        public void ReplayPlaysFitFilesThroughTheStackerAndTheFilter()
+        {
+            var dir = ProgramRunner.TempDir();
+            Action tick;
+            var app = Start(dir, out tick);
+            var replay = Directory.CreateDirectory(Path.Combine(dir, "Replay")).FullName;
+            for (var i = 0; i < 3; i++)
+            {
+                var pixels = new ushort[64 * 48];
+                for (var p = 0; p < pixels.Length; p++) pixels[p] = (ushort)(1000 * (i + 1) + p % 64);
+                new MonoImage(new ImageDetails(0, 0, 64, 48, 1, 1, 3.0, 3.0, TimeSpan.FromSeconds(0.1), DateTime.Now, 0, 0, null, 20, 3, -5.0, null), pixels)
+                    .Save(Path.Combine(replay, "f" + i + ".fit"), ImageSaveType.FIT);
+            }
+
+            app.Settings.Mode.Value = SettingsMode.Replay;
+            app.SetToDemoCam();
+            app.ReplayControl.ReplayDir.Path.Value = replay;
+            app.DemoCam.IgnoreExposureTime.Value = true;
+            app.ActiveCamera.StartExposure();
+            // Every file reaches the stacker (starless frames are not aligned, so not added) and the filter.
+            Until(tick, () => app.ImageStacker.Stats.NmrImages + app.ImageStacker.Stats.NmrNotStacked == 3 && app.ImageFilter.PreFilter.Value != null);
+            Assert.Equal(64, app.ImageFilter.PreFilter.Value.Details.Width);
+            app.Shutdown();
+        }
+
+        [Fact]
+        public void VideoStacksTheCameraFrames()
+        {
+            Action tick;
+            var app = Start(ProgramRunner.TempDir(), out tick);
+            Until(tick, () => app.ActiveCamera.Connection.IsConnected.Value);
+            app.Settings.Mode.Value = SettingsMode.Video;
+            Assert.True(app.ImageStacker.InfiniteStacking.Value);
+            // The SDK stand-in's frames hold no stars to align on.
+            app.ImageStacker.UseImageAligner.Value = false;
+            app.Settings.Settings.ExposureSettings.ExposureSecs.Value.Value = 0.1;
+            app.ActiveCamera.ExposureMode.Value = CameraExposureMode.LiveStream;
+            app.ActiveCamera.StartExposure();
+            Until(tick, () => app.ImageStacker.Stats.NmrImages >= 2);
+            app.Shutdown();
+        }
+
+        [Fact]
+        public void EachModeKeepsItsSettingsOverARestartAndAResetRestoresThePreset()
+        {
+            var dir = ProgramRunner.TempDir();
+            Action tick;
+            var app = Start(dir, out tick);
+            app.Settings.Mode.Value = SettingsMode.Video;
+            app.Settings.Settings.ImageSettings.AutoRange.Value = false;
+            app.Settings.Mode.Value = SettingsMode.Finder;
+            Assert.True(app.Settings.Settings.ImageSettings.AutoRange.Value);
+            app.Shutdown();
+
+            app = Start(dir, out tick);
+            Assert.True(app.Settings.Settings.ImageSettings.AutoRange.Value);
+            app.Settings.Mode.Value = SettingsMode.Video;
+            Assert.False(app.Settings.Settings.ImageSettings.AutoRange.Value);
+
+            app.Settings.ResetToFactorySettings();
+            Assert.True(app.Settings.Settings.ImageSettings.AutoRange.Value);
+            Assert.Equal(AutoRangeCalculatorType.ConvolutionTemporalCameraResponse, app.Settings.Settings.ImageSettings.AutoRangeType.Value);
+            app.Shutdown();
+        }
     }
 }

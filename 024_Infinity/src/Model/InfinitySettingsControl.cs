@@ -230,7 +230,7 @@ namespace Infinity.Model
     private string GetModePath(SettingsMode mode)
     {
       // The enum name forms the folder, e.g. Guide gives settingsDir\Guide\Settings.txt.
-      return Path.Combine(this.settingsDir, string.Format("{0}\\Settings.txt", mode));
+      return Path.Combine(this.settingsDir, mode.ToString(), "Settings.txt");
     }
 
     #region Implementation of IInfinitySettingsControl
