@@ -127,4 +127,15 @@ namespace Ixsalin.Core
 	{
 		void AddComamnd(ICommandThreadCommand command);
 	}
+
+	/// <summary>
+	/// A SimpleCommand that hands its action the value it was made with.
+	/// </summary>
+	public class SimpleCommand<T> : SimpleCommand
+	{
+		public SimpleCommand(Action<T> action, T value, bool canExecute = true)
+			: base(() => action(value), canExecute)
+		{
+		}
+	}
 }

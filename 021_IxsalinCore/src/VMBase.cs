@@ -1,5 +1,6 @@
 using System;
 using System.Reflection;
+using System.Windows.Input;
 
 namespace Ixsalin.Core
 {
@@ -12,6 +13,16 @@ namespace Ixsalin.Core
 		protected VMBase(ITimingHelper timing = null)
 			: base(timing)
 		{
+		}
+
+		protected ICommand CreateCommand(Action action)
+		{
+			return new SimpleCommand(action, true);
+		}
+
+		protected ICommand CreateCommand(ISmartAction action)
+		{
+			return new SimpleCommand(action, true);
 		}
 
 		protected void FireNotification(string property, EventHandler additionalHandler)

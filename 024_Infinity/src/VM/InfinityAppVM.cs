@@ -69,7 +69,7 @@ namespace Infinity.VM
 
             this.title = Tools.GetApplicationVersionDescription("Infinity");
 
-            this.AddListen(this.infinityApp.ActiveCamera.Connection.IsConnected, AssertCameraButton, first: false);
+            this.AddListen(this.infinityApp.ActiveCamera.Connection.IsConnected, AssertCameraButton, fireNow: false);
 
             this.AddFireChange(this.infinityApp.ActiveCamera.Connection.IsConnected, "IsConnected");
             this.AddFireChange(this.infinityApp.FWHMMonitor, "FWHMNumber");
@@ -95,14 +95,14 @@ namespace Infinity.VM
 
             this.mainPageModeControlVM = new MainPageModeControlVM(infinityApp.ReplayControl);
 
-            this.AddListen(this.mainPageModeControlVM.Mode, OnMainPageModeControlModeChanged, first: false);
+            this.AddListen(this.mainPageModeControlVM.Mode, OnMainPageModeControlModeChanged, fireNow: false);
 
             this.imageHistogramControlVM = this.AddChild(
                 new ImageHistogramViewerControlVM(this.infinityApp.ImageHistogram.ImageHistogramControl));
 
             this.ImageHistogram = this.infinityApp.ImageHistogram;
 
-            this.starFeature = DrawingFeatureParams.CreateStrokeOnly(Colours.Red);
+            this.starFeature = DrawingFeatureParams.CreateStrokeOnly(IxsalinColour.Red);
 
             this.cameraOptionsList = new OptionsListVM();
 
@@ -136,7 +136,7 @@ namespace Infinity.VM
 
             this.AddFireChange(this.settings.AdvancedSettings.ShowColourType, () => this.CameraName);
             this.AddFireChange(camera.Status, () => this.CameraButtonStyle);
-            this.AddListen(this.settings.AdvancedSettings.ShowColourType, AssertCameras, first: false);
+            this.AddListen(this.settings.AdvancedSettings.ShowColourType, AssertCameras, fireNow: false);
 
             this.AddFireChange(
                 this.settings.FullWidthHalfMaxSettings.FullScreen,
