@@ -25,6 +25,23 @@ namespace Ixsalin.Core
 
     }
 
+    #region commands
+    protected System.Windows.Input.ICommand CreateCommand(Action action)
+    {
+      return new SimpleCommand(action);
+    }
+
+    /// <summary>
+    /// The command can run exactly while the action can be performed.
+    /// </summary>
+    protected System.Windows.Input.ICommand CreateCommand(ISmartAction action)
+    {
+      var command = new SimpleCommand(action, action.CanPerform.Value);
+      AddListen(action.CanPerform, command.SetCanExecute);
+      return command;
+    }
+    #endregion
+
     #region property change
     /// <summary>
     /// Returns true and notifies only when Equals reports a difference; the field is written before

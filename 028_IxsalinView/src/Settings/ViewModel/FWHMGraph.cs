@@ -21,8 +21,8 @@ namespace Ixsalin.View.Settings.ViewModel {
 
 			graph = new SimpleGraph();
 			// Added before the data line, so the data line is added after it.
-			fwhmLimit = graph.AddLine(IxsalinColour.ValidImageItem, 1.0);
-			line = graph.AddLine(IxsalinColour.NewImageItem, 1.0);
+			fwhmLimit = graph.AddLine(IxsalinColour.Red, 1.0);
+			line = graph.AddLine(IxsalinColour.Blue, 1.0);
 
 			graphParam = new GraphParam();
 

@@ -1,0 +1,90 @@
+/*
+ * The view-model bases of the WPF programs: settings panels, standard apps and camera apps (which
+ * hand their image viewer, histogram and exposure settings to the view), the performance figures
+ * panel, and the switch that lets tooltips open or not.
+ */
+using System.Windows;
+using System.Windows.Controls;
+using Ixsalin.Core;
+using Ixsalin.Core.VM;
+using Ixsalin.Image;
+
+namespace Ixsalin.WPF
+{
+    public class SettingsVMBaseWPF : SettingsVMBase
+    {
+        protected SettingsVMBaseWPF(object settings, bool autoGenerate = false)
+            : base(settings, autoGenerate)
+        {
+        }
+    }
+
+    public class StandardAppWPFVM : StandardAppVM
+    {
+        protected StandardAppWPFVM(ITimingHelper timing, IStandardApp app)
+            : base(timing, app)
+        {
+        }
+    }
+
+    public class CameraAppWPFVM : StandardAppWPFVM
+    {
+        protected CameraAppWPFVM(ITimingHelper timing, ICameraApp app, bool allowPreview)
+            : this(timing, app, null, allowPreview)
+        {
+        }
+
+        /// <param name="camera">The camera whose exposure settings are shown; the active camera when null.</param>
+        protected CameraAppWPFVM(ITimingHelper timing, ICameraApp app, ICamera2 camera, bool allowPreview)
+            : base(timing, app)
+        {
+            ImageViewer = app.ImageViewer;
+            ImageHistogram = app.ImageHistogram;
+            ExposureSettings = AddChild(new ExposureSettingsVM(camera ?? app.ActiveCamera, allowPreview));
+        }
+
+        public IImageViewer ImageViewer { get; private set; }
+
+        public IImageHistogram ImageHistogram { get; private set; }
+
+        public ExposureSettingsVM ExposureSettings { get; private set; }
+    }
+
+    /// <summary>
+    /// The timed sections of the program, shown while the hidden ShowStats setting is on.
+    /// </summary>
+    public class PerformanceVM : VMBase
+    {
+        private readonly IHiddenSettings hiddenSettings;
+
+        public PerformanceVM(IPerformance performance, IHiddenSettings hiddenSettings)
+        {
+            this.hiddenSettings = hiddenSettings;
+            Performance = performance;
+            Reset = CreateCommand(performance.Reset);
+            AddFireChange(performance, () => Performance);
+            AddFireChange(hiddenSettings.ShowStats, () => Show);
+        }
+
+        public IPerformance Performance { get; private set; }
+
+        public System.Windows.Input.ICommand Reset { get; private set; }
+
+        public bool Show
+        {
+            get { return hiddenSettings.ShowStats.Value; }
+        }
+    }
+
+    public class ToolTipControlWPF : BaseListener, IToolTipControl
+    {
+        public ToolTipControlWPF()
+        {
+            ShowToolTip = new SmartHandler<bool>(true);
+            EventManager.RegisterClassHandler(typeof(FrameworkElement), FrameworkElement.ToolTipOpeningEvent,
+                new ToolTipEventHandler((sender, e) => e.Handled |= !ShowToolTip.Value));
+        }
+
+        public ISetableSmartHandler<bool> ShowToolTip { get; private set; }
+    }
+}
