@@ -1,6 +1,5 @@
 using System;
 using System.Reflection;
-using System.Windows.Input;
 
 namespace Ixsalin.Core
 {
@@ -13,16 +12,6 @@ namespace Ixsalin.Core
 		protected VMBase(ITimingHelper timing = null)
 			: base(timing)
 		{
-		}
-
-		protected ICommand CreateCommand(Action action)
-		{
-			return new SimpleCommand(action, true);
-		}
-
-		protected ICommand CreateCommand(ISmartAction action)
-		{
-			return new SimpleCommand(action, true);
 		}
 
 		protected void FireNotification(string property, EventHandler additionalHandler)

@@ -44,14 +44,15 @@ namespace Infinity
     /// Creates an instance of this class
     /// </summary>
     /// <param name="timing">The timing helper</param>
-    public InfinityApp(ITimingHelper timing) : this(timing, OSHelperImageWPF.App)
+    public InfinityApp(ITimingHelper timing) : this(timing, OSHelperImageWPF.App, new ToolTipControlWPF())
     {
     }
 
     /// <summary>
-    /// Creates an instance of this class whose image filter makes its bitmaps with the given helper
+    /// Creates an instance of this class whose image filter makes its bitmaps with the given helper,
+    /// and whose settings switch tooltips with the given control
     /// </summary>
-    public InfinityApp(ITimingHelper timing, IOSHelperImage osHelper) :
+    public InfinityApp(ITimingHelper timing, IOSHelperImage osHelper, IToolTipControl toolTipControl) :
       base("Infinity", IxsalinApplicationType.Astronomy, timing, new InfinityCameraFilter())
     {
       // These static settings are set first, before any camera or exposure settings are built
@@ -91,7 +92,7 @@ namespace Infinity
       // The settings must exist before the settings control, the binning listener, the auto
       // saver's SetSettings and the FWHM graph, all of which use them.
       this.settings = this.AddChild(new InfinitySettings(this.DataDir, this.ActiveCamera, this.DemoCam, this, 
-        this.rawImageStacker.ImageStacker, this.imageFilter.Filters, this.autoSaver, this.imageFilter, this.ImageHistogram));
+        this.rawImageStacker.ImageStacker, this.imageFilter.Filters, this.autoSaver, this.imageFilter, this.ImageHistogram, toolTipControl));
 
       // Creating the control also loads the mode files and applies the Finder mode to the
       // settings.

@@ -17,12 +17,17 @@ namespace Ixsalin.Tests.Infinity
             public void Tick() { Fired?.Invoke(this, EventArgs.Empty); }
         }
 
+        class ToolTips : IToolTipControl
+        {
+            public ISetableSmartHandler<bool> ShowToolTip { get; } = new SmartHandler<bool>(true);
+        }
+
         internal static InfinityApp Start(string dataDir, out Action tick)
         {
             Environment.SetEnvironmentVariable(Tools.DataDirVariable, dataDir);
             var ticks = new Ticks();
             var timing = new TimingHelper(() => ticks);
-            var app = new InfinityApp(timing, OSHelperImageStandard.App);
+            var app = new InfinityApp(timing, OSHelperImageStandard.App, new ToolTips());
             timing.Start();
             tick = ticks.Tick;
             return app;

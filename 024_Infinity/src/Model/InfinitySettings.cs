@@ -50,9 +50,10 @@ namespace Infinity.Model
     /// <param name="autoSaver">The auto saver</param>
     /// <param name="imageFilter">The image filter</param>
     /// <param name="imageHistogram">The image histogram</param>
+    /// <param name="toolTipControl">The tooltip control</param>
     public InfinitySettings(string dataDir, ICamera2 camera, IDemoCam2 demoCam, ICameraSelector cameraSelector,
                             IAstroImageStacker imageStacker, IImageFiltersEditor imageFilters,
-                            IAutoSaverEditor autoSaver, IImageFilter imageFilter, IImageHistogram imageHistogram)
+                            IAutoSaverEditor autoSaver, IImageFilter imageFilter, IImageHistogram imageHistogram, IToolTipControl toolTipControl)
     {
       string settingsDir = Path.Combine(dataDir, "Settings");
       // Runs before the FITS, advanced, hidden and FWHM settings are given settingsDir, so any
@@ -75,7 +76,7 @@ namespace Infinity.Model
       // instance.
       this.advancedSettings = this.AddChild(new AdvancedSettings(settingsDir, imageStacker, imageFilters.ColourBalance,
                                                                  imageFilters.DisplayInfo, camera,
-                                                                 new ToolTipControlWPF(), imageHistogram,
+                                                                 toolTipControl, imageHistogram,
                                                                  this.exposureSettings));
       this.hiddenSettings = this.AddChild(new HiddenSettings(settingsDir, camera, demoCam, autoSaver));
       this.fullWidthHalfMaxSettings = this.AddChild(new FWHMSettings(settingsDir));

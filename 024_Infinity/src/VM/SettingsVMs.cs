@@ -24,4 +24,37 @@ namespace Infinity.VM
         {
         }
     }
+
+    /// <summary>
+    /// The camera choice, shown through its settings editor.
+    /// </summary>
+    public class CameraSettingsVM : SettingsVMBase
+    {
+        public CameraSettingsVM(ICameraSettings settings)
+            : base(settings, true, null)
+        {
+        }
+    }
+
+    /// <summary>
+    /// The advanced settings, shown through their settings editor.
+    /// </summary>
+    public class AdvancedSettingsVM : SettingsVMBase
+    {
+        public AdvancedSettingsVM(IAdvancedSettings settings)
+            : base(settings, true, null)
+        {
+        }
+    }
+
+    /// <summary>
+    /// The hidden settings, shown through their settings editor.
+    /// </summary>
+    public class HiddenSettingsVM : SettingsVMBase
+    {
+        public HiddenSettingsVM(IHiddenSettings settings)
+            : base(settings, true, null)
+        {
+        }
+    }
 }
