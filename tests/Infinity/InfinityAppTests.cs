@@ -115,8 +115,25 @@ namespace Ixsalin.Tests.Infinity
             app.Settings.Mode.Value = SettingsMode.Video;
             Assert.False(app.Settings.Settings.ImageSettings.AutoRange.Value);
 
-            app.Settings.ResetToFactorySettings();
+            app.Settings.Settings.AdvancedSettings.ResetAllSettings.Perform();
             Assert.True(app.Settings.Settings.ImageSettings.AutoRange.Value);
+            Assert.Equal(AutoRangeCalculatorType.ConvolutionTemporalCameraResponse, app.Settings.Settings.ImageSettings.AutoRangeType.Value);
+            app.Shutdown();
+        }
+
+        [Fact]
+        public void AModeWhoseFileCannotBeReadKeepsItsPreset()
+        {
+            var dir = ProgramRunner.TempDir();
+            Action tick;
+            Start(dir, out tick).Shutdown();
+            var settings = Path.Combine(dir, "AppData", "Ixsalin", "Infinity", "Settings");
+            Assert.True(File.Exists(Path.Combine(settings, "Finder", "Settings.txt")));
+            var file = Path.Combine(Directory.CreateDirectory(Path.Combine(settings, "Video")).FullName, "Settings.txt");
+            File.WriteAllText(file, "<Settings><ImageSettings>");
+
+            var app = Start(dir, out tick);
+            app.Settings.Mode.Value = SettingsMode.Video;
             Assert.Equal(AutoRangeCalculatorType.ConvolutionTemporalCameraResponse, app.Settings.Settings.ImageSettings.AutoRangeType.Value);
             app.Shutdown();
         }
