@@ -106,7 +106,7 @@ namespace Infinity
       this.autoSaver.SetPerformance(Performance.App);
       this.fwhmGraph = new FWHMGraph(this.ImageStacker.FWHMMonitor, this.settings.StackingSettings);
 
-      this.broadcastManager = new BroadcastManager(this.DataDir, this.SettingsDir);
+      this.broadcastManager = new BroadcastManager(this.DataDir, this.SettingsDir, ClientID, ClientSecret);
 
       this.imageSaver = this.AddChild(new ImageSaver(this.AppName, DataDir, imageFilter, this.MemoryMappedFileFactory));
       

@@ -10,7 +10,7 @@ namespace Ixsalin.Broadcasting
         private YouTubeBroadcaster youTube;
         private LocalBroadcaster local;
 
-        public BroadcastManager(string dataDir, string settingsDir, string clientID = null, string clientSecret = null)
+        public BroadcastManager(string dataDir, string settingsDir, string clientID, string clientSecret)
         {
             var openBroadcaster = new OpenBroadcasterManager(false);
             this.OpenBroadcaster = openBroadcaster;

@@ -50,7 +50,7 @@ namespace Ixsalin.Tests.Infinity
         {
             var dir = ProgramRunner.TempDir();
             var log = UseProgramStandIn(dir);
-            var manager = new BroadcastManager(dir, dir);
+            var manager = new BroadcastManager(dir, dir, "id", "secret");
             var local = manager.Local;
             local.FileName.Value = "Night1";
             local.Folder.Path.Value = dir;
