@@ -12,6 +12,8 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using Ixsalin.Core;
+using Ixsalin.WPF;
+using Ixsalin.WPF.Controls;
 
 namespace Ixsalin.Controls
 {
@@ -157,7 +159,8 @@ namespace Ixsalin.Controls
 
         var backgroundBinding = new Binding();
         backgroundBinding.Source=item;
-        backgroundBinding.Path = new PropertyPath("Background");
+        backgroundBinding.Path = new PropertyPath("BackgroundColour");
+        backgroundBinding.Converter = IxsalinColourConverterWPF.App;
         var backgroundBindingExpression=backgroundRect.SetBinding(Panel.BackgroundProperty,backgroundBinding);
 
         var titleView=new InfoDisplayItemTitleView();
@@ -167,12 +170,13 @@ namespace Ixsalin.Controls
         grid.Children.Add(titleView);
         var titleViewVisibilityBinding = new Binding();
         titleViewVisibilityBinding.Source = item;
-        titleViewVisibilityBinding.Path=new PropertyPath("VisibilityOfTitle");
+        titleViewVisibilityBinding.Path=new PropertyPath("IsVisible");
         titleViewVisibilityBinding.Converter=new VisibilityConverter();
         var titleViewVisibilityBindingExpression=titleView.SetBinding(Control.VisibilityProperty,titleViewVisibilityBinding);
         var titleViewForegroundBinding = new Binding();
         titleViewForegroundBinding.Source = item;
-        titleViewForegroundBinding.Path = new PropertyPath("Foreground");
+        titleViewForegroundBinding.Path = new PropertyPath("TextColour");
+        titleViewForegroundBinding.Converter = IxsalinColourConverterWPF.App;
         var titleViewForegroundBindingExpression=titleView.SetBinding(TextBlock.ForegroundProperty,titleViewForegroundBinding);
 
         var valueView = new InfoDisplayItemValueView();
@@ -183,14 +187,15 @@ namespace Ixsalin.Controls
         grid.Children.Add(valueView);
         var valueViewVisibilityBinding = new Binding();
         valueViewVisibilityBinding.Source = item;
-        // Bound to VisibilityOfTitle, the same property as the title, so the title and value of a
+        // Bound to IsVisible, the same property as the title, so the title and value of a
         // row show or hide together.
-        valueViewVisibilityBinding.Path = new PropertyPath("VisibilityOfTitle");
+        valueViewVisibilityBinding.Path = new PropertyPath("IsVisible");
         valueViewVisibilityBinding.Converter=new VisibilityConverter();
         var valueViewVisibilityBindingExpression=valueView.SetBinding(Control.VisibilityProperty,valueViewVisibilityBinding);
         var valueViewForegroundBinding = new Binding();
         valueViewForegroundBinding.Source = item;
-        valueViewForegroundBinding.Path = new PropertyPath("Foreground");
+        valueViewForegroundBinding.Path = new PropertyPath("TextColour");
+        valueViewForegroundBinding.Converter = IxsalinColourConverterWPF.App;
         var valueViewForegroundBindingExpression=valueView.SetBinding(TextBlock.ForegroundProperty,valueViewForegroundBinding);
         // Only rows after the first get a 5-unit top gap; with three items the top margins are 0,
         // 5 and 5.
