@@ -19,7 +19,7 @@ namespace Infinity
   /// <summary>
   /// The infinity application class
   /// </summary>
-  public class InfinityApp : SimpleCameraApp, IInfinityApp
+  public class InfinityApp : SimpleCameraApp, IInfinityApp, ICameraSelector
   {
     private const string DeveloperKey = "YOUR_DEVELOPER_KEY";
     private const string ClientID = "YOUR_CLIENT_ID";
@@ -44,7 +44,15 @@ namespace Infinity
     /// Creates an instance of this class
     /// </summary>
     /// <param name="timing">The timing helper</param>
-    public InfinityApp(ITimingHelper timing) :
+    public InfinityApp(ITimingHelper timing) : this(timing, OSHelperImageWPF.App, new ToolTipControlWPF())
+    {
+    }
+
+    /// <summary>
+    /// Creates an instance of this class whose image filter makes its bitmaps with the given helper,
+    /// and whose settings switch tooltips with the given control
+    /// </summary>
+    public InfinityApp(ITimingHelper timing, IOSHelperImage osHelper, IToolTipControl toolTipControl) :
       base("Infinity", IxsalinApplicationType.Astronomy, timing, new InfinityCameraFilter())
     {
       // These static settings are set first, before any camera or exposure settings are built
@@ -66,7 +74,7 @@ namespace Infinity
 
       this.AddListen(this.ActiveCamera.ImageGenerated, this.OnImageGenerated);
 
-      this.imageFilter = this.AddChild(new ImageFilter(timing, OSHelperImageWPF.App, null, this.MemoryMappedFileFactory, BitmapType.BitmapSource));
+      this.imageFilter = this.AddChild(new ImageFilter(timing, osHelper, null, this.MemoryMappedFileFactory, BitmapType.WritableBitmap));
       this.imageFilter.UseMemoryMappedFileForBitmap.Value = true;
 
       // Built from imageFilter, so it must follow it; the same histogram is then passed into the
@@ -84,7 +92,7 @@ namespace Infinity
       // The settings must exist before the settings control, the binning listener, the auto
       // saver's SetSettings and the FWHM graph, all of which use them.
       this.settings = this.AddChild(new InfinitySettings(this.DataDir, this.ActiveCamera, this.DemoCam, this, 
-        this.rawImageStacker.ImageStacker, this.imageFilter.Filters, this.autoSaver, this.imageFilter, this.ImageHistogram));
+        this.rawImageStacker.ImageStacker, this.imageFilter.Filters, this.autoSaver, this.imageFilter, this.ImageHistogram, toolTipControl));
 
       // Creating the control also loads the mode files and applies the Finder mode to the
       // settings.
@@ -98,7 +106,7 @@ namespace Infinity
       this.autoSaver.SetPerformance(Performance.App);
       this.fwhmGraph = new FWHMGraph(this.ImageStacker.FWHMMonitor, this.settings.StackingSettings);
 
-      this.broadcastManager = new BroadcastManager(this.DataDir, this.SettingsDir);
+      this.broadcastManager = new BroadcastManager(this.DataDir, this.SettingsDir, ClientID, ClientSecret);
 
       this.imageSaver = this.AddChild(new ImageSaver(this.AppName, DataDir, imageFilter, this.MemoryMappedFileFactory));
       

@@ -69,7 +69,7 @@ namespace Infinity.VM
 
             this.title = Tools.GetApplicationVersionDescription("Infinity");
 
-            this.AddListen(this.infinityApp.ActiveCamera.Connection.IsConnected, AssertCameraButton, first: false);
+            this.AddListen(this.infinityApp.ActiveCamera.Connection.IsConnected, AssertCameraButton, fireNow: false);
 
             this.AddFireChange(this.infinityApp.ActiveCamera.Connection.IsConnected, "IsConnected");
             this.AddFireChange(this.infinityApp.FWHMMonitor, "FWHMNumber");
@@ -95,14 +95,14 @@ namespace Infinity.VM
 
             this.mainPageModeControlVM = new MainPageModeControlVM(infinityApp.ReplayControl);
 
-            this.AddListen(this.mainPageModeControlVM.Mode, OnMainPageModeControlModeChanged, first: false);
+            this.AddListen(this.mainPageModeControlVM.Mode, OnMainPageModeControlModeChanged, fireNow: false);
 
             this.imageHistogramControlVM = this.AddChild(
                 new ImageHistogramViewerControlVM(this.infinityApp.ImageHistogram.ImageHistogramControl));
 
             this.ImageHistogram = this.infinityApp.ImageHistogram;
 
-            this.starFeature = DrawingFeatureParams.CreateStrokeOnly(Colours.Red);
+            this.starFeature = DrawingFeatureParams.CreateStrokeOnly(IxsalinColour.Red);
 
             this.cameraOptionsList = new OptionsListVM();
 
@@ -136,7 +136,7 @@ namespace Infinity.VM
 
             this.AddFireChange(this.settings.AdvancedSettings.ShowColourType, () => this.CameraName);
             this.AddFireChange(camera.Status, () => this.CameraButtonStyle);
-            this.AddListen(this.settings.AdvancedSettings.ShowColourType, AssertCameras, first: false);
+            this.AddListen(this.settings.AdvancedSettings.ShowColourType, AssertCameras, fireNow: false);
 
             this.AddFireChange(
                 this.settings.FullWidthHalfMaxSettings.FullScreen,
@@ -375,7 +375,7 @@ namespace Infinity.VM
 
         public bool ShowCrossHairs
         {
-            get { return this.settings.AdvancedSettings.ShowCrossHairs.Value != Ixsalin.Image.ShowCrossHair.No; }
+            get { return this.settings.AdvancedSettings.ShowCrossHairs.Value != Ixsalin.Image.CrosshairMode.None; }
         }
 
         private string GetCameraName(ICameraDetails2 details)
@@ -402,7 +402,7 @@ namespace Infinity.VM
         {
             get
             {
-                if (this.infinityApp.ActiveCamera.Status.Value == CameraStatus.Exposing)
+                if (this.infinityApp.ActiveCamera.Status.Value == CameraStatus.TakingImage)
                 {
                     return OrangeButtonStyle;
                 }
@@ -428,6 +428,7 @@ namespace Infinity.VM
 
         private void OnBroadcast()
         {
+            this.broadcastManagerVM.Open();
         }
 
         private void OnBroadcastStatusUpdated(object sender, EventArgs e)
@@ -439,26 +440,26 @@ namespace Infinity.VM
         {
             var youTubeStatus = this.infinityApp.BroadcastManager.YouTube.State;
 
-            if (youTubeStatus == YouTubeBroadcasterStatus.Broadcasting)
+            if (youTubeStatus == YouTubeBroadcasterStatus.Connected)
             {
                 this.UpdateString(ref this.broadcastButtonStyle, OrangeButtonStyle, "BroadcastButtonStyle");
                 return;
             }
 
-            if (youTubeStatus == YouTubeBroadcasterStatus.Testing)
+            if (youTubeStatus == YouTubeBroadcasterStatus.Connecting)
             {
                 this.UpdateString(ref this.broadcastButtonStyle, GreenButtonStyle, "BroadcastButtonStyle");
                 return;
             }
 
             //either valstatus or rtmpstatus bring it on
-            if (this.infinityApp.BroadcastManager.VAL.Status == VALBroadcastStatus.Broadcasting)
+            if (this.infinityApp.BroadcastManager.VAL.Status == VALBroadcastStatus.Connected)
             {
                 this.UpdateString(ref this.broadcastButtonStyle, GreenButtonStyle, "BroadcastButtonStyle");
                 return;
             }
 
-            if (this.infinityApp.BroadcastManager.RTMP.Status == RTMPBroadcastStatus.Broadcasting)
+            if (this.infinityApp.BroadcastManager.RTMP.Status == RTMPBroadcastStatus.Connected)
             {
                 this.UpdateString(ref this.broadcastButtonStyle, GreenButtonStyle, "BroadcastButtonStyle");
                 return;
@@ -539,8 +540,8 @@ namespace Infinity.VM
 
                 switch (fullScreenMode)
                 {
-                    case FWHMFullScreenMode.HalfFullWith:
-                    case FWHMFullScreenMode.NumberOnlyGraphTransparent:
+                    case FWHMFullScreenMode.Hybrid:
+                    case FWHMFullScreenMode.GraphOnly:
                         return true;
                 }
 
@@ -559,7 +560,7 @@ namespace Infinity.VM
 
                 var fullScreenMode = this.fwhmSettings.FullScreen.Value;
 
-                return (fullScreenMode == FWHMFullScreenMode.NumberOnlyGraphOpaque);
+                return (fullScreenMode == FWHMFullScreenMode.NumberOnly);
             }
         }
 
@@ -586,10 +587,10 @@ namespace Infinity.VM
 
                 switch (fullScreenMode)
                 {
-                    case FWHMFullScreenMode.HalfFullWith:
+                    case FWHMFullScreenMode.Hybrid:
                         return 0.5;
 
-                    case FWHMFullScreenMode.NumberOnlyGraphTransparent:
+                    case FWHMFullScreenMode.GraphOnly:
                         return 1.0;
                 }
 

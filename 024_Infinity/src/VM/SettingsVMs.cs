@@ -1,0 +1,60 @@
+using Ixsalin.Core.VM;
+using Ixsalin.Image;
+
+namespace Infinity.VM
+{
+    /// <summary>
+    /// The cooler settings, shown through their settings editor.
+    /// </summary>
+    public class CoolerSettingsVM : SettingsVMBase
+    {
+        public CoolerSettingsVM(ICoolerSettings settings)
+            : base(settings, true, null)
+        {
+        }
+    }
+
+    /// <summary>
+    /// The FITS file settings, shown through their settings editor.
+    /// </summary>
+    public class FITSSettingsVM : SettingsVMBase
+    {
+        public FITSSettingsVM(IFITSSettings settings)
+            : base(settings, true, null)
+        {
+        }
+    }
+
+    /// <summary>
+    /// The camera choice, shown through its settings editor.
+    /// </summary>
+    public class CameraSettingsVM : SettingsVMBase
+    {
+        public CameraSettingsVM(ICameraSettings settings)
+            : base(settings, true, null)
+        {
+        }
+    }
+
+    /// <summary>
+    /// The advanced settings, shown through their settings editor.
+    /// </summary>
+    public class AdvancedSettingsVM : SettingsVMBase
+    {
+        public AdvancedSettingsVM(IAdvancedSettings settings)
+            : base(settings, true, null)
+        {
+        }
+    }
+
+    /// <summary>
+    /// The hidden settings, shown through their settings editor.
+    /// </summary>
+    public class HiddenSettingsVM : SettingsVMBase
+    {
+        public HiddenSettingsVM(IHiddenSettings settings)
+            : base(settings, true, null)
+        {
+        }
+    }
+}
