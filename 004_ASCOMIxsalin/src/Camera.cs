@@ -1599,7 +1599,8 @@ namespace ASCOM.Ixsalin
 
         public void Dispose()
         {
-            if (String.IsNullOrEmpty(usbSerial))
+            // A camera that was disconnected holds no share of the connection any more.
+            if (String.IsNullOrEmpty(usbSerial) || hCamera == IntPtr.Zero)
             {
                 return;
             }
@@ -1608,6 +1609,7 @@ namespace ASCOM.Ixsalin
             {
                 return;
             }
+            hCamera = IntPtr.Zero;
 
             if (System.Threading.Interlocked.Decrement(ref cam.Connections) > 0)
             {

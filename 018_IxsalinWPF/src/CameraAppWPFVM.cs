@@ -3,8 +3,6 @@
  * app's image filter, viewer and histogram, the exposure settings of the active camera, and the
  * full-screen control handed to the image control.
  */
-using System;
-using System.Windows.Input;
 using Ixsalin.Core;
 using Ixsalin.Image;
 
@@ -25,11 +23,6 @@ namespace Ixsalin.WPF
             this.app = app;
             FullScreenControl = fullScreenControl;
             ExposureSettings = AddChild(new ExposureSettingsVM(app.ActiveCamera, allowPowerSaveDuringLongExp: allowPowerSaveDuringLongExp));
-        }
-
-        protected ICommand CreateCommand(Action action)
-        {
-            return new SimpleCommand(action);
         }
 
         public IImageFilter ImageFilter { get { return app.ImageFilter; } }
