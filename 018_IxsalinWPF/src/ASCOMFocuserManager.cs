@@ -29,6 +29,8 @@ namespace Ixsalin.WPF
             // changes.
             AddListen(Type, OnTypeChanged, true);
 
+            SelectedFocuser = new SmartHandler<IFocuser>();
+            Focusers = new SimpleArray<IFocuser>();
             SaveableASCOMFocuserManager save = new SaveableASCOMFocuserManager(Type, this.Focuser, SelectedFocuser, realFocuser);
             string path = Path.Combine(settingsDir, "FocuserManager.txt");
             // An existing settings file whose root element is ASCOMFocuserManager is deleted
@@ -41,8 +43,6 @@ namespace Ixsalin.WPF
                 }
             }
 
-            SelectedFocuser = new SmartHandler<IFocuser>();
-            Focusers = new SimpleArray<IFocuser>();
             this.AddSaveFile<SaveableASCOMFocuserManager>(save, path);
         }
         /// <summary>

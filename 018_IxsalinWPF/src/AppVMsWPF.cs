@@ -1,7 +1,6 @@
 /*
- * The view-model bases of the WPF programs: settings panels, standard apps and camera apps (which
- * hand their image viewer, histogram and exposure settings to the view), the performance figures
- * panel, and the switch that lets tooltips open or not.
+ * The view-model bases of the WPF programs' settings panels and standard apps, the performance
+ * figures panel, and the switch that lets tooltips open or not.
  */
 using System.Windows;
 using System.Windows.Controls;
@@ -25,29 +24,6 @@ namespace Ixsalin.WPF
             : base(timing, app)
         {
         }
-    }
-
-    public class CameraAppWPFVM : StandardAppWPFVM
-    {
-        protected CameraAppWPFVM(ITimingHelper timing, ICameraApp app, bool allowPreview)
-            : this(timing, app, null, allowPreview)
-        {
-        }
-
-        /// <param name="camera">The camera whose exposure settings are shown; the active camera when null.</param>
-        protected CameraAppWPFVM(ITimingHelper timing, ICameraApp app, ICamera2 camera, bool allowPreview)
-            : base(timing, app)
-        {
-            ImageViewer = app.ImageViewer;
-            ImageHistogram = app.ImageHistogram;
-            ExposureSettings = AddChild(new ExposureSettingsVM(camera ?? app.ActiveCamera, allowPreview));
-        }
-
-        public IImageViewer ImageViewer { get; private set; }
-
-        public IImageHistogram ImageHistogram { get; private set; }
-
-        public ExposureSettingsVM ExposureSettings { get; private set; }
     }
 
     /// <summary>
