@@ -360,9 +360,15 @@ namespace Ixsalin.WPF.Controls
 
 			var txt = string.Empty;
 			// For 3.14159, Raw shows the full double, Int shows the result of Equation.ClosestInt,
-			// OneDP shows '3.1' and TwoDP shows '3.14'.
+			// OneDP shows '3.1', TwoDP '3.14' and ThreeDecimalPlaces '3.142'; the other types show it raw.
 			switch( DisplayType )
 			{
+				case RangeControlValueDisplayType.ThreeDecimalPlaces:
+					{
+						txt = String.Format( "{0:F3}", val );
+						break;
+					}
+				default:
 				case RangeControlValueDisplayType.Raw:
 					{
 						txt = val.ToString();
