@@ -52,7 +52,7 @@ namespace Ixsalin.Tests.Wpf
 
         IFocuserManager ChosenFocuser()
         {
-            new ASCOM.Utilities.Profile { DeviceType = "Focuser" }.Register("Ixsalin.Tests.Focuser", "Test focuser");
+            new ASCOM.Helper.Profile { DeviceTypeV = "Focuser" }.Register("Ixsalin.Tests.Focuser", "Test focuser");
             var manager = new ComponentFactoryWPF().CreateFocuserManager(timing, dir);
             manager.Type.Value = FocuserType.Other;
             manager.ChooseFocuser.Perform();
@@ -92,7 +92,7 @@ namespace Ixsalin.Tests.Wpf
         {
             var manager = ChosenFocuser();
             manager.Shutdown();
-            new ASCOM.Utilities.Profile { DeviceType = "Focuser" }.Unregister("Ixsalin.Tests.Focuser");
+            new ASCOM.Helper.Profile { DeviceTypeV = "Focuser" }.Unregister("Ixsalin.Tests.Focuser");
 
             var again = new ComponentFactoryWPF().CreateFocuserManager(timing, dir);
             Assert.Equal(FocuserType.Other, again.Type.Value);
