@@ -19,6 +19,9 @@ namespace ValsaRex
   {
     public App()
     {
+      AppDomain.CurrentDomain.UnhandledException += OnCurrentDomainUnhandledException;
+      DispatcherUnhandledException += OnDispatcherUnhandledException;
+
       // Counts the processes named after the entry assembly's file name without its extension.
       // This process is included, so one other copy already running gives a count of 2.
       int processes = Process.GetProcessesByName(

@@ -1,8 +1,9 @@
 /*
- * Builds the tray icon and a hidden main window, then creates the service app and its view model
- * on a shared timing helper. The window is kept alive between uses: a click on the tray icon shows
- * it, and closing only hides it. The order of steps matters: the view model needs the app, and the
- * timer starts only after InitializeComponent has set up the bindings.
+ * Builds the tray icon and a hidden main window, then creates the proxy of the BraroTro service's
+ * app (over TCP 1720 on this machine) and its view model on a shared timing helper. The window is
+ * kept alive between uses: a click on the tray icon shows it, and closing only hides it. The order
+ * of steps matters: the view model needs the app, and the timer starts only after
+ * InitializeComponent has set up the bindings.
  */
 using System;
 using System.ComponentModel;
@@ -16,6 +17,7 @@ using System.Windows.Markup;
 using System.Windows.Resources;
 using Ixsalin.Core;
 using Ixsalin.WPF;
+using ValsaRex.Proxy;
 using ValsaRex.VM;
 using NotifyIcon = System.Windows.Forms.NotifyIcon;
 
@@ -25,7 +27,7 @@ namespace ValsaRex
   {
     ITimingHelperManager timingHelper;
     ValsaRexVM vm;
-    BraroTro.Core.App.BraroTroApp app;
+    ValsaRexAppProxy app;
 
     public MainWindow()
     {
@@ -48,7 +50,7 @@ namespace ValsaRex
 			// If creating the service app throws UnauthorizedAccessException, the timer is
 			// stopped, the application shuts down and vm stays null. That is why OnClosing checks
 			// for null.
-			app = new BraroTro.Core.App.BraroTroApp(timingHelper);
+			app = new ValsaRexAppProxy(new ClientAppConnection(timingHelper, "localhost", 1720).Socket);
 		} catch (UnauthorizedAccessException) {
 			System.Windows.Forms.MessageBox.Show ("Please run ValsaRex once as an Administrator to allow your settings to be saved\n" +
 				"To do so find ValsaRex in the start menu and right click on it. Under the 'More' option you will find 'Run as administrator'\n" +

@@ -5,6 +5,7 @@
  * returns home.
  */
 using System.Windows.Input;
+using Ixsalin.Core;
 using Ixsalin.WPF;
 using ValsaRex.Core;
 

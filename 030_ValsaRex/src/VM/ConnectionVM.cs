@@ -2,6 +2,7 @@
  * Read-only list entry for one connection option: its name, whether it needs a password, and
  * whether it is Wi-Fi rather than Ethernet.
  */
+using Ixsalin.Core;
 using Ixsalin.WPF;
 
 namespace ValsaRex.VM

@@ -133,7 +133,7 @@ namespace ValsaRex.VM
     #region Show Remote IP
     void SetShowRemoteIP(bool value)
     {
-      this.UpdateStruct(ref showSetRemoteIP, value);
+      this.UpdateStruct(ref showSetRemoteIP, value, "ShowSetRemoteIP");
     }
     void OnSetRemoteIP()
     {

@@ -3,6 +3,7 @@
  * to another through the shared page selector.
  */
 using ValsaRex.Core;
+using Ixsalin.Core;
 using Ixsalin.WPF;
 
 namespace ValsaRex.VM
