@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace CameraRegisterClient
+{
+    public partial class App : Application
+    {
+    }
+}
