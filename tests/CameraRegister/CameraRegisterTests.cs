@@ -1,7 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using CameraRegisterClient;
 using CameraRegisterService.Core.Client;
 using CameraRegisterService.Core.Defn;
 using CameraRegisterService.Core.Service;
@@ -53,6 +55,28 @@ namespace Ixsalin.Tests.CameraRegister
         }
 
         [Fact]
+        public void TheClientWindowRegistersThroughItsViewModel()
+        {
+            CameraRegisterClientVM vm = null;
+            var changed = new List<string>();
+            Register(null, (client, web) =>
+            {
+                Poll.Until(() => vm.RegState == "Success");
+                lock (changed)
+                    Assert.Contains("RegState", changed);
+            }, client =>
+            {
+                vm = new CameraRegisterClientVM(client);
+                vm.PropertyChanged += (s, e) => { lock (changed) changed.Add(e.PropertyName); };
+                vm.FirstName = "Ada";
+                vm.LastName = "Lovelace";
+                vm.Email = "ada@example.org";
+                Assert.True(vm.RegisterCameras.CanExecute(null));
+                vm.RegisterCameras.Execute(null);
+            });
+        }
+
+        [Fact]
         public void RegisteringIsRefusedWithoutANameOrWithABadEmail()
         {
             // The timing never runs, so the client stays unconnected.
@@ -81,11 +105,17 @@ namespace Ixsalin.Tests.CameraRegister
             client.SignUpForEmail.Value = true;
         }
 
+        static void RegisterDetails(CameraRegisterClientApp client)
+        {
+            SetDetails(client);
+            client.RegisterCameras.Perform();
+        }
+
         /// <summary>
         /// Runs the service and a client with a fresh data folder and the web stand-in, registers
-        /// through the client and hands both to the check.
+        /// through the client (or as register does) and hands both to the check.
         /// </summary>
-        static void Register(string refusal, Action<CameraRegisterClientApp, StandIn> check)
+        static void Register(string refusal, Action<CameraRegisterClientApp, StandIn> check, Action<CameraRegisterClientApp> register = null)
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
@@ -108,11 +138,7 @@ namespace Ixsalin.Tests.CameraRegister
                 {
                     // The service sends its user details when the client connects.
                     Poll.Until(() => detailsReceived);
-                    TimingCycle.Run(timing, () =>
-                    {
-                        SetDetails(client);
-                        client.RegisterCameras.Perform();
-                    });
+                    TimingCycle.Run(timing, () => (register ?? RegisterDetails)(client));
                     check(client, web);
                 }
                 finally

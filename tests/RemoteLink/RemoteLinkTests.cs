@@ -4,9 +4,11 @@ using System.Diagnostics;
 using System.Linq;
 using System.Net;
 using BraroTro.Core.App;
+using BraroTro.Server;
 using Ixsalin.Core;
 using Ixsalin.Tests.Core;
 using ValsaRex.Core;
+using ValsaRex.Proxy;
 using Xunit;
 
 namespace Ixsalin.Tests.RemoteLink
@@ -79,6 +81,54 @@ namespace Ixsalin.Tests.RemoteLink
                 var output = process.StandardOutput.ReadToEnd();
                 Assert.True(process.WaitForExit(120000));
                 Assert.True(process.ExitCode == 0 && output.Contains("Total: 1, Errors: 0, Failed: 0, Skipped: 0"), output + error.Result);
+            }
+        }
+
+        [Fact]
+        public void TheTrayClientDrivesTheServiceThroughItsProxies()
+        {
+            if (Environment.GetEnvironmentVariable(InOwnNamespace) == null)
+            {
+                RunInOwnNetworkNamespace(nameof(TheTrayClientDrivesTheServiceThroughItsProxies));
+                return;
+            }
+
+            // The service's app on port 1720, as BraroTro.Core.BraroTro serves it, and ValsaRex's proxy as its window makes it.
+            var timing = TimingHelperFactory.Create(5);
+            var service = new BraroTroApp(timing);
+            var server = new ServerSocket(timing);
+            Assert.True(server.TryOpen(1720));
+            server.SetAppFactory(new ValsaRexServerClientAppFactory(service));
+            var tray = new ValsaRexAppProxy(new ClientAppConnection(timing, "localhost", 1720).Socket);
+            using (var device = new StandIn("RemoteDevice.exe"))
+            {
+                timing.Start();
+                try
+                {
+                    Poll.Until(() => tray.IsConnected.Value && tray.Type == service.Type);
+                    var type = service.Type == ServiceType.Remote ? ServiceType.Local : ServiceType.Remote;
+                    TimingCycle.Run(timing, () =>
+                    {
+                        tray.Type = type;
+                        tray.RemoteHost = "127.0.0.1";
+                    });
+                    Poll.Until(() => service.Type == type && service.RemoteHost == "127.0.0.1");
+                    Poll.Until(() => tray.RemoteMonitor.State == RemoteMonitorState.Available);
+
+                    TimingCycle.Run(timing, tray.NetworkScanner.Scan);
+                    Poll.Until(() => tray.NetworkScanner.State == NetworkScannerState.Complete, 60);
+                    Assert.Equal("127.0.0.1", Assert.Single(tray.NetworkScanner.Connections).Host);
+
+                    TimingCycle.Run(timing, tray.RemoteMonitor.ShutdownRemote);
+                    Assert.True(device.Process.WaitForExit(5000));
+                    Poll.Until(() => tray.RemoteMonitor.State == RemoteMonitorState.NotAvailable, 10);
+                }
+                finally
+                {
+                    server.Shutdown();
+                    service.Shutdown();
+                    timing.Stop();
+                }
             }
         }
 
