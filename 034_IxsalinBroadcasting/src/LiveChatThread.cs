@@ -141,10 +141,11 @@ namespace Ixsalin.Broadcasting
             toAdd.Snippet.TextMessageDetails = new LiveChatTextMessageDetails();
             toAdd.Snippet.TextMessageDetails.MessageText = message;
 
+            // Kept in the history before it can be sent, so its echo is always recognised.
+            this.sendHistory.Add(message);
             this.toSend.Add(toAdd);
             // Shown at once with an empty id, before the server has accepted it.
             this.messages.Add(new ChatMessage(String.Empty, "You", message, true));
-            this.sendHistory.Add(message);
 
             // Wakes the worker so the queue is sent without waiting out the 500 ms.
             this.are.Set();
