@@ -244,10 +244,9 @@ static int move_wheel(struct wheel *w, int target, int slots)
     if (target < 0 || target >= slots)
         return INVALID_PARAMETERS;
     update_wheel(w);
-    if (target != w->position) {
-        w->target = target;
+    if (target != w->position)
         w->move_end = now() + WHEEL_MOVE_SECONDS;
-    }
+    w->target = target;
     return OK;
 }
 

@@ -141,6 +141,8 @@ namespace Ixsalin.Tests.Dusk
         public void FilterWheelMovesToTheChosenSlot()
         {
             var wheel = rig.Main.FilterWheel;
+            // The slider is set from the slot the wheel had on connecting, which an earlier test may have left at 4.
+            rig.VM.MainFWVM.Target.Value = 1;
             rig.VM.MainFWVM.Target.Value = 4;
             rig.Until(() => wheel.Position.Value == 3 && wheel.State.Value == FilterWheelState.Idle);
         }
