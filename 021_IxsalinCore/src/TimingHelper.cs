@@ -200,6 +200,10 @@ namespace Ixsalin.Core
 		public void Shutdown()
 		{
 			timer.Dispose();
+			// Returns once a tick that is still running has ended.
+			lock (cycleLock)
+			{
+			}
 		}
 
 		private void OnTick(object state)

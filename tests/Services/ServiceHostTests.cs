@@ -75,9 +75,9 @@ namespace Ixsalin.Tests.Services
         {
             // The service's app holds the network scanner, so it runs in a network namespace of its
             // own with only a loopback; the script waits for port 1720 and for mono-service's SIGTERM
-            // handler, then stops the service.
+            // handler, then stops the service. What the service itself writes is left out.
             var dir = ProgramRunner.TempDir();
-            var script = "ip link set lo up; mono-service --no-daemon -l:\\\"$0\\\"/lock \\\"$1\\\" & pid=$!; " +
+            var script = "ip link set lo up; mono-service --no-daemon -l:\\\"$0\\\"/lock \\\"$1\\\" >/dev/null & pid=$!; " +
                 "for i in $(seq 100); do if (exec 3<>/dev/tcp/127.0.0.1/1720) 2>/dev/null; then echo listening; break; fi; sleep 0.1; done; " +
                 "for i in $(seq 100); do [ $(( 0x$(awk '/SigCgt/ {print $2}' /proc/$pid/status) & 0x4000 )) -ne 0 ] && break; sleep 0.1; done; " +
                 "kill -TERM $pid; wait $pid; echo exit $?";
