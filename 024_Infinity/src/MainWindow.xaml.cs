@@ -129,7 +129,7 @@ namespace Infinity
         private void MakeFullScreen()
         {
             // The border moves to cell 0,0 and spans all three rows and both columns.
-            // ControlCanvas comes later in the XAML, so it still draws on top of the image.
+            // COMPOSITION_CANVAS comes later in the XAML, so it still draws on top of the image.
             Grid.SetRow(this.ImageBorder, 0);
             Grid.SetColumn(this.ImageBorder, 0);
             Grid.SetRowSpan(this.ImageBorder, 3);
