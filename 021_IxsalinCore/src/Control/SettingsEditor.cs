@@ -353,6 +353,29 @@ namespace Ixsalin.Core.Control
             Tools.RemoveCamelCase(prop.Name),
             prop.GetValue(this.settings, null) as ISmartRangeInt);
         }
+        else if (prop.PropertyType == typeof(ISmartRangeDouble))
+        {
+          var item = new SettingsEditorSmartRangeDoubleValueItem(
+            prop.Name,
+            Tools.RemoveCamelCase(prop.Name),
+            prop.GetValue(this.settings, null) as ISmartRangeDouble);
+          items.Add(item, true);
+        }
+        else if (prop.PropertyType == typeof(ISmartRangeTimeSpan))
+        {
+          var item = this.AddSmartRangeTimeSpanItem(
+            prop.Name,
+            Tools.RemoveCamelCase(prop.Name),
+            prop.GetValue(this.settings, null) as ISmartRangeTimeSpan);
+        }
+        else if (prop.PropertyType == typeof(ISmartRangeUInt))
+        {
+          var item = new SettingsEditorSmartRangeUIntValueItem(
+            prop.Name,
+            Tools.RemoveCamelCase(prop.Name),
+            prop.GetValue(this.settings, null) as ISmartRangeUInt);
+          items.Add(item, true);
+        }
         else if (prop.PropertyType == typeof(bool))
         {
           var item = this.AddBoolItem(
