@@ -15,7 +15,7 @@ namespace Ixsalin.Image {
 			this.cameraSpecificOptions = cameraSpecificOptions;
 			OnOffToggle = control.OnOffSwitch;
 
-			Settings = new SettingsEditor (control);
+			Settings = new SettingsEditor (control, true);
 
 			Settings.SetVisibilityFunction (Tools.GetPropertyName<ISmartHandler<double>>(() => control.Delta),
 				SmartHandler.AlwaysFalse);

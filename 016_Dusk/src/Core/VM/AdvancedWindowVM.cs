@@ -12,7 +12,7 @@ namespace Dusk.Core.VM
         public AdvancedWindowVM(IAdvancedSettings settings)
             : base(string.Empty, isVisible:false)
         {
-            this.AdvancedSettings = new SettingsEditor(settings);
+            this.AdvancedSettings = new SettingsEditor(settings, true);
         }
 
         public SettingsEditor AdvancedSettings { get; private set; }

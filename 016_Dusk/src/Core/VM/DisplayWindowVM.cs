@@ -30,8 +30,8 @@ namespace Dusk.Core.VM
 		{
 			imageControlSettings = imager.ImageControlSettings;
 
-            this.ImageSettings = new SettingsEditor(imageSettings);
-			this.HistSettings = new SettingsEditor(histSettings);
+            this.ImageSettings = new SettingsEditor(imageSettings, true);
+			this.HistSettings = new SettingsEditor(histSettings, true);
 			this.Title = title;
 			this.ButtonImageManager = imageManager;
             // NmrSD and BoundToRange only apply while auto range is on and uses the MeanSD
@@ -44,7 +44,7 @@ namespace Dusk.Core.VM
                 };
 
 			// settings editor
-			this.SettingsEditor = new SettingsEditor(imageControlSettings);
+			this.SettingsEditor = new SettingsEditor(imageControlSettings, true);
 			// The sub frame mode row is hidden.
 			this.SettingsEditor.SetVisibilityFunction<ISetableSmartHandler<bool>>(() => imageControlSettings.SubFrameMode, false);
             this.ImageSettings.SetVisibilityFunction("NmrSD", bFunc);

@@ -21,7 +21,7 @@ namespace Dusk.Core.VM
 			: base("Guide Info")
 		{
 			this.AutoGuide = autoGuider.AutoGuideStartStop;
-			this.Settings = new SettingsEditor(autoGuider);
+			this.Settings = new SettingsEditor(autoGuider, true);
 
 			this.GraphNS = new SimpleGraph();
 			this.GraphParamNS = new GraphParam();

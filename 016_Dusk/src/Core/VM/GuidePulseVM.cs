@@ -24,7 +24,7 @@ namespace Dusk.Core.VM
 			this.PulseSouth = pulser.South;
 			this.PulseWest = pulser.West;
 			this.PulseEast = pulser.East;
-			this.Settings = new SettingsEditor(autoGuider);
+			this.Settings = new SettingsEditor(autoGuider, true);
 			// override visibility
 			this.Settings.SetVisibilityFunction(() => autoGuider.CalibrationPulseMS, false);
 			this.Settings.SetVisibilityFunction(() => autoGuider.MinPixelMove, false);
