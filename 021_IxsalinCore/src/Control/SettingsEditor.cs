@@ -615,6 +615,21 @@ namespace Ixsalin.Core.Control
     }
 
     /// <summary>
+    /// Shows the other entries whose settings property is of type T only while the handler the
+    /// expression reads is true; the handler's own entry keeps its visibility.
+    /// </summary>
+    /// <param name="expression">the bool handler property that rules the other entries of its type</param>
+    public void SetVisibilityFunction<T>(Expression<Func<T>> expression) where T : ISmartHandler<bool>
+    {
+      var id = Tools.GetPropertyName(expression);
+      var handler = expression.Compile()();
+      foreach (var prop in settings.GetType().GetProperties().Where(p => p.PropertyType == typeof(T) && p.Name != id))
+      {
+        SetVisibilityFunction(prop.Name, handler);
+      }
+    }
+
+    /// <summary>
     /// Sets the function that will be called for enabled item
     /// </summary>
     /// <param name="id">the id of the item</param>

@@ -45,8 +45,8 @@ namespace Dusk.Core.VM
 
 			// settings editor
 			this.SettingsEditor = new SettingsEditor(imageControlSettings, true);
-			// The sub frame mode row is hidden.
-			this.SettingsEditor.SetVisibilityFunction<ISetableSmartHandler<bool>>(() => imageControlSettings.SubFrameMode, false);
+			// Every bool setting in the control settings is shown only while sub frame mode is on.
+			this.SettingsEditor.SetVisibilityFunction<ISetableSmartHandler<bool>>(() => imageControlSettings.SubFrameMode);
             this.ImageSettings.SetVisibilityFunction("NmrSD", bFunc);
             this.ImageSettings.SetVisibilityFunction("BoundToRange", bFunc);
 			// show the sat and bri if we have colour
