@@ -5,6 +5,7 @@ using System.Threading;
 using Dusk.Core.Model;
 using Dusk.Core.VM;
 using Ixsalin.Core;
+using Ixsalin.Core.Control;
 using Ixsalin.Image;
 using Ixsalin.WPF;
 using Xunit;
@@ -211,6 +212,15 @@ namespace Ixsalin.Tests.Dusk
             Assert.Equal(new[] { 0.0, 25.0 }, new[] { graph.XMin, graph.XMax });
             Assert.True(graph.YMin <= -6 && graph.YMax >= 6);
         }
+
+        [Fact]
+        public void ExposureTimeItemSetsTheNextImagesExposure()
+        {
+            var item = (ISettingsEditorSmartRangeTimeSpanValueItem)rig.VM.CameraWindowVM.MainCameraTab.ExposureSettings.Settings.Items
+                .Single(i => i.ID == "ExposureTime");
+            item.Range.Value.Value = TimeSpan.FromMilliseconds(20);
+            Assert.Equal(TimeSpan.FromMilliseconds(20), TakeMainImage().Image.Details.ExposureTime);
+        }
     }
 
     public class DuskRuleTests
@@ -258,6 +268,21 @@ namespace Ixsalin.Tests.Dusk
             var connection = rig.App.EquipmentManager.Connection;
             Assert.Equal(DeviceConnectionStatus.FailedToConnect, connection.Status.Value);
             Assert.Contains("Filterwheel", connection.ErrorMessage.Value);
+            rig.Stop();
+        }
+
+        [Fact]
+        public void DisplayWindowShowsTheOtherBoolSettingsOnlyInSubFrameMode()
+        {
+            var rig = new DuskRig().Start();
+            var items = rig.VM.DisplayWindowVM.SettingsEditor.Items;
+            var subFrameMode = (ISettingsEditorBoolItem)items.Single(i => i.ID == "SubFrameMode");
+            var xFlip = items.Single(i => i.ID == "XFlip");
+            Assert.Equal(new[] { true, false }, new[] { subFrameMode.IsVisible, xFlip.IsVisible });
+            subFrameMode.Value = true;
+            Assert.True(xFlip.IsVisible);
+            subFrameMode.Value = false;
+            Assert.False(xFlip.IsVisible);
             rig.Stop();
         }
     }
