@@ -353,6 +353,29 @@ namespace Ixsalin.Core.Control
             Tools.RemoveCamelCase(prop.Name),
             prop.GetValue(this.settings, null) as ISmartRangeInt);
         }
+        else if (prop.PropertyType == typeof(ISmartRangeDouble))
+        {
+          var item = new SettingsEditorSmartRangeDoubleValueItem(
+            prop.Name,
+            Tools.RemoveCamelCase(prop.Name),
+            prop.GetValue(this.settings, null) as ISmartRangeDouble);
+          items.Add(item, true);
+        }
+        else if (prop.PropertyType == typeof(ISmartRangeTimeSpan))
+        {
+          var item = this.AddSmartRangeTimeSpanItem(
+            prop.Name,
+            Tools.RemoveCamelCase(prop.Name),
+            prop.GetValue(this.settings, null) as ISmartRangeTimeSpan);
+        }
+        else if (prop.PropertyType == typeof(ISmartRangeUInt))
+        {
+          var item = new SettingsEditorSmartRangeUIntValueItem(
+            prop.Name,
+            Tools.RemoveCamelCase(prop.Name),
+            prop.GetValue(this.settings, null) as ISmartRangeUInt);
+          items.Add(item, true);
+        }
         else if (prop.PropertyType == typeof(bool))
         {
           var item = this.AddBoolItem(
@@ -589,6 +612,21 @@ namespace Ixsalin.Core.Control
       }
       //not assertered yet
       this.AddChild(new SmartVisibilityAsserter(item, isVisible ? SmartHandler.AlwaysTrue : SmartHandler.AlwaysFalse));
+    }
+
+    /// <summary>
+    /// Shows the other entries whose settings property is of type T only while the handler the
+    /// expression reads is true; the handler's own entry keeps its visibility.
+    /// </summary>
+    /// <param name="expression">the bool handler property that rules the other entries of its type</param>
+    public void SetVisibilityFunction<T>(Expression<Func<T>> expression) where T : ISmartHandler<bool>
+    {
+      var id = Tools.GetPropertyName(expression);
+      var handler = expression.Compile()();
+      foreach (var prop in settings.GetType().GetProperties().Where(p => p.PropertyType == typeof(T) && p.Name != id))
+      {
+        SetVisibilityFunction(prop.Name, handler);
+      }
     }
 
     /// <summary>
