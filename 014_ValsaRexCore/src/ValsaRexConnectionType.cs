@@ -4,8 +4,6 @@ namespace ValsaRex.Core
     {
         Ethernet,
         Wifi,
-        ControlAndData,
-        ControlOnly,
         /// <summary>
         /// Unknown comes last, so it is not the zero default; code that uses
         /// default(ValsaRexConnectionType) gets Ethernet.

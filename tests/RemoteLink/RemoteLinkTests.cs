@@ -46,7 +46,7 @@ namespace Ixsalin.Tests.RemoteLink
                     var found = Assert.Single(scanner.Connections);
                     Assert.Equal("127.0.0.1", found.Host);
                     Assert.Equal(ValsaRexConstants.ValsaRexPort, found.Port);
-                    Assert.Equal(ValsaRexConnectionType.ControlAndData, found.ConnectionType);
+                    Assert.Equal(ValsaRexConnectionType.Wifi, found.ConnectionType);
                     // The handshake sent the device the host it was reached at.
                     Assert.Equal(new[] { "host 127.0.0.1" }, device.Lines.Skip(1));
                 }

@@ -99,11 +99,11 @@ namespace BraroTro.Core.App
 				int index = 0;
 				if (IxsalinMessageHelper.ReadBool(bytes, ref index))
 				{
-					connectionType = ValsaRexConnectionType.ControlAndData;
+					connectionType = ValsaRexConnectionType.Wifi;
 				}
 				else
 				{
-					connectionType = ValsaRexConnectionType.ControlOnly;
+					connectionType = ValsaRexConnectionType.Ethernet;
 				}
 				authorised = true;
 				return true;
