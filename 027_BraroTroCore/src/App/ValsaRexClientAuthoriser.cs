@@ -54,7 +54,7 @@ namespace BraroTro.Core.App
 			{
 				if (authorised) break;
 			}
-			Shutdown();
+			stage = Stage.WaitingForWelcome; // the next socket's welcome may come before Authorise is called again
 		}
 
 		private void OnMessageReceived(IIxsalinMessage message)
