@@ -4,15 +4,19 @@
  * the suite's message framing ('#', int32 class, int32 method, int32 payload length, payload, CR LF;
  * int32 little-endian, bool one byte, string int32 length then one byte a character):
  * - on connect it sends 1/101 "WelcomeToValsaRex"; to 1/102 (the host the client reached) it
- *   answers 1/103 true (control and data);
+ *   answers 1/103 whether that host is its Wi-Fi address (control and data) rather than its
+ *   Ethernet address (control only);
  * - 2/201 (search Wi-Fi) is answered with 2/202: the count, then name and needs-password of each
  *   network of NETWORKS below;
  * - 2/203 (Wi-Fi without password), 2/204 (with password) and 2/206 (refresh) are answered with
- *   2/205, the device's Wi-Fi address, which is the address it listens on;
+ *   2/205, the device's Wi-Fi address; on 2/203 and 2/204 a device with a Wi-Fi address of its own
+ *   first joins the network, that is it listens on that address too from then on;
  * - 2/301 (shut down) ends the program, as the device turning off ends its connections.
- * Usage: RemoteDevice.exe [address]   (default 127.0.0.1; the port is always 1708)
- * It writes a line for each message it takes ("host H", "search", "wifi NAME [PASSWORD]",
- * "refresh", "shutdown") so that a test or a user can follow it.
+ * Usage: RemoteDevice.exe [address [wifi-address]]   (default 127.0.0.1; the port is always 1708)
+ * Without a Wi-Fi address the device is on Wi-Fi at its address; with one, address is its Ethernet.
+ * It writes a line for each address it listens on ("listening A:1708") and each message it takes
+ * ("host H", "search", "wifi NAME [PASSWORD]", "refresh", "shutdown") so that a test or a user can
+ * follow it.
  */
 using System;
 using System.Collections.Generic;
@@ -31,19 +35,36 @@ namespace RemoteDevice
             new KeyValuePair<string, bool>("Observatory", true),
             new KeyValuePair<string, bool>("Garden", false),
         };
-        static string address;
+        static string address, wifiAddress;
+        static int joined;
 
         static void Main(string[] args)
         {
             address = args.Length > 0 ? args[0] : "127.0.0.1";
-            var listener = new TcpListener(IPAddress.Parse(address), Port);
+            wifiAddress = args.Length > 1 ? args[1] : address;
+            Listen(address);
+            Thread.Sleep(Timeout.Infinite);
+        }
+
+        static void Listen(string at)
+        {
+            var listener = new TcpListener(IPAddress.Parse(at), Port);
             listener.Start();
-            Console.WriteLine("listening {0}:{1}", address, Port);
-            while (true)
+            Console.WriteLine("listening {0}:{1}", at, Port);
+            new Thread(() =>
             {
-                var client = listener.AcceptTcpClient();
-                new Thread(() => Serve(client)) { IsBackground = true }.Start();
-            }
+                while (true)
+                {
+                    var client = listener.AcceptTcpClient();
+                    new Thread(() => Serve(client)) { IsBackground = true }.Start();
+                }
+            }) { IsBackground = true }.Start();
+        }
+
+        static void JoinWifi()
+        {
+            if (wifiAddress != address && Interlocked.Exchange(ref joined, 1) == 0)
+                Listen(wifiAddress);
         }
 
         static void Serve(TcpClient client)
@@ -62,8 +83,9 @@ namespace RemoteDevice
                         switch (classID * 1000 + methodID)
                         {
                             case 1102:
-                                Console.WriteLine("host " + ReadString(payload, ref index));
-                                Send(stream, 1, 103, true);
+                                var host = ReadString(payload, ref index);
+                                Console.WriteLine("host " + host);
+                                Send(stream, 1, 103, host == wifiAddress);
                                 break;
                             case 2201:
                                 Console.WriteLine("search");
@@ -77,15 +99,17 @@ namespace RemoteDevice
                                 break;
                             case 2203:
                                 Console.WriteLine("wifi " + ReadString(payload, ref index));
-                                Send(stream, 2, 205, address);
+                                JoinWifi();
+                                Send(stream, 2, 205, wifiAddress);
                                 break;
                             case 2204:
                                 Console.WriteLine("wifi " + ReadString(payload, ref index) + " " + ReadString(payload, ref index));
-                                Send(stream, 2, 205, address);
+                                JoinWifi();
+                                Send(stream, 2, 205, wifiAddress);
                                 break;
                             case 2206:
                                 Console.WriteLine("refresh");
-                                Send(stream, 2, 205, address);
+                                Send(stream, 2, 205, wifiAddress);
                                 break;
                             case 2301:
                                 Console.WriteLine("shutdown");

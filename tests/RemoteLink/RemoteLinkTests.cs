@@ -7,8 +7,10 @@ using BraroTro.Core.App;
 using BraroTro.Server;
 using Ixsalin.Core;
 using Ixsalin.Tests.Core;
+using Ixsalin.WPF;
 using ValsaRex.Core;
 using ValsaRex.Proxy;
+using ValsaRex.VM;
 using Xunit;
 
 namespace Ixsalin.Tests.RemoteLink
@@ -129,6 +131,76 @@ namespace Ixsalin.Tests.RemoteLink
                     service.Shutdown();
                     timing.Stop();
                 }
+            }
+        }
+
+        [Fact]
+        public void TheTrayClientSetsUpTheWifiOfOneOfTwoDevicesInOneScanSlot()
+        {
+            if (Environment.GetEnvironmentVariable(InOwnNamespace) == null)
+            {
+                RunInOwnNetworkNamespace(nameof(TheTrayClientSetsUpTheWifiOfOneOfTwoDevicesInOneScanSlot));
+                return;
+            }
+
+            // The service on port 1720 and ValsaRex's window model over its proxy. The scan probes eight
+            // addresses at a time: .2 and .10 are probed by the same handshake object. The device at .2
+            // is reached by its Ethernet and has its Wi-Fi at 127.0.1.2; the one at .10 is on Wi-Fi.
+            var timing = TimingHelperFactory.Create(5);
+            new BraroTro.Core.BraroTro(timing);
+            var app = new ValsaRexAppProxy(new ClientAppConnection(timing, "localhost", 1720).Socket);
+            var window = new ValsaRexVM(app, new NoNotices());
+            using (var wired = new StandIn("RemoteDevice.exe", "127.0.0.2", "127.0.1.2"))
+            using (new StandIn("RemoteDevice.exe", "127.0.0.10"))
+            {
+                timing.Start();
+                try
+                {
+                    Poll.Until(() => app.IsConnected.Value);
+                    // The service keeps its remote host in its settings: start from one where no device is.
+                    TimingCycle.Run(timing, () => app.RemoteHost = "127.0.0.3");
+                    TimingCycle.Run(timing, () => window.HomePage.FindPi.Execute(null));
+                    Poll.Until(() => window.ScanNetworkPage.Mode == ScanNetworkPageMode.MultipleConnections, 60);
+                    var scanPage = window.ScanNetworkPage;
+                    Assert.Equal(new[] { "127.0.0.2 Ethernet", "127.0.0.10 Wifi" }, scanPage.Connections.Select(c => c.Host + " " + c.Type));
+
+                    TimingCycle.Run(timing, () =>
+                    {
+                        scanPage.SelectedConnection = scanPage.Connections[0];
+                        scanPage.Select.Execute(null);
+                    });
+                    var wifiPage = window.SelectConnectionPage;
+                    Assert.Equal(ValsaRexPage.SelectConnection, window.Page);
+                    Poll.Until(() => app.WifiSetup.State == RemoteWifiSetupState.Idle && wifiPage.Connections.Count == 3);
+                    TimingCycle.Run(timing, () =>
+                    {
+                        Assert.Equal(new[] { "Ethernet", "Observatory", "Garden" }, wifiPage.Connections.Select(c => c.Name));
+                        wifiPage.SelectedConnection = wifiPage.Connections[1];
+                        wifiPage.Select.Execute(null);
+                        wifiPage.Password = "m42";
+                        wifiPage.OKPassword.Execute(null);
+                    });
+                    Assert.Equal(ValsaRexPage.Connecting, window.Page);
+                    wired.WaitFor(line => line == "wifi Observatory m42");
+
+                    // The device joins the network and the setup connects to its Wi-Fi address.
+                    Poll.Until(() => window.ConnectingPage.Finish.CanExecute(null), 10);
+                    TimingCycle.Run(timing, () => window.ConnectingPage.Finish.Execute(null));
+                    Poll.Until(() => app.RemoteMonitor.State == RemoteMonitorState.Available, 10);
+                    var another = new ValsaRexAppProxy(new ClientAppConnection(timing, "localhost", 1720).Socket);
+                    Poll.Until(() => another.RemoteHost == "127.0.1.2");
+                }
+                finally
+                {
+                    timing.Stop();
+                }
+            }
+        }
+
+        class NoNotices : IIxsalinBallonTextHelper
+        {
+            public void Notify(string title, string text)
+            {
             }
         }
 
