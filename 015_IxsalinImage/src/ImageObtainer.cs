@@ -40,13 +40,14 @@ namespace Ixsalin.Image {
 					FITSParser.TryReadFitsFileMono(file, out image, null, 1.0);
 					break;
 				case FileType.TIFF:
+				case FileType.IMAGE:
+				case FileType.RAW:
 					try {
 						image = TiffToIImageConverter.ConvertMono(file);
 					} catch {
 						throw;
 					}
 					break;
-				case FileType.RAW:
 				case FileType.Any:
 					throw new NotSupportedException();
 				default:

@@ -1,6 +1,6 @@
 /*
- * The WPF side of the program's services: Init installs the WPF message box, file dialogs and
- * image saver in the core's service holders; the timing helper runs its cycles on the dispatcher;
+ * The WPF side of the program's services: Init installs the WPF message box, file dialogs, image
+ * saver and TIFF reader in the core's service holders; the timing helper runs its cycles on the dispatcher;
  * the image helper makes WriteableBitmap editors; the rest copy memory, images to the clipboard
  * and count screens.
  */
@@ -20,6 +20,7 @@ namespace Ixsalin.WPF
             IxsalinMessageBox.SetHandlerImpl(new IxsalinMessageBoxWPF());
             IxsalinFileSelector.Set(IxsalinFileSelectorWPF.App);
             BitmapSaver.SetPerformer(BitmapSaverWPF.App);
+            TiffToIImageConverter.Set(new TiffToIImageConverterWPF());
         }
     }
 
