@@ -12,6 +12,7 @@ using System.Windows;
 using Ixsalin.Core;
 using Ixsalin.Image;
 using Ixsalin.WPF;
+using Ixsalin.WPF.Controls;
 using BrivaRel.Model;
 using BrivaRel.VM;
 
@@ -59,10 +60,28 @@ namespace BrivaRel
 
             DataContext = vm;
             InitializeComponent();
+            foreach (var property in new[] { ImageControl.CurrentCursorLocationPxProperty, ImageControl.CurrentCursorValueProperty })
+            {
+                DependencyPropertyDescriptor.FromProperty(property, typeof(ImageControl)).AddValueChanged(ImageView, OnImageCursorChanged);
+            }
 
             // Started last, once the model, view model and window all exist.
             timing.Start();
         }        
+
+        /// <summary>
+        /// Hands the pixel under the cursor, as the image control works it out, to the viewer while
+        /// the app asks for it (ReportMouseImageValue); the header shows MouseImageValue.
+        /// </summary>
+        private void OnImageCursorChanged(object sender, EventArgs e)
+        {
+            if (app.ImageViewer.ReportMouseImageValue.Value)
+            {
+                app.ImageViewer.MouseImageX.Value = (int)ImageView.CurrentCursorLocationPx.X;
+                app.ImageViewer.MouseImageY.Value = (int)ImageView.CurrentCursorLocationPx.Y;
+                app.ImageViewer.MouseImageValue.Value = (float)ImageView.CurrentCursorValue;
+            }
+        }
 
         #region Private Test Methods
         private static void OnFastImage(IntPtr handle, int x, int y, int w, int h, int binx, int biny, IntPtr imageBuffer, IntPtr info)
