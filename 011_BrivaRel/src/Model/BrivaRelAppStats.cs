@@ -4,8 +4,8 @@
  * Performance.App registry. The constructor creates every handler and then subscribes OnImage to
  * ImageGenerated and OnCameraStatusUpdated to the camera status. Each generated image bumps the
  * counter, recomputes the rate and then calls Update once per section, so the timings shown change
- * only when an image arrives. Entering Capturing clears both the counter and the registry, so the
- * next image opens a new measurement window.
+ * only when an image arrives. Entering Standby, which each capture run starts from, clears both the
+ * counter and the registry, so the run's first image opens a new measurement window.
  */
 using System;
 using Ixsalin.Core;
@@ -147,7 +147,7 @@ namespace BrivaRel.Model
 		{
 			// Starting a capture run resets the window and clears all accumulated section
 			// statistics, so the means shown afterwards cover only the new run.
-			if(status == CameraStatus.WaitingToStartExposure)
+			if(status == CameraStatus.Standby)
 			{
 				nImage = 0;
 				Ixsalin.Core.Performance.App.Reset();
