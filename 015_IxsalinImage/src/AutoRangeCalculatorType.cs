@@ -19,5 +19,6 @@ namespace Ixsalin.Image
         ConvolutionTemporalCameraResponse = 8,
         Linear = 9,
         AdvancedLinear = 10,
+        BoxMullerPow2 = 11,
     }
 }

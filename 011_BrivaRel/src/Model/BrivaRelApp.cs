@@ -108,7 +108,7 @@ namespace BrivaRel.Model
 			canRevertToRealCamera = new SmartHandler<bool>(false);
 			RevertToRealCamera = new SmartAction(OnRevertToRealCamera, canRevertToRealCamera);
 
-			((IImageSettingsDetails)ImageSettings).AutoRangeType.Value = AutoRangeCalculatorType.MeanSD;
+			((IImageSettingsDetails)ImageSettings).AutoRangeType.Value = AutoRangeCalculatorType.BoxMullerPow2;
 			
 			DemoAppImageSettings = AddChild<DemoAppImageSettings>(new DemoAppImageSettings(DataDir, imageFilter.Filters, ImageHistogram));
 			
@@ -116,6 +116,8 @@ namespace BrivaRel.Model
 			
 			coolingFirstTime = true;
 			AddListen(ActiveCamera.CoolingControl.Status, OnHasCooling, false);
+			AddListen(ActiveCamera.CoolingControl.HasCooling, OnHasCooling, false);
+			AddListen(ActiveCamera.Connection.Status, OnHasCooling, false);
 
 			AddListen(ActiveImageType, SetImage, false);
 			AddListen((ISimpleUpdatable)Processing.DarkFrameImage, OnNewDarkFrame, false);
@@ -136,8 +138,8 @@ namespace BrivaRel.Model
 		
 		private void OnHasCooling()
 		{
-			// Example: connecting a camera with cooling that reports NotCooling starts cooling and
-			// clears the flag; if cooling later stops, no restart happens until a Disconnected
+			// Example: connecting a camera with cooling that reports Off starts cooling and
+			// clears the flag; if cooling later stops, no restart happens until a NotConnected
 			// status sets the flag again. Any other status leaves the flag as it is.
 			if(ActiveCamera.Connection.Status.Value == DeviceConnectionStatus.Connected && ActiveCamera.CoolingControl.HasCooling.Value == true && ActiveCamera.CoolingControl.Status.Value == ArtemisCoolingStatus.Off && coolingFirstTime)
 			{
