@@ -84,8 +84,8 @@ namespace BrivaRel
                 if(s.Contains("fits") || s.Contains("fit"))
                 {
                     // FITS output goes through a FileStream opened with FileMode.Create, which
-                    // replaces any existing file, and is written as 16-bit mono like the other
-                    // branch.
+                    // replaces any existing file, and is written as 16-bit FITS; the other branch
+                    // writes a 16-bit TIFF.
                     image.Save(new FileStream(file.Path.Value, FileMode.Create), null, ImageSaveType.FIT, false);
                 } else
                 {

@@ -1,6 +1,6 @@
 /*
  * Lets the user edit the subframe and reset it to full frame, but locks the X, Y, Width and Height
- * fields while the camera runs a fast exposure at speed Fast2.
+ * fields while the camera runs a live stream at speed Fast.
  */
 using System.Windows;
 using System.Windows.Controls;
@@ -35,8 +35,8 @@ namespace BrivaRel
 
         private void OnCameraStatusChanged()
         {
-            // This is recomputed only when Status changes. FastExposure with Fast2 while exposing
-            // gives false; the same mode back at Idle, or any other mode or speed, gives true.
+            // This is recomputed only when Status changes. LiveStream with Fast while exposing
+            // gives false; the same mode back at Standby, or any other mode or speed, gives true.
             if (camera.ExposureMode.Value == CameraExposureMode.LiveStream && camera.CameraSpecificOptions.ExposureSpeed.Value.Value == CameraSpecificOptionsExposureSpeed.Fast && camera.Status.Value != CameraStatus.Standby)
             {
                 fastModeSettingsEnabled.Value = false;

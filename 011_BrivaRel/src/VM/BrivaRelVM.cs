@@ -28,7 +28,7 @@ public class BrivaRelVM : CameraAppWPFVM
         this.ImageViewer.ShowPixelValue.Value = false;
         this.TakeImage = app.ActiveCamera.StartStopImage;
         // Looping is a mode switch, not a timer: switching the toggle on puts the camera in
-        // external-trigger mode, and switching it off returns it to user-controlled exposure,
+        // live-stream mode, and switching it off returns it to single-image exposure,
         // which also drives FPSVisible.
         this.LoopExposure = new SmartToggle(() => { app.ActiveCamera.ExposureMode.Value = CameraExposureMode.LiveStream; },
             string.Empty, () => { app.ActiveCamera.ExposureMode.Value = CameraExposureMode.SingleImage; }, string.Empty);
@@ -254,7 +254,7 @@ public class BrivaRelVM : CameraAppWPFVM
 
     public bool FPSVisible
     {
-        // True only when looping (external-trigger mode, set by LoopExposure) and the high-speed
+        // True only when looping (live-stream mode, set by LoopExposure) and the fast
         // exposure option are both active; any other combination hides the FPS readout.
         get { return this.app.ActiveCamera.ExposureMode.Value == CameraExposureMode.LiveStream &&
                      this.app.ActiveCamera.CameraSpecificOptions.ExposureSpeed.Value.Value == CameraSpecificOptionsExposureSpeed.Fast; }
