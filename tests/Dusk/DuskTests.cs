@@ -228,10 +228,29 @@ namespace Ixsalin.Tests.Dusk
             rig.Stop();
 
             rig.Start();
-            Assert.Equal(new[] { true, true, false }, new[] { rig.VM.CameraWindowVM.ShowHideToggle.IsOn.Value,
+            Assert.Equal(new[] { true, true, true }, new[] { rig.VM.CameraWindowVM.ShowHideToggle.IsOn.Value,
                 rig.VM.AboutWindowVM.ShowHideToggle.IsOn.Value, rig.VM.SaveWindowVM.ShowHideToggle.IsOn.Value });
             Assert.True(rig.App.AdvancedSettings.ShowHFR.Value);
             Assert.Equal(ImageSaveType.TIFF, rig.App.ImageSaver.FileType.Value);
+            rig.Stop();
+        }
+
+        [Fact]
+        public void AWindowLeftOnIsShownAgainAfterARestart()
+        {
+            var rig = new DuskRig().Start();
+            rig.VM.DisplayWindowVM.ShowHideToggle.Toggle.Perform();
+            rig.Stop();
+
+            // Started again as the main window starts it: the display window listens to its toggle before the settings load.
+            rig.App = new DuskApp(rig.Timing, IxsalinApplicationType.WPF, OSHelperImageStandard.App, new ComponentFactoryWPF(), null);
+            rig.VM = new DuskAppVM(rig.Timing, rig.App, new FullScreenControl(() => { }, () => { }));
+            var display = rig.VM.DisplayWindowVM.ShowHideToggle.IsOn;
+            bool shown = false;
+            display.Updated += () => shown = display.Value;
+            rig.Settings = new DuskSettings(Tools.GetDataDir(rig.App.AppName, true), rig.App, rig.VM.AboutWindowVM, rig.VM.AdvancedWindowVM,
+                rig.VM.CameraWindowVM, rig.VM.DisplayWindowVM, rig.VM.GuideVM, rig.VM.SaveWindowVM, rig.VM.GuideDisplayWindowVM);
+            Assert.True(shown);
             rig.Stop();
         }
 

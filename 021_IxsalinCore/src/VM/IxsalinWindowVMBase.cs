@@ -6,7 +6,7 @@ namespace Ixsalin.Core.VM
         /// <summary>
         /// Initialize an instance of <see cref="Ixsalin.Core.VM.IxsalinWindowVMBase"/>.
         /// </summary>
-        public IxsalinWindowVMBase( string name, ITimingHelper timing = null, bool isVisible = true, ISmartHandler<bool> canExecute = null )
+        public IxsalinWindowVMBase( string name, ITimingHelper timing = null, bool isVisible = false, ISmartHandler<bool> canExecute = null )
             : base( timing )
         {
             showHideToggle = new SmartToggle(
