@@ -186,6 +186,17 @@ namespace Ixsalin.Tests.Dusk
         }
 
         [Fact]
+        public void FocuserMovesToThePositionSetThroughItsView()
+        {
+            var focuser = rig.VM.CameraWindowVM.MainFocusTab.Focuser;
+            var target = (Ixsalin.Core.Control.ISettingsEditorSmartRangeIntValueItem)focuser.Settings.Items.Single(i => i.ID == "TargetPosition");
+            int position = rig.Main.Focuser.Position.Value + 120;
+            target.Range.Value.Value = position;
+            focuser.SetPosition.Perform();
+            rig.Until(() => !rig.Main.Focuser.IsMoving.Value && rig.Main.Focuser.Position.Value == position);
+        }
+
+        [Fact]
         public void GuideCalibrationThenAutoGuidingSendsPulses()
         {
             var tab = rig.VM.CameraWindowVM.GuideTab;
