@@ -104,6 +104,8 @@ namespace Ixsalin.Core
 
 		private void OnShowOnChanged()
 		{
+			isOn.Value = !showOn.Value;
+
 			if(showOn.Value)
 			{
 				toggle.SetAction(onAction);
