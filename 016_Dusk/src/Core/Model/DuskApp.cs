@@ -56,8 +56,9 @@ namespace Dusk.Core.Model
 
            this.ImageSaver = new ImageSaver(this.AppName, this.DataDir, mainImager.ImageFilter, base.MemoryMappedFileFactory);
 
-            this.ImageHistogramControl = new ImageHistogramViewerControl(mainImager.ImageFilter);
-            this.GuideImageHistogramControl = new ImageHistogramViewerControl(guideImager.ImageFilter);
+            // The controls the histogram viewers read, so the mode chosen beside a histogram reaches it.
+            this.ImageHistogramControl = mainImager.ImageHistogram.ImageHistogramControl;
+            this.GuideImageHistogramControl = guideImager.ImageHistogram.ImageHistogramControl;
 
             this.ButtonImageManager = imageManager;
 

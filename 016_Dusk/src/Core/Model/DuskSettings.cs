@@ -56,6 +56,8 @@ namespace Dusk.Core.Model
             this.MainAutoFocuser = mainImager.AutoFocuser;
             this.GuideAutoFocuser = guideImager.AutoFocuser;
             this.SaveSettings = app.ImageSaver;
+            this.HistSettings = app.HistSettings;
+            this.GuideHistSettings = app.GuideHistSettings;
 
             // A snapshot of the current toggles, built before Load so the property is set whether
             // or not the file reads.
@@ -125,6 +127,10 @@ namespace Dusk.Core.Model
         public IAutoFocusSettings GuideAutoFocuser { get; }
 
         public IImageSaver SaveSettings { get; }
+
+        public IHistogramSettings HistSettings { get; }
+
+        public IHistogramSettings GuideHistSettings { get; }
 
         public IDuskWindowVisibilitySettings DuskWindowVisibilitySettings { get; set; }
 

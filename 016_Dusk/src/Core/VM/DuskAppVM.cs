@@ -55,6 +55,9 @@ namespace Dusk.Core.VM
 			this.GuideFWVM = new FWVM(guideImager.FilterWheel, null);
 
 			this.ImageHistogram = imager.ImageHistogram;
+			// The main histogram draws its axes as the histogram settings say.
+			this.AddListen(app.HistSettings.XAxisType, () => this.ImageHistogram.XAxisType.Value = app.HistSettings.XAxisType.Value, true);
+			this.AddListen(app.HistSettings.YAxisType, () => this.ImageHistogram.YAxisType.Value = app.HistSettings.YAxisType.Value, true);
 
 			// the guide display window, standard display window
 			this.DisplayWindowVM = new DisplayWindowVM(

@@ -27,6 +27,9 @@ namespace Dusk.Core.VM
             ImageControlSettings = guideImager.ImageControlSettings;
             ImageHistogram = guideImager.ImageHistogram;
             this.displayWindowVM = displayWindowVM;
+            // The guide histogram draws its axes as the guide histogram settings say.
+            AddListen(histSettings.XAxisType, () => ImageHistogram.XAxisType.Value = histSettings.XAxisType.Value, true);
+            AddListen(histSettings.YAxisType, () => ImageHistogram.YAxisType.Value = histSettings.YAxisType.Value, true);
 
             this.ImageHistogramViewerControl = histCtrl;
             // Registered as a child so it is tied to this window's lifetime.
