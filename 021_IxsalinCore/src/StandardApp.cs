@@ -12,7 +12,9 @@ namespace Ixsalin.Core
         protected StandardApp(string appName, IxsalinApplicationType appType, ITimingHelper timing, Company company = Company.Ixsalin)
             : base(timing)
         {
-            Tools.Company = company;
+            // Company.None names no company: the process keeps its own, and so its folders.
+            if (company != Company.None)
+                Tools.Company = company;
             AppName = Path.GetFileName(appName);
             AppType = appType;
             Version = Tools.GetApplicationVersionDescription();
