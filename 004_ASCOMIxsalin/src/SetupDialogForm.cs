@@ -450,13 +450,13 @@ namespace ASCOM.Ixsalin
                                     global::Ixsalin.Core.ArtemisDLL.Direct.Properties(handle, out propertiesWrapper);
                                     Camera.Log.LogContinue(string.Format(CultureInfo.CurrentCulture, ",  properties {0}", ArtemisPropertyStringHelper.Create(propertiesWrapper)));
                                     camInfo.Name = propertiesWrapper.Description;
-                                    global::Ixsalin.Core.ArtemisDLL.Direct.Disconnect(handle);
-
-                                    cameras.Add(camInfo);
                                     // Column-repair capability and setting are stored on the entry
                                     // for cmboCameraType_SelectedIndexChanged to show.
                                     camInfo.CanCorrectColumns = global::Ixsalin.Core.ArtemisDLLWrapper.GetColumnRepairCanFixColumns( handle );
                                     camInfo.CorrectColumns = global::Ixsalin.Core.ArtemisDLLWrapper.GetColumnRepairFixColumns( handle );
+                                    global::Ixsalin.Core.ArtemisDLL.Direct.Disconnect(handle);
+
+                                    cameras.Add(camInfo);
                                 }
                             }
                         }
