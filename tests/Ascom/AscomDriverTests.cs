@@ -3,7 +3,10 @@ using System.Diagnostics;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using System.Windows.Forms;
 using ASCOM.Utilities;
+using FilterWheelDriver.Core.Model;
+using Ixsalin.Core;
 using Xunit;
 
 namespace Ixsalin.Tests.Ascom
@@ -78,6 +81,63 @@ namespace Ixsalin.Tests.Ascom
             Assert.False(ASCOM.Ixsalin.SharedResources.ConnectedCameras.ContainsKey("1001"));
         }
 
+        [Fact]
+        public void CoolerReachesItsSetPoint()
+        {
+            var camera = Connect("1001");
+            try
+            {
+                camera.SetCCDTemperature = 15;
+                camera.CoolerOn = true;
+                var clock = Stopwatch.StartNew();
+                while (Math.Abs(camera.CCDTemperature - 15) > 0.5 && clock.ElapsedMilliseconds < 20000) Thread.Sleep(200);
+                Assert.InRange(camera.CCDTemperature, 14.5, 15.5);
+                Assert.True(camera.CoolerOn);
+            }
+            finally
+            {
+                camera.CoolerOn = false;
+                camera.Connected = false;
+            }
+        }
+
+        [Fact]
+        public void SetupDialogShowsColumnRepairForACameraThatHasIt()
+        {
+            Environment.SetEnvironmentVariable(Tools.DataDirVariable, ProgramRunner.TempDir());
+            new Profile { DeviceType = "Camera" }.WriteValue("ASCOM.Ixsalin2.Camera", "UsbSerial", "1001");
+            bool? shown = null;
+            Exception error = null;
+            // As an ASCOM local server does: the dialog opens over the server's hidden form, on its thread.
+            var ui = new Thread(() =>
+            {
+                try
+                {
+                    new Form { ShowInTaskbar = false, Opacity = 0 }.Show();
+                    var closer = new System.Windows.Forms.Timer { Interval = 500 };
+                    closer.Tick += (s, e) =>
+                    {
+                        var dialog = Application.OpenForms.OfType<ASCOM.Ixsalin.SetupDialogForm>().Single();
+                        shown = dialog.Controls.Find("checkBoxCorrectColumns", true).Single().Visible;
+                        dialog.Close();
+                    };
+                    closer.Start();
+                    new ASCOM.Ixsalin.Camera().SetupDialog();
+                    closer.Stop();
+                    foreach (var form in Application.OpenForms.Cast<Form>().ToList()) form.Close();
+                }
+                catch (Exception e)
+                {
+                    error = e;
+                }
+            });
+            ui.SetApartmentState(ApartmentState.STA);
+            ui.Start();
+            ui.Join();
+            Assert.Null(error);
+            Assert.True(shown);
+        }
+
         static ASCOM.IxsalinCameras.Camera ConnectIxsalinCameras(string serial)
         {
             var profile = new Profile { DeviceType = "Camera" };
@@ -147,6 +207,82 @@ namespace Ixsalin.Tests.Ascom
             finally
             {
                 chooser.Disconnect();
+            }
+        }
+
+        [Fact]
+        public void FilterRenamedInTheSetupWindowIsReadByTheNextDriver()
+        {
+            Environment.SetEnvironmentVariable(Tools.DataDirVariable, ProgramRunner.TempDir());
+            // The setup window and the driver run in processes of their own: fresh domains stand for them.
+            InNewDomain(RenameFilterOneInTheSetupWindow);
+            Assert.Equal("Ha 42", InNewDomain(ReadFilterOneThroughTheDriver));
+        }
+
+        static object InNewDomain(CrossAppDomainDelegate program)
+        {
+            var domain = AppDomain.CreateDomain("program", null, AppDomain.CurrentDomain.SetupInformation);
+            try
+            {
+                domain.DoCallBack(program);
+                return domain.GetData("result");
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+            }
+        }
+
+        static void RenameFilterOneInTheSetupWindow()
+        {
+            var timing = TimingHelperFactory.Create(5);
+            var app = new FilterWheelSetupWindowApp("FilterWheelSetup", timing, Ixsalin.Core.ArtemisDLL.Direct, TraceLoggerEmpty.Empty, true);
+            timing.Start();
+            var manager = app.FilterWheelManager;
+            Ixsalin.Image.IDevice wheel = null;
+            Core.Poll.Until(() =>
+            {
+                TimingCycle.Run(timing, () => wheel = manager.FirstOrDefault(d => d.Name == "EFW2/3"));
+                return wheel != null;
+            });
+            TimingCycle.Run(timing, () =>
+            {
+                manager.SelectedDevice.Value = wheel;
+                var filter = manager.FilterWheel.Filters.Values[0];
+                filter.Name = "Ha";
+                filter.Focus = 42;
+                app.OK.Perform();
+                app.Shutdown();
+            });
+            timing.Stop();
+        }
+
+        static void ReadFilterOneThroughTheDriver()
+        {
+            var chooser = new FilterWheelChooser("Test", Ixsalin.Core.ArtemisDLL.Direct, TraceLoggerEmpty.Empty) { FilterWheelName = "EFW2/3", FilterWheelSerial = "EFW0001" };
+            Assert.True(chooser.Connect());
+            var filter = chooser.FilterWheel.Filters.Values[0];
+            AppDomain.CurrentDomain.SetData("result", filter.Name + " " + filter.Focus);
+            chooser.Disconnect();
+        }
+
+        [Fact]
+        public void SelvaRoWheelMoves()
+        {
+            // Made off xunit's synchronization context, which would wait for the wheel's endless worker.
+            var wheel = Task.Run(() => new ASCOM.SelvaRo.FilterWheel { Connected = true }).Result;
+            try
+            {
+                foreach (short target in new short[] { 3, 1 })
+                {
+                    wheel.Position = target;
+                    Core.Poll.Until(() => wheel.Position != -1);
+                    Assert.Equal(target, wheel.Position);
+                }
+            }
+            finally
+            {
+                wheel.Connected = false;
             }
         }
 
