@@ -14,16 +14,18 @@ namespace Ixsalin.Image
         /// Initializes a new instance of the <see cref="CameraApp"/> class.
         /// </summary>
         /// <param name="appName">Name of the application.</param>
+        /// <param name="appType">The application type.</param>
         /// <param name="timing">The timing.</param>
+        /// <param name="osHelper">The OS helper that creates the bitmaps.</param>
         /// <param name="artemisDLL">The artemis DLL.</param>
-        protected CameraApp(string appName, ITimingHelper timing, IArtemisDLL artemisDLL = null)
-            : base(appName, timing, artemisDLL)
+        protected CameraApp(string appName, IxsalinApplicationType appType, ITimingHelper timing, IOSHelperImage osHelper, IArtemisDLL artemisDLL = null)
+            : base(appName, appType, timing, artemisDLL)
         {
             // create the image + filter handler
-            this.imageFilter = base.AddChild(new ImageFilter(timing, null, base.MemoryMappedFileFactory, BitmapType.WritableBitmap));
+            this.imageFilter = base.AddChild(new ImageFilter(timing, osHelper, null, base.MemoryMappedFileFactory, BitmapType.WritableBitmap));
             this.imageSettings = new ImageSettings(this.imageFilter.Filters);
-            ((IImageSettingsDetails)this.imageSettings).AutoRange = true;
-            ((IImageSettingsDetails)this.imageSettings).AutoRangeType = AutoRangeCalculatorType.Medium;
+            ((IImageSettingsDetails)this.imageSettings).AutoRange.Value = true;
+            ((IImageSettingsDetails)this.imageSettings).AutoRangeType.Value = AutoRangeCalculatorType.Medium;
 
             // link up listeners
             base.AddListen<IRawImage>(base.ActiveCamera.ImageGenerated, this.OnImageGenerated);
