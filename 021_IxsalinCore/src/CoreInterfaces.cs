@@ -3,53 +3,49 @@ using System.Collections.Generic;
 
 namespace Ixsalin.Core
 {
-	public enum SettingsMode
-	{
-		Finder = 0,
-		Camera = 1,
-		Video = 2,
-		Replay = 3,
-		Guide,
-		Planetary,
-		Normal,
-		Live
-	}
+    public enum SettingsMode
+    {
+        Finder = 0,
+        Camera = 1,
+        Video = 2,
+        Replay = 3,
+        Guide,
+        Planetary,
+        Normal,
+        Live,
+    }
+    public enum SettingsStringType
+    {
+        Normal = 0,
+        File = 1,
+        Directory = 2,
+    }
 
-	public enum SettingsStringType
-	{
-		Normal = 0,
-		File = 1,
-		Directory = 2
-	}
+    public interface ISettings : ISimpleUpdatable
+    {
+    }
 
-	/// <summary>
-	/// A settings object, which reports each change.
-	/// </summary>
-	public interface ISettings : ISimpleUpdatable
-	{
-	}
-
-	/// <summary>
-	/// Pin interface  for plugging in a generic settings object
-	/// This includes CameraSettingsDetails, ExposureSettingsDetails,etc
-	/// This is essentially useful for replay settings of any kind
-	/// </summary>
-	public interface ISettingEditor
-	{
-		/// <summary>
-		/// Sets the folder/camera/exp/stack from the given file, just how it would be set on Revert - useful
-		/// for replaying
-		/// </summary>
-		/// <param name="file">The file (that is supported)</param>
-		/// <param name="setExposure">if true, ExposureSettings will be changed to the file</param>
-		/// <param name="setStacking">if true, StackingSettings will be changed to the file</param>
-		void SetFromFile(string file, bool setExposure, bool setStacking);
-		/// <summary>
-		/// Gets the exposure time from the current exposure settings
-		/// </summary>
-		/// <value>The exposure time.</value>
-		TimeSpan ExposureTime { get; }
-	}
+    /// <summary>
+    /// Pin interface  for plugging in a generic settings object
+    /// This includes CameraSettingsDetails, ExposureSettingsDetails,etc
+    /// This is essentially useful for replay settings of any kind
+    /// </summary>
+    public interface ISettingEditor
+    {
+        /// <summary>
+        /// Sets the folder/camera/exp/stack from the given file, just how it would be set on Revert - useful
+        /// for replaying
+        /// </summary>
+        /// <param name="file">The file (that is supported)</param>
+        /// <param name="setExposure">if true, ExposureSettings will be changed to the file</param>
+        /// <param name="setStacking">if true, StackingSettings will be changed to the file</param>
+        void SetFromFile(string file,bool setExposure,bool setStacking);
+        /// <summary>
+        /// Gets the exposure time from the current exposure settings
+        /// </summary>
+        /// <value>The exposure time.</value>
+        TimeSpan ExposureTime { get; }
+    }
 
 	public interface ISettingsManagerDetails
 	{

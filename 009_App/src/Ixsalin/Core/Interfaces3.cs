@@ -4,28 +4,6 @@ using App.Imaging;
 
 namespace Ixsalin.Core
 {
-    /// <summary>
-    /// Pin interface  for plugging in a generic settings object
-    /// This includes CameraSettingsDetails, ExposureSettingsDetails,etc
-    /// This is essentially useful for replay settings of any kind
-    /// </summary>
-    public interface ISettingEditor
-    {
-        /// <summary>
-        /// Sets the folder/camera/exp/stack from the given file, just how it would be set on Revert - useful
-        /// for replaying
-        /// </summary>
-        /// <param name="file">The file (that is supported)</param>
-        /// <param name="setExposure">if true, ExposureSettings will be changed to the file</param>
-        /// <param name="setStacking">if true, StackingSettings will be changed to the file</param>
-        void SetFromFile(string file,bool setExposure,bool setStacking);
-        /// <summary>
-        /// Gets the exposure time from the current exposure settings
-        /// </summary>
-        /// <value>The exposure time.</value>
-        TimeSpan ExposureTime { get; }
-    }
-
     public enum AutoColourBalanceCalculatorType
     {
         None = 0,
@@ -179,10 +157,6 @@ namespace Ixsalin.Core
         bool RejectFWHM { get; set; }
         IValueHolder FWHMRejectLevel { get; }
     }
-    public interface ISettings
-    {
-        event EventHandler Updated;
-    }
     public enum ImageCombineFailType
     {
         KeepNewer = 0,
@@ -204,18 +178,5 @@ namespace Ixsalin.Core
         Average = 1,
         SigmaClip = 2,
         SigmaThrow = 3,
-    }
-    public enum SettingsMode
-    {
-        Finder = 0,
-        Camera = 1,
-        Video = 2,
-        Replay = 3,
-    }
-    public enum SettingsStringType
-    {
-        Normal = 0,
-        File = 1,
-        Directory = 2,
     }
 }
