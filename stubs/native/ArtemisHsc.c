@@ -1,8 +1,8 @@
 /*
  * Stand-in for the camera SDK's native ArtemisHsc.dll. The camera is a device that isn't here, so
  * this simulates one: device 0 is a 1392x1040 mono camera with a built-in 5-slot filter wheel, and
- * external filter wheel 0 is a 7-slot wheel. It has only the exports that 021's ArtemisDLLWrapper
- * calls (declared in 021_IxsalinCore/src/ArtemisDLL/ArtemisHscNative.cs), in those forms:
+ * external filter wheel 0 is a 7-slot wheel. It has only the exports that the programs reach through
+ * 021's ArtemisDLLWrapper (declared in 021_IxsalinCore/src/ArtemisDLL/ArtemisHscNative.cs), in those forms:
  * - functions on a handle return 0 (ArtemisError.OK) or an ArtemisError code;
  * - the Has/Can/Device queries return a one-byte bool;
  * - text is written into the caller's buffer, at most 40 bytes with the terminating zero;
@@ -99,7 +99,7 @@ struct camera {
     bool cooler_on, warming, power_mode;
     int set_point, power;
     double temperature, temperature_time;
-    bool dark_mode, preview, sub_sample, auto_black, amplifier, amplifier_switched, high_priority, triggered;
+    bool dark_mode, preview, auto_black, amplifier, amplifier_switched, high_priority, triggered;
     int precharge, processing;
     int gain[2], offset[2];
     bool fix_columns;
@@ -114,7 +114,7 @@ struct camera {
     struct wheel wheel;
     unsigned int wheel_acceleration, wheel_speed;
     unsigned short wheel_acceleration_count;
-    void *fast_callback, *fast_callback_ex;
+    void *fast_callback_ex;
 };
 
 struct efw {
@@ -636,7 +636,6 @@ int ArtemisGetProcessing(void *h)
 
 bool ArtemisHasFastMode(void *h) { CAMERA_QUERY(h, false); }
 int ArtemisStartFastExposure(void *h, int ms) { (void)ms; WITH_CAMERA(h, result_ = NOT_IMPLEMENTED;); }
-int ArtemisSetFastCallback(void *h, void *callback) { WITH_CAMERA(h, c->fast_callback = callback;); }
 int ArtemisSetFastCallbackEx(void *h, void *callback) { WITH_CAMERA(h, c->fast_callback_ex = callback;); }
 
 /* ---------------------------------------------------------------- frame */
@@ -655,12 +654,6 @@ int ArtemisBin(void *h, int x, int y)
 
 int ArtemisGetBin(void *h, int *x, int *y) { *x = *y = 1; WITH_CAMERA(h, *x = c->binx; *y = c->biny;); }
 int ArtemisGetMaxBin(void *h, int *x, int *y) { *x = *y = 1; WITH_CAMERA(h, *x = *y = MAX_BIN;); }
-
-int ArtemisGetSubframe(void *h, int *x, int *y, int *w, int *ht)
-{
-    *x = *y = *w = *ht = 0;
-    WITH_CAMERA(h, *x = c->subx; *y = c->suby; *w = c->subw; *ht = c->subh;);
-}
 
 static bool subframe_fits(int x, int y, int w, int h)
 {
@@ -681,31 +674,6 @@ int ArtemisSubframe(void *h, int x, int y, int w, int ht)
     );
 }
 
-int ArtemisSubframePos(void *h, int x, int y)
-{
-    WITH_CAMERA(h,
-        if (!subframe_fits(x, y, c->subw, c->subh))
-            result_ = INVALID_PARAMETERS;
-        else {
-            c->subx = x;
-            c->suby = y;
-        }
-    );
-}
-
-int ArtemisSubframeSize(void *h, int w, int ht)
-{
-    WITH_CAMERA(h,
-        if (!subframe_fits(c->subx, c->suby, w, ht))
-            result_ = INVALID_PARAMETERS;
-        else {
-            c->subw = w;
-            c->subh = ht;
-        }
-    );
-}
-
-int ArtemisSetSubSample(void *h, bool isOn) { WITH_CAMERA(h, c->sub_sample = isOn;); }
 int ArtemisSetPreview(void *h, bool isOn) { WITH_CAMERA(h, c->preview = isOn;); }
 int ArtemisSetDarkMode(void *h, bool isOn) { WITH_CAMERA(h, c->dark_mode = isOn;); }
 bool ArtemisGetDarkMode(void *h) { CAMERA_QUERY(h, c->dark_mode); }
@@ -839,7 +807,6 @@ bool ArtemisCanControlShutter(void *h) { CAMERA_QUERY(h, true); }
 int ArtemisOpenShutter(void *h) { WITH_CAMERA(h, c->shutter_open = true;); }
 int ArtemisCloseShutter(void *h) { WITH_CAMERA(h, c->shutter_open = false;); }
 bool ArtemisCanSetShutterSpeed(void *h) { CAMERA_QUERY(h, false); }
-int ArtemisGetShutterSpeed(void *h, int *speed) { *speed = 0; WITH_CAMERA(h, result_ = NOT_IMPLEMENTED;); }
 int ArtemisSetShutterSpeed(void *h, int speed) { (void)speed; WITH_CAMERA(h, result_ = NOT_IMPLEMENTED;); }
 
 bool ArtemisHasVoltageMonitor(void *h) { CAMERA_QUERY(h, false); }
@@ -917,9 +884,6 @@ int ArtemisCoolingInfo(void *h, int *flags, int *level, int *minLevel, int *maxL
     );
 }
 
-int ArtemisGetPID_P(void *h, float *v) { *v = 0; WITH_CAMERA(h, *v = c->pid[0];); }
-int ArtemisGetPID_I(void *h, float *v) { *v = 0; WITH_CAMERA(h, *v = c->pid[1];); }
-int ArtemisGetPID_D(void *h, float *v) { *v = 0; WITH_CAMERA(h, *v = c->pid[2];); }
 int ArtemisSetPID_P(void *h, float v) { WITH_CAMERA(h, c->pid[0] = v;); }
 int ArtemisSetPID_I(void *h, float v) { WITH_CAMERA(h, c->pid[1] = v;); }
 int ArtemisSetPID_D(void *h, float v) { WITH_CAMERA(h, c->pid[2] = v;); }
