@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using Ixsalin.Core;
 using Ixsalin.Image;
+using Ixsalin.WPF;
 using Xunit;
 
 namespace Ixsalin.Tests.Image
@@ -241,32 +242,20 @@ namespace Ixsalin.Tests.Image
 
     public class AutoFocusTests
     {
-        /// <summary>A focuser that is at once where it is sent.</summary>
-        class Focuser : IFocuser
-        {
-            SmartHandler<int> position = new SmartHandler<int>(0);
-            DeviceConnection connection = new DeviceConnection(() => { }, () => { });
-            public Focuser() { connection.SetConnected(); SetPosition = new SmartAction(() => position.Value = TargetPosition.Value.Value); }
-            public IDeviceConnection Connection { get { return connection; } }
-            public ISmartAction ChooseFocuser { get { return SmartAction.Empty; } }
-            public ISmartHandler<int> Position { get { return position; } }
-            public ISmartRangeInt TargetPosition { get; } = SmartRangeInt.CreateLinear(0, 10000, 0, 1);
-            public ISmartAction SetPosition { get; private set; }
-            public ISmartHandler<bool> IsMoving { get { return SmartHandler.AlwaysFalse; } }
-        }
-
         [Fact]
         public void AutoFocusFindsTheMinimumOfTheVCurve()
         {
-            // star images whose width grows either side of focuser step 5300
+            // star images whose width grows either side of focuser step 25300
             var dir = T.Dir();
-            for (int step = 4000; step <= 6000; step += 100)
+            for (int step = 24000; step <= 26000; step += 100)
             {
-                double sigma = Math.Sqrt(1.44 + Math.Pow((step - 5300) / 250.0, 2));
+                double sigma = Math.Sqrt(1.44 + Math.Pow((step - 25300) / 250.0, 2));
                 new MonoImage(T.Details(64, 64, bin: 1), T.Frame(64, 64, (x, y) => 1000 + T.Gauss(x, y, 32, 32, sigma))).Save(Path.Combine(dir, "Stars", "Star " + step + ".fit"), ImageSaveType.FIT);
             }
             var timing = T.Timing();
-            var focuser = new Focuser();
+            var focuser = new ASCOMFocuser(timing, dir);
+            focuser.FocuserID.Value = "ASCOM.Simulator.Focuser";
+            focuser.Connection.ConnectToggle.On.Perform();
             var cam = new FocusCameraMock(timing, focuser, Path.Combine(dir, "Stars"));
             cam.ExposureTime.Value.Value = TimeSpan.FromSeconds(0.01);
             var focus = new AutoFocuser(timing, dir, focuser, cam, new IxsalinMemoryMappedFileFactory("Tests", false));
@@ -278,10 +267,10 @@ namespace Ixsalin.Tests.Image
             T.Until(timing, () => focus.AutoFocusStartStop.On.CanPerform.Value);
 
             focus.AutoFocusStartStop.DoOn();
-            T.Until(timing, () => !focus.AutoFocusStartStop.IsOn.Value);
+            T.Until(timing, () => !focus.AutoFocusStartStop.IsOn.Value && !focuser.IsMoving.Value);
 
             Assert.Equal(10, focus.FocusVCurvePoints.Count);
-            Assert.InRange(focuser.Position.Value, 5200, 5400);
+            Assert.InRange(focuser.Position.Value, 25200, 25400);
         }
     }
 

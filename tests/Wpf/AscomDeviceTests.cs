@@ -1,7 +1,5 @@
 using System;
 using System.IO;
-using System.Runtime.InteropServices;
-using ASCOM.DeviceInterface;
 using Ixsalin.Core;
 using Ixsalin.Image;
 using Ixsalin.WPF;
@@ -9,29 +7,6 @@ using Xunit;
 
 namespace Ixsalin.Tests.Wpf
 {
-    /// <summary>Focuser driver the ASCOM stand-in creates by its ProgId.</summary>
-    [ProgId("Ixsalin.Tests.Focuser")]
-    public class TestFocuserDriver
-    {
-        public static bool IsAbsolute = true;
-        public static int LastMove;
-        public bool Absolute { get { return IsAbsolute; } }
-        public bool Connected { get; set; }
-        public bool Link { get; set; }
-        public bool IsMoving { get { return false; } }
-        public int MaxStep { get { return 50000; } }
-        public int Position { get; private set; } = 5000;
-        public void Move(int value) { LastMove = value; Position = IsAbsolute ? value : Position + value; }
-    }
-
-    [ProgId("Ixsalin.Tests.Telescope")]
-    public class TestTelescopeDriver
-    {
-        public static string LastPulse;
-        public bool Connected { get; set; }
-        public void PulseGuide(GuideDirections direction, int duration) { LastPulse = direction + " " + duration; }
-    }
-
     public class AscomDeviceTests : IDisposable
     {
         readonly string dir = Path.Combine(Path.GetTempPath(), "IxsalinWpf" + Guid.NewGuid().ToString("N"));
@@ -41,7 +16,6 @@ namespace Ixsalin.Tests.Wpf
         {
             Directory.CreateDirectory(dir);
             Environment.SetEnvironmentVariable("ASCOM_PROFILE_DIR", dir);
-            TestFocuserDriver.IsAbsolute = true;
         }
 
         public void Dispose()
@@ -52,7 +26,7 @@ namespace Ixsalin.Tests.Wpf
 
         IFocuserManager ChosenFocuser()
         {
-            new ASCOM.Helper.Profile { DeviceTypeV = "Focuser" }.Register("Ixsalin.Tests.Focuser", "Test focuser");
+            new ASCOM.Helper.Profile { DeviceTypeV = "Focuser" }.Register("ASCOM.Simulator.Focuser", "Focuser Simulator");
             var manager = new ComponentFactoryWPF().CreateFocuserManager(timing, dir);
             manager.Type.Value = FocuserType.Other;
             manager.ChooseFocuser.Perform();
@@ -66,25 +40,23 @@ namespace Ixsalin.Tests.Wpf
             focuser.Connection.ConnectToggle.On.Perform();
 
             Assert.True(focuser.Connection.IsConnected.Value);
-            Assert.Equal(5000, focuser.Position.Value);
+            Assert.Equal(25000, focuser.Position.Value);
             Assert.Equal(50000, focuser.TargetPosition.Max.Value);
-            focuser.TargetPosition.Value.Value = 5200;
+            focuser.TargetPosition.Value.Value = 25200;
             focuser.SetPosition.Perform();
-            Assert.Equal(5200, TestFocuserDriver.LastMove);
-            Assert.Equal(5200, focuser.Position.Value);
+            Image.T.Until(timing, () => focuser.Position.Value == 25200 && !focuser.IsMoving.Value);
         }
 
         [Fact]
         public void RelativeFocuserIsMovedByTheOffset()
         {
-            TestFocuserDriver.IsAbsolute = false;
+            new ASCOM.Utilities.Profile { DeviceType = "Focuser" }.WriteValue("ASCOM.Simulator.Focuser", "Absolute", "false");
             var focuser = ChosenFocuser().Focuser;
             focuser.Connection.ConnectToggle.On.Perform();
-            focuser.TargetPosition.Value.Value = 4900;
+            focuser.TargetPosition.Value.Value = 24900;
             focuser.SetPosition.Perform();
 
-            Assert.Equal(-100, TestFocuserDriver.LastMove);
-            Assert.Equal(4900, focuser.Position.Value);
+            Image.T.Until(timing, () => focuser.Position.Value == 24900 && !focuser.IsMoving.Value);
         }
 
         [Fact]
@@ -92,7 +64,7 @@ namespace Ixsalin.Tests.Wpf
         {
             var manager = ChosenFocuser();
             manager.Shutdown();
-            new ASCOM.Helper.Profile { DeviceTypeV = "Focuser" }.Unregister("Ixsalin.Tests.Focuser");
+            new ASCOM.Helper.Profile { DeviceTypeV = "Focuser" }.Unregister("ASCOM.Simulator.Focuser");
 
             var again = new ComponentFactoryWPF().CreateFocuserManager(timing, dir);
             Assert.Equal(FocuserType.Other, again.Type.Value);
@@ -109,16 +81,20 @@ namespace Ixsalin.Tests.Wpf
         [Fact]
         public void TelescopeGuidesThroughTheDriverOnlyWhileConnected()
         {
+            var mount = new ASCOM.Simulator.Telescope();
+            double rightAscension = mount.RightAscension, declination = mount.Declination;
             var telescope = new ASCOMTelescope(timing, dir);
-            telescope.TelescopeID.Value = "Ixsalin.Tests.Telescope";
-            TestTelescopeDriver.LastPulse = null;
-            telescope.PulseGuide(GuideDirection.East, 300);
-            Assert.Null(TestTelescopeDriver.LastPulse);
+            telescope.TelescopeID.Value = "ASCOM.Simulator.Telescope";
+            telescope.PulseGuide(GuideDirection.North, 300);
 
             telescope.Connection.ConnectToggle.On.Perform();
             Assert.True(telescope.HasGuiderControl.Value);
             telescope.PulseGuide(GuideDirection.East, 300);
-            Assert.Equal("guideEast 300", TestTelescopeDriver.LastPulse);
+            System.Threading.Thread.Sleep(400);
+
+            // 0.3 s at 7.5 arc-seconds a second, in hours of right ascension; declination stays
+            Assert.Equal(rightAscension + 0.3 * 7.5 / 3600 / 15, mount.RightAscension, 9);
+            Assert.Equal(declination, mount.Declination, 9);
         }
     }
 }
