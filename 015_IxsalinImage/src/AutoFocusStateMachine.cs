@@ -163,8 +163,6 @@ namespace Ixsalin.Image
             double c = 0;
             if (this.vCurveCalculator.TryCalculateResult(this.vCurveInfo, out c))
             {
-                // the focus found is where Stop (OnStop) leaves the focuser
-                this.initialPosition = Equation.ClosestInt(c);
                 this.SetPosition(Equation.ClosestInt(c));
                 this.hfr.Value = this.vCurveInfo.Last.Value;
             }
