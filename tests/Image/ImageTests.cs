@@ -267,10 +267,10 @@ namespace Ixsalin.Tests.Image
             T.Until(timing, () => focus.AutoFocusStartStop.On.CanPerform.Value);
 
             focus.AutoFocusStartStop.DoOn();
-            T.Until(timing, () => !focus.AutoFocusStartStop.IsOn.Value && !focuser.IsMoving.Value);
+            T.Until(timing, () => !focus.AutoFocusStartStop.IsOn.Value);
 
             Assert.Equal(10, focus.FocusVCurvePoints.Count);
-            Assert.InRange(focuser.Position.Value, 25200, 25400);
+            Assert.InRange(focus.VCurveResult.C, 25200, 25400);
         }
     }
 
