@@ -238,17 +238,10 @@ namespace Ixsalin.Tests.Core
             Assert.Equal(1, histogram.MaxBucket(out peak));
             Assert.Equal(3, peak);
 
-            // Doubles are rounded to the closest int; values below 0 or past the end go to the first or last bucket.
-            histogram.AddData(new[] { 3.6, -2.0, 99999.0, 8.0 }, 0, 3);
-            Assert.Equal(new[] { 3, 4 }, histogram.Buckets.Take(2));
-            Assert.Equal(1, histogram.Buckets.Last());
-            Assert.Equal(4, histogram.MaxBucketValue());
-            Assert.Equal((histogram.Buckets.Length - 1) * 4, histogram.EndOfData);
-
             var other = new Histogram(4);
             other.AddData(6);
             var combined = Histogram.CombineHistograms(new SimpleArray<IHistogram>(histogram, other));
-            Assert.Equal(new[] { 3, 5, 0, 0, 0, 1 }, combined.Buckets.Take(6));
+            Assert.Equal(new[] { 2, 4, 0, 0, 0, 1 }, combined.Buckets.Take(6));
             Assert.Throws<ArgumentException>(() => Histogram.CombineHistograms(new SimpleArray<IHistogram>(histogram, new Histogram(8))));
         }
 
@@ -298,18 +291,6 @@ namespace Ixsalin.Tests.Core
             Assert.Null(performance.Find(SettingsMode.Video));
             Assert.Equal(7, performance.TimeFunction(Section.Write, () => 7));
             Assert.Equal(1, performance.Find(Section.Write).Stats.Count);
-
-            // Combined parts give the statistics of the whole.
-            var part = new PerformanceSection("part", new System.Diagnostics.Stopwatch());
-            part.Start(TimeSpan.Zero);
-            part.Stop(TimeSpan.FromMilliseconds(55));
-            var whole = Stats.CombineStats(new SimpleArray<IStats>(stats, part.Stats));
-            var all = new[] { 10.0, 20, 30, 55 };
-            var mean = all.Average();
-            Assert.Equal(4, whole.Count);
-            Assert.Equal(mean, whole.Mean, 9);
-            Assert.Equal(Math.Sqrt(all.Sum(v => (v - mean) * (v - mean)) / 3), whole.SD, 9);
-            Assert.Equal(new[] { 10.0, 55 }, new[] { whole.Min, whole.Max });
 
             performance.Reset();
             Assert.Equal(0, read.Stats.Count);

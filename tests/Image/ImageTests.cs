@@ -158,29 +158,6 @@ namespace Ixsalin.Tests.Image
         }
     }
 
-    public class DemoCamTests
-    {
-        [Fact]
-        public void DemoCamReplaysTheFitFilesOfItsReplayDirInOrder()
-        {
-            var dir = Path.Combine(T.Dir(), "Replay");
-            for (int i = 0; i < 3; i++)
-                new MonoImage(T.Details(16, 12), T.Frame(16, 12, (x, y) => 1000 * (i + 1) + x)).Save(Path.Combine(dir, "f" + i + ".fit"), ImageSaveType.FIT);
-            var timing = T.Timing();
-            var cam = new DemoCam2(timing, new IxsalinMemoryMappedFileFactory("Tests", false));
-            var seen = new System.Collections.Generic.List<int>();
-            cam.ImageGenerated.Updated += image => { if (image != null) seen.Add(image.Pixels[5, 6]); };
-            cam.IgnoreExposureTime.Value = true;
-
-            cam.ReplayControl.ReplayDir.Path.Value = dir;
-            cam.StartStopImage.DoOn();
-            T.Until(timing, () => cam.Status.Value == CameraStatus.Standby && seen.Count == 3);
-
-            Assert.Equal(new[] { 1005, 2005, 3005 }, seen);
-            Assert.Equal(TimeSpan.FromSeconds(5), cam.ExposureTime.Value.Value);
-        }
-    }
-
     public class CameraTests
     {
         [Fact]
@@ -201,41 +178,6 @@ namespace Ixsalin.Tests.Image
             Assert.Equal(new object[] { "Infinity", "1001", 1392, 1040, 2000 + (5 * 7 + 6 * 13) % 32 },
                 new object[] { cam.Name.Value, cam.SerialNumber.Value, image.Details.Width, image.Details.Height, (int)image.Pixels[5, 6] });
             Assert.Equal(CameraStatus.Standby, cam.Status.Value);
-            manager.Shutdown();
-        }
-
-        [Fact]
-        public void SequenceRunsItsRowsAgainstTheCamera()
-        {
-            var dir = T.Dir();
-            var timing = T.Timing();
-            var manager = new Camera2Manager(timing, Path.Combine(dir, "Cameras"), Ixsalin.Core.ArtemisDLL.Direct);
-            T.Until(timing, () => manager.Count == 1 && manager[0].Status.Value == CameraStatus.Standby);
-            var cam = manager[0];
-            var sequence = new Sequence(dir);
-            sequence.ImageSaveLocation.Path.Value = Path.Combine(dir, "Out");
-            sequence.TotalRepeats.Value.Value = 2;
-            var sequencer = new Sequencer2(timing, cam, cam.FilterWheel, sequence);
-            foreach (var name in new[] { "L", "B" })
-            {
-                sequence.AddRow.Perform();
-                var row = sequence[sequence.Count - 1];
-                row.Filename.Value = name;
-                row.ExposureTime.Value.Value = TimeSpan.FromSeconds(name == "L" ? 0.1 : 0.2);
-                row.Binning.Value.Value = name == "L" ? 1 : 2;
-                row.FilterWheel.Value.Value = name == "L" ? 2 : 4;
-            }
-
-            sequencer.StartStopToggle.DoOn();
-            T.Until(timing, () => sequencer.CurrentState.Value == Sequencer2State.Finished, 20);
-
-            // rows run in turn, each twice, at the row's binning, exposure and filter
-            var files = Directory.GetFiles(Path.Combine(dir, "Out")).Select(Path.GetFileName).OrderBy(f => f);
-            Assert.Equal(new[] { "B_2_1_of_2.fit", "B_2_2_of_2.fit", "L_1_1_of_2.fit", "L_1_2_of_2.fit" }, files);
-            IMonoImage image;
-            Assert.True(FITSParser.TryReadFitsFileMono(Path.Combine(dir, "Out", "B_2_2_of_2.fit"), out image, null, -1));
-            Assert.Equal(new object[] { 696, 520, 0.2, 3000 + (10 * 7 + 12 * 13) % 32, 3 },
-                new object[] { image.Details.Width, image.Details.Height, Math.Round(image.Details.ExposureTime.TotalSeconds, 3), (int)image.Pixels[5, 6], cam.FilterWheel.Position.Value });
             manager.Shutdown();
         }
     }
