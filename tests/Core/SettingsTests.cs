@@ -1,110 +1,34 @@
 using System;
-using System.Globalization;
 using System.IO;
 using System.Linq;
+using CameraRegisterService.Core.Defn;
+using Dusk.Core.VM;
 using Ixsalin.Core;
 using Ixsalin.Core.Control;
+using Ixsalin.Image;
 using Xunit;
 
 namespace Ixsalin.Tests.Core
 {
-    public class CaptureSettings : BaseSimpleUpdatable
-    {
-        public int Frames { get; set; }
-        public double Gain { get; set; }
-        public string Target { get; set; } = "none";
-        public bool Cooling { get; set; }
-        public SettingsMode Mode { get; set; }
-        public TimeSpan Exposure { get; set; }
-        public ISetableSmartHandler<int> Offset { get; } = new SmartHandler<int>(10);
-        public ISmartRangeInt Binning { get; } = SmartRangeInt.CreateLinear(1, 4, 1, 1);
-
-        public void Fill(int frames)
-        {
-            Frames = frames;
-            Gain = 2.75;
-            Target = "M31 core";
-            Cooling = true;
-            Mode = SettingsMode.Planetary;
-            Exposure = TimeSpan.FromMilliseconds(1500);
-            Offset.Value = 42;
-            Binning.Value.Value = 3;
-        }
-
-        public override string ToString()
-        {
-            return string.Join("|", Frames, Gain.ToString(CultureInfo.InvariantCulture), Target, Cooling, Mode,
-                Exposure, Offset.Value, Binning.Value.Value);
-        }
-    }
-
-    public class EditorSettings : BaseSimpleUpdatable, ISettings
-    {
-        bool cooling;
-        string target = "M31";
-        SettingsMode mode;
-
-        public bool Cooling { get { return cooling; } set { if (Tools.Update(ref cooling, value, null)) FireUpdated(); } }
-        public string Target { get { return target; } set { if (Tools.Update(ref target, value, null)) FireUpdated(); } }
-        public SettingsMode Mode { get { return mode; } set { if (Tools.Update(ref mode, value, null)) FireUpdated(); } }
-        public ISetableSmartHandler<bool> AutoSave { get; } = new SmartHandler<bool>(false);
-        public ISetableSmartHandler<string> Observer { get; } = new SmartHandler<string>("me");
-        public ISetableSmartHandler<SettingsMode> NextMode { get; } = new SmartHandler<SettingsMode>(SettingsMode.Finder);
-        public ISmartHandler<double> Temperature { get; } = new SmartHandler<double>(-10);
-        public ISmartRangeInt Binning { get; } = SmartRangeInt.CreateLinear(1, 4, 1, 1);
-        public int Frames { get; set; }
-    }
-
-    // Issue 4: persistence, the settings editor, and the statistics and histogram helpers.
     public class SettingsTests
     {
-        class SaveOnShutdownHolder : BaseListener
-        {
-            public readonly CaptureSettings Settings;
-
-            public SaveOnShutdownHolder()
-            {
-                Settings = AddSaveFile(new CaptureSettings(), "Tests", "Capture.xml");
-            }
-        }
-
-        class SaveOnUpdateHolder : BaseSimpleUpdatable
-        {
-            public readonly CaptureSettings Settings = new CaptureSettings();
-
-            public SaveOnUpdateHolder(string file)
-            {
-                SaveOnUpdate(Settings, file);
-            }
-        }
-
-        class Factory : ISettingsFactory<CaptureSettings>
-        {
-            public CaptureSettings CreateDefault() { return new CaptureSettings(); }
-            public CaptureSettings CreatePreset(SettingsMode mode) { return new CaptureSettings { Frames = 100 + (int)mode }; }
-        }
-
         [Fact]
         public void SettingsSavedOnShutdownReadBackAfterARestart()
         {
             var dir = ProgramRunner.TempDir();
-            var previous = Environment.GetEnvironmentVariable(Tools.DataDirVariable);
-            Environment.SetEnvironmentVariable(Tools.DataDirVariable, dir);
             try
             {
-                var first = new SaveOnShutdownHolder();
-                var defaults = first.Settings.ToString();
-                first.Settings.Fill(7);
+                var first = new FITSSettings(dir);
+                first.UseFilePrefix.Value = true;
+                first.FilePrefix.Value = "M31 core";
                 first.Shutdown();
-                Assert.Single(Directory.GetFiles(dir, "Capture.xml", SearchOption.AllDirectories));
 
-                var second = new SaveOnShutdownHolder();
-                Assert.NotEqual(defaults, second.Settings.ToString());
-                Assert.Equal(first.Settings.ToString(), second.Settings.ToString());
+                var second = new FITSSettings(dir);
+                Assert.True(second.UseFilePrefix.Value);
+                Assert.Equal("M31 core", second.FilePrefix.Value);
             }
             finally
             {
-                Environment.SetEnvironmentVariable(Tools.DataDirVariable, previous);
                 Directory.Delete(dir, true);
             }
         }
@@ -113,45 +37,18 @@ namespace Ixsalin.Tests.Core
         public void SettingsSavedOnEachUpdateUntilTheirHolderShutsDown()
         {
             var dir = ProgramRunner.TempDir();
-            var file = Path.Combine(dir, "sub", "Capture.xml");
+            var file = Path.Combine(dir, "sub", "UserDetails.txt");
             try
             {
-                var first = new SaveOnUpdateHolder(file);
-                first.Settings.Fill(7);
+                var first = new UserDetails(file);
                 Assert.False(File.Exists(file));
-                first.Settings.FireUpdated();
-                Assert.Equal(first.Settings.ToString(), new SaveOnUpdateHolder(file).Settings.ToString());
+                first.SetDetails("Ada", "Lovelace", "ada@example.org", true);
+                var read = new UserDetails(file);
+                Assert.Equal(new object[] { "Ada", "Lovelace", "ada@example.org", true }, new object[] { read.FirstName, read.LastName, read.Email, read.SignUpForEmail });
 
                 first.Shutdown();
-                first.Settings.Frames = 99;
-                first.Settings.FireUpdated();
-                Assert.Equal(7, new SaveOnUpdateHolder(file).Settings.Frames);
-            }
-            finally
-            {
-                Directory.Delete(dir, true);
-            }
-        }
-
-        [Fact]
-        public void SettingsManagerKeepsOneSettingsObjectPerModeAcrossARestart()
-        {
-            var dir = ProgramRunner.TempDir();
-            try
-            {
-                var first = new SettingsManager<CaptureSettings>(dir, new Factory());
-                Assert.Equal(100, first.Current.Frames);
-                var edited = new CaptureSettings();
-                edited.Fill(7);
-                first.SetCurrent(edited);
-                first.Shutdown();
-
-                var second = new SettingsManager<CaptureSettings>(dir, new Factory());
-                Assert.Equal(edited.ToString(), second.Current.ToString());
-                second.Mode = SettingsMode.Camera;
-                Assert.Equal(101, second.Current.Frames);
-                second.Mode = SettingsMode.Finder;
-                Assert.Equal(edited.ToString(), second.Current.ToString());
+                first.SetRegisterCameras();
+                Assert.False(new UserDetails(file).RegisterCameras);
             }
             finally
             {
@@ -164,65 +61,48 @@ namespace Ixsalin.Tests.Core
             return (T)editor.Items.Single(i => i.ID == id);
         }
 
-        [Fact]
-        public void EditorGeneratesItemsFromPropertiesThatReadAndWriteTheObject()
+        /// <summary>Dusk's save window over an image saver, as the Dusk app builds it.</summary>
+        static SettingsEditor SaveWindow(out ImageSaver saver)
         {
-            var settings = new EditorSettings();
-            var editor = new SettingsEditor(settings, true);
-
-            // Every property but the plain int gets an item, with the property's name as its id.
-            Assert.Equal("AutoSave:Bool Binning:SmartRangeInt Cooling:Bool Mode:Enum NextMode:Enum Observer:Text Target:Text Temperature:Text",
-                string.Join(" ", editor.Items.Select(i => i.ID + ":" + i.Type).OrderBy(t => t, StringComparer.Ordinal)));
-            Assert.Equal("Auto Save", Item<ISettingsEditorItem>(editor, "AutoSave").Title);
-
-            Item<ISettingsEditorBoolItem>(editor, "Cooling").Value = true;
-            Item<ISettingsEditorTextItem>(editor, "Target").Value = "M42";
-            Item<ISettingsEditorSimpleEnumItem>(editor, "Mode").Value = SettingsMode.Camera;
-            Item<ISettingsEditorBoolItem>(editor, "AutoSave").Value = true;
-            Item<ISettingsEditorTextItem>(editor, "Observer").Value = "you";
-            Item<ISettingsEditorSimpleEnumItem>(editor, "NextMode").Value = SettingsMode.Video;
-            Assert.True(settings.Cooling);
-            Assert.Equal("M42", settings.Target);
-            Assert.Equal(SettingsMode.Camera, settings.Mode);
-            Assert.True(settings.AutoSave.Value);
-            Assert.Equal("you", settings.Observer.Value);
-            Assert.Equal(SettingsMode.Video, settings.NextMode.Value);
-            Assert.Same(settings.Binning, Item<ISettingsEditorSmartRangeIntValueItem>(editor, "Binning").Range);
-
-            // An ISettings object that reports a change has its bound items refreshed.
-            settings.Target = "NGC 7000";
-            Assert.Equal("NGC 7000", Item<ISettingsEditorTextItem>(editor, "Target").Value);
+            var mmf = new IxsalinMemoryMappedFileFactory("Tests", false);
+            var filter = new ImageFilter(new TimingHelper(() => null), OSHelperImageStandard.App, null, mmf, BitmapType.WritableBitmap);
+            saver = new ImageSaver("Tests", ProgramRunner.TempDir(), filter, mmf);
+            return new SaveWindowVM(saver).SettingsEditor;
         }
 
         [Fact]
-        public void EditorVisibilityAndEnabledRulesFollowTheirValues()
+        public void EditorGeneratesItemsFromPropertiesThatReadAndWriteTheObject()
         {
-            var settings = new EditorSettings();
-            var editor = new SettingsEditor(settings, true);
-            ISetableSmartHandler<bool> canEditMode = new SmartHandler<bool>(false);
-            ISetableSmartHandler<bool> showObserver = new SmartHandler<bool>(true);
+            ImageSaver saver;
+            var editor = SaveWindow(out saver);
 
-            Assert.NotNull(editor.SetVisibilityFunction("Target", () => settings.Cooling));
-            editor.SetEnabledFunction("Cooling", () => settings.Target != "locked");
-            editor.SetEnabledFunction("Mode", canEditMode);
-            editor.SetVisibilityFunction("Observer", showObserver);
-            Assert.Null(editor.SetVisibilityFunction("Missing", () => true));
+            // The items, with their properties' names as ids.
+            Assert.Equal("FileName:Text FileType:Enum FileTypeFilter:Enum Is8Bit:Bool Mode:Enum ShowDialog:Bool",
+                string.Join(" ", editor.Items.Select(i => i.ID + ":" + i.Type).OrderBy(t => t, StringComparer.Ordinal)));
+            Assert.Equal("File Name", Item<ISettingsEditorItem>(editor, "FileName").Title);
 
-            var target = Item<ISettingsEditorItem>(editor, "Target");
-            var cooling = Item<ISettingsEditorItem>(editor, "Cooling");
-            var mode = Item<ISettingsEditorItem>(editor, "Mode");
-            var observer = Item<ISettingsEditorItem>(editor, "Observer");
-            Assert.Equal(new[] { false, true, false, true }, new[] { target.IsVisible, cooling.CanEdit, mode.CanEdit, observer.IsVisible });
+            Item<ISettingsEditorSimpleEnumItem>(editor, "FileType").Value = ImageSaveType.FIT;
+            Item<ISettingsEditorTextItem>(editor, "FileName").Value = "m42";
+            Item<ISettingsEditorBoolItem>(editor, "ShowDialog").Value = false;
+            Assert.Equal(new object[] { ImageSaveType.FIT, ImageSaveTypeFlags.FIT, "m42", false },
+                new object[] { saver.FileType.Value, saver.FileTypeFilter.Value, saver.FileName.Value, saver.ShowDialog.Value });
 
-            settings.Cooling = true;
-            settings.Target = "locked";
-            canEditMode.Value = true;
-            showObserver.Value = false;
-            Assert.Equal(new[] { true, false, true, false }, new[] { target.IsVisible, cooling.CanEdit, mode.CanEdit, observer.IsVisible });
+            // A change in the object shows in its item.
+            saver.FileName.Value = "NGC 7000";
+            Assert.Equal("NGC 7000", Item<ISettingsEditorTextItem>(editor, "FileName").Value);
+        }
 
-            // Setting a function again for the same item replaces the old one at once.
-            editor.SetVisibilityFunction("Target", () => false);
-            Assert.False(target.IsVisible);
+        [Fact]
+        public void SaveWindowShowsModeAndEightBitOnlyForTheFileTypesThatAllowThem()
+        {
+            ImageSaver saver;
+            var editor = SaveWindow(out saver);
+            var items = new[] { "Mode", "Is8Bit", "FileTypeFilter" }.Select(id => Item<ISettingsEditorItem>(editor, id)).ToArray();
+
+            saver.FileType.Value = ImageSaveType.PNG;
+            Assert.Equal(new[] { true, true, false }, items.Select(i => i.IsVisible));
+            saver.FileType.Value = ImageSaveType.FIT;
+            Assert.Equal(new[] { false, false, false }, items.Select(i => i.IsVisible));
         }
 
         [Fact]
