@@ -4,7 +4,6 @@ using System.Diagnostics;
 using System.Linq;
 using System.Net;
 using BraroTro.Core.App;
-using BraroTro.Server;
 using Ixsalin.Core;
 using Ixsalin.Tests.Core;
 using ValsaRex.Core;
@@ -93,27 +92,28 @@ namespace Ixsalin.Tests.RemoteLink
                 return;
             }
 
-            // The service's app on port 1720, as BraroTro.Core.BraroTro serves it, and ValsaRex's proxy as its window makes it.
+            // The service on port 1720 as its host starts it, and ValsaRex's proxy as its window makes it.
             var timing = TimingHelperFactory.Create(5);
-            var service = new BraroTroApp(timing);
-            var server = new ServerSocket(timing);
-            Assert.True(server.TryOpen(1720));
-            server.SetAppFactory(new ValsaRexServerClientAppFactory(service));
+            new BraroTro.Core.BraroTro(timing);
             var tray = new ValsaRexAppProxy(new ClientAppConnection(timing, "localhost", 1720).Socket);
             using (var device = new StandIn("RemoteDevice.exe"))
             {
                 timing.Start();
                 try
                 {
-                    Poll.Until(() => tray.IsConnected.Value && tray.Type == service.Type);
-                    var type = service.Type == ServiceType.Remote ? ServiceType.Local : ServiceType.Remote;
+                    Poll.Until(() => tray.IsConnected.Value);
+                    // No device answers at 127.0.0.2; the stand-in answers at 127.0.0.1.
+                    TimingCycle.Run(timing, () => tray.RemoteHost = "127.0.0.2");
+                    Poll.Until(() => tray.RemoteMonitor.State == RemoteMonitorState.NotAvailable);
                     TimingCycle.Run(timing, () =>
                     {
-                        tray.Type = type;
+                        tray.Type = ServiceType.Remote;
                         tray.RemoteHost = "127.0.0.1";
                     });
-                    Poll.Until(() => service.Type == type && service.RemoteHost == "127.0.0.1");
                     Poll.Until(() => tray.RemoteMonitor.State == RemoteMonitorState.Available);
+                    // A client that connects now is sent what the service took.
+                    var other = new ValsaRexAppProxy(new ClientAppConnection(timing, "localhost", 1720).Socket);
+                    Poll.Until(() => other.IsConnected.Value && other.Type == ServiceType.Remote && other.RemoteHost == "127.0.0.1");
 
                     TimingCycle.Run(timing, tray.NetworkScanner.Scan);
                     Poll.Until(() => tray.NetworkScanner.State == NetworkScannerState.Complete, 60);
@@ -125,8 +125,6 @@ namespace Ixsalin.Tests.RemoteLink
                 }
                 finally
                 {
-                    server.Shutdown();
-                    service.Shutdown();
                     timing.Stop();
                 }
             }
