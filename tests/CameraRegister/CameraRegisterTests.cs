@@ -13,9 +13,6 @@ using Xunit;
 
 namespace Ixsalin.Tests.CameraRegister
 {
-    // Issue 9: camera registration (013) between a client and the service over 127.0.0.1:1721, with the
-    // camera found through the native camera stand-in and the maker's web endpoints replaced by
-    // stubs/CameraRegisterWeb, which IXSALIN_REGISTER_SERVER points at.
     public class CameraRegisterTests
     {
         static readonly string[] Fields =

@@ -4,7 +4,6 @@ using Xunit;
 
 namespace Ixsalin.Tests.Core
 {
-    // Issue 5: the fast pixel kernels (032's Module1) through RenbeLorWrapper.
     public unsafe class PixelKernelTests
     {
         [Fact]

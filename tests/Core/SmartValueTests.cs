@@ -5,7 +5,6 @@ using Xunit;
 
 namespace Ixsalin.Tests.Core
 {
-    // Issue 3: settable values, holders, ranges, toggles and listeners, through Core's own classes.
     public class SmartValueTests
     {
         class Listener : BaseListener

@@ -144,7 +144,9 @@ namespace Ixsalin.Tests.Dusk
             // The slider is set from the slot the wheel had on connecting, which an earlier test may have left at 4.
             rig.VM.MainFWVM.Target.Value = 1;
             rig.VM.MainFWVM.Target.Value = 4;
-            rig.Until(() => wheel.Position.Value == 3 && wheel.State.Value == FilterWheelState.Idle);
+            rig.Until(() => wheel.State.Value == FilterWheelState.Moving);
+            rig.Until(() => wheel.State.Value == FilterWheelState.Idle);
+            Assert.Equal(3, wheel.Position.Value);
         }
 
         [Fact]

@@ -12,7 +12,6 @@ using Xunit;
 
 namespace Ixsalin.Tests.RemoteLink
 {
-    // Issue 9: the remote-camera link of 027 with the device stand-in (stubs/RemoteDevice) on 127.0.0.1.
     public class RemoteLinkTests
     {
         const string InOwnNamespace = "IXSALIN_TEST_IN_OWN_NETNS";

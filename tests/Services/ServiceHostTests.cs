@@ -8,7 +8,6 @@ using Xunit;
 
 namespace Ixsalin.Tests.Services
 {
-    // Issue 9: the two service hosts run under mono-service (started as the README says) and stop on SIGTERM.
     public class ServiceHostTests
     {
         static string Program(string name)
