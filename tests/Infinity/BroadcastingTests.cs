@@ -45,6 +45,54 @@ namespace Ixsalin.Tests.Infinity
             return manager;
         }
 
+        static string FirstStart(string log)
+        {
+            for (var i = 0; i < 100 && !(File.Exists(log) && new FileInfo(log).Length > 0); i++) Thread.Sleep(50);
+            return File.ReadAllText(log).Trim();
+        }
+
+        [Fact]
+        public void ValStreamingRunsTheProgramUnderTheStreamNameUntilDisconnected()
+        {
+            var dir = ProgramRunner.TempDir();
+            var log = UseProgramStandIn(dir);
+            Action tick;
+            var app = InfinityAppTests.Start(dir, out tick);
+            var val = app.BroadcastManager.VAL;
+            val.StreamName = "orion-live";
+
+            val.Connect();
+            Assert.Equal(VALBroadcastStatus.Connected, val.Status);
+            Assert.True(app.BroadcastManager.OpenBroadcaster.IsRunning);
+            Assert.Equal("streaming orion-live", FirstStart(log));
+
+            val.Disconnect();
+            Assert.Equal(VALBroadcastStatus.Idle, val.Status);
+            Assert.False(app.BroadcastManager.OpenBroadcaster.IsRunning);
+            app.Shutdown();
+        }
+
+        [Fact]
+        public void RtmpStreamingGivesTheProgramTheServerUrlJoinedWithTheStreamName()
+        {
+            var dir = ProgramRunner.TempDir();
+            var log = UseProgramStandIn(dir);
+            Action tick;
+            var app = InfinityAppTests.Start(dir, out tick);
+            var rtmp = app.BroadcastManager.RTMP;
+            rtmp.URL = "rtmp://127.0.0.1/live/";
+            rtmp.StreamName = "m42";
+
+            rtmp.Connect();
+            Assert.Equal(RTMPBroadcastStatus.Connected, rtmp.Status);
+            Assert.Equal("streaming rtmp://127.0.0.1/live/m42", FirstStart(log));
+
+            rtmp.Disconnect();
+            Assert.Equal(RTMPBroadcastStatus.Idle, rtmp.Status);
+            Assert.False(app.BroadcastManager.OpenBroadcaster.IsRunning);
+            app.Shutdown();
+        }
+
         [Fact]
         public void LocalRecordingStartsAndStopsTheProgramWithTheChosenFileAndFolder()
         {
