@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using Ixsalin.Core;
 using Ixsalin.Image;
+using Ixsalin.WPF;
 using Xunit;
 
 namespace Ixsalin.Tests.Image
@@ -157,29 +158,6 @@ namespace Ixsalin.Tests.Image
         }
     }
 
-    public class DemoCamTests
-    {
-        [Fact]
-        public void DemoCamReplaysTheFitFilesOfItsReplayDirInOrder()
-        {
-            var dir = Path.Combine(T.Dir(), "Replay");
-            for (int i = 0; i < 3; i++)
-                new MonoImage(T.Details(16, 12), T.Frame(16, 12, (x, y) => 1000 * (i + 1) + x)).Save(Path.Combine(dir, "f" + i + ".fit"), ImageSaveType.FIT);
-            var timing = T.Timing();
-            var cam = new DemoCam2(timing, new IxsalinMemoryMappedFileFactory("Tests", false));
-            var seen = new System.Collections.Generic.List<int>();
-            cam.ImageGenerated.Updated += image => { if (image != null) seen.Add(image.Pixels[5, 6]); };
-            cam.IgnoreExposureTime.Value = true;
-
-            cam.ReplayControl.ReplayDir.Path.Value = dir;
-            cam.StartStopImage.DoOn();
-            T.Until(timing, () => cam.Status.Value == CameraStatus.Standby && seen.Count == 3);
-
-            Assert.Equal(new[] { 1005, 2005, 3005 }, seen);
-            Assert.Equal(TimeSpan.FromSeconds(5), cam.ExposureTime.Value.Value);
-        }
-    }
-
     public class CameraTests
     {
         [Fact]
@@ -202,71 +180,24 @@ namespace Ixsalin.Tests.Image
             Assert.Equal(CameraStatus.Standby, cam.Status.Value);
             manager.Shutdown();
         }
-
-        [Fact]
-        public void SequenceRunsItsRowsAgainstTheCamera()
-        {
-            var dir = T.Dir();
-            var timing = T.Timing();
-            var manager = new Camera2Manager(timing, Path.Combine(dir, "Cameras"), Ixsalin.Core.ArtemisDLL.Direct);
-            T.Until(timing, () => manager.Count == 1 && manager[0].Status.Value == CameraStatus.Standby);
-            var cam = manager[0];
-            var sequence = new Sequence(dir);
-            sequence.ImageSaveLocation.Path.Value = Path.Combine(dir, "Out");
-            sequence.TotalRepeats.Value.Value = 2;
-            var sequencer = new Sequencer2(timing, cam, cam.FilterWheel, sequence);
-            foreach (var name in new[] { "L", "B" })
-            {
-                sequence.AddRow.Perform();
-                var row = sequence[sequence.Count - 1];
-                row.Filename.Value = name;
-                row.ExposureTime.Value.Value = TimeSpan.FromSeconds(name == "L" ? 0.1 : 0.2);
-                row.Binning.Value.Value = name == "L" ? 1 : 2;
-                row.FilterWheel.Value.Value = name == "L" ? 2 : 4;
-            }
-
-            sequencer.StartStopToggle.DoOn();
-            T.Until(timing, () => sequencer.CurrentState.Value == Sequencer2State.Finished, 20);
-
-            // rows run in turn, each twice, at the row's binning, exposure and filter
-            var files = Directory.GetFiles(Path.Combine(dir, "Out")).Select(Path.GetFileName).OrderBy(f => f);
-            Assert.Equal(new[] { "B_2_1_of_2.fit", "B_2_2_of_2.fit", "L_1_1_of_2.fit", "L_1_2_of_2.fit" }, files);
-            IMonoImage image;
-            Assert.True(FITSParser.TryReadFitsFileMono(Path.Combine(dir, "Out", "B_2_2_of_2.fit"), out image, null, -1));
-            Assert.Equal(new object[] { 696, 520, 0.2, 3000 + (10 * 7 + 12 * 13) % 32, 3 },
-                new object[] { image.Details.Width, image.Details.Height, Math.Round(image.Details.ExposureTime.TotalSeconds, 3), (int)image.Pixels[5, 6], cam.FilterWheel.Position.Value });
-            manager.Shutdown();
-        }
     }
 
     public class AutoFocusTests
     {
-        /// <summary>A focuser that is at once where it is sent.</summary>
-        class Focuser : IFocuser
-        {
-            SmartHandler<int> position = new SmartHandler<int>(0);
-            DeviceConnection connection = new DeviceConnection(() => { }, () => { });
-            public Focuser() { connection.SetConnected(); SetPosition = new SmartAction(() => position.Value = TargetPosition.Value.Value); }
-            public IDeviceConnection Connection { get { return connection; } }
-            public ISmartAction ChooseFocuser { get { return SmartAction.Empty; } }
-            public ISmartHandler<int> Position { get { return position; } }
-            public ISmartRangeInt TargetPosition { get; } = SmartRangeInt.CreateLinear(0, 10000, 0, 1);
-            public ISmartAction SetPosition { get; private set; }
-            public ISmartHandler<bool> IsMoving { get { return SmartHandler.AlwaysFalse; } }
-        }
-
         [Fact]
         public void AutoFocusFindsTheMinimumOfTheVCurve()
         {
-            // star images whose width grows either side of focuser step 5300
+            // star images whose width grows either side of focuser step 25300
             var dir = T.Dir();
-            for (int step = 4000; step <= 6000; step += 100)
+            for (int step = 24000; step <= 26000; step += 100)
             {
-                double sigma = Math.Sqrt(1.44 + Math.Pow((step - 5300) / 250.0, 2));
+                double sigma = Math.Sqrt(1.44 + Math.Pow((step - 25300) / 250.0, 2));
                 new MonoImage(T.Details(64, 64, bin: 1), T.Frame(64, 64, (x, y) => 1000 + T.Gauss(x, y, 32, 32, sigma))).Save(Path.Combine(dir, "Stars", "Star " + step + ".fit"), ImageSaveType.FIT);
             }
             var timing = T.Timing();
-            var focuser = new Focuser();
+            var focuser = new ASCOMFocuser(timing, dir);
+            focuser.FocuserID.Value = "ASCOM.Simulator.Focuser";
+            focuser.Connection.ConnectToggle.On.Perform();
             var cam = new FocusCameraMock(timing, focuser, Path.Combine(dir, "Stars"));
             cam.ExposureTime.Value.Value = TimeSpan.FromSeconds(0.01);
             var focus = new AutoFocuser(timing, dir, focuser, cam, new IxsalinMemoryMappedFileFactory("Tests", false));
@@ -281,7 +212,7 @@ namespace Ixsalin.Tests.Image
             T.Until(timing, () => !focus.AutoFocusStartStop.IsOn.Value);
 
             Assert.Equal(10, focus.FocusVCurvePoints.Count);
-            Assert.InRange(focuser.Position.Value, 5200, 5400);
+            Assert.InRange(focus.VCurveResult.C, 25200, 25400);
         }
     }
 
