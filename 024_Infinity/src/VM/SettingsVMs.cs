@@ -1,17 +1,21 @@
+using Ixsalin.Core;
 using Ixsalin.Core.VM;
 using Ixsalin.Image;
 
 namespace Infinity.VM
 {
     /// <summary>
-    /// The cooler settings, shown through their settings editor.
+    /// The cooler settings, shown through their settings editor, and the cooler's on/off switch.
     /// </summary>
     public class CoolerSettingsVM : SettingsVMBase
     {
         public CoolerSettingsVM(ICoolerSettings settings)
             : base(settings, true, null)
         {
+            OnOffSwitch = settings.OnOffSwitch;
         }
+
+        public ISmartToggle OnOffSwitch { get; private set; }
     }
 
     /// <summary>
@@ -37,14 +41,17 @@ namespace Infinity.VM
     }
 
     /// <summary>
-    /// The advanced settings, shown through their settings editor.
+    /// The advanced settings, shown through their settings editor, and their reset.
     /// </summary>
     public class AdvancedSettingsVM : SettingsVMBase
     {
         public AdvancedSettingsVM(IAdvancedSettings settings)
             : base(settings, true, null)
         {
+            ResetAllSettings = settings.ResetAllSettings;
         }
+
+        public ISmartAction ResetAllSettings { get; private set; }
     }
 
     /// <summary>
