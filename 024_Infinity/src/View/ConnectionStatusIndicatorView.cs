@@ -9,7 +9,7 @@ namespace Infinity.View
     public class ConnectionStatusIndicatorView : Control
     {
         public static readonly DependencyProperty StatusProperty = DependencyProperty.RegisterAttached("Status",
-              typeof(CameraControlStatus), typeof(ConnectionStatusIndicatorView), new FrameworkPropertyMetadata(CameraControlStatus.NotConnected, OnStatusChanged));
+              typeof(CameraStatus), typeof(ConnectionStatusIndicatorView), new FrameworkPropertyMetadata(CameraStatus.NotConnected, OnStatusChanged));
 
         public static readonly DependencyProperty InfoProperty = DependencyProperty.RegisterAttached("Info",
             typeof(string), typeof(ConnectionStatusIndicatorView), new FrameworkPropertyMetadata(string.Empty, OnInfoChanged));
@@ -17,9 +17,9 @@ namespace Infinity.View
         private Ellipse circle;
         private TextBlock info;
 
-        public CameraControlStatus Status
+        public CameraStatus Status
         {
-            get { return (CameraControlStatus)GetValue(StatusProperty); }
+            get { return (CameraStatus)GetValue(StatusProperty); }
             set { SetValue(StatusProperty, value); }
         }
 
@@ -64,14 +64,15 @@ namespace Infinity.View
         {
             switch (Status)
             {
-                case CameraControlStatus.NotConnected:
+                case CameraStatus.NotConnected:
+                case CameraStatus.ConnectFailed:
+                case CameraStatus.Failed:
                     circle.Fill = Brushes.DarkRed; 
                     break;
-                case CameraControlStatus.NotRunning:
+                case CameraStatus.Connecting:
                     circle.Fill = Brushes.Chocolate; 
                     break;
-                case CameraControlStatus.SingleImage:
-                case CameraControlStatus.LiveStream: 
+                default:
                     circle.Fill = Brushes.DarkGreen; 
                     break;
             }
