@@ -55,29 +55,61 @@ namespace Ixsalin.Tests.Infinity
             app.Shutdown();
         }
 
+        // Writes frames of the given exposure for the demo cam to replay.
+        static string ReplayFrames(string dir, int count, double seconds)
+        {
+            var replay = Directory.CreateDirectory(Path.Combine(dir, "Replay")).FullName;
+            for (var i = 0; i < count; i++)
+            {
+                var pixels = new ushort[64 * 48];
+                for (var p = 0; p < pixels.Length; p++) pixels[p] = (ushort)(1000 * (i + 1) + p % 64);
+                new MonoImage(new ImageDetails(0, 0, 64, 48, 1, 1, 3.0, 3.0, TimeSpan.FromSeconds(seconds), DateTime.Now, 0, 0, null, 20, 3, -5.0, null), pixels)
+                    .Save(Path.Combine(replay, "f" + i + ".fit"), ImageSaveType.FIT);
+            }
+            return replay;
+        }
+
         [Fact]
         public void ReplayPlaysFitFilesThroughTheStackerAndTheFilter()
         {
             var dir = ProgramRunner.TempDir();
             Action tick;
             var app = Start(dir, out tick);
-            var replay = Directory.CreateDirectory(Path.Combine(dir, "Replay")).FullName;
-            for (var i = 0; i < 3; i++)
-            {
-                var pixels = new ushort[64 * 48];
-                for (var p = 0; p < pixels.Length; p++) pixels[p] = (ushort)(1000 * (i + 1) + p % 64);
-                new MonoImage(new ImageDetails(0, 0, 64, 48, 1, 1, 3.0, 3.0, TimeSpan.FromSeconds(0.1), DateTime.Now, 0, 0, null, 20, 3, -5.0, null), pixels)
-                    .Save(Path.Combine(replay, "f" + i + ".fit"), ImageSaveType.FIT);
-            }
+            var replay = ReplayFrames(dir, 3, 0.1);
 
             app.Settings.Mode.Value = SettingsMode.Replay;
             app.SetToDemoCam();
+            // Replay keeps the stacking of the mode before it, and Finder's stacks nothing.
+            app.ImageStacker.StackImage.Value = true;
             app.ReplayControl.ReplayDir.Path.Value = replay;
             app.DemoCam.IgnoreExposureTime.Value = true;
             app.ActiveCamera.StartExposure();
             // Every file reaches the stacker (starless frames are not aligned, so not added) and the filter.
             Until(tick, () => app.ImageStacker.Stats.NmrImages + app.ImageStacker.Stats.NmrNotStacked == 3 && app.ImageFilter.PreFilter.Value != null);
             Assert.Equal(64, app.ImageFilter.PreFilter.Value.Details.Width);
+            app.Shutdown();
+        }
+
+        [Fact]
+        public void AfterReplayFinderRunsAtItsOwnPreset()
+        {
+            var dir = ProgramRunner.TempDir();
+            Action tick;
+            var app = Start(dir, out tick);
+            Until(tick, () => app.ActiveCamera.Connection.IsConnected.Value);
+            // The window sets the mode while the camera is active: before going to the demo cam, after coming back.
+            app.Settings.Mode.Value = SettingsMode.Replay;
+            app.SetToDemoCam();
+            app.ReplayControl.ReplayDir.Path.Value = ReplayFrames(dir, 2, 2.5);
+            Assert.Equal(TimeSpan.FromSeconds(2.5), app.Settings.Settings.DemoCamExposureSettings.ExposureTime.Value.Value);
+            app.RevertFromDemoCam();
+            app.Settings.Mode.Value = SettingsMode.Finder;
+            app.Shutdown();
+
+            app = Start(dir, out tick);
+            Until(tick, () => app.ActiveCamera.Connection.IsConnected.Value);
+            Assert.Equal(1.0, app.Settings.Settings.ExposureSettings.ExposureSecs.Value.Value);
+            Assert.Equal(4, app.ActiveCamera.XBin.Value.Value);
             app.Shutdown();
         }
 

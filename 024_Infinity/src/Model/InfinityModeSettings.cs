@@ -54,7 +54,6 @@ namespace Infinity.Model
                 case SettingsMode.Video:
                     return CreateVideo();
                 case SettingsMode.Live:
-                case SettingsMode.Replay:
                     return CreateVideo();
             }
 

@@ -1,5 +1,5 @@
 /*
- * Keeps one stored copy of the per-mode settings for each of Finder, Video and Replay and swaps
+ * Keeps one stored copy of the per-mode settings for each of Finder and Video and swaps
  * them into the live settings object as the mode changes. Each copy starts from its preset and is
  * then overwritten by its file at settingsDir\<Mode>\Settings.txt, after the old Settings.txt and
  * Configs folder in the data directory are migrated. Switching mode first writes the live values
@@ -31,7 +31,7 @@ namespace Infinity.Model
 
     private ICamera2 camera;
     /// <summary>
-    /// Holds only Finder, Video and Replay; any other mode value finds no entry, so it is
+    /// Holds only Finder and Video; any other mode value, such as Replay, finds no entry, so it is
     /// neither loaded, applied nor saved.
     /// </summary>
     private Dictionary<SettingsMode, InfinityModeSettingsDetails> modeSettings;
@@ -60,7 +60,6 @@ namespace Infinity.Model
       // mode at its preset.
       this.modeSettings.Add(SettingsMode.Finder, new InfinityModeSettingsDetails(InfinityModeSettingsFactory.App.CreatePreset(SettingsMode.Finder)));
       this.modeSettings.Add(SettingsMode.Video, new InfinityModeSettingsDetails(InfinityModeSettingsFactory.App.CreatePreset(SettingsMode.Video)));
-      this.modeSettings.Add(SettingsMode.Replay, new InfinityModeSettingsDetails(InfinityModeSettingsFactory.App.CreatePreset(SettingsMode.Replay)));
 
       foreach (InfinityModeSettingsDetails mode in this.modeSettings.Values)
       {

@@ -204,6 +204,13 @@ namespace Infinity.VM
 
         private void OnMainPageModeControlModeChanged()
         {
+            // Exposure and binning follow the active camera, so the settings mode changes while the real camera is active;
+            // the demo cam takes them from its files.
+            if(this.mainPageModeControlVM.Mode.Value != MainPageMode.Replay)
+            {
+                this.infinityApp.RevertFromDemoCam();
+            }
+
             switch(this.mainPageModeControlVM.Mode.Value)                             
             {                                                                         
                 case MainPageMode.Finder:
@@ -235,10 +242,6 @@ namespace Infinity.VM
             if(this.mainPageModeControlVM.Mode.Value == MainPageMode.Replay)
             {
                 this.infinityApp.SetToDemoCam();
-            }
-            else
-            {
-                this.infinityApp.RevertFromDemoCam();
             }
 
             this.mainExpanderVM.Settings.SetMode(mainPageModeControlVM.Mode.Value);
