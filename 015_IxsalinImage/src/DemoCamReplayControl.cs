@@ -12,6 +12,7 @@ namespace Ixsalin.Image
         SmartHandler<IRawImage> image;
         SmartHandler<IRawImage> nextImage;
         string[] files;
+        int lastFrame;
 
         public DemoCamReplayControl(ITimingHelper timing, IIxsalinMemoryMappedFileFactory mmfFactory)
         {
@@ -94,11 +95,15 @@ namespace Ixsalin.Image
 
         private void OnFileUpdated()
         {
+            int previousFrame = lastFrame;
+            lastFrame = file.Value.Value;
             if (isUpdating)
                 return;
 
 
             int frame = file.Value.Value;
+            if (frame < previousFrame)
+                Tools.FireHandler(GoneBackwards, this);
             if (frame == file.Max.Value)
             {
                 nextImage.Value = LoadImage(files[frame - 1]);
@@ -138,6 +143,7 @@ namespace Ixsalin.Image
             return img;
         }
 
+        public event System.EventHandler GoneBackwards;
         public IIxsalinDirectory ReplayDir { get; private set; }
         public ISmartRangeInt File { get { return file; } }
         public ISmartAction GoBack10 { get; private set; }

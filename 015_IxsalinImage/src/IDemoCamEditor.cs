@@ -22,6 +22,8 @@ namespace Ixsalin.Image
 
     public interface IDemoCamReplayControl
     {
+        event System.EventHandler GoneBackwards;
+
         IIxsalinDirectory ReplayDir { get; }
 
         ISmartRangeInt File { get; }

@@ -73,6 +73,7 @@ namespace Infinity
       this.recordControl = new RecordControlAutoSave(this.autoSaver);
 
       this.AddListen(this.ActiveCamera.ImageGenerated, this.OnImageGenerated);
+      this.ReplayControl.GoneBackwards += this.OnReplayControlGoneBackwards;
 
       this.imageFilter = this.AddChild(new ImageFilter(timing, osHelper, null, this.MemoryMappedFileFactory, BitmapType.WritableBitmap));
       this.imageFilter.UseMemoryMappedFileForBitmap.Value = true;

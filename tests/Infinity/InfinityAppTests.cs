@@ -113,6 +113,33 @@ namespace Ixsalin.Tests.Infinity
             app.Shutdown();
         }
 
+        // Replay with stacking on, frames stacked as they are (the frames hold no stars to align on).
+        static InfinityApp StartReplay(string dir, out Action tick)
+        {
+            var app = Start(dir, out tick);
+            app.Settings.Mode.Value = SettingsMode.Replay;
+            app.SetToDemoCam();
+            app.ImageStacker.StackImage.Value = true;
+            app.ImageStacker.UseImageAligner.Value = false;
+            app.ReplayControl.ReplayDir.Path.Value = ReplayFrames(dir, 4, 0.1);
+            return app;
+        }
+
+        [Fact]
+        public void SteppingBackInReplayRestartsTheStack()
+        {
+            Action tick;
+            var app = StartReplay(ProgramRunner.TempDir(), out tick);
+            Until(tick, () => app.ImageStacker.Stats.NmrImages == 1);
+            app.ReplayControl.File.GoForward.Perform();
+            Until(tick, () => app.ImageStacker.Stats.NmrImages == 2);
+            app.ReplayControl.File.GoForward.Perform();
+            Until(tick, () => app.ImageStacker.Stats.NmrImages == 3);
+            app.ReplayControl.File.GoBack.Perform();
+            Until(tick, () => app.ImageStacker.Stats.NmrImages == 1);
+            app.Shutdown();
+        }
+
         [Fact]
         public void VideoStacksTheCameraFrames()
         {
