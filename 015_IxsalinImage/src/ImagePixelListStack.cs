@@ -12,6 +12,7 @@ namespace Ixsalin.Image
         private PixelListStack stack3;
         private IImageDetails currentDetails;
         private IImageDetails prevDetails;
+        private bool isColour;
 
         #endregion
 
@@ -44,6 +45,10 @@ namespace Ixsalin.Image
             }
             int nPixel = prevDetails.NmrPixel();
             stack1.RemoveImage(nPixel);
+            if (!isColour)
+            {
+                return;
+            }
             stack2.RemoveImage(nPixel);
             stack3.RemoveImage(nPixel);
         }
@@ -52,6 +57,7 @@ namespace Ixsalin.Image
         {
             this.prevDetails = currentDetails;
             this.currentDetails = image.Details;
+            this.isColour = false;
 
             IPixelList pixels = stack1.Update(image.Pixels, alignParameters, combineParameters);
             return new MonoImage(image.Details, pixels, null);
@@ -74,6 +80,7 @@ namespace Ixsalin.Image
             var sw = Stopwatch.StartNew();
             this.prevDetails = currentDetails;
             this.currentDetails = image.Details;
+            this.isColour = true;
 
             sw.Restart();
             IPixelList red = this.stack1.Update(image.RedPixels, alignParameters, combineParameters);

@@ -141,6 +141,21 @@ namespace Ixsalin.Tests.Infinity
         }
 
         [Fact]
+        public void RevertKeepsLaterFramesStacking()
+        {
+            Action tick;
+            var app = StartReplay(ProgramRunner.TempDir(), out tick);
+            Until(tick, () => app.ImageStacker.Stats.NmrImages == 1);
+            app.ReplayControl.File.GoForward.Perform();
+            Until(tick, () => app.ImageStacker.Stats.NmrImages == 2 && app.ImageStacker.RemoveImage.CanPerform.Value);
+            app.ImageStacker.RemoveImage.Perform();
+            Until(tick, () => app.ImageStacker.Stats.NmrImages == 1);
+            app.ReplayControl.File.GoForward.Perform();
+            Until(tick, () => app.ImageStacker.Stats.NmrImages == 2);
+            app.Shutdown();
+        }
+
+        [Fact]
         public void VideoStacksTheCameraFrames()
         {
             Action tick;
