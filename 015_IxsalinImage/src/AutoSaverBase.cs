@@ -16,7 +16,7 @@ namespace Ixsalin.Image {
         public AutoSaverBase() {
             IsAutoSave = new SmartHandler<bool>(false);
             this.rootDirectory = new IxsalinDirectory();
-            rootDirectory.Updated += new SimpleHandler(OnRootDirectoryUpdated);
+            rootDirectory.Path.Updated += new SimpleHandler(OnRootDirectoryUpdated);
         }
 
         public void SetFITSSettings(IFITSSettings fitsSettings) {

@@ -173,6 +173,25 @@ namespace Ixsalin.Tests.Infinity
         }
 
         [Fact]
+        public void ARecordingWritesTheModesSettingsBesideItsFrames()
+        {
+            var dir = ProgramRunner.TempDir();
+            Action tick;
+            var app = Start(dir, out tick);
+            Until(tick, () => app.ActiveCamera.Connection.IsConnected.Value);
+            // As the folder dialog sets it.
+            app.RecordControl.RecordDir.Path.Value = Path.Combine(dir, "Recording");
+            app.RecordControl.IsRecording.Value = true;
+            app.Settings.Settings.ExposureSettings.ExposureSecs.Value.Value = 0.1;
+            app.ActiveCamera.StartExposure();
+            var settings = Path.Combine(dir, "Recording", "Settings");
+            Until(tick, () => Directory.Exists(settings) && Directory.GetFiles(settings, "Settings *.txt").Length > 0);
+            Assert.NotEmpty(Directory.GetFiles(Path.Combine(dir, "Recording"), "*.fit"));
+            Assert.Contains("<AutoRangeType>ConvolutionTemporalLinear</AutoRangeType>", File.ReadAllText(Directory.GetFiles(settings)[0]));
+            app.Shutdown();
+        }
+
+        [Fact]
         public void EachModeKeepsItsSettingsOverARestartAndAResetRestoresThePreset()
         {
             var dir = ProgramRunner.TempDir();

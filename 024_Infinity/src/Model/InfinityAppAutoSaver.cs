@@ -30,7 +30,7 @@ namespace Infinity.Model
           
             if (settings != null)
             {
-                XMLHelper.SaveToXML(typeof(IInfinityModeSettingsDetails), Path.Combine(dir, string.Format("Settings {0}.txt", timeString)), "Settings", settings, false, null, null);
+                XMLHelper.SaveToXML(typeof(IInfinityModeSettingsDetails), Path.Combine(dir, string.Format("Settings {0}.txt", timeString)), "Settings", settings, true, null, null);
             }
 
             if (performance != null)
