@@ -98,11 +98,13 @@ namespace Ixsalin.Tests.Dusk
 
         IPreFilteredImage TakeMainImage()
         {
+            // Earlier images may still be on their way to the display; only one read out after the request counts.
+            DateTime asked = DateTime.Now;
             IPreFilteredImage shown = null;
-            SimpleHandler<IPreFilteredImage> onImage = i => shown = i;
+            SimpleHandler<IPreFilteredImage> onImage = i => { if (i.Image != null && i.Image.Details.DateObs >= asked) shown = i; };
             rig.Main.ImageFilter.PreFilterImage.Updated += onImage;
             rig.VM.CameraWindowVM.MainCameraTab.TakeImage.On.Perform();
-            rig.Until(() => shown != null && shown.Image != null);
+            rig.Until(() => shown != null);
             rig.Main.ImageFilter.PreFilterImage.Updated -= onImage;
             return shown;
         }
@@ -189,6 +191,17 @@ namespace Ixsalin.Tests.Dusk
         }
 
         [Fact]
+        public void CoolingButtonShowsOnWhileTheCameraCools()
+        {
+            var cooling = rig.VM.CameraWindowVM.MainCameraTab.Cooling;
+            Assert.True(cooling.HasCooling);
+            cooling.OnOffToggle.Toggle.Perform();
+            rig.Until(() => cooling.OnOffToggle.IsOn.Value);
+            cooling.OnOffToggle.Toggle.Perform();
+            rig.Until(() => !cooling.OnOffToggle.IsOn.Value);
+        }
+
+        [Fact]
         public void FocuserMovesToThePositionSetThroughItsView()
         {
             var focuser = rig.VM.CameraWindowVM.MainFocusTab.Focuser;
@@ -248,6 +261,8 @@ namespace Ixsalin.Tests.Dusk
             rig.VM.SaveWindowVM.ShowHideToggle.Toggle.Perform();
             rig.App.AdvancedSettings.ShowHFR.Value = true;
             rig.App.ImageSaver.FileType.Value = ImageSaveType.TIFF;
+            rig.App.HistSettings.XAxisType.Value = HistogramAxisType.Log;
+            rig.App.GuideHistSettings.YAxisType.Value = HistogramAxisType.Log;
             rig.Stop();
 
             rig.Start();
@@ -255,6 +270,10 @@ namespace Ixsalin.Tests.Dusk
                 rig.VM.AboutWindowVM.ShowHideToggle.IsOn.Value, rig.VM.SaveWindowVM.ShowHideToggle.IsOn.Value });
             Assert.True(rig.App.AdvancedSettings.ShowHFR.Value);
             Assert.Equal(ImageSaveType.TIFF, rig.App.ImageSaver.FileType.Value);
+            // The histogram settings reach the histograms they name.
+            Assert.Equal(new[] { HistogramAxisType.Log, HistogramAxisType.Normal, HistogramAxisType.Normal, HistogramAxisType.Log },
+                new[] { rig.VM.ImageHistogram.XAxisType.Value, rig.VM.ImageHistogram.YAxisType.Value,
+                    rig.VM.GuideVM.ImageHistogram.XAxisType.Value, rig.VM.GuideVM.ImageHistogram.YAxisType.Value });
             rig.Stop();
         }
 
