@@ -90,6 +90,11 @@ namespace Ixsalin.Image
 
         protected override void OnStop()
         {
+            // a finished run has already sent the focuser to its result (or back to the start when the fit failed)
+            if (this.CurrentState.Value == AutoFocusStateMachineState.Finished)
+            {
+                return;
+            }
             this.SetPosition(this.initialPosition);
         }
 

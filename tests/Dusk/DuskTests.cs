@@ -173,11 +173,12 @@ namespace Ixsalin.Tests.Dusk
         }
 
         [Fact]
-        public void AutoFocusRunStepsTheFocuserAndReturnsIt()
+        public void AutoFocusRunStepsTheFocuserAndLeavesItAtTheFittedFocus()
         {
             var tab = rig.VM.CameraWindowVM.MainFocusTab;
             var focuser = (AutoFocuser)rig.Main.AutoFocuser;
             focuser.NmrPosition.Value.Value = 4;
+            focuser.Range.Value.Value = 100;
             focuser.AutoFocusType.Value = AutoFocusType.Auto;
             rig.Main.Camera.ExposureTime.Value.Value = TimeSpan.FromMilliseconds(10);
             int start = rig.Main.Focuser.Position.Value;
@@ -187,7 +188,9 @@ namespace Ixsalin.Tests.Dusk
             Assert.True(tab.ShowProgress);
             rig.Until(() => !tab.StartStopAutoFocus.IsOn.Value);
             Assert.Equal(4, focuser.FocusVCurvePoints.Count);
-            rig.Until(() => !rig.Main.Focuser.IsMoving.Value && rig.Main.Focuser.Position.Value == start);
+            // the stand-in frames are alike at every step, and the fit then settles on the first one
+            Assert.Equal(start - 50, focuser.VCurveResult.C);
+            rig.Until(() => !rig.Main.Focuser.IsMoving.Value && rig.Main.Focuser.Position.Value == start - 50);
         }
 
         [Fact]

@@ -213,6 +213,15 @@ namespace Ixsalin.Tests.Image
 
             Assert.Equal(10, focus.FocusVCurvePoints.Count);
             Assert.InRange(focus.VCurveResult.C, 25200, 25400);
+            // the focuser stops at the fitted focus and is not sent back to where the run began
+            T.Until(timing, () => !focuser.IsMoving.Value && focuser.Position.Value == Equation.ClosestInt(focus.VCurveResult.C));
+
+            // a run that is cancelled goes back to where it began
+            int begin = focuser.Position.Value;
+            focus.AutoFocusStartStop.DoOn();
+            T.Until(timing, () => focus.FocusVCurvePoints.Count == 2);
+            focus.AutoFocusStartStop.DoOff();
+            T.Until(timing, () => !focuser.IsMoving.Value && focuser.Position.Value == begin);
         }
     }
 
