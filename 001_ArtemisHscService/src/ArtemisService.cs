@@ -58,6 +58,7 @@ namespace ArtemisHscService
             {
                 // Passing false overwrites the file, so only the latest startup failure is kept,
                 // with the full stack trace written before the bare message.
+                Directory.CreateDirectory(@"C:\Debug");
                 using (var writer = new StreamWriter(@"C:\Debug\ServiceError.txt", false))
                 {
                     writer.WriteLine(exception.ToString());
