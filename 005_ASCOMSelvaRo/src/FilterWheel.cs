@@ -106,6 +106,7 @@ namespace ASCOM.SelvaRo
                 System.Console.WriteLine("Error!!");
                 System.Console.WriteLine(e.ToString());
                 System.Console.WriteLine(e.Message);
+                throw;
             }
             return;
         }
