@@ -273,7 +273,11 @@ public class FilterWheelBase : IXmlSerializable
 
                 // need to select the filter wheel if the user sets us to connected
                 if ((usbLink == null) && (!tryToConnect || !SelectFilterwheel()))
+                {
+                    if (tryToConnect)
+                        throw new NotConnectedException("Unable to communicate with Ixsalin filter wheel: is it installed, connected and switched on?");
                     return;
+                }
                 LogDiag("((usbLink != null) || (tryToConnect && SelectFilterwheel()))");
 
                 lock (usbLink)

@@ -288,6 +288,10 @@ namespace Ixsalin.Efw.Driver
                         }
                     }
                 }
+                else if (value)
+                {
+                    throw new NotConnectedException("Unable to communicate with Ixsalin filter wheel: is it installed, connected and switched on?");
+                }
                 if (usbLink != null)
                 {
                     if (usbLink.Open)
