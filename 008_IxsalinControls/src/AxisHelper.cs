@@ -78,7 +78,7 @@ namespace Ixsalin.Controls
 
         public double GetAxisY(double yScreen)
         {
-            return this.yAxis.GetAxisValue(yScreen);
+            return this.yAxis.GetAxisValue(this.yAxis.ScreenSize - yScreen);
         }
 
         public System.Windows.Point GetScreenPoint(double x, double y)
@@ -183,6 +183,14 @@ namespace Ixsalin.Controls
                     {
                         value = Math.Log(value) - this.logActualMinValue;
                     }
+                    else
+                    {
+                        value = -this.logActualMinValue;
+                    }
+                }
+                else
+                {
+                    value = value - this.actualMinValue;
                 }
                 double tmp = value * this.invRange;
 
