@@ -135,8 +135,8 @@ namespace Ixsalin.Controls
       fullEllipse.Visibility = Visibility.Visible;
       halfEllipse.Visibility = Visibility.Visible;
 
-      double scaleHorizontal = this.ActualWidth / (2.1 * (Data.Horizontal.High - Data.Horizontal.Low));
-      double scaleVertical = this.ActualHeight / (2.1 * (Data.Vertical.High - Data.Vertical.Low));
+      double scaleHorizontal = mainCanvas.Width / (2.1 * (Data.Horizontal.High - Data.Horizontal.Low));
+      double scaleVertical = mainCanvas.Height / (2.1 * (Data.Vertical.High - Data.Vertical.Low));
       scale = Equation.Min(scaleHorizontal, scaleVertical);
 
       SetHorizontal(Data.Horizontal);
