@@ -58,6 +58,10 @@ namespace Ixsalin.Controls
             base.OnApplyTemplate();
             pixelStretcher = new PixelStretcherHandler();
             pixelStretcher.Updated += (i) => OnPixelStretcherUpdated();
+            if (PixelStretcher != null)
+            {
+                pixelStretcher.Set(PixelStretcher);
+            }
             mainBorder = Template.FindName("MainBorder", this) as Border;
             mainBorder.MouseDown += new MouseButtonEventHandler(OnMouseDown);
             mainBorder.PreviewKeyDown += new KeyEventHandler(OnImageHistogramFineControlPreviewKeyDown);
@@ -74,7 +78,9 @@ namespace Ixsalin.Controls
             rangeControl.DisplayType = RangeControlValueDisplayType.Int;
             rangeControl.AllowKeyboardControl = false;
             this.Focusable = true;
+            this.MouseDown -= new MouseButtonEventHandler(OnMouseDown);
             this.MouseDown += new MouseButtonEventHandler(OnMouseDown);
+            this.PreviewKeyDown -= new KeyEventHandler(OnImageHistogramFineControlPreviewKeyDown);
             this.PreviewKeyDown += new KeyEventHandler(OnImageHistogramFineControlPreviewKeyDown);
             SetLevel(LevelMode.Black);
         }
@@ -94,6 +100,10 @@ namespace Ixsalin.Controls
 
         private void SetPixelStretcher(IPixelStretcher value)
         {
+            if (pixelStretcher == null)
+            {
+                return;
+            }
             pixelStretcher.Set(value);
             AssertValue();
         }
