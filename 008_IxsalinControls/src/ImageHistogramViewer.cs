@@ -351,6 +351,11 @@ namespace Ixsalin.Controls
             axisHelper.SetWidthAndHeight(graphCanvas.ActualWidth, graphCanvas.ActualHeight);
             gradientLineAxisHelper.SetWidthAndHeight(graphCanvas.ActualWidth, graphCanvas.ActualHeight);
 
+            if (PixelStretcher != null)
+            {
+                pixelStretcher.CloneFrom(PixelStretcher);
+            }
+
             AssertAxes();
 
             this.SizeChanged += OnSizeChanged;
@@ -431,6 +436,11 @@ namespace Ixsalin.Controls
 
         private void SetPixelStretcher(IPixelStretcher value)
         {
+            if (pixelStretcher == null)
+            {
+                return;
+            }
+
             pixelStretcher.CloneFrom(value);
         }
 
@@ -513,6 +523,11 @@ namespace Ixsalin.Controls
 
             colourAdjuster.Visibility = Visibility.Visible;
 
+            if (colourBalance == null)
+            {
+                return;
+            }
+
             switch (imageHistogramControl.Mode)
             {
                 case ImageHistogramViewerMode.Red:
@@ -529,6 +544,10 @@ namespace Ixsalin.Controls
 
         private void OnColourAdjusterValueUpdated(object sender, EventArgs e)
         {
+            if (colourBalance == null)
+            {
+                return;
+            }
             switch (imageHistogramControl.Mode)
             {
                 case ImageHistogramViewerMode.Red:
@@ -656,6 +675,11 @@ namespace Ixsalin.Controls
         /// </summary>
         private void Redraw()
         {
+            if (axisHelper == null)
+            {
+                return;
+            }
+
             //clear old images from graph canvas
             UpdateGradientLine();
             DrawTicks();
@@ -755,13 +779,13 @@ namespace Ixsalin.Controls
             gradientLineAxisHelper.SetYValues(0, 65535);
 
             redLine.SetHistogram(redHistogram);
-            blueLine.SetHistogram(greenHistogram);
-            greenLine.SetHistogram(blueHistogram);
+            blueLine.SetHistogram(blueHistogram);
+            greenLine.SetHistogram(greenHistogram);
         }
 
         private void AssertColourBalance()
         {
-            if (colourBalance == null)
+            if (colourBalance == null || redLine == null)
             {
                 return;
             }
@@ -821,6 +845,12 @@ namespace Ixsalin.Controls
             blueLine.XMax = XMax;
 
             axisHelper.SetXValues(XMin, XMax);
+            gradientLineAxisHelper.SetXValues(XMin, XMax);
+
+            blackLine.BoundLow = (int)XMin;
+            whiteLine.BoundHigh = (int)XMax - 1;
+
+            AssertAxes();
         }
 
         private PathGeometry CreateGeometry(IHistogram histogram, AxisHelper axisHelper, double offset = 0)
