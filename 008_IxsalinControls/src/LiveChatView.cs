@@ -156,6 +156,8 @@ namespace Ixsalin.Controls
       {
       if(!e.Key.Equals(Key.Return))
         return;
+      if(liveChat==null)
+        return;
       liveChat.SendMessage(textBox.Text);
       textBox.Text = string.Empty;
       }
