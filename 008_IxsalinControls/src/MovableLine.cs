@@ -119,7 +119,7 @@ namespace Ixsalin.Controls
             }
             else
             {
-                if (this.axisPosition < 1)
+                if (this.axisPosition < 1 && this.boundLow <= 0)
                 {
                     this.axisPosition = 0;
                 }
