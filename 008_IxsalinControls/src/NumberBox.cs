@@ -100,9 +100,8 @@ namespace Ixsalin.Controls
       textBox.PreviewTextInput += OnPreviewTextInput;
       textBox.TextChanged += OnTextBoxTextChanged;
 
-      // Writes the current value into the box without running the clamp. An out-of-range value set
-      // before the template appears as it is until Value, Min or Max next changes.
-      SetValue(Value);
+      // Writes the current value into the box, clamped to Min and Max.
+      CheckValue();
       }
 
     /// <summary>
@@ -126,7 +125,9 @@ namespace Ixsalin.Controls
                               TextChangedEventArgs e)
       {
       string text = string.IsNullOrEmpty(textBox.Text) ? "0" : textBox.Text;
-      Value = Double.Parse(text);
+      double parsed;
+      if (Double.TryParse(text, out parsed))
+        Value = parsed;
       }
 
     /// <summary>
