@@ -174,11 +174,12 @@ namespace Ixsalin.Controls
 
       // Handled on the control itself on key release, so arrow keys released while focus is
       // anywhere inside it still step the value.
+      this.KeyUp-=OnKeyUp;
       this.KeyUp+=OnKeyUp;
       // Visibility is applied here because AllowTypeValue may have been set earlier, while
       // textBlock was still null and the change was ignored.
       AssertAllowTypeValue();
-      SetValue(Value);
+      CheckValue();
       }
 
     /// <summary>
@@ -265,7 +266,9 @@ namespace Ixsalin.Controls
                               TextChangedEventArgs e)
       {
       string text = string.IsNullOrEmpty(textBox.Text) ? "0" : textBox.Text;
-      Value = Double.Parse(text);
+      double parsed;
+      if (Double.TryParse(text, out parsed))
+        Value = parsed;
       }
 
     void CheckValue()
