@@ -96,6 +96,7 @@ namespace Ixsalin.WPF.Controls
                 this.parent.SizeChanged -= OnSizeChanged;
                 this.parent.MouseEnter -= OnFrameworkElementMouseEnter;
                 Application.Current.MainWindow.SizeChanged -= OnSizeChanged;
+                this.canvas.Children.Remove(this.stackPanel);
             }
 
             void OnCycle(object sender, EventArgs e)
