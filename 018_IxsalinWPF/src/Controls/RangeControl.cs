@@ -164,8 +164,10 @@ namespace Ixsalin.WPF.Controls
 			downButton.Click += OnDownButtonClick;
 			textBox.PreviewTextInput += OnPreviewTextInput;
 			textBox.TextChanged += OnTextBoxTextChanged;
+			this.KeyUp -= OnKeyUp;
 			this.KeyUp += OnKeyUp;
 
+			IsEnabledChanged -= OnRangeControlIsEnabledChanged;
 			IsEnabledChanged += OnRangeControlIsEnabledChanged;
 
 			// These run again here because Assert ignored any RangeValueControl or DisplayType set
