@@ -2,8 +2,8 @@
  * Lets any element marked with the AllowDrag attached property move the application's main window
  * by dragging, and switch it between maximised and normal with a quick second press. Turning the
  * property on creates a ScreenDragInfo that listens for left-button presses on the element.
- * Turning it off detaches that listener and removes the entry, so the static dictionary holds one
- * info per enabled element.
+ * Turning it off, or unloading the element, detaches that listener and removes the entry, so the
+ * static dictionary holds one info per enabled, loaded element.
  */
 using System;
 using System.Collections.Generic;
@@ -61,14 +61,40 @@ namespace Ixsalin.Controls
 					return;
 				}
 				elements.Add( target, new ScreenDragInfo( target ) );
+				target.Loaded -= OnElementLoaded;
+				target.Loaded += OnElementLoaded;
+				target.Unloaded -= OnElementUnloaded;
+				target.Unloaded += OnElementUnloaded;
 			}
 			else
 			{
+				target.Loaded -= OnElementLoaded;
+				target.Unloaded -= OnElementUnloaded;
 				if( !elements.TryGetValue( target, out info ) )
 				{
 					//does not exist
 					return;
 				}
+				info.Shutdown();
+				elements.Remove( target );
+			}
+		}
+
+		private static void OnElementLoaded( object sender, RoutedEventArgs e )
+		{
+			var target = sender as FrameworkElement;
+			if( null != target && GetAllowDrag( target ) && !elements.ContainsKey( target ) )
+			{
+				elements.Add( target, new ScreenDragInfo( target ) );
+			}
+		}
+
+		private static void OnElementUnloaded( object sender, RoutedEventArgs e )
+		{
+			var target = sender as FrameworkElement;
+			ScreenDragInfo info;
+			if( null != target && elements.TryGetValue( target, out info ) )
+			{
 				info.Shutdown();
 				elements.Remove( target );
 			}
