@@ -43,7 +43,7 @@ namespace Ixsalin.Core.Control
             if (!propertyInfo.CanWrite) {
                 return;
             }
-			propertyInfo.SetValue(source, item.Value, null);
+			propertyInfo.SetValue(source, file, null);
         }
 
 
