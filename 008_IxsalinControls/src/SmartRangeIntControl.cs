@@ -150,6 +150,10 @@ namespace Ixsalin.Controls
 
             // The template must provide parts of these types named UpButton, DownButton and
             // TextBox; the results are used below without null checks.
+            if (textBox != null) {
+                textBox.PreviewTextInput -= new TextCompositionEventHandler(OnPreviewTextInput);
+                textBox.TextChanged -= new TextChangedEventHandler(OnTextBoxTextChanged);
+            }
             upButton = this.Template.FindName("UpButton", this) as RepeatButton;
             downButton = this.Template.FindName("DownButton", this) as RepeatButton;
             textBox = this.Template.FindName("TextBox", this) as TextBox;
@@ -161,13 +165,16 @@ namespace Ixsalin.Controls
             }
             upButton.Command = new SimpleCommand(rangeHolder.GoForward, true);
             downButton.Command = new SimpleCommand(rangeHolder.GoBack, true);
+            ((ISimpleUpdatable)rangeHolder.Value).Updated -= new SimpleHandler(Assert);
             ((ISimpleUpdatable)rangeHolder.Value).Updated += new SimpleHandler(Assert);
 
             textBox.PreviewTextInput += new TextCompositionEventHandler(OnPreviewTextInput);
             textBox.TextChanged+=new TextChangedEventHandler(OnTextBoxTextChanged);
             // KeyUp is a bubbling routed event, so keys released while the text box has focus also
             // reach OnKeyUp.
+            this.KeyUp-=new KeyEventHandler(OnKeyUp);
             this.KeyUp+=new KeyEventHandler(OnKeyUp);
+            this.IsEnabledChanged-=new DependencyPropertyChangedEventHandler(OnRangeControlIsEnabledChanged);
             this.IsEnabledChanged+=new DependencyPropertyChangedEventHandler(OnRangeControlIsEnabledChanged);
 
             // Runs after all parts are found and wired: the choice of text box or text block
