@@ -114,9 +114,10 @@ namespace Ixsalin.Controls
 
 		private void SetTable(ITable value)
 		{
-			if (Table != null)
+			var oldTable = updateHandler.Source;
+			if (oldTable != null)
 			{
-				Table.SearchComplete -= OnTableSearchComplete;
+				oldTable.SearchComplete -= OnTableSearchComplete;
 			}
 
 			updateHandler.Set(value);
