@@ -115,11 +115,11 @@ namespace App.Imaging
         {
             get
             {
-                return this.simple.Value;
+                return this.colourFlag.Value;
             }
             set
             {
-                this.simple.Value = value;
+                this.colourFlag.Value = value;
             }
         }
 
