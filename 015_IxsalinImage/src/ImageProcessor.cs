@@ -54,6 +54,7 @@ namespace Ixsalin.Image
 				starExtractor = new StarExtractorBasic();
 
 				var thread = new Thread(this.Thread_Main);
+				isRunning = true;
 				thread.Start();
 
 				sw = new Stopwatch();
@@ -91,8 +92,6 @@ namespace Ixsalin.Image
 
 			public void Thread_Main()
 			{
-				isRunning = true;
-
 				while (isRunning)
 				{
 					are.WaitOne();

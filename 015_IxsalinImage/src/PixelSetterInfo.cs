@@ -161,6 +161,7 @@ namespace Ixsalin.Image
 
                 var threadStart = new System.Threading.ThreadStart(PT_Run);
                 thread = new System.Threading.Thread(threadStart);
+                this.isRunning = true;
                 thread.Start();
             }
 
@@ -182,7 +183,6 @@ namespace Ixsalin.Image
 
             private void PT_Run()
             {
-                this.isRunning = true;
                 while (this.isRunning)
                 {
                     if (startEvent.WaitOne())

@@ -202,7 +202,7 @@ namespace App.Imaging
                 }
                 set
                 {
-                    WriteLowIndex(lowIndex);
+                    WriteLowIndex(value);
                 }
             }
 
@@ -214,7 +214,7 @@ namespace App.Imaging
                 }
                 set
                 {
-                    WriteHighIndex(highIndex);
+                    WriteHighIndex(value);
                 }
             }
         }
@@ -529,6 +529,7 @@ namespace App.Imaging
             ThreadStart start = Work;
 
             worker = new Thread(start);
+            running = true;
             worker.Start();
         }
 
@@ -571,8 +572,6 @@ namespace App.Imaging
 
         private void Work()
         {
-            running = true;
-
             while (running == true)
             {
                 if (signal.WaitOne() == true)
