@@ -315,7 +315,7 @@ namespace Ixsalin.Core
         {
             ExtendedList<double> values = new ExtendedList<double>();
 
-            for (var position = 0.1; position < 10.0; position += 0.1)
+            for (var position = 0.1; GaussianMath.Round(10.0 * position) < 100.0; position += 0.1)
             {
                 double locPosition = values.Append(0.1 * GaussianMath.Round(10.0 * position));
             }
@@ -391,6 +391,8 @@ namespace Ixsalin.Core
             set
             {
                 this.imageStacker.PixelCombine = value;
+
+                this.NotifyChanged();
             }
         }
 
