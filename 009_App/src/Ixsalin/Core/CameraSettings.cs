@@ -11,6 +11,7 @@ public class CameraSettings : SettingsBase<ICameraSettingsDetails>, ICameraSetti
 	private IAvailableCamera demoCam;
 	private bool isDemoCam;
 	private string previousCamera;
+	private App.Imaging.ICamera? statusCamera;
 	public CameraSettings (App.Imaging.ICameraManager cameraList, App.Imaging.ICameraSelector controlList, App.Imaging.ICameraController control)
 	{
 		this.cameraList = cameraList;
@@ -22,7 +23,10 @@ public class CameraSettings : SettingsBase<ICameraSettingsDetails>, ICameraSetti
 		demoCam = cameraList.Cameras.FirstOrDefault (new  Func<IAvailableCamera, bool> ((IAvailableCamera c) => c.SerialNumber == App.Imaging.EncodedResources.GetString (3020)));
 		cameraList.CamerasChanged += new  EventHandler (OnAvailableCamerasChanged);
 		control.CurrentCameraChanged += new  EventHandler (OnCameraChanged);
-		control.CurrentCamera.StatusChanged += new  EventHandler (OnCameraStatusChanged);
+		statusCamera = control.CurrentCamera;
+		if (statusCamera != null) {
+			statusCamera.StatusChanged += new  EventHandler (OnCameraStatusChanged);
+		}
 		AssertList ();
 		AssertCamera ();
 		return;
@@ -32,7 +36,10 @@ public class CameraSettings : SettingsBase<ICameraSettingsDetails>, ICameraSetti
 	{
 		cameraList.CamerasChanged -= new  EventHandler (OnAvailableCamerasChanged);
 		control.CurrentCameraChanged -= new  EventHandler (OnCameraChanged);
-		control.CurrentCamera.StatusChanged -= new  EventHandler (OnCameraStatusChanged);
+		if (statusCamera != null) {
+			statusCamera.StatusChanged -= new  EventHandler (OnCameraStatusChanged);
+		}
+		statusCamera = null;
 		return;
 	}
 
@@ -56,6 +63,13 @@ public class CameraSettings : SettingsBase<ICameraSettingsDetails>, ICameraSetti
 
 	private void OnCameraChanged (object? sender, EventArgs e)
 	{
+		if (statusCamera != null) {
+			statusCamera.StatusChanged -= new  EventHandler (OnCameraStatusChanged);
+		}
+		statusCamera = control.CurrentCamera;
+		if (statusCamera != null) {
+			statusCamera.StatusChanged += new  EventHandler (OnCameraStatusChanged);
+		}
 		AssertCamera ();
 		RaiseChanged ();
 		return;
