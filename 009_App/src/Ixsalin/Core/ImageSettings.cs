@@ -29,6 +29,7 @@ namespace Ixsalin.Core
         public void Shutdown()
         {
             pixelStretcher.Changed -= new EventHandler(OnPixelStretcherUpdated);
+            colourBalance.Updated -= new EventHandler(OnColourBalanceUpdated);
         }
         /// <summary>
         /// Called when the <see cref="ILevelsEditor"/> has been updated.
