@@ -44,7 +44,7 @@ namespace Ixsalin.WPF
         public void SelectDirectory(IIxsalinDirectory directory)
         {
             string oldDir = directory.Path.Value;
-            FolderBrowserDialog dialog = new FolderBrowserDialog();
+            using FolderBrowserDialog dialog = new FolderBrowserDialog();
 
             // A stored folder that no longer exists is not passed to the dialog, which then opens
             // at its own default location.
@@ -62,7 +62,7 @@ namespace Ixsalin.WPF
         public void SelectFile(IIxsalinFile file)
         {
             string oldPath = file.Path.Value;
-            OpenFileDialog dialog = new OpenFileDialog();
+            using OpenFileDialog dialog = new OpenFileDialog();
             // The whole stored path is passed as FileName, so the dialog opens with the previous
             // file preselected.
             dialog.FileName = oldPath;
@@ -77,7 +77,7 @@ namespace Ixsalin.WPF
         public bool SelectFile(IIxsalinFile file, FileType fileType)
         {
             string oldPath = file.Path.Value;
-            OpenFileDialog dialog = new OpenFileDialog();
+            using OpenFileDialog dialog = new OpenFileDialog();
             dialog.Filter = FileTypeFilterWPF.Get(fileType);
             dialog.FileName = oldPath;
             if (dialog.ShowDialog() == DialogResult.OK)
@@ -98,7 +98,7 @@ namespace Ixsalin.WPF
         public bool SelectFile(IIxsalinFile file, List<FileType> fileType)
         {
             string oldPath = file.Path.Value;
-            OpenFileDialog dialog = new OpenFileDialog();
+            using OpenFileDialog dialog = new OpenFileDialog();
             string filter = "";
             for (int i = 0; i < fileType.Count; i++)
             {
@@ -128,7 +128,7 @@ namespace Ixsalin.WPF
         public bool SelectFile(ISetableSmartHandler<string> file, string initDir, string fileName, string filter, int filterIndex)
         {
 
-            SaveFileDialog dialog = new SaveFileDialog();
+            using SaveFileDialog dialog = new SaveFileDialog();
             dialog.Filter = filter;
             dialog.FilterIndex = filterIndex;
             dialog.InitialDirectory = initDir;
@@ -149,7 +149,7 @@ namespace Ixsalin.WPF
         public bool SelectSaveFile(IIxsalinFile file)
         {
 
-            SaveFileDialog dialog = new SaveFileDialog();
+            using SaveFileDialog dialog = new SaveFileDialog();
             dialog.InitialDirectory = Path.GetDirectoryName(file.Path.Value);
             dialog.FileName = Path.GetFileNameWithoutExtension(file.Path.Value);
             if (dialog.ShowDialog() == DialogResult.OK)
@@ -164,7 +164,7 @@ namespace Ixsalin.WPF
         public bool SelectSaveFile(IIxsalinFile file, FileType fileType)
         {
 
-            SaveFileDialog dialog = new SaveFileDialog();
+            using SaveFileDialog dialog = new SaveFileDialog();
             dialog.InitialDirectory = Path.GetDirectoryName(file.Path.Value);
             // Unlike the overload above, the extension is kept in the prefilled name.
             dialog.FileName = Path.GetFileName(file.Path.Value);
@@ -187,7 +187,7 @@ namespace Ixsalin.WPF
         public bool SelectSaveFile(IIxsalinFile file, List<FileType> fileType)
         {
 
-            SaveFileDialog dialog = new SaveFileDialog();
+            using SaveFileDialog dialog = new SaveFileDialog();
             dialog.InitialDirectory = Path.GetDirectoryName(file.Path.Value);
             dialog.FileName = Path.GetFileName(file.Path.Value);
 

@@ -137,7 +137,7 @@ public class IxsalinDirectory : ObservableBase<IIxsalinDirectory>, IIxsalinDirec
 
 	public void Edit()
 	{
-		System.Windows.Forms.FolderBrowserDialog folderBrowserDialog = new System.Windows.Forms.FolderBrowserDialog();
+		using System.Windows.Forms.FolderBrowserDialog folderBrowserDialog = new System.Windows.Forms.FolderBrowserDialog();
 		if (Directory.Exists(path))
 		{
 			folderBrowserDialog.SelectedPath = path;
