@@ -87,6 +87,7 @@ namespace ValtaVan
             {
                 Console.WriteLine("\tFailed!!!");
                 Console.WriteLine(ex.Message);
+                Environment.ExitCode = 1;
             }
 
             var p = new Process();

@@ -90,6 +90,7 @@ namespace CameraRegisterInstaller
             {
                 Console.WriteLine("\tFailed!!!");
                 Console.WriteLine(e.Message);
+                Environment.ExitCode = 1;
             }
 
             Console.WriteLine("Done");

@@ -84,6 +84,7 @@ namespace ServiceInstaller
             {
                 Console.WriteLine("\tFailed!!!");
                 Console.WriteLine(x.Message);
+                Environment.ExitCode = 1;
             }
             Console.WriteLine("Done");
             if (pause)
