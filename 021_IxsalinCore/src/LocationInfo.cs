@@ -37,8 +37,10 @@ namespace Ixsalin.Core
         private const String DataEnd = "DataEnd";
         public static ILocationInfo GetLocal()
         {
-            WebClient client = new WebClient();
-            String[] lines = Tools.GetStringBetween(client.DownloadString((Environment.GetEnvironmentVariable("IXSALIN_REGISTER_SERVER") ?? "http://register.example") + "/CameraRegister/Location.php"), DataStart, DataEnd, false).Split('\n');
+            String text;
+            using (WebClient client = new WebClient())
+                text = client.DownloadString((Environment.GetEnvironmentVariable("IXSALIN_REGISTER_SERVER") ?? "http://register.example") + "/CameraRegister/Location.php");
+            String[] lines = Tools.GetStringBetween(text, DataStart, DataEnd, false).Split('\n');
             TabValueList valueList = new TabValueList();
             foreach (String line in lines)
                 valueList.AddLine(line);

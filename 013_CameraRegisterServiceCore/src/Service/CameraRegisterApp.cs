@@ -22,6 +22,7 @@ namespace CameraRegisterService.Core.Service
         private CameraInfoList cameras;
         private SmartFunction<RegistrationState, string> registrationComplete;
         private IxsalinRSAEncoder encoder;
+        private bool isRegistering;
 
         public CameraRegisterApp(ITimingHelper timing)
             : base(timing)
@@ -74,9 +75,12 @@ namespace CameraRegisterService.Core.Service
 
         private void DoRegisterCameras()
         {
-            if (userDetails.RegisterCameras == false) { return; }
-            WebClient webClient = new WebClient();
-            var local = LocationInfo.GetLocal();
+            if (this.isRegistering || userDetails.RegisterCameras == false) { return; }
+            using (WebClient webClient = new WebClient())
+            {
+            ILocationInfo local;
+            try { local = LocationInfo.GetLocal(); }
+            catch (WebException ex) { this.registrationComplete.FireUpdated(RegistrationState.Failed, ex.Message); return; }
             if (local == null) { return; }
             foreach (var camera in cameras.Cameras)
             {
@@ -96,10 +100,18 @@ namespace CameraRegisterService.Core.Service
                     this.encoder.EncodeHex(this.userDetails.SignUpForEmail.ToString()),
                     this.encoder.EncodeHex(DateTime.Now.ToString()));
                 string address = (Environment.GetEnvironmentVariable("IXSALIN_REGISTER_SERVER") ?? "http://registration.example") + "/CameraRegister/index.php?" + str;
-                string data = webClient.DownloadString(address);
+                string data;
+                try { data = webClient.DownloadString(address); }
+                catch (WebException ex) { this.registrationComplete.FireUpdated(RegistrationState.Failed, ex.Message); return; }
                 System.Console.WriteLine(data);
                 var index = data.IndexOf(SuccessText);
-                if (index >= 0) { this.cameras.SetRegistered(camera); continue; }
+                if (index >= 0)
+                {
+                    this.isRegistering = true;
+                    try { this.cameras.SetRegistered(camera); }
+                    finally { this.isRegistering = false; }
+                    continue;
+                }
                 index = data.IndexOf(FailedText);
                 if (index < 0)
                 {
@@ -119,6 +131,7 @@ namespace CameraRegisterService.Core.Service
                 return;
             }
             this.registrationComplete.FireUpdated(RegistrationState.Success, string.Empty);
+            }
         }
 
 
