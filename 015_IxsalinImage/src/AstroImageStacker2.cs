@@ -268,14 +268,14 @@ namespace Ixsalin.Image
                 sw.Restart();
                 this.t_FWHMMonitor.Update(this.t_Image.Details.ExposureTime, fwhm);
 
-                this.t_iImage++;
+                int iImage = this.t_iImage + 1;
                 bool isInfinite = t_Settings.InfiniteStacking.Value;
                 if (!isInfinite)
                 {
                     int stackLimit = t_Settings.StackLimit.Value.Value;
-                    if (this.t_iImage > stackLimit)
+                    if (iImage > stackLimit)
                     {
-                        this.t_iImage = stackLimit;
+                        iImage = stackLimit;
                     }
                 }
 
@@ -283,7 +283,7 @@ namespace Ixsalin.Image
 
                 sw.Restart();
 
-                if (this.Thread_IsFirst(this.t_Image))
+                if (iImage == 1 || this.Thread_IsFirst(this.t_Image))
                 {
                     sw.Restart();
                     this.t_HotPixelRemover.RemoveHotPixels(this.t_Image.GetMainPixelList());
@@ -322,7 +322,8 @@ namespace Ixsalin.Image
                 {
                     App.TimeAction(IxsalinImagePerformanceSections.StackingThread_AddImage, delegate()
                     {
-                        combineParameters = new ImageCombinerParameters(this.t_iImage, this.t_Image.Details.Width, this.t_Image.Details.Height, this.t_Settings.PixelCombineType.Value, this.t_Settings.ImageCombineFailType.Value);
+                        combineParameters = new ImageCombinerParameters(iImage, this.t_Image.Details.Width, this.t_Image.Details.Height, this.t_Settings.PixelCombineType.Value, this.t_Settings.ImageCombineFailType.Value);
+                        this.t_iImage = iImage;
                         this.Thread_AddImage(this.t_Image, alignParameters, combineParameters);
                     });
                 }
@@ -352,7 +353,7 @@ namespace Ixsalin.Image
                 {
                     return true;
                 }
-                if (this.t_iImage == 1)
+                if (this.t_iImage == 0)
                 {
                     return true;
                 }
