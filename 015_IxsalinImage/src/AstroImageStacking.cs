@@ -277,7 +277,7 @@ namespace Ixsalin.Image
                     {
                         stackedImage.Value = imageStack.UpdateMono(image as IMonoImage, alignParameters, combineParameters);
                         prevImage = imageStack.CreatePrevMono();
-                        iImage++;
+                        if (combineParameters == null) iImage++;
                     }
                     break;
                 case ImageType.Colour:
@@ -285,7 +285,7 @@ namespace Ixsalin.Image
                     {
                         stackedImage.Value = imageStack.UpdateColour(image as IColourImage, alignParameters, combineParameters);
                         prevImage = imageStack.CreatePrevColour();
-                        iImage++;
+                        if (combineParameters == null) iImage++;
                     }
                     break;
             }
