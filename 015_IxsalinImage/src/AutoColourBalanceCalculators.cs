@@ -99,8 +99,14 @@ namespace Ixsalin.Image
 
             this.Reset();
 
-            this.RedStretch = ((double)maxG) / ((double)maxR);
-            this.BlueStretch = ((double)maxG) / ((double)maxB);
+            if (maxR != 0)
+            {
+                this.RedStretch = ((double)maxG) / ((double)maxR);
+            }
+            if (maxB != 0)
+            {
+                this.BlueStretch = ((double)maxG) / ((double)maxB);
+            }
         }
 
         #endregion
