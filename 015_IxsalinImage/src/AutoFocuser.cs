@@ -49,7 +49,7 @@ namespace Ixsalin.Image
                 "Cancel AutoFocus");
 
             this.autoFocusStateMachine = new AutoFocusStateMachine(timing, focuser, camera, saveDir, mmfFactory);
-            this.autoFocusStateMachine.AddCallback(AutoFocusStateMachine.AutoFocusStateMachineState.Finished, () => { this.autoFocusStartStop.SetIsOn(false); });
+            this.autoFocusStateMachine.AddCallback(AutoFocusStateMachine.AutoFocusStateMachineState.Finished, () => { this.autoFocusStartStop.SetIsOn(false); this.mode.Value = Mode.Idle; });
 
             this.AutoFocusType = new SmartHandler<AutoFocusType>(Image.AutoFocusType.None);
 
