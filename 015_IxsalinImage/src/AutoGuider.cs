@@ -131,7 +131,7 @@ namespace Ixsalin.Image
             image.Value = finalImage;
             if (mode.Value != Mode.AutoGuiding)
             {
-                canCalibrate.Value = true;
+                AssertMode();
             }
 
             switch (mode.Value)
