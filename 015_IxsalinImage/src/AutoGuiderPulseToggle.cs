@@ -39,7 +39,7 @@ namespace Ixsalin.Image
 			
 			On = new SmartAction(DoOn, guider.HasGuiderControl);
 			Off = new SmartAction(DoOff, guider.HasGuiderControl);
-			toggle = new SmartActionHolder(On);
+			toggle = new SmartActionHolder(new SmartAction(DoToggle, guider.HasGuiderControl));
 
 			Text = new SmartHandler<String>(direction.ToString()[0].ToString());
 			
@@ -102,6 +102,14 @@ namespace Ixsalin.Image
 			Thread_SetState(State.Cancelled);
 			isOn.Value = false;
 			are.Set();
+		}
+
+		private void DoToggle()
+		{
+			if (isOn.Value)
+				DoOff();
+			else
+				DoOn();
 		}
 
 		private void Thread_Main()
