@@ -29,7 +29,7 @@ namespace Ixsalin.Image {
             BlackLevel = black;
             WhiteLevel = white;
             if (setGray) {
-                GrayLevel = black + (0.5 * (whiteLevel - black));
+                GrayLevel = blackLevel + (0.5 * (whiteLevel - blackLevel));
             }
         }
 
