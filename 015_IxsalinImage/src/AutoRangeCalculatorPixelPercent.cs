@@ -22,6 +22,8 @@ namespace Ixsalin.Image {
             int bucketSize = histogram.BucketSize;
             int nBuckets = buckets.Length;
             int maxBucket = histogram.MaxBucket();
+            BlackLevel = 0;
+            WhiteLevel = (nBuckets - 1) * bucketSize;
 
             for (int i = maxBucket - 1; i >= 0; --i) {
                 if (buckets[i] <= 5) {
