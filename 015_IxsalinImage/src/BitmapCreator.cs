@@ -234,9 +234,9 @@ namespace Ixsalin.Image
 
 			            for (int i = 0; i < nImage; i++)
 			            {
-			                bluePixels[i] = bytes[position++];
-			                greenPixels[i] = bytes[position++];
-			                redPixels[i] = bytes[position++];
+			                bluePixels[i] = (ushort)(bytes[position++] << 8);
+			                greenPixels[i] = (ushort)(bytes[position++] << 8);
+			                redPixels[i] = (ushort)(bytes[position++] << 8);
 			            }
 			        }
 			    }
