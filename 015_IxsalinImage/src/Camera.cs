@@ -87,25 +87,25 @@ namespace Ixsalin.Image
             {
                 return true;
             }
-            reCalcHotPixels.SetState(PermanentHotPixelCalcState.Idle);
             handle = artemisDLL.Connect(iDevice);
-            if (handle.ToInt32() == 0)
+            if (handle == IntPtr.Zero)
             {
                 for (int i = 0; i < 5; i++)
                 {
                     System.Threading.Thread.Sleep(200);
                     handle = artemisDLL.Connect(iDevice);
-                    if (handle.ToInt32() != 0)
+                    if (handle != IntPtr.Zero)
                     {
                         break;
                     }
                 }
-                if (handle.ToInt32() == 0)
+                if (handle == IntPtr.Zero)
                 {
                     return false;
                 }
             }
 
+            reCalcHotPixels.SetState(PermanentHotPixelCalcState.Idle);
             columnRepair.SetHandle(handle);
             coolingControl.SetHandle(handle);
             artemisDLL.DeviceSerial(iDevice, out serialNumber);
@@ -213,6 +213,7 @@ namespace Ixsalin.Image
             {
                 if (bytes.ToInt64() == 0)
                 {
+                    AbortImageDownload();
                     return;
                 }
             }
@@ -220,6 +221,7 @@ namespace Ixsalin.Image
             {
                 if (bytes.ToInt32() == 0)
                 {
+                    AbortImageDownload();
                     return;
                 }
             }
@@ -288,6 +290,17 @@ namespace Ixsalin.Image
             SetStatus(CameraStatus.Standby);
             Performance.App.Stop(IxsalinImagePerformanceSections.CameraCycle);
             Performance.App.FireUpdated();
+        }
+
+        void AbortImageDownload()
+        {
+            Performance.App.Stop(IxsalinImagePerformanceSections.CameraGetImage);
+            Performance.App.Stop(IxsalinImagePerformanceSections.CameraCycle);
+            if (reCalcHotPixels.State.Value == PermanentHotPixelCalcState.Recalc)
+            {
+                reCalcHotPixels.SetState(PermanentHotPixelCalcState.Idle);
+            }
+            SetStatus(CameraStatus.Standby);
         }
 
         public void TakeImage(IExposureParams exposureSettings)
