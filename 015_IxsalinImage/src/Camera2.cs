@@ -281,7 +281,7 @@ namespace Ixsalin.Image {
 								Performance.App.StopNew(IxsalinImagePerformanceSections.TimeBetwenTakeAndFireAnImage);
 								nImage++;
 								double elapsedSeconds = fpsSW.ElapsedMilliseconds / 1000.0;
-								fps.Value = elapsedSeconds == 0 ? 0 : nImage / elapsedSeconds;
+								fps.Value = elapsedSeconds == 0 ? 0 : (nImage - 1) / elapsedSeconds;
 
 								fastDroppedFrames.Value = (int)fii.FramesDropped;
 								Performance.App.StartNew(IxsalinImagePerformanceSections.TimeBetwenTakeAndFireAnImage);
@@ -681,6 +681,8 @@ namespace Ixsalin.Image {
 				&& !Name.Value.Contains("TE-")) {
 				isFastLoop = true;
 				fastModeNmrImage = 0;
+				nImage = 0;
+				fpsSW.Reset();
 				artemisDLL.StartFastExposure(handle, (int)this.ExposureTime.Value.Value.TotalMilliseconds);
 			} else {
 				isFastLoop = false;
@@ -743,6 +745,9 @@ namespace Ixsalin.Image {
 			System.Threading.Thread.Sleep(time);
 
 			while (!artemisDLL.ImageReady(handle)) {
+				if (artemisDLL.ImageFailed(handle)) {
+					return null;
+				}
 				System.Threading.Thread.Sleep(1);
 			}
 
@@ -765,7 +770,7 @@ namespace Ixsalin.Image {
 			return new RawImage(
 				new ImageDetails(
 					x, y, w, h, bx, by, 0.1, 
-					0.1, this.exposureTime.Value.Value, timing.GetTime(), 0, 0, 
+					0.1, time, timing.GetTime(), 0, 0, 
 					currentImageParams.Gain.Value, 
 					currentImageParams.Offset.Value, 
 					currentImageParams.Filter.Value, 
