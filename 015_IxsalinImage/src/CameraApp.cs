@@ -37,7 +37,7 @@ namespace Ixsalin.Image
         /// <param name="image">The image.</param>
         private void OnImageGenerated(IRawImage image)
         {
-            this.imageFilter.Update(image.CreateImage());
+            this.imageFilter.Update(this.CreateImage(image));
         }
 
         /// <summary>
