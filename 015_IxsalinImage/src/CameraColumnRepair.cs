@@ -40,6 +40,7 @@ namespace Ixsalin.Image
             {
                 this.handle = IntPtr.Zero;
                 hasColumnRepair.Value = true;
+                canClearColumns.Value = true;
                 fixColumns.Value = dll.GetColumnRepairFixColumns(handle);
                 columns.Value = dll.GetColumnRepairColumns(handle);
                 this.handle = handle;
@@ -48,6 +49,7 @@ namespace Ixsalin.Image
             {
                 this.handle = IntPtr.Zero;
                 hasColumnRepair.Value = false;
+                canClearColumns.Value = false;
                 fixColumns.Value = false;
                 columns.Value = SimpleArray<int>.Empty;
             }
