@@ -33,6 +33,11 @@ namespace Ixsalin.Image
             {
                 control.Shutdown();
             }
+
+            foreach (IRealCameraControl control in realControls.Values)
+            {
+                control.Shutdown();
+            }
         }
 
         private void OnAvailableCamerasChanged()
