@@ -121,9 +121,9 @@ namespace Ixsalin.Image
                     this.updated = true;
                     this.updateOne = !this.updateOne;
 
-                    this.writer.AddImage(imageData);
+                    this.writer?.AddImage(imageData);
 
-                    switch (this.writer.DrawingMode.Value)
+                    switch (this.writer?.DrawingMode.Value ?? FastModeDrawingMode.DrawAll)
                     {
                         case FastModeDrawingMode.None:
                             this.latest = null;
@@ -150,7 +150,7 @@ namespace Ixsalin.Image
                             this.latest = createdRaw;
                             break;
                         case FastModeDrawingMode.DrawEvery:
-                            if (drawEverySW.ElapsedMilliseconds / 1000 > this.writer.DrawEvery.Value.Value)
+                            if (drawEverySW.ElapsedMilliseconds / 1000.0 >= this.writer.DrawEvery.Value.Value)
                             {
                                 this.latest = createdRaw;
                                 drawEverySW.Restart();
