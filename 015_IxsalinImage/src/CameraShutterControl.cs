@@ -21,7 +21,7 @@ namespace Ixsalin.Image
 			this.hasShutterSpeed = new SmartHandler<bool>(false);
 			this.shutterSpeed = new SmartHandler<int?>(null);
 
-			this.SetShutterSpeed = new SmartAction(OnSetShutterSpeed, this.hasShutterControl);
+			this.SetShutterSpeed = new SmartAction(OnSetShutterSpeed, this.hasShutterSpeed);
 		}
 
 		public void SetHandle(System.IntPtr handle)
@@ -45,7 +45,11 @@ namespace Ixsalin.Image
 
 		private void OnSetShutterSpeed()
 		{
-			this.dll.SetShutterSpeed(handle, this.shutterSpeed.Value.Value);
+			int? speed = this.shutterSpeed.Value;
+			if (speed.HasValue)
+			{
+				this.dll.SetShutterSpeed(handle, speed.Value);
+			}
 		}
 
 		// Pass-through
