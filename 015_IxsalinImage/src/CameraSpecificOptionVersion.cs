@@ -45,6 +45,12 @@ namespace Ixsalin.Image
                     this.minor.Value = min;
                     this.patch.Value = pa;
                 }
+                else
+                {
+                    this.major.ClearValue();
+                    this.minor.ClearValue();
+                    this.patch.ClearValue();
+                }
             }
 
             this.hasOption.Value = b;
