@@ -44,6 +44,10 @@ namespace Ixsalin.Image
                 this.handle = handle;
                 RefreshValue.Perform();
             }
+            else
+            {
+                this.handle = IntPtr.Zero;
+            }
         }
 
         public ISmartRangeInt Address
