@@ -148,6 +148,11 @@ namespace Ixsalin.Image
                 hasCooling.Value = false;
                 status.Value = ArtemisCoolingStatus.Off;
                 temperature.Value = 0;
+                if (powerBased.Value)
+                {
+                    powerBased.Value = false;
+                    setPoint.SetFrom(SmartRangeInt.CreateLinear(-40, 20, 0));
+                }
                 return;
             }
 
