@@ -28,6 +28,7 @@ namespace Ixsalin.Image
 		this.PID_D = SmartRangeDouble.Empty;
         this.EnableFastCoolingMode = new SmartHandler<bool>(false);
         this.AdvancedCoolingWaypoints = new SimpleArray<float>();
+        this.PwrToSend = SmartRangeInt.Empty;
         this.AdvancedCoolingTimeAtWaypoint = SmartRangeInt.Empty;}
 
         /// <summary>
