@@ -18,6 +18,7 @@ namespace Ixsalin.Image.DORVILIA
         private ITimingHelper timing;
         private IQSIDLL dll;
         private uint handle;
+        private bool handleOpen;
 
         private Device emptyDevice;
         private Device savedDevice;
@@ -92,6 +93,8 @@ namespace Ixsalin.Image.DORVILIA
 
             //release hardware device
             OnDisconnect();
+
+            dll.ReleaseHandle(tempHandle);
         }
 
         /// <summary>
@@ -213,11 +216,13 @@ namespace Ixsalin.Image.DORVILIA
                     var iFilter = new DORVILIAInternalFilterWheel(timing, dll);
                     iFilter.Set(handle, name, cameras[i], true);
                     filterWheel.Set(iFilter);
+                    handleOpen = true;
                     break;
                 }
                 else
                 {
                     dll.Disconnect(handle);
+                    dll.ReleaseHandle(handle);
                     filterWheel.Set(FilterWheelEmpty.Empty);
                 }
             }
@@ -232,8 +237,12 @@ namespace Ixsalin.Image.DORVILIA
 
             filterWheel.Clear();
 
-            dll.Disconnect(handle);
-            dll.ReleaseHandle(handle);
+            if (handleOpen)
+            {
+                dll.Disconnect(handle);
+                dll.ReleaseHandle(handle);
+                handleOpen = false;
+            }
         }
 
         /// <summary>
