@@ -25,7 +25,7 @@ namespace Ixsalin.Image
             this.hasShutterSpeed = new SmartHandler<Boolean>(false);
             this.shutterSpeed = new SmartHandler<Int32?>(null);
 
-            this.SetShutterSpeed = new SmartAction(this.OnSetShutterSpeed, this.hasShutterControl);
+            this.SetShutterSpeed = new SmartAction(this.OnSetShutterSpeed, this.hasShutterSpeed);
         }
 
         public void SetHandle(uint handle)
