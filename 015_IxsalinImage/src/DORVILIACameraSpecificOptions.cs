@@ -112,6 +112,9 @@ namespace Ixsalin.Image {
 			E2VGainADC1 = new CameraSpecificOptionBoolEmpty ();
 			E2VOffsetADC1 = new CameraSpecificOptionUShortRangeEmpty ();
 			E2VReadoutMode = new CameraSpecificOptionSettableUShortEmpty ();
+			E2VOverrideWavePeriod = new CameraSpecificOptionUShortRangeEmpty ();
+			E2VOverrideVoltageReg = new CameraSpecificOptionUShortRangeEmpty ();
+			E2VOverrideWaveEn = new CameraSpecificOptionUShortRangeEmpty ();
 			ixsalinHorizonAddPadding = new SmartHandler<bool> ();
 		}
 
