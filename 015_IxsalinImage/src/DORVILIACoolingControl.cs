@@ -141,6 +141,7 @@ namespace Ixsalin.Image
 
             bool canSet;
             dll.GetCanSetCCDTemperature(handle, out canSet);
+            dll.GetCanGetCoolerPower(handle, out canGetCoolerPower);
             if (canSet)
             {
                 hasCooling.Value = canSet;
