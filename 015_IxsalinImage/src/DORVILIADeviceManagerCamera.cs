@@ -121,6 +121,7 @@ namespace Ixsalin.Image
                     }
                     break;
                 case CycleState.StartGetSerial:
+                    GetSerialsRunning = true;
                     var t1 = new System.Threading.Thread(() => GetSerials(cameraCount));
                     t1.Start();
                     cycleState = CycleState.WaitForSerial;
