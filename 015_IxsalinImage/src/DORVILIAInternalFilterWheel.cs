@@ -20,7 +20,7 @@ namespace Ixsalin.Image
         private SmartHandler<FilterWheelState> state;
 
         private Filters filters;
-        private bool firstCycle = true;
+        private bool firstCycle = false;
 
         public DORVILIAInternalFilterWheel(ITimingHelper timing, IQSIDLL dll)
             :
