@@ -526,6 +526,11 @@ namespace Ixsalin.Image
             }
 
             result[currentPosition] = (ushort)(0.5 * (result[rightPixelPosition] + result[bottomPixelPosition]));
+            currentPosition += 2;
+            topPixelPosition += 2;
+            rightPixelPosition += 2;
+            bottomPixelPosition += 2;
+            leftPixelPosition += 2;
 
             for (int i = 0; i < halfContiguousRowPixelCount; i++)
             {
