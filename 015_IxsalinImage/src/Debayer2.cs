@@ -690,6 +690,13 @@ namespace Ixsalin.Image
             // Bottom left - should always hop one
             p[cell] = (ushort)(0.5 * (p[curPlusOne] + p[curMinusWidth]));
 
+            // Increment by 2
+            cell += 2;
+            curMinusOne += 2;
+            curPlusOne += 2;
+            curMinusWidth += 2;
+            curPlusWidth += 2;
+
             // Bottom middle - should always hop one
             for (int i = 0; i < wrapCount; i++)
             {
