@@ -136,7 +136,7 @@ namespace Ixsalin.Image
             fitsReader.DefaultType = type;
 
             //use the fits reader to get the image
-            IRawImage image = fitsReader.ReadRawImage(file, settingsEditor.ExposureTime.TotalSeconds);
+            IRawImage image = fitsReader.ReadRawImage(file, settingsEditor != null ? settingsEditor.ExposureTime.TotalSeconds : exposureTime.TotalSeconds);
 
             App.Stop(IxsalinImagePerformanceSections.Imaging);
             if (settingsEditor != null) {
@@ -226,10 +226,10 @@ namespace Ixsalin.Image
             if (!IsOn) { return; }
             if (!IsConnected.Value) { return; }
 
-            App.Start(IxsalinImagePerformanceSections.Transmission);
-
             string file;
             if (!pathManager.TryGetCurrentFitFile(out file)) { return; }
+
+            App.Start(IxsalinImagePerformanceSections.Transmission);
 
             //create the image
             IRawImage image = GenerateRawImage(file);
