@@ -80,8 +80,8 @@ namespace Ixsalin.Image
                     file.SetFrom(null);
                     break;
                 case 1:
-                    nextImage.Value = image.Value;
                     image.Value = LoadImage(files[0]);
+                    nextImage.Value = image.Value;
                     file.SetFrom(SmartRangeInt.CreateLinear(1, 1, 1, 1));
                     break;
                 default:
@@ -137,10 +137,15 @@ namespace Ixsalin.Image
             fitsReader.DefaultType = imageType;
 
             IxsalinMemoryMappedFileReader mmfr = new IxsalinMemoryMappedFileReader(file);
-            IRawImage img =fitsReader.ReadRawImage(mmfr, pixelList, -1, 0, 0);
-            mmfr.Shutdown();
-
-            return img;
+            try
+            {
+                IRawImage img =fitsReader.ReadRawImage(mmfr, pixelList, -1, 0, 0);
+                return img;
+            }
+            finally
+            {
+                mmfr.Shutdown();
+            }
         }
 
         public event System.EventHandler GoneBackwards;
