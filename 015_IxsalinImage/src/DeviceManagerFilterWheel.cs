@@ -21,7 +21,7 @@ namespace Ixsalin.Image
             this.dll = dll;
             this.connectOnChange = connectOnChange;
             this.allowInternal = allowInternal;
-            this.refreshDeviceCount = 0;
+            this.refreshDeviceCount = -1;
             this.filterWheel = new FilterWheelHolder(null);
             this.emptyDevice = new Device(string.Empty, "None", true);
             this.savedDevice = new Device(string.Empty, "None", true);
@@ -84,10 +84,11 @@ namespace Ixsalin.Image
                 IntPtr device = this.dll.EFWConnect(idx);
                 ArtemisExternalFilterWheelType type;
                 string serial;
-                if (this.dll.EFWGetDetails(device, out type, out serial))
+                bool gotDetails = this.dll.EFWGetDetails(device, out type, out serial);
+                this.dll.EFWDisconnect(device);
+                if (gotDetails)
                 {
                     var name = GetFilterWheelName(type);
-                    this.dll.EFWDisconnect(device);
                     //check against saved
                     if (previousSavedDevice != null && previousSavedDevice.IsTheSameAs(serial, name))
                     {
@@ -229,6 +230,7 @@ namespace Ixsalin.Image
 
                         }
                     }
+                    this.dll.EFWDisconnect(device);
                 } while (true);
             }
             this.filterWheel.Set(FilterWheelEmpty.Empty);

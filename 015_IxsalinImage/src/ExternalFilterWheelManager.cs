@@ -15,7 +15,7 @@ namespace Ixsalin.Image
     {
       this.artemisDLL = artemisDLL;
 
-      this.artemisDeviceCount = 0;
+      this.artemisDeviceCount = -1;
       this.AddRepeat(CycleTimer, "ExternalFilterWheels-Cycle");
     }
 

@@ -37,7 +37,7 @@ namespace Ixsalin.Image {
 			this.cameraControl = new CameraControl(timing);
 			this.coolingControl = new CoolingControl(timing, this.artemisDLL, null);
 
-			this.refreshCount = 0;
+			this.refreshCount = -1;
 			this.cameraHandle = IntPtr.Zero;
 			this.APIVersion = new SmartHandlerHolder<int>(this.artemisDLL.APIVersion);
 			this.DLLVersion = new SmartHandlerHolder<int>(this.artemisDLL.DLLVersion);
