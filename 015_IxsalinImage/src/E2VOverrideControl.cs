@@ -105,7 +105,7 @@ namespace Ixsalin.Image
                     cso.E2VOverrideWavePeriod.Value.Value.Value = this.WavePeriod.Value.Value;
                     UpdateVoltageReg();
                     UpdateWaveEn();
-                }, false);
+                }, true);
         }
 
         private ISetableSmartHandler<bool> AddVoltageReg()
