@@ -75,6 +75,7 @@ namespace Ixsalin.Image
             ExternalTriggerControl = AddHolder<IExternalTriggerControl>(Tools.GetPropertyName<IExternalTriggerControl>(() => this.ExternalTriggerControl));
             // Until a camera is set, the generated holders show the empty camera's parts.
             SetFrom(Camera2s.Empty);
+            if (camera != null) Set(camera);
         }
 
         public void Clear()

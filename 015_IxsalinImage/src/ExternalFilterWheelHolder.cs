@@ -28,6 +28,9 @@ namespace Ixsalin.Image
             target = new SmartSettableHandlerHolder<int>();
 
             state = new SmartHandlerHolder<ExternalFilterWheelState>(ExternalFilterWheelState.Idle);
+
+            if (fiterWheel != null)
+                Set(fiterWheel);
         }
 
         public void Clear()
