@@ -87,9 +87,9 @@ namespace Ixsalin.Image
         
         public static string GetDoubleString(double value)
         {
-            string vs = value.ToString();
-            string s1 = CreateBlank(20-vs.Length);
-            string s3 = CreateBlank(50);
+            string vs = value.ToString(CultureInfo.InvariantCulture);
+            string s1 = CreateBlank(Math.Max(0, 20-vs.Length));
+            string s3 = CreateBlank(70 - s1.Length - vs.Length);
             return String.Format("{0}{1}{2}", s1, vs, s3);
         }
 
@@ -99,7 +99,7 @@ namespace Ixsalin.Image
             {
                 return string.Empty;
             }
-            string vs = value.ToString();
+            string vs = value.Value.ToString(CultureInfo.InvariantCulture);
             string s1 = CreateBlank(20-vs.Length);
             string s3 = CreateBlank(50);
             return String.Format("{0}{1}{2}", s1, vs, s3);
@@ -107,7 +107,9 @@ namespace Ixsalin.Image
         
         public static string GetStringString(string value)
         {
-            string vs = string.Format("'{0}'", value);
+            string vs = (value ?? string.Empty).Replace("'", "''");
+            if (vs.Length > 58) vs = vs.Substring(0, 58).TrimEnd('\'');
+            vs = string.Format("'{0}'", vs);
             string s1 = CreateBlank(10);
             string s3 = CreateBlank(60-vs.Length);
             return String.Format("{0}{1}{2}", s1, vs, s3);
@@ -115,7 +117,7 @@ namespace Ixsalin.Image
 
         public static string GetDateTimeString(DateTime value)
         {
-            string vs = value.ToString(DateTimeFormat);
+            string vs = value.ToString(DateTimeFormat, CultureInfo.InvariantCulture);
             string s3 = CreateBlank(68-vs.Length);
             return String.Format("'{0}'{1}", vs, s3);
         }
@@ -162,7 +164,7 @@ namespace Ixsalin.Image
         
         public static bool TryGetDouble(string text, out double value)
         {
-            return Double.TryParse(text, out value);
+            return Double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out value) || Double.TryParse(text, out value);
         }
 
         public static bool TryGetDateTime(string text, out DateTime value)
