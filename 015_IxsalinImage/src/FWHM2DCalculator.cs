@@ -42,7 +42,7 @@ namespace Ixsalin.Image
             int endX = startX + width;
 
             int xStart = x; 
-            int xEnd = (height * (width - 1)) + x;
+            int xEnd = (height * width) + x;
             int startIndex = (y * width) + x;
 
             double value = pixels.RawArray[startIndex];
