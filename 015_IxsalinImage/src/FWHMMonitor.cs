@@ -33,7 +33,7 @@ namespace Ixsalin.Image
             Reset();
             timeSet.CopyFrom(monitor.TimeSet);
             nmrImageSet.CopyFrom(monitor.NmrImageSet);
-            count = timeSet.Data.Count;
+            count = nmrImageSet.Data.Count > 0 ? (int)nmrImageSet.Data.Last().X : 0;
             maxFWHM = monitor.MaxFWHM;
 
             if (monitor.HasFWHM)
