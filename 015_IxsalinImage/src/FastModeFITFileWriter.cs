@@ -47,7 +47,7 @@ namespace Ixsalin.Image {
 							fitsHeader = new FITSHeader(imageDetails, camera.ColourType.Value == CameraColourType.Colour, false);
 							FITSParser.SaveFitsFile(String.Format("{0}\\{1}{2}.fit",
 								filepath, filename, fitNum),
-								fitsHeader, tempResult, false);
+								fitsHeader, intermediate, false);
 							fitNum++;
 							numWritten++;
 							intermediate = null;
