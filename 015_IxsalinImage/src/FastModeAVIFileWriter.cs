@@ -138,14 +138,17 @@ namespace Ixsalin.Image
       // copy the data out or if we open the file in another thread
       // this copy will actually slow incoming frames.
       // thus instead copy it.
-      using (SafeUShortPointerIntPtr from = new SafeUShortPointerIntPtr(pointer, 0))
+      lock (padlock)
       {
-        using (IUShortPointer to = new SafeUShortPointer(tempResult, 0))
+        using (SafeUShortPointerIntPtr from = new SafeUShortPointerIntPtr(pointer, 0))
         {
-          MemoryHelper.Copy(from, to, width * height);
+          using (IUShortPointer to = new SafeUShortPointer(tempResult, 0))
+          {
+            MemoryHelper.Copy(from, to, width * height);
+          }
         }
+        numAdded++;
       }
-      numAdded++;
     }
 
     public void StartStreaming(int nMaxImage, int nPixel, ICamera2 camera, string filepath, string filename)

@@ -46,12 +46,14 @@ namespace Ixsalin.Image {
 			if (!isWriting)
 				return;
 
-			using (SafeUShortPointerIntPtr src = new SafeUShortPointerIntPtr(pointer, 0)) {
-				using (IUShortPointer dest = new SafeUShortPointer(tempResult, 0)) {
-					MemoryHelper.Copy(src, dest, width * height);
+			lock (padlock) {
+				using (SafeUShortPointerIntPtr src = new SafeUShortPointerIntPtr(pointer, 0)) {
+					using (IUShortPointer dest = new SafeUShortPointer(tempResult, 0)) {
+						MemoryHelper.Copy(src, dest, width * height);
+					}
 				}
+				numAdded++;
 			}
-			numAdded++;
 		}
 
 		public void StartStreaming(int nMaxImage, int nPixel, ICamera2 camera, string filepath, string filename) {
