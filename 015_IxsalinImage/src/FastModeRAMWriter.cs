@@ -84,6 +84,12 @@ namespace Ixsalin.Image {
 			}
 
 			//allocate mem now
+			for (int i = 0; i < tempBuffer.Count; i++) {
+				if (tempBuffer[i].Length < nPixel * 2) {
+					tempBuffer = new SimpleArray<byte[]>();
+					break;
+				}
+			}
 			if (maxImages > tempBuffer.Count) {
 				int span = maxImages - tempBuffer.Count;
 				for (int i = 0; i < span; i++) {
@@ -134,7 +140,7 @@ namespace Ixsalin.Image {
 		private void SetupArrays(int nPixel) {
 			int byteLength = nPixel * 2;
 
-			if (tempBytes != null && nTempByte >= byteLength)
+			if (tempBytes != null && nTempByte == byteLength)
 				return;
 
 			nTempByte = byteLength;
