@@ -23,6 +23,7 @@ namespace Ixsalin.Image {
 				creator.Open(path, width, height, camera, maxFrames);
 		
 				bool isFinished = false;
+				try {
 				while (!isFinished) {
 					//cannot neatly implement wait/signal logic so lock step it
 					//this thread is waiting for this data anyway
@@ -57,6 +58,16 @@ namespace Ixsalin.Image {
 						isFinished = true;
 					}
 				} //while(!finished)
+				}
+				catch (Exception) {
+					isWriting = false;
+				}
+				finally {
+					if (!isFinished) {
+						creator.Close(numWritten);
+						numWritten = 0;
+					}
+				}
 			} //while(!shutdown)
 		}
 	}
