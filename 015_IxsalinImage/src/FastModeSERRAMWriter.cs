@@ -22,12 +22,14 @@ namespace Ixsalin.Image {
 						continue;
 
 					int n = 0;
+					bool opened = false;
 					try {
 						creator.Open(String.Format("{0}/{1}.ser", filepath, filename),
 							camera.Subframe.Width.Value.Value,
 							camera.Subframe.Height.Value.Value,
 							camera,
 							nTempImagesMax);
+						opened = true;
 
 						for (int i = 0; i < nTempImages; i++) {
 							if (cancelDecode)
@@ -37,9 +39,10 @@ namespace Ixsalin.Image {
 							decodeProgress.UpdatePercent(i, nTempImages);
 						}
 					} catch (Exception e) {
-						throw new Exception(e.Message);
+						System.Diagnostics.Trace.TraceError(e.ToString());
 					} finally {
-						creator.Close(n);
+						if (opened)
+							creator.Close(n);
 						decodeProgress.Complete();
 						state.Value = FastModeTempFileWriterState.Idle;
 					}
