@@ -43,7 +43,7 @@ namespace Ixsalin.Image {
 						}
 						else if (intermediate != null) {
 							imageDetails.DateObs = DateTime.Now;
-							MonoImage image = new MonoImage(imageDetails, tempResult);
+							MonoImage image = new MonoImage(imageDetails, intermediate);
 							BitmapSaver.SaveMono(
 													String.Format("{0}\\{1}{2}.tiff", filepath, filename, tiffNum),
 													ImageSaveType.TIFF,
