@@ -58,7 +58,7 @@ namespace Ixsalin.Image {
 							n++;
 						}
 					} catch (Exception e) {
-						throw new Exception(e.Message);
+						System.Diagnostics.Trace.TraceError(e.ToString());
 					}finally {
 						decodeProgress.Complete();
 						state.Value = FastModeTempFileWriterState.Idle;
