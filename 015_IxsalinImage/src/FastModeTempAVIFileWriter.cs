@@ -105,6 +105,7 @@ namespace Ixsalin.Image
       base.DoShutdown();
 
       // clean up the temp file
+      StopStreaming(false);
       Tools.DeleteFile(tempFile);
 
       isDecodeThreadFinished = true;
@@ -167,6 +168,9 @@ namespace Ixsalin.Image
 
       lock (padlock)
       {
+        if (writer == null)
+          return;
+
         // store the intermediate data in an array
         // which we can save to the file
         unsafe
@@ -282,7 +286,7 @@ namespace Ixsalin.Image
               }
               catch (Exception e)
               {
-                throw new Exception(e.Message);
+                System.Diagnostics.Trace.WriteLine(e);
               }
               finally
               {
@@ -303,7 +307,7 @@ namespace Ixsalin.Image
       int len = 2 * nPixel;
 
       if(tempBytes != null)
-        if(nTempByte >= len)
+        if(nTempByte == len)
           return;
 
       nTempByte = len;
