@@ -31,6 +31,7 @@ namespace Ixsalin.Image
         protected String filepath;
         protected String filename;
         protected System.Diagnostics.Stopwatch offsetSW;
+        protected DateTime streamStart;
 
         protected SmartHandler<ushort[]> decodedImage;
 
@@ -67,6 +68,7 @@ namespace Ixsalin.Image
         protected override void DoShutdown()
         {
             base.DoShutdown();
+            StopStreaming(false);
             Tools.DeleteFile(tempFile);
             isDecodeThreadFinished = true;
             decodeARE.Set();
@@ -80,6 +82,7 @@ namespace Ixsalin.Image
             this.filename = filename;
             StopStreaming(false);
             offsetSW.Restart();
+            streamStart = DateTime.Now;
             lock (padlock)
             {
                 SetupArrays(nPixel);
@@ -115,6 +118,8 @@ namespace Ixsalin.Image
 
             lock (padlock)
             {
+                if (writer == null)
+                    return;
                 using (IBytePointer pointer = new SafeBytePointerIntPtr(imagePointer, 0))
                 using (IBytePointer output = new SafeBytePointer(tempBytes, 0))
                     MemoryHelper.Copy(pointer, output, nTempByte);
@@ -149,7 +154,7 @@ namespace Ixsalin.Image
         private void SetupArrays(int nPixel)
         {
             int nByte = 2 * nPixel;
-            if (tempBytes != null && nTempByte >= nByte)
+            if (tempBytes != null && nTempByte == nByte)
                 return;
             nTempByte = nByte;
             tempBytes = new byte[nByte];
@@ -238,30 +243,37 @@ namespace Ixsalin.Image
                     fitsHeader = new FITSHeader(details, camera.ColourType.Value == CameraColourType.Colour);
 
                     int nImage = 0;
-                    using (FileStream stream = new FileStream(tempFile, FileMode.Open))
+                    try
                     {
-                        using (BinaryReader decodeReader = new BinaryReader(stream))
+                        using (FileStream stream = new FileStream(tempFile, FileMode.Open))
                         {
-                            while (FindStartOfImage(decodeReader, stream))
+                            using (BinaryReader decodeReader = new BinaryReader(stream))
                             {
-                                if (cancelDecode)
-                                    break;
+                                while (FindStartOfImage(decodeReader, stream))
+                                {
+                                    if (cancelDecode)
+                                        break;
 
-                                if (stream.Position > stream.Length - nTempByte)
-                                    continue;
+                                    if (stream.Position > stream.Length - nTempByte)
+                                        continue;
 
-                                decodeProgress.UpdatePercent(stream.Position, stream.Length);
-                                long time = decodeReader.ReadInt64();
+                                    decodeProgress.UpdatePercent(stream.Position, stream.Length);
+                                    long time = decodeReader.ReadInt64();
 
-                                using (IBytePointer pointer = new SafeBytePointer(decodeReader.ReadBytes(nTempByte), 0))
-                                using (IBytePointer output = new SafeBytePointer(tempResult, 0))
-                                    MemoryHelper.Copy(pointer, output, nTempByte);
+                                    using (IBytePointer pointer = new SafeBytePointer(decodeReader.ReadBytes(nTempByte), 0))
+                                    using (IBytePointer output = new SafeBytePointer(tempResult, 0))
+                                        MemoryHelper.Copy(pointer, output, nTempByte);
 
-                                fitsHeader.DateObs =start.AddMilliseconds(time);
-                                FITSParser.SaveFitsFile(String.Format("{0}\\{1}{2}.fit", filepath, filename, nImage), fitsHeader, tempResult, false);
-                                ++nImage;
+                                    fitsHeader.DateObs =streamStart.AddMilliseconds(time);
+                                    FITSParser.SaveFitsFile(String.Format("{0}\\{1}{2}.fit", filepath, filename, nImage), fitsHeader, tempResult, false);
+                                    ++nImage;
+                                }
                             }
                         }
+                    }
+                    catch (Exception err)
+                    {
+                        DebugReporter.WriteMessage(err.Message);
                     }
 
                     nImage = 0;
@@ -297,6 +309,7 @@ namespace Ixsalin.Image
                         writer = null;
                     }
                     int nImage = 0;
+                    bool opened = false;
                     using (FileStream stream = new FileStream(tempFile, FileMode.Open))
                     {
                         using (BinaryReader decodeReader = new BinaryReader(stream))
@@ -304,6 +317,7 @@ namespace Ixsalin.Image
                             try
                             {
                                 creator.Open(filepath + "/" + filename + ".ser", camera.Subframe.Width.Value.Value, camera.Subframe.Height.Value.Value, camera, nTempImagesMax);
+                                opened = true;
                                 while (FindStartOfImage(decodeReader, stream))
                                 {
                                     if (cancelDecode)
@@ -314,6 +328,7 @@ namespace Ixsalin.Image
 
                                     decodeProgress.UpdatePercent(stream.Position, stream.Length);
 
+                                    decodeReader.ReadInt64();
                                     byte[] data = decodeReader.ReadBytes(nTempByte);
 
                                     creator.WriteFrame(data);
@@ -323,11 +338,12 @@ namespace Ixsalin.Image
                             }
                             catch (Exception err)
                             {
-                                throw new Exception(err.Message);
+                                DebugReporter.WriteMessage(err.Message);
                             }
                             finally
                             {
-                                creator.Close(nImage);
+                                if (opened)
+                                    creator.Close(nImage);
                             }
                         }
                     }
@@ -380,34 +396,41 @@ namespace Ixsalin.Image
                                                     camera.BayerOffsetY.Value);
 
                     int nImage = 0;
-                    using (FileStream stream = new FileStream(tempFile, FileMode.Open))
+                    try
                     {
-                        using (BinaryReader decodeReader = new BinaryReader(stream))
+                        using (FileStream stream = new FileStream(tempFile, FileMode.Open))
                         {
-                            while (FindStartOfImage(decodeReader, stream))
+                            using (BinaryReader decodeReader = new BinaryReader(stream))
                             {
-                                if (cancelDecode)
-                                    break;
+                                while (FindStartOfImage(decodeReader, stream))
+                                {
+                                    if (cancelDecode)
+                                        break;
 
-                                if (stream.Position > stream.Length - nTempByte)
-                                    continue;
+                                    if (stream.Position > stream.Length - nTempByte)
+                                        continue;
 
-                                decodeProgress.UpdatePercent(stream.Position, stream.Length);
+                                    decodeProgress.UpdatePercent(stream.Position, stream.Length);
 
-                                decodeReader.ReadInt64();
-                                using (IBytePointer pointer = new SafeBytePointer(decodeReader.ReadBytes(nTempByte), 0))
-                                using (IBytePointer output = new SafeBytePointer(tempResult, 0))
-                                    MemoryHelper.Copy(pointer, output, nTempByte);
+                                    decodeReader.ReadInt64();
+                                    using (IBytePointer pointer = new SafeBytePointer(decodeReader.ReadBytes(nTempByte), 0))
+                                    using (IBytePointer output = new SafeBytePointer(tempResult, 0))
+                                        MemoryHelper.Copy(pointer, output, nTempByte);
 
-                                MonoImage image = new MonoImage(details, tempResult, null);
-                                String saveFile = String.Format("{0}\\{1}{2}.tif", filepath, filename, nImage);
-                                Stopwatch sw = Stopwatch.StartNew();
-                                BitmapSaver.SaveMono(saveFile, ImageSaveType.TIFF, image);
-                                long elapsed = sw.ElapsedMilliseconds;
-                                DebugReporter.WriteMessage(String.Format("Writing TIFF took {0}ms", elapsed));
-                                ++nImage;
+                                    MonoImage image = new MonoImage(details, tempResult, null);
+                                    String saveFile = String.Format("{0}\\{1}{2}.tif", filepath, filename, nImage);
+                                    Stopwatch sw = Stopwatch.StartNew();
+                                    BitmapSaver.SaveMono(saveFile, ImageSaveType.TIFF, image);
+                                    long elapsed = sw.ElapsedMilliseconds;
+                                    DebugReporter.WriteMessage(String.Format("Writing TIFF took {0}ms", elapsed));
+                                    ++nImage;
+                                }
                             }
                         }
+                    }
+                    catch (Exception err)
+                    {
+                        DebugReporter.WriteMessage(err.Message);
                     }
 
                     nImage = 0;
