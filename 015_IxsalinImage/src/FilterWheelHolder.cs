@@ -29,6 +29,7 @@ namespace Ixsalin.Image
             acceleration = new SmartRangeUIntHolder();
             accelerationCount = new SmartRangeIntHolder();
             speed = new SmartRangeUIntHolder();
+            if (fiterWheel != null) Set(fiterWheel);
         }
 
         public void Clear()
