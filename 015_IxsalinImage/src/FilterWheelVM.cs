@@ -70,7 +70,7 @@ namespace Ixsalin.Image
             }
             choices.SetFrom(filters);
 
-            if (nmrPositions == 0)
+            if (nmrPositions == 0 || nmrPositions >= 10)
             {
                 choices.Selected.Value = null;
                 return;
