@@ -4,7 +4,7 @@ namespace Ixsalin.Image
     {
         public FilteredImage(Ixsalin.Core.IIxsalinMemoryMappedFileFactory mmfFactory = null)
         {
-            FilterBytes = mmfFactory.Create("FilteredImage-FilterBytes");
+            FilterBytes = mmfFactory?.Create("FilteredImage-FilterBytes");
         }
 
         public void Set(ImageType imageType, IImageDetails imageDetails)
