@@ -42,6 +42,11 @@ namespace Ixsalin.Image
         /// <inheritdocs />
         public bool UploadFirmware(byte[] data, out ArtemisError error)
         {
+            if (handle == IntPtr.Zero || !canUploadFirmware.Value)
+            {
+                error = ArtemisError.NoCamera;
+                return false;
+            }
             return artemisDLL.UploadFirmware(handle, data, out error);
         }
 
