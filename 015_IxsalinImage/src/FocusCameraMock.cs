@@ -63,6 +63,8 @@ namespace Ixsalin.Image
                     //full area
                     Int32 x1 = this.Subframe.X.Value.Value;
                     Int32 y1 = this.Subframe.Y.Value.Value;
+                    width = w - x1;
+                    height = h - y1;
                     Int32 x2 = x1 + width;
                     Int32 y2 = y1 + height;
 
