@@ -35,7 +35,7 @@ namespace Ixsalin.Image
         {
             get
             {
-                return areaBased;
+                return findPeaks;
             }
         }
 
