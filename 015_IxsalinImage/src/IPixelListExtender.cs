@@ -12,7 +12,7 @@ namespace Ixsalin.Image
 
         public unsafe static IStats GetSubStats(this IPixelList pixelList, int x, int y, int width, int height)
         {
-            if (x + width > pixelList.Width || y + height > pixelList.Height)
+            if (x < 0 || y < 0 || x + width > pixelList.Width || y + height > pixelList.Height)
             {
                 throw new ArgumentException(string.Format("The requested sub dimensions fall outside of the pixels dimensions.\nPixel Dimensions: {0}x{1}\nRequested Sub: {2},{3} {4}x{5}",
                     pixelList.Width, pixelList.Height,
@@ -95,6 +95,12 @@ namespace Ixsalin.Image
 
         public unsafe static void PerformSubAction(this IPixelList pixelList, int x, int y, int width, int height, Action<ushort> action)
         {
+            if (x < 0 || y < 0 || x + width > pixelList.Width || y + height > pixelList.Height)
+            {
+                throw new ArgumentException(string.Format("The requested sub dimensions fall outside of the pixels dimensions.\nPixel Dimensions: {0}x{1}\nRequested Sub: {2},{3} {4}x{5}",
+                    pixelList.Width, pixelList.Height,
+                    x, y, width, height));
+            }
             using (var pointer = pixelList.CreatePixelPointer())
             {
                 var pixels = pointer.Pointer;
