@@ -65,6 +65,8 @@ namespace Ixsalin.Image
             t = sw.ElapsedMilliseconds;
             sw.Restart();
 
+            App.Stop(IxsalinImagePerformanceSections.ImageAlign);
+
             //we found a match
             param = params1.Param;
             results = params1.IntermediateResults;
@@ -243,7 +245,7 @@ namespace Ixsalin.Image
                 var oneMag = vectorOne.Magnitude();
                 var twoMag = vectorTwo.Magnitude();
 
-                var calc = dot / (oneMag * twoMag);
+                var calc = (oneMag * twoMag) > 0 ? Math.Min(1D, Math.Max(-1D, dot / (oneMag * twoMag))) : 1D;
 
                 //determine if this is +ve or -ve
                 var cross = (one.X - centre.X) * (two.Y - centre.Y) - (one.Y - centre.Y) * (two.X - centre.X);
