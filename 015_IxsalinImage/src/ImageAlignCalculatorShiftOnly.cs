@@ -55,8 +55,9 @@ namespace Ixsalin.Image
 
 
             var stars2 = twoStars ?? starExtractor.ExtractStars(image2);
-            var hotPixels2 = HotPixelFinder.FindHotPixels(image2.GetMainPixelList(), stars2, out stars2);
-            hotPixelRemover.RemoveHotPixels(p1, hotPixels2);
+            var p2 = image2.GetMainPixelList();
+            var hotPixels2 = HotPixelFinder.FindHotPixels(p2, stars2, out stars2);
+            hotPixelRemover.RemoveHotPixels(p2, hotPixels2);
             var usefulStars2 = RemoveStarsSmallerThan(stars2, 1.5D);
 
             //Match up the stars
