@@ -102,6 +102,7 @@ namespace Ixsalin.Image
             AddListen(showFastMode, UpdateShowMode, false);
             AddListen(showDecodeProgress, UpdateShowMode, false);
             AddListen(showStreamProgress, UpdateShowMode, false);
+            UpdateShowMode();
             AddListen(fmsw.DrawingMode, () =>
             {
                 this.showRefreshScreenRate.Value = fmsw.DrawingMode.Value == FastModeDrawingMode.DrawEvery;
