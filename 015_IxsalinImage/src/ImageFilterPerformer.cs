@@ -201,7 +201,7 @@ namespace Ixsalin.Image
             }
 
             ImageDetails sourceDetails = mono.Details as ImageDetails;
-            if (sourceDetails != null)
+            if (sourceDetails != null && gap == 1)
             {
                 sourceDetails.Width = detailsClone.Width;
                 sourceDetails.Height = detailsClone.Height;
