@@ -21,6 +21,7 @@ namespace Ixsalin.Image {
         public void Reset() {
             prevImage = null;
             prevStars = null;
+            guideStar = null;
         }
 
         public Vector Update(IImage image) {
