@@ -208,7 +208,7 @@ namespace Ixsalin.Image
             }
             fileName = FileName.Value;
             Tools.CreateDirectory(Path.GetDirectoryName(fileName), false);
-            var saveType = GetTypeFromExtension(Path.GetExtension(fileName));
+            var saveType = Path.HasExtension(fileName) ? GetTypeFromExtension(Path.GetExtension(fileName)) : FileType.Value;
             FileType.SetValue(saveType);
             imageFilter.PreFilterImage.PerformOnLatest(preFilterImage =>
                 {
