@@ -30,7 +30,7 @@ namespace Ixsalin.Image
 
             settingsEditor.SetVisibilityFunction("AutoRangeType", () =>
                 {
-                    return imageSettings.AutoRange != null;
+                    return imageSettings.AutoRange.Value == true;
                 });
             settingsEditor.SetVisibilityFunction("NmrSD", boundToVisibility);
             settingsEditor.SetVisibilityFunction("BoundToRange", boundToVisibility);
