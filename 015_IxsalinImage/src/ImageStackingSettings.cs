@@ -98,6 +98,7 @@ namespace Ixsalin.Image
             set
             {
                 imageStacker.PixelCombineType.Value = value;
+                this.FireUpdated();
             }
         }
 
