@@ -318,6 +318,28 @@ namespace Ixsalin.Image
                         blue += 4;
                     }
                 }
+
+                // copy the last pixel when the count is odd
+                if ((nPixel & 1) != 0)
+                {
+                    if (is8Bit)
+                    {
+                        bytes[0] = (byte)(blue[1]);
+                        bytes[1] = (byte)(green[1]);
+                        bytes[2] = (byte)(red[1]);
+                    }
+                    else
+                    {
+                        bytes[0] = (byte)(red[0]);
+                        bytes[1] = (byte)(red[1]);
+
+                        bytes[2] = (byte)(green[0]);
+                        bytes[3] = (byte)(green[1]);
+
+                        bytes[4] = (byte)(blue[0]);
+                        bytes[5] = (byte)(blue[1]);
+                    }
+                }
             }
 
             Write((IntPtr)bytes0, nByte, ImageType.Colour);

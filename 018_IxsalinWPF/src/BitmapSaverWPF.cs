@@ -406,6 +406,25 @@ namespace Ixsalin.WPF
 										rawBlue += 4;
 									}
 								}
+								// An odd pixel count leaves the last pixel for here.
+								if ((nPixel & 1) != 0)
+								{
+									if (is8Bit)
+									{
+										*rawOut = rawBlue[1];
+										rawOut[1] = rawGreen[1];
+										rawOut[2] = rawRed[1];
+									}
+									else
+									{
+										*rawOut = *rawRed;
+										rawOut[1] = rawRed[1];
+										rawOut[2] = *rawGreen;
+										rawOut[3] = rawGreen[1];
+										rawOut[4] = *rawBlue;
+										rawOut[5] = rawBlue[1];
+									}
+								}
 							}
 						}
 					}

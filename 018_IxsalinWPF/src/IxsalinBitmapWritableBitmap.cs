@@ -253,8 +253,7 @@ namespace Ixsalin.WPF
                 byte* blue = bluePixelsPtr.Pointer;
                 byte* green = greenPixelsPtr.Pointer;
 
-                // Each pass writes two pixels, so with an odd pixel count the last pixel is never
-                // copied.
+                // Each pass writes two pixels; with an odd pixel count the last pixel is copied after.
                 int nPixelHalf = nPixel / 2;
                 if (is8Bit) {
                     // 8 bit
@@ -300,6 +299,21 @@ namespace Ixsalin.WPF
                         red = red + 4;
                         green = green + 4;
                         blue = blue + 4;
+                    }
+                }
+                if ((nPixel & 1) != 0) {
+                    if (is8Bit) {
+                        *bytes = blue[1];
+                        bytes[1] = green[1];
+                        bytes[2] = red[1];
+                    }
+                    else {
+                        *bytes = *red;
+                        bytes[1] = red[1];
+                        bytes[2] = *green;
+                        bytes[3] = green[1];
+                        bytes[4] = *blue;
+                        bytes[5] = blue[1];
                     }
                 }
             }
