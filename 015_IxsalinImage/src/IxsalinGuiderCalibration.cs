@@ -315,7 +315,7 @@ namespace Ixsalin.Image
             }
 
             ax /= cx; ay /= cx;
-            bx /= cx; by /= cx;
+            bx /= cb; by /= cb;
             
             //Velocity
             double multiplier = 1000.0 / pulseMS;
@@ -323,7 +323,7 @@ namespace Ixsalin.Image
             var velocityMagnitude = velocity.Magnitude;
 
             //Backlash
-            double backlashMS = cb * 0.001 * pulseMS;
+            double backlashMS = 0.001 * pulseMS;
             var backlashV = new Vector(bx / backlashMS, by / backlashMS);
 
             double movementX = velocity[0] - backlashV[0];
