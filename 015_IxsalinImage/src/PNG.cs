@@ -91,27 +91,27 @@ namespace Ixsalin.Image
                 {
                     case "IHDR":
                         {
-                            ihdr.ReadFrom(data, ref position, nBytes);
+                            if (!ihdr.ReadFrom(data, ref position, nBytes)) return false;
                         }
                         break;
                     case "sRGB":
                         {
-                            sRGB.ReadFrom(data, ref position, nBytes);
+                            if (!sRGB.ReadFrom(data, ref position, nBytes)) return false;
                         }
                         break;
                     case "gAMA":
                         {
-                            gAMA.ReadFrom(data, ref position, nBytes);
+                            if (!gAMA.ReadFrom(data, ref position, nBytes)) return false;
                         }
                         break;
                     case "pHYs":
                         {
-                            pHYs.ReadFrom(data, ref position, nBytes);
+                            if (!pHYs.ReadFrom(data, ref position, nBytes)) return false;
                         }
                         break;
                     case "IDAT":
                         {
-                            idat.ReadFrom(data, ref position, nBytes);
+                            if (!idat.ReadFrom(data, ref position, nBytes)) return false;
                         }
                         break;
                     default:
