@@ -15,6 +15,7 @@ namespace Ixsalin.Image
                 return false;
             }
 
+            position += length;
             return true;
         }
         
