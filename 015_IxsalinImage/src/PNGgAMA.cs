@@ -28,7 +28,7 @@ namespace Ixsalin.Image
         {
             get
             {
-                return 1;
+                return 4;
             }
         }
 
