@@ -140,7 +140,7 @@ namespace Ixsalin.Image
         {
             get
             {
-                return this.pixels.Length;
+                return this.nPixel;
             }
         }
         public int Width
