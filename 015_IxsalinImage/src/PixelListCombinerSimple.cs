@@ -63,6 +63,10 @@ namespace Ixsalin.Image
                         {
                             delta = sigma;
                         }
+                        else if (delta < -sigma && pixelCombineType == PixelCombineType.SigmaClip)
+                        {
+                            delta = -sigma;
+                        }
 
                         var newmean = oldmean + n * delta;
                         offSetStack[indexAlt] = newmean;
