@@ -147,8 +147,8 @@ namespace Ixsalin.Image
                 {
                     results.AddRange(
                         pixels[nPixel - width + 1],
-                        pixels[iData - width - width],
-                        pixels[iData - width - width + 1]);
+                        pixels[iData - width],
+                        pixels[iData - width + 1]);
                 }
                 else if (iData == nPixel - 1)
                 {
@@ -257,8 +257,8 @@ namespace Ixsalin.Image
                 {
                     results.AddRange(
                         pixels[nPixel - width + 1],
-                        pixels[iData - width - width],
-                        pixels[iData - width - width + 1]);
+                        pixels[iData - width],
+                        pixels[iData - width + 1]);
                 }
                 else if (iData == nPixel - 1)
                 {
