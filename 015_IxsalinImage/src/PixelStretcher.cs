@@ -84,6 +84,8 @@ namespace Ixsalin.Image
 
             this.arHigh = new AutoRangeCalculatorPixelPercent(100d, 10d);
 
+            this.AssertAutoRangeType();
+
             // event handlers
 
             this.AddListen(this.black.Value, this.OnBlackChanged);
