@@ -57,6 +57,8 @@ namespace Ixsalin.Image
             canSetCurrentImageAsDarkFrame = new SmartHandler<bool>(false);
             SetCurrentImageAsDarkFrame = new SmartAction(CopyRawToDark, canSetCurrentImageAsDarkFrame);
             AddListen(MedianFilterWindow.Value, OnProcess, false);
+            AddListen(MedianNumSD.Value, OnProcess, false);
+            AddListen(HPS, OnProcess, false);
             AddListen(VarianceFilterWindow.Value, OnProcess, false);
             AddListen(GaussianFilterWindow.Value, OnProcess, false);
             AddListen(DarkFrameOffset.Value, OnProcess, false);
