@@ -52,8 +52,13 @@ namespace Ixsalin.Image.Psu
             using (var searcher = new System.Management.ManagementObjectSearcher("SELECT * FROM WIN32_PnPEntity WHERE Caption like '%(COM%'"))
             {
                 string[] portNames = System.IO.Ports.SerialPort.GetPortNames();
-                var ports = searcher.Get().Cast<System.Management.ManagementBaseObject>().ToList().Select(p => p["Caption"].ToString());
-                tList = portNames.Select(n => n + " | " + ports.FirstOrDefault(s => s.Contains(n))).ToList();
+                using (var results = searcher.Get())
+                {
+                    var objects = results.Cast<System.Management.ManagementBaseObject>().ToList();
+                    var ports = objects.Select(p => p["Caption"].ToString()).ToList();
+                    tList = portNames.Select(n => n + " | " + ports.FirstOrDefault(s => s.Contains(n))).ToList();
+                    objects.ForEach(o => o.Dispose());
+                }
 
                 foreach (string data in tList)
                 {
@@ -69,6 +74,7 @@ namespace Ixsalin.Image.Psu
 
             if (Count > 0)
             {
+                found = false;
                 for (int t = 0; t < RelevantComName.Count; t++)
                 {
                     if (string.Equals(psu.portId, RelevantComName[t]))
@@ -85,7 +91,11 @@ namespace Ixsalin.Image.Psu
 
                 if (!found)
                 {
-                    RemoveAt(0, false);
+                    while (Count > 0)
+                    {
+                        SimpleArray[0].Shutdown();
+                        RemoveAt(0, false);
+                    }
                     canUpdate = true;
                 }
             }
