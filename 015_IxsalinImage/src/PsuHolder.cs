@@ -10,6 +10,8 @@ namespace Ixsalin.Image
 			current = new SmartHandlerHolder<decimal>();
 
 			psuName = new SmartHandlerHolder<string>();
+
+			Set(psu);
 		}
 
 		public void Set(IPsu psu)
@@ -20,10 +22,12 @@ namespace Ixsalin.Image
 			if (psu == null)
 			{
 				current.Clear();
+				psuName.Clear();
 				return;
 			}
 
 			current.SetHandler(psu.Current);
+			psuName.SetHandler(psu.PsuName);
 		}
 
 		public void Clear()
