@@ -61,7 +61,7 @@ namespace Ixsalin.Image
 
         public void Open(string fileName, int width, int height, ICamera2 camera, int maxNumImages)
         {
-            writer = new BinaryWriter(new FileStream(fileName, FileMode.OpenOrCreate, FileAccess.Write));
+            writer = new BinaryWriter(new FileStream(fileName, FileMode.Create, FileAccess.Write));
             this.maxNumImages = maxNumImages;
             offsets = new List<long>();
 
@@ -99,7 +99,7 @@ namespace Ixsalin.Image
             instrument = instrumentBytes.ToArray();
 
             telescope = new byte[40];
-            dateTime = DateTime.Now.ToBinary() & 0x0FFFFFFFFFFFFFFF;
+            dateTime = DateTime.Now.Ticks & 0x0FFFFFFFFFFFFFFF;
             start = DateTime.UtcNow;
             dateTimeUTC = start.ToBinary() & 0x0FFFFFFFFFFFFFFF;
 
@@ -143,7 +143,7 @@ namespace Ixsalin.Image
 
 		public void WriteFrame(ushort[] img)
 		{
-		    offsets.Add(sw.ElapsedMilliseconds);
+		    long time = sw.ElapsedMilliseconds;
 
 		    using (IBytePointer dataPointer = new SafeBytePointer(img, 0))
 		    using (IBytePointer tempPointer = new SafeBytePointer(tempBytes, 0))
@@ -154,6 +154,7 @@ namespace Ixsalin.Image
 		    try
 		    {
 		        writer.Write(tempBytes, 0, nTempByte);
+		        offsets.Add(time);
 		    }
 		    catch (ObjectDisposedException ode)
 		    {
@@ -162,16 +163,18 @@ namespace Ixsalin.Image
 		    catch (Exception ex)
 		    {
 		        DebugReporter.WriteMessage("Exception whilst writing to SER file\n"+ex);
+		        throw;
 		    }
 		}
 
         public void WriteFrame(byte[] img)
         {
-            offsets.Add(sw.ElapsedMilliseconds);
+            long time = sw.ElapsedMilliseconds;
 
             try
             {
                 writer.Write(img, 0, nTempByte);
+                offsets.Add(time);
             }
             catch (ObjectDisposedException ode)
             {
@@ -180,6 +183,7 @@ namespace Ixsalin.Image
             catch (Exception ex)
             {
                 DebugReporter.WriteMessage("Exception whilst writing to SER file\n" + ex);
+                throw;
             }
         }
 
