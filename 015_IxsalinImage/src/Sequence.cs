@@ -148,6 +148,7 @@ namespace Ixsalin.Image
             catch (Exception ex)
             {
                 DebugReporter.WriteMessage(string.Format("while loading seuqences no root element was found in {0}\n\t", filename) + ex);
+                throw;
             }
         }
 

@@ -94,7 +94,14 @@ namespace Ixsalin.Image
                 foreach (var item in files)
                 {
                     Sequence seq = new Sequence(this.sequenceDir);
-                    seq.LoadXML(item);
+                    try
+                    {
+                        seq.LoadXML(item);
+                    }
+                    catch (System.Exception)
+                    {
+                        continue;
+                    }
                     this.Add(seq, true);
                 }
 
