@@ -67,7 +67,7 @@ namespace Ixsalin.Image
 
         private void OnDeleteSelectedSequence()
         {
-            if (SelectedSequence == null) return;
+            if (SelectedSequence.Value == null) return;
 
             Tools.DeleteFile(System.IO.Path.Combine(sequenceDir, SelectedSequence.Value.Name.Value + "_" + SelectedSequence.Value.ID.Value.ToString() + ".xml"));
 
