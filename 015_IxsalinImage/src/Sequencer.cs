@@ -170,7 +170,7 @@ namespace Ixsalin.Image
             {
                 var ext = System.IO.Path.GetExtension(row.Script.Value);
 
-                if ((ext == ".vbs") || (ext == ".vb"))
+                if (String.Equals(ext, ".vbs", StringComparison.OrdinalIgnoreCase) || String.Equals(ext, ".vb", StringComparison.OrdinalIgnoreCase))
                 { 
                     System.Diagnostics.ProcessStartInfo StartAPP = new System.Diagnostics.ProcessStartInfo(row.Script.Value);
                     System.Diagnostics.Process p = new System.Diagnostics.Process();

@@ -170,7 +170,7 @@ namespace Ixsalin.Image
                         {
                             var ext = System.IO.Path.GetExtension(item.Script);
 
-                            if ((ext == ".vbs") || (ext == ".vb"))
+                            if (String.Equals(ext, ".vbs", StringComparison.OrdinalIgnoreCase) || String.Equals(ext, ".vb", StringComparison.OrdinalIgnoreCase))
                             {
                                 continue;
                             }
