@@ -140,6 +140,14 @@ namespace Ixsalin.Image
             {
                ret.xMax = other.xMax;
             }
+            if (!other.isValid)
+            {
+               ret.isValid = false;
+            }
+            if (other.hasHighValues)
+            {
+               ret.hasHighValues = true;
+            }
          }
          return ret;
       }
