@@ -82,7 +82,7 @@ namespace Ixsalin.Image
             //end of row, if in star then find area
             if (lastXID != null)
             {
-               creator.AddRegion(y, new StarLineRegion(lastXID.Value, width - 1, true, hasHighValues));
+               creator.AddRegion(y, new StarLineRegion(lastXID.Value, xEnd - 1, true, hasHighValues));
                lastXID = null;
                hasHighValues = false;
             }
