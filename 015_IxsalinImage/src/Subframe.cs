@@ -20,6 +20,8 @@ namespace Ixsalin.Image
         //callback from Camera.
         private int maxWidth;
         private int maxHeight;
+        private int originX;
+        private int originY;
 
         public Subframe()
         {
@@ -29,7 +31,7 @@ namespace Ixsalin.Image
             h = SmartRangeInt.CreateLinear(0, 0, 0, 0);
 
             isFullFrame = new SmartHandler<bool>(false);
-            SetFullFrame = new SmartAction(() => Set(0, 0, maxWidth, maxHeight));
+            SetFullFrame = new SmartAction(() => Set(originX, originY, maxWidth - originX, maxHeight - originY));
 
             isUpdating = false;
             maxWidth = 0;
@@ -50,6 +52,8 @@ namespace Ixsalin.Image
         {
             maxWidth = width;
             maxHeight = height;
+            originX = 0;
+            originY = 0;
             isUpdating = true;
             x.SetLinear(0, width - 1, 0, 1);
             y.SetLinear(0, height - 1, 0, 1);
@@ -66,6 +70,8 @@ namespace Ixsalin.Image
                 int x_ = width / 2 - 1500;
                 int y_ = height / 2 - 1500;
 
+                originX = x_;
+                originY = y_;
                 maxWidth = x_ + 3000;
                 maxHeight = y_ + 3000;
 
@@ -108,7 +114,7 @@ namespace Ixsalin.Image
             if (xV + wV > maxWidth)
             {
                 wV = maxWidth - xV;
-                w.SetLinear(1, maxWidth, wV, 1);
+                w.SetLinear(1, maxWidth - originX, wV, 1);
             }
             isUpdating = false;
             AssertIsFullFrame();
@@ -128,7 +134,7 @@ namespace Ixsalin.Image
             if (yV + hV > maxHeight)
             {
                 hV = maxHeight - yV;
-                h.SetLinear(1, maxHeight, hV, 1);
+                h.SetLinear(1, maxHeight - originY, hV, 1);
             }
             isUpdating = false;
             AssertIsFullFrame();
@@ -148,7 +154,7 @@ namespace Ixsalin.Image
             if (xV + wV > maxWidth)
             {
                 xV = maxWidth - wV;
-                x.SetLinear(0, maxWidth - 1, xV, 1);
+                x.SetLinear(originX, maxWidth - 1, xV, 1);
             }
             isUpdating = false;
             AssertIsFullFrame();
@@ -168,7 +174,7 @@ namespace Ixsalin.Image
             if (yV + hV > maxHeight)
             {
                 yV = maxHeight - hV;
-                y.SetLinear(0, maxHeight - 1, yV, 1);
+                y.SetLinear(originY, maxHeight - 1, yV, 1);
             }
             isUpdating = false;
             AssertIsFullFrame();
@@ -179,22 +185,22 @@ namespace Ixsalin.Image
 
         private void AssertIsFullFrame()
         {
-            if (x.Value.Value != 0)
+            if (x.Value.Value != originX)
             {
                 isFullFrame.Value = false;
                 return;
             }
-            if (y.Value.Value != 0)
+            if (y.Value.Value != originY)
             {
                 isFullFrame.Value = false;
                 return;
             }
-            if (w.Value.Value != maxWidth)
+            if (w.Value.Value != maxWidth - originX)
             {
                 isFullFrame.Value = false;
                 return;
             }
-            if (h.Value.Value != maxHeight)
+            if (h.Value.Value != maxHeight - originY)
             {
                 isFullFrame.Value = false;
                 return;
