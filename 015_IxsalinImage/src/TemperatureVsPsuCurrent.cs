@@ -14,6 +14,7 @@ namespace Ixsalin.Image
 		private SmartHandler<int> tSequencerNumber;
 		private Thread retrieveValues;
 		private Thread takeImageSequence;
+		private Thread pollValues;
 
 		private SimpleArray<decimal> psuCurrentValues;
 
@@ -50,7 +51,7 @@ namespace Ixsalin.Image
 
 				temperature = Camera.CoolingControl.Temperature.Value;
 
-				var time = DateTime.Now.ToString("hh.mm.ss");
+				var time = DateTime.Now.ToString("HH.mm.ss");
 
 				TemperatureValues.Add(temperature);
 				PsuCurrentValues.Add(current, true);
@@ -85,6 +86,8 @@ namespace Ixsalin.Image
 				isRunning = false;
 			}
 
+			retrieveValues.Join();
+
 			AutoSaveToFile();
 
 			tSequencing.Value = false;
@@ -95,6 +98,7 @@ namespace Ixsalin.Image
 			if (toggleOn)
 			{
 				var thread = new Thread(OnValuesCycle);
+				pollValues = thread;
 				
 				isRunning = true;
 				readDelay = pollingFrequency;
@@ -104,6 +108,11 @@ namespace Ixsalin.Image
 			else if (!toggleOn)
 			{
 				isRunning = false;
+
+				if (pollValues != null)
+				{
+					pollValues.Join();
+				}
 
 				if (canAutosave)
 				{
@@ -153,7 +162,7 @@ namespace Ixsalin.Image
 				Tools.CreateDirectory(documentsLocation);
 			}
 
-			using (var resultsFile = new StreamWriter(documentsLocation + "/" + DateTime.Now.ToString("dd.MM.yyyy_hh.mm.ss") + ".csv"))
+			using (var resultsFile = new StreamWriter(documentsLocation + "/" + DateTime.Now.ToString("dd.MM.yyyy_HH.mm.ss") + ".csv"))
 			{
 				for (var index = 0; index < PsuCurrentValues.Count; index++)
 				{
