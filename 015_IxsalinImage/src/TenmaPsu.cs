@@ -40,7 +40,10 @@ namespace Ixsalin.Image
 
 		public void StartGetCurrentThread()
 		{
-			this.port.Open();
+			if (!this.port.IsOpen)
+			{
+				this.port.Open();
+			}
 
 			if (this.psuThread == null || !this.psuThread.IsAlive)
 			{
@@ -59,8 +62,8 @@ namespace Ixsalin.Image
 
 		public void Shutdown()
 		{
-			this.port.Close();
 			this.isPsuRunning = false;
+			this.port.Close();
 		}
 
 		public ISmartHandler<string> PsuName
@@ -92,6 +95,7 @@ namespace Ixsalin.Image
 					if (this.isDataRecieved)
 					{
 						this.parseError = false;
+						this._getCurrent.Reset();
 
 						try
 						{
@@ -99,12 +103,18 @@ namespace Ixsalin.Image
 						}
 						catch (Exception e)
 						{
-							throw e;
+							if (this.isPsuRunning)
+							{
+								DebugReporter.WriteMessage("Writing to the PSU failed\n" + e);
+							}
+							break;
 						}
+
+						this._getCurrent.WaitOne(this.port.ReadTimeout);
 
 						if (this.parseError)
 						{
-							throw new FormatException();
+							DebugReporter.WriteMessage("PSU reply was not a current");
 						}
 
 						Thread.Sleep(100);
@@ -125,8 +135,10 @@ namespace Ixsalin.Image
 			{
 				this.parseError = true;
 			}
-
-			this.current.Value = this.tCurrent;
+			else
+			{
+				this.current.Value = this.tCurrent;
+			}
 
 			this.isDataRecieved = true;
 			this._getCurrent.Set();
