@@ -11,6 +11,7 @@ namespace Ixsalin.Image
          CameraPower = new SmartToggle("Not Available");
          DownlightPower = new SmartToggle("Not Available");
          Trigger = new SmartToggle("Not Available");
+         FlashPower = new SmartToggle("Not Available");
       }
       #endregion
 
