@@ -113,9 +113,9 @@ namespace Dusk.Core.VM
             AddFireChange(this.goFocusMain.IsOn, () => this.ShowFocusMain);
             AddFireChange(this.goFocusGuide.IsOn, () => this.ShowFocusGuide);
 
-            // Sequencer visibility is set only after the exposure speed changes. Until then
-            // ShowSequencer holds the handler's initial value.
-            AddListen(app.EquipmentManager.MainImager.Camera.CameraSpecificOptions.ExposureSpeed.Value, CheckSequencerVisibility, false);
+            // Sequencer visibility is set at start and again whenever the exposure speed
+            // changes.
+            AddListen(app.EquipmentManager.MainImager.Camera.CameraSpecificOptions.ExposureSpeed.Value, CheckSequencerVisibility, true);
             AddFireChange(this.showSequencer, ()=>ShowSequencer);
         }
 
