@@ -77,10 +77,11 @@ namespace Dusk.Core.VM
 		// comp to shutdown
 		public new void Shutdown()
 		{
-			// HistSettings is not shut down here, so it stays attached after the window closes.
+			// HistSettings is shut down here too, so it detaches when the window closes.
 			base.Shutdown();
 			this.SettingsEditor.Shutdown();
 			this.ImageSettings.Shutdown();
+			this.HistSettings.Shutdown();
 		}
 		#endregion
 
@@ -110,8 +111,7 @@ namespace Dusk.Core.VM
 
 		#region PixelValue
 		/// <summary>
-		/// The setter ignores the value it is given and flips the flag instead, so a binding that
-		/// writes true twice turns the flag on and then off.
+		/// The setter sets the flag to the value it is given.
 		/// </summary>
 		public bool PixelValue
 		{
@@ -121,7 +121,7 @@ namespace Dusk.Core.VM
 			}
 			set 
 			{
-                this.showPixelValue.Value = !this.showPixelValue.Value;
+                this.showPixelValue.Value = value;
 			}
 		}
 		#endregion
