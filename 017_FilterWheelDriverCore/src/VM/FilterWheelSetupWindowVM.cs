@@ -29,7 +29,7 @@ namespace FilterWheelDriver.Core.VM
             this.Filters = new ObservableCollection<IFilter>();            
             // Filters are rebuilt whenever the wheel's filter set changes, so the bound list
             // follows the selected device.
-            base.AddListen(app.FilterWheelManager.FilterWheel.Filters.Values, this.UpdateFilters, false);
+            base.AddListen(app.FilterWheelManager.FilterWheel.Filters.Values, this.UpdateFilters, true);
             base.AddListen(app.FilterWheelManager.FilterWheel.NmrPosition, this.UpdateDevices, false);
             // The trailing true fires the device refresh once now, so the list is filled before
             // the window first renders.
