@@ -103,7 +103,8 @@ namespace Ixsalin.WPF
             catch (Exception ex)
             {
                 ascomFocuser = null;
-                connection.SetFailedToConnect("ASCOM Focuser Not Chosen");
+                DebugReporter.WriteMessage("Failed to connect to an ASCOM Focuser " + ex);
+                connection.SetFailedToConnect(string.IsNullOrEmpty(FocuserID.Value) ? "ASCOM Focuser Not Chosen" : "Failed to connect to ASCOM Focuser: " + ex.Message);
             }
         }
         private void OnDisconnect()
@@ -157,6 +158,10 @@ namespace Ixsalin.WPF
         /// </summary>
         private void OnSetPosition()
         {
+            if (!connection.IsConnected())
+            {
+                return;
+            }
             if (ascomFocuser.Absolute)
             {
                 this.ascomFocuser.Move(targetPosition.Value.Value);

@@ -76,7 +76,8 @@ namespace Ixsalin.WPF
             catch (Exception ex)
             {
                 this.telescope = null;
-                connection.SetFailedToConnect("ASCOM Telescope Not Choosen");
+                DebugReporter.WriteMessage("Failed to connect to an ASCOM Telescope " + ex);
+                connection.SetFailedToConnect(string.IsNullOrEmpty(this.TelescopeID.Value) ? "ASCOM Telescope Not Choosen" : "Failed to connect to ASCOM Telescope: " + ex.Message);
             }
         }
         /// <summary>

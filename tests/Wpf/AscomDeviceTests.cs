@@ -75,7 +75,7 @@ namespace Ixsalin.Tests.Wpf
             lost.FocuserID.Value = "No.Such.Focuser";
             lost.Connection.ConnectToggle.On.Perform();
             Assert.Equal(DeviceConnectionStatus.FailedToConnect, lost.Connection.Status.Value);
-            Assert.Equal("ASCOM Focuser Not Chosen", lost.Connection.ErrorMessage.Value);
+            Assert.StartsWith("Failed to connect to ASCOM Focuser: ", lost.Connection.ErrorMessage.Value);
         }
 
         [Fact]
