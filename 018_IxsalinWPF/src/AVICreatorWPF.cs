@@ -87,7 +87,7 @@ namespace Ixsalin.WPF
 
         [DllImport("avifil32.dll", PreserveSig = true)]
         private static extern int AVISaveA(
-            [MarshalAs(UnmanagedType.LPWStr)] string fileName,
+            [MarshalAs(UnmanagedType.LPStr)] string fileName,
             IntPtr ptr_file,
             int lpfnCallback,
             int nStreams,
@@ -158,6 +158,7 @@ namespace Ixsalin.WPF
 
             if (err != 0)
             {
+                AVIFileExit();
                 throw new FileNotFoundException("Couldn't find or create AVI file");
             }
 
@@ -191,6 +192,8 @@ namespace Ixsalin.WPF
 
             if (err != 0)
             {
+                AVIFileRelease(this.file);
+                AVIFileExit();
                 throw new Exception("Couldn't Create AVI Stream");
             }
 
@@ -216,6 +219,9 @@ namespace Ixsalin.WPF
 
             if (err != 0)
             {
+                AVIStreamRelease(this.ptr);
+                AVIFileRelease(this.file);
+                AVIFileExit();
                 throw new Exception("Couldn't Set AVI Stream Format");
             }
 
@@ -248,6 +254,7 @@ namespace Ixsalin.WPF
 
             if (err != 0)
             {
+                AVIFileRelease(this.finalFile);
                 throw new Exception("Couldn't Create AVI Stream");
             }
 
@@ -289,6 +296,8 @@ namespace Ixsalin.WPF
 
             if (err != 0)
             {
+                AVIStreamRelease(this.finalPtr);
+                AVIFileRelease(this.finalFile);
                 throw new Exception("Failed to update Stream info");
             }
 
@@ -298,12 +307,15 @@ namespace Ixsalin.WPF
 
             if (err != 0)
             {
+                AVIStreamRelease(this.finalPtr);
+                AVIFileRelease(this.finalFile);
                 throw new Exception("Failed to save final avi file.");
             }
 
-            // Only the editable stream is released here; the working stream and file stay open
-            // until Close.
+            // The editable stream and the final file are released here; the working stream and
+            // file stay open until Close.
             err = AVIStreamRelease(this.finalPtr);
+            AVIFileRelease(this.finalFile);
 
             if (err != 0)
             {
