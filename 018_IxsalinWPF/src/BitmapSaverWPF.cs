@@ -301,20 +301,21 @@ namespace Ixsalin.WPF
         /// <returns>Bitmpa containing data.</returns>
         private unsafe BitmapSource CreateColourBitmap(IColourImage colourImage)
         {
-            // Always Rgb48, read straight from the image's main pixel list without going through
-            // SetBytes.
+            // Always Rgb48, with the red, green and blue planes interleaved here without going
+            // through SetBytes.
             PixelFormat pf = PixelFormats.Rgb48;
 
             int stride = (colourImage.Width() * pf.BitsPerPixel + 7) / 8;
 
-            using (IBytePointer pin = colourImage.GetMainPixelList().CreateBytesPointer())
+            ushort[] red = colourImage.RedPixels.ClonePixels(), green = colourImage.GreenPixels.ClonePixels(), blue = colourImage.BluePixels.ClonePixels();
+            var rgb = new ushort[3 * colourImage.NmrPixel()];
+            for (int i = 0; i < colourImage.NmrPixel(); i++)
             {
-                return BitmapSource.Create(
-                        colourImage.Width(), colourImage.Height(),
-                        96, 96, pf, null,
-                        (IntPtr)pin.Pointer,
-                        colourImage.NmrPixel() * 2, stride);
+                rgb[3 * i] = red[i];
+                rgb[3 * i + 1] = green[i];
+                rgb[3 * i + 2] = blue[i];
             }
+            return BitmapSource.Create(colourImage.Width(), colourImage.Height(), 96, 96, pf, null, rgb, stride);
         }
 
         /// <summary>
