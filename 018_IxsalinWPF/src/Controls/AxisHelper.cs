@@ -122,7 +122,7 @@ namespace Ixsalin.WPF.Controls
         /// </summary>
         public double GetAxisY(double yScreen)
         {
-            return this.yAxis.GetAxisValue(yScreen);
+            return this.yAxis.GetAxisValue(this.yAxis.ScreenSize - yScreen);
         }
 
         /// <summary>
@@ -230,9 +230,12 @@ namespace Ixsalin.WPF.Controls
                     // On a log axis the value becomes its log distance above the minimum. With min
                     // 1 and max 65535, a value of 256 gives ln 256 ≈ 5.55 out of a log range of
                     // about 11.09, which places it about halfway across the screen.
-                    if (value > 1)
-                        value = Math.Log(value) - this.logActualMinValue;
+                    if (value < 1)
+                        value = 1;
+                    value = Math.Log(value) - this.logActualMinValue;
                 }
+                else
+                    value -= this.actualMinValue;
 
                 double valueScreenFraction = value * this.invRange;
                 return this.screenSize * valueScreenFraction;                
