@@ -117,6 +117,10 @@ namespace Ixsalin.WPF.Controls
 
         private void AssertData()
         {
+            if (fullEllipse == null)
+            {
+                return;
+            }
             Redraw();
         }
 
@@ -135,8 +139,8 @@ namespace Ixsalin.WPF.Controls
             // The 2.1 divisor leaves room for an extent lying entirely on one side of the centre:
             // with width 210 and High minus Low of 10, the scale is 10, so the 100 pixel ellipse
             // still fits between the centre at 105 and the edge at 210.
-            double xscale = ActualWidth / (2.1 * (Data.Horizontal.High - Data.Horizontal.Low));
-            double yscale = ActualHeight / (2.1 * (Data.Vertical.High - Data.Vertical.Low));
+            double xscale = mainCanvas.Width / (2.1 * (Data.Horizontal.High - Data.Horizontal.Low));
+            double yscale = mainCanvas.Height / (2.1 * (Data.Vertical.High - Data.Vertical.Low));
             // The smaller scale is used so both axes fit; the same scale then applies to both
             // ellipses.
             scale = Equation.Min(xscale, yscale);
