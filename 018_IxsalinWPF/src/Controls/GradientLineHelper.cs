@@ -102,7 +102,7 @@ namespace Ixsalin.WPF.Controls
             // builds the geometry once and reuses it afterwards.
             base.SetNmrLineSegments(nmrPoints - 1);
 
-            double invNmrPoints = 1.0 / nmrPoints;
+            double invNmrPoints = 1.0 / (nmrPoints - 1);
             double screenx = 0;
             double screeny = 0;
             this.axisHelper.GetScreenPoint(xmin, 0, ref screenx, ref screeny);
@@ -110,7 +110,7 @@ namespace Ixsalin.WPF.Controls
 
             for (int i = 1; i < nmrPoints; i ++)
             {
-                // t steps through 1/30, 2/30 … 29/30. x follows the power curve up from black,
+                // t steps through 1/29, 2/29 … 29/29. x follows the power curve up from black,
                 // while y rises linearly as 65535 × t, so at t = 0.5 the height is 32767.5.
                 double t = i * invNmrPoints;
                 double axisxPoint = xmin + Equation.GetFractionOfPowerCurve(poweredValue, diff, t);
@@ -124,7 +124,7 @@ namespace Ixsalin.WPF.Controls
                 this.lineSegments[i - 1].Point = point;
             }
 
-            // The last segment, which the loop filled for t = 29/30, is overwritten so that the
+            // The last segment, which the loop filled for t = 1, is overwritten so that the
             // curve ends exactly at (white, 65535).
             this.axisHelper.GetScreenPoint(xmax, 65535, ref screenx, ref screeny);
             Point finalPoint = this.points[nmrPoints - 2];
