@@ -355,7 +355,7 @@ namespace Ixsalin.WPF.Controls
                 increment = 1;
             }
 
-            start = (int)(increment * (min / increment));
+            start = increment * (int)(min / increment);
             // When the truncated start falls below the minimum it moves up one increment, so the
             // first tick never lies left of or below the visible range.
             if (start < min)
@@ -433,7 +433,7 @@ namespace Ixsalin.WPF.Controls
 
             // The X axis strip has a fixed height of 20 pixels.
             double xAxisHeight = 20.0;
-            double yAxisWidth = yAxisPxWidth;
+            double yAxisWidth = YAxisPxWidth;
 
             double viewWidth = width - yAxisWidth;
             // Clamped to zero when the control is smaller than the axis strips.
