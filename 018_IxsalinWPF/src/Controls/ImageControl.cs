@@ -1172,10 +1172,9 @@ namespace Ixsalin.WPF.Controls
             // identity state that OnResize also uses.
             currentZoomLevel = 1.0;
 
-            // New, empty lists; the four template buttons are added below and SetSubFrames fills
-            // the sub-frame list when SubFrames is set.
+            // A new, empty button list; the four template buttons are added below, and
+            // SetSubFrames rebuilds the sub-frame list once the sub-frame canvas is found.
             buttons = new SimpleArray<Button>();
-            subFrameInfo = new SimpleArray<SubFrameInfo>();
 
             // The resize flag and hover flag start cleared, so the resize button stays hidden
             // until a zoom or pan changes the holder matrix.
@@ -1222,6 +1221,7 @@ namespace Ixsalin.WPF.Controls
             
             subFrameCanvas = this.Template.FindName("SubFrameCanvas", this) as Canvas;
             subFrameCanvas.RenderTransform = flipTransform;
+            SetSubFrames(this.subFrames);
 
             selectionCanvas = this.Template.FindName("SelectionCanvas", this) as Canvas;
             selectionCanvas.RenderTransform = this.flipTransform;
@@ -1292,6 +1292,8 @@ namespace Ixsalin.WPF.Controls
                 this.selectionCanvas.Children.Add(selectRectangle);
             }
 
+            this.AssertDragBoxControl();
+
             // Applies image size, scaling quality, flip direction and mouse offsets now that the
             // image and transform exist; each method returns early if its inputs are missing.
             this.AssertSize();
@@ -1302,17 +1304,29 @@ namespace Ixsalin.WPF.Controls
 
             // Left and right button events go to separate handlers so each can forward to its own
             // mouse controller.
+            // Each handler is removed first so a reapplied template keeps a single subscription.
+            this.MouseLeftButtonDown -= this.OnMouseLeftButtonDown;
             this.MouseLeftButtonDown += this.OnMouseLeftButtonDown;
+            this.MouseLeftButtonUp -= this.OnMouseLeftButtonUp;
             this.MouseLeftButtonUp += this.OnMouseLeftButtonUp;
+            this.MouseRightButtonDown -= this.OnMouseRightButtonDown;
             this.MouseRightButtonDown += this.OnMouseRightButtonDown;
+            this.MouseRightButtonUp -= this.OnMouseRightButtonUp;
             this.MouseRightButtonUp += this.OnMouseRightButtonUp;
+            this.MouseEnter -= this.OnMouseEnter;
             this.MouseEnter += this.OnMouseEnter;
+            this.MouseLeave -= this.OnMouseLeave;
             this.MouseLeave += this.OnMouseLeave;
+            this.MouseMove -= this.OnMouseMove;
             this.MouseMove += this.OnMouseMove;
+            this.MouseWheel -= this.OnMouseWheel;
             this.MouseWheel += this.OnMouseWheel;
             // A control size change leads through AssertSize to AssertWPFSize.
+            this.SizeChanged -= this.OnSizeChanged;
             this.SizeChanged += this.OnSizeChanged;
+            this.TouchDown -= this.OnTouchDown;
             this.TouchDown += this.OnTouchDown;
+            this.TouchUp -= this.OnTouchUp;
             this.TouchUp += this.OnTouchUp;
 
 
@@ -1583,16 +1597,17 @@ namespace Ixsalin.WPF.Controls
             // The numeric level is updated first; if the level is later pushed to a zoom level
             // control and that raises OnZoomLevelChanged, the handler sees an equal level and does
             // not scale again.
+            double oldZoomLevel = currentZoomLevel;
             currentZoomLevel *= dScale;
 
             if (zoomRange != null)
             {
-                // If the range clamps the level the method returns before changing the transform
-                // or the zoom level control; for example 1.3 × 1.3 = 1.69 with a maximum of 1.5
-                // becomes 1.5 and stops here.
+                // If the range clamps the level the step is reduced to reach the clamped level;
+                // for example 1.3 × 1.3 = 1.69 with a maximum of 1.5 becomes 1.5 and the holder
+                // is scaled by 1.5 / 1.3.
                 if (ValidateZoomLevel())
                 {
-                    return;
+                    dScale = currentZoomLevel / oldZoomLevel;
                 }
             }
 
@@ -1623,15 +1638,16 @@ namespace Ixsalin.WPF.Controls
         {
             // Divides instead of multiplying, so repeated out-steps shrink geometrically, e.g. 1.0
             // → 0.769 → 0.592 with a factor of 1.3.
+            double oldZoomLevel = currentZoomLevel;
             currentZoomLevel /= dScale;
 
             if (zoomRange != null)
             {
-                // Clamping to the minimum makes the method return early here as it does for
-                // zooming in.
+                // Clamping to the minimum shrinks the step so the holder reaches the clamped
+                // level, as it does for zooming in.
                 if (ValidateZoomLevel())
                 {
-                    return;
+                    dScale = oldZoomLevel / currentZoomLevel;
                 }
             }
 
@@ -1957,7 +1973,7 @@ namespace Ixsalin.WPF.Controls
                 }
 
                 // Reads the filter's current bitmap; a null value clears the displayed image.
-                IIxsalinBitmap ixsalinBitmap = imageFilter.Bitmap.Value;
+                IIxsalinBitmap ixsalinBitmap = imageFilter == null ? null : imageFilter.Bitmap.Value;
                 if (ixsalinBitmap == null)
                 {
                     wpfImage.Source = null;
@@ -2079,10 +2095,11 @@ namespace Ixsalin.WPF.Controls
 
         private void OnWPFImageSizeChanged(object sender, SizeChangedEventArgs e)
         {
-            // Offsets come first, then the flip centre, the selection canvas size and the filter
-            // display size.
+            // Offsets come first, then the flip centre, the selection canvas size, the filter
+            // display size and the size given to the image control info editor.
             this.AssertOffsets();
             this.AssertWPFSize();
+            this.AssertImageControlInfo();
         }
 
         private void AssertWPFSize()
@@ -2482,6 +2499,12 @@ namespace Ixsalin.WPF.Controls
         /// </summary>
         private void AssertDragBoxControl()
         {
+            // OnApplyTemplate calls this again once the selection rectangle exists.
+            if (selectRectangle == null)
+            {
+                return;
+            }
+
             // The stroke goes back to blue first, so clearing the property also clears any custom
             // colour.
             selectRectangle.Stroke = Brushes.Blue;
@@ -2636,9 +2659,9 @@ namespace Ixsalin.WPF.Controls
             }
             subFrameInfo.Clear();
 
-            if (subFrames == null)
+            if (subFrames == null || subFrameCanvas == null)
             {
-                // A null collection leaves no overlays.
+                // A null collection, or no sub-frame canvas yet, leaves no overlays.
                 return;
             }
 

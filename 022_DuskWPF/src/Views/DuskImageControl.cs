@@ -613,7 +613,6 @@ namespace Dusk.WPF.Views
             base.OnApplyTemplate();
             this.currentZoomLevel = 1;
             this.buttons = new SimpleArray<Button>();
-            this.subFrameInfo = new SimpleArray<SubFrameInfo>();
             this.needsResize = false;
             this.isOver = false;
             this.lastLeftClick = DateTime.Now;
@@ -651,6 +650,7 @@ namespace Dusk.WPF.Views
 
             this.subFrameCanvas = this.Template.FindName("SubFrameCanvas", this) as Canvas;
             subFrameCanvas.RenderTransform = wpfImageFlipTransform;
+            SetSubFrames(this.subFrames);
             this.subFrameRectCanvas = this.Template.FindName("SubFrameRectCanvas", this) as Canvas;
             subFrameRectCanvas.RenderTransform = wpfImageFlipTransform;
             this.selectionCanvas = this.Template.FindName("SelectionCanvas", this) as Canvas;
@@ -711,20 +711,30 @@ namespace Dusk.WPF.Views
             {
                 selectionCanvas.Children.Add(selectRectangle);
             }
+            AssertDragBoxControl();
             AssertSize();
             AssertQuality();
             AssertImageDirection();
             AssertOffsets();
 
+            this.MouseLeftButtonDown -= OnMouseLeftButtonDown;
             this.MouseLeftButtonDown += OnMouseLeftButtonDown;
+            this.MouseLeftButtonUp -= OnMouseLeftButtonUp;
             this.MouseLeftButtonUp += OnMouseLeftButtonUp;
+            this.MouseRightButtonDown -= OnMouseRightButtonDown;
             this.MouseRightButtonDown += OnMouseRightButtonDown;
+            this.MouseRightButtonUp -= OnMouseRightButtonUp;
             this.MouseRightButtonUp += OnMouseRightButtonUp;
+            this.MouseEnter -= OnMouseEnter;
             this.MouseEnter += OnMouseEnter;
+            this.MouseLeave -= OnMouseLeave;
             this.MouseLeave += OnMouseLeave;
+            this.MouseMove -= OnMouseMove;
             this.MouseMove += OnMouseMove;
+            this.MouseWheel -= OnMouseWheel;
             this.MouseWheel += OnMouseWheel;
 
+            this.SizeChanged -= OnSizeChanged;
             this.SizeChanged += OnSizeChanged;
 
             contextMenu = new System.Windows.Controls.ContextMenu();
@@ -970,11 +980,12 @@ namespace Dusk.WPF.Views
         }
         private void ZoomIn(Point screenPoint, double dScale)
         {
+            double oldZoomLevel = currentZoomLevel;
             currentZoomLevel *= dScale;
             if(zoomRange != null && ValidateZoomLevel())
             {
-                //zoom level was corrected, return
-                return;
+                //zoom level was corrected: scale only to the corrected level
+                dScale = currentZoomLevel / oldZoomLevel;
             }
             if(zoomLevelControl != null)
             {
@@ -989,11 +1000,12 @@ namespace Dusk.WPF.Views
         }
         private void ZoomOut(Point screenPoint, double dScale)
         {
+            double oldZoomLevel = currentZoomLevel;
             currentZoomLevel /= dScale;
             if( zoomRange != null && ValidateZoomLevel() )
             {
-                //zoom level was corrected, return
-                return;
+                //zoom level was corrected: scale only to the corrected level
+                dScale = oldZoomLevel / currentZoomLevel;
             }
             if(zoomLevelControl != null)
             {
@@ -1225,7 +1237,7 @@ namespace Dusk.WPF.Views
             Ixsalin.Core.Performance.App.TimeAction(IxsalinImagePerformanceSections.DuskImageControlBitmapSourceConversion, () =>
             {
                 if (wpfImage == null) return;
-                var bitmap = this.imageFilter.Bitmap.Value;
+                var bitmap = this.imageFilter == null ? null : this.imageFilter.Bitmap.Value;
                 if (bitmap == null)
                 {
                     wpfImage.Source = null;
@@ -1377,6 +1389,7 @@ namespace Dusk.WPF.Views
             this.now = e.NewSize;
             this.AssertOffsets();
             this.AssertWPFSize();
+            this.AssertImageControlInfo();
             this.ScaleSubframe();
         }
 
@@ -1599,6 +1612,7 @@ namespace Dusk.WPF.Views
 
         private void AssertDragBoxControl()
         {
+            if (this.selectRectangle == null) return;
             this.selectRectangle.Stroke = Brushes.Blue;
             if (dragBoxControl != null)
             {
@@ -1683,7 +1697,7 @@ namespace Dusk.WPF.Views
                 info.Shutdown();
             }
             this.subFrameInfo.Clear();
-            if (subFrames == null) return;
+            if (subFrames == null || subFrameCanvas == null) return;
             foreach (var pair in subFrames)
             {
                 this.subFrameInfo.Add(new SubFrameInfo(pair, this.subFrameCanvas), true);
