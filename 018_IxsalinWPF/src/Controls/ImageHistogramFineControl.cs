@@ -103,8 +103,9 @@ namespace Ixsalin.WPF.Controls
 		{
 			base.OnApplyTemplate();
 
-			// Hooked in OnApplyTemplate, so each reapplied template adds one more handler.
-			this.pixelStretcher.ValuesUpdated.Updated += (IPixelStretcherInfo i) => OnPixelStretcherUpdated();
+			// Hooked in OnApplyTemplate; any earlier handler is removed first so only one remains.
+			this.pixelStretcher.ValuesUpdated.Updated -= OnValuesUpdated;
+			this.pixelStretcher.ValuesUpdated.Updated += OnValuesUpdated;
 
 			mainBorder = Template.FindName("MainBorder", this) as Border;
 			mainBorder.MouseDown += OnMouseDown;
@@ -126,7 +127,9 @@ namespace Ixsalin.WPF.Controls
 			// reach it.
 			this.Focusable = true;
 
+			this.MouseDown -= OnMouseDown;
 			this.MouseDown += OnMouseDown;
+			this.PreviewKeyDown -= OnImageHistogramFineControlPreviewKeyDown;
 			this.PreviewKeyDown += OnImageHistogramFineControlPreviewKeyDown;
 
 			//always on black
@@ -179,6 +182,11 @@ namespace Ixsalin.WPF.Controls
 		private void OnPixelStretcherUpdated()
 		{
 			AssertValue();
+		}
+
+		private void OnValuesUpdated(IPixelStretcherInfo i)
+		{
+			OnPixelStretcherUpdated();
 		}
 
 
