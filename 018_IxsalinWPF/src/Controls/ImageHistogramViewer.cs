@@ -257,6 +257,10 @@ namespace Ixsalin.WPF.Controls
             grayLine.CurrentPositionChanged += OnGrayLineCurrentPositionChanged;
             colourAdjuster = new ColourAdjuster(graphCanvas, axisHelper);
             colourAdjuster.ValueUpdated += OnColourAdjusterValueUpdated;
+            if (imageHistogramControl != null)
+            {
+                AssertHistogramMode();
+            }
 
             // Actual sizes can still be zero before the first layout pass; OnSizeChanged sets the
             // real sizes later.
@@ -285,6 +289,11 @@ namespace Ixsalin.WPF.Controls
         /// </summary>
         private void SetImageHistogram(IImageHistogram histogram)
         {
+            if (histogram == null)
+            {
+                return;
+            }
+
             imageFF.Set(histogram.Image);
             pixelStretcher.Set(histogram.PixelStretcher);
             colourBalance = histogram.ColourBalance;
