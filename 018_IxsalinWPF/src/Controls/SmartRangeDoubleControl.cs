@@ -67,7 +67,8 @@ namespace Ixsalin.WPF.Controls
         private TextBlock textBlock;
 
         /// <summary>
-        /// True while Assert writes formatted text, so OnTextBoxTextChanged ignores that change.
+        /// True while Assert writes formatted text, so OnTextBoxTextChanged ignores that change, and
+        /// while typed text is stored, so Assert leaves the text box as typed.
         /// </summary>
         private bool isUpdating;
         #endregion
@@ -221,10 +222,13 @@ namespace Ixsalin.WPF.Controls
 
             // Every change to the holder's value, whether from typing or stepping, reformats the
             // display through Assert.
+            rangeHolder.Value.Updated -= Assert;
             rangeHolder.Value.Updated += Assert;
 
             textBox.TextChanged += OnTextBoxTextChanged;
+            this.KeyUp -= OnKeyUp;
             this.KeyUp += OnKeyUp;
+            this.IsEnabledChanged -= OnRangeControlIsEnabledChanged;
             this.IsEnabledChanged += OnRangeControlIsEnabledChanged;
 
             // Applies the current visibility, text and button state now, since changes made before
@@ -304,7 +308,9 @@ namespace Ixsalin.WPF.Controls
                 value = 0;
             }
 
+            isUpdating = true;
             rangeHolder.Value.Value = value;
+            isUpdating = false;
         }
 
         private void SetValue(int value)
@@ -400,10 +406,14 @@ namespace Ixsalin.WPF.Controls
             // Without this flag the write below would raise TextChanged, parse the rounded text
             // into the holder and fire Updated again, replacing the stored value with its
             // displayed form.
+            bool typing = isUpdating;
             isUpdating = true;
 
-            textBox.Text = str;
-            textBlock.Text = textBox.Text;
+            if (!typing)
+            {
+                textBox.Text = str;
+            }
+            textBlock.Text = str;
 
             isUpdating = false;
         }
