@@ -226,9 +226,12 @@ namespace Ixsalin.WPF.Controls
 
             // Any change of the holder's value, from buttons, keys or SetFrom, rewrites both text
             // parts.
+            rangeHolder.Value.Updated -= Assert;
             rangeHolder.Value.Updated += Assert;
 
+            this.KeyUp -= OnKeyUp;
             this.KeyUp += OnKeyUp;
+            this.IsEnabledChanged -= OnRangeControlIsEnabledChanged;
             this.IsEnabledChanged += OnRangeControlIsEnabledChanged;
 
             // Run last so the parts found above show the right part, the current value and the
@@ -320,7 +323,11 @@ namespace Ixsalin.WPF.Controls
                 return;
             }
 
-            rangeHolder.Value.Value = int.Parse(text);
+            int parsed;
+            if (int.TryParse(text, out parsed))
+            {
+                rangeHolder.Value.Value = parsed;
+            }
         }
         
         /// <summary>
