@@ -167,9 +167,12 @@ namespace Ixsalin.WPF.Controls
             downButton.Action = rangeHolder.GoBack;
             downButton.ButtonStyle = this.LeftArrowButtonStyle;
 
+            rangeHolder.Value.Updated -= new SimpleHandler(Assert);
             rangeHolder.Value.Updated += new SimpleHandler(Assert);
 
+            this.KeyUp -= OnKeyUp;
             this.KeyUp += OnKeyUp;
+            this.IsEnabledChanged -= OnRangeControlIsEnabledChanged;
             this.IsEnabledChanged += OnRangeControlIsEnabledChanged;
 
             AssertAllowTypeValue();
@@ -284,7 +287,11 @@ namespace Ixsalin.WPF.Controls
             {
                 return;
             }
-            this.rangeHolder.Value.Value = uint.Parse(v);
+            uint parsed;
+            if (uint.TryParse(v, out parsed))
+            {
+                this.rangeHolder.Value.Value = parsed;
+            }
         }
 
         #endregion
