@@ -135,6 +135,7 @@ namespace Ixsalin.WPF.Controls
         /// </summary>
         private SmartRangeTimeSpanHolder rangeHolder;
         private SmartHandler<double> smartDouble; // to bind with the textbox
+        private bool updatingFromText;
 
         private IxsalinRepeatButton upButton;
         private IxsalinRepeatButton downButton;
@@ -162,7 +163,15 @@ namespace Ixsalin.WPF.Controls
             smartDouble = new SmartHandler<double>(1.0);
             smartDouble.Updated += () =>
             {
-                rangeHolder.Value.Value = TimeSpan.FromSeconds(smartDouble.Value);
+                updatingFromText = true;
+                try
+                {
+                    rangeHolder.Value.Value = TimeSpan.FromSeconds(smartDouble.Value);
+                }
+                finally
+                {
+                    updatingFromText = false;
+                }
             };
 
             // Two-way binding on smartDouble.Value, pushed on every keystroke. The validation rule
@@ -207,10 +216,15 @@ namespace Ixsalin.WPF.Controls
 
             // Any change to the value or the bounds, whether from buttons, keys, typing or
             // SetFrom, refreshes the display.
+            rangeHolder.Value.Updated -= Assert;
+            rangeHolder.Min.Updated -= Assert;
+            rangeHolder.Max.Updated -= Assert;
             rangeHolder.Value.Updated += Assert;
             rangeHolder.Min.Updated += Assert;
             rangeHolder.Max.Updated += Assert;
 
+            KeyUp -= OnKeyUp;
+            IsEnabledChanged -= OnRangeControlIsEnabledChanged;
             KeyUp += OnKeyUp;
             IsEnabledChanged += OnRangeControlIsEnabledChanged;
 
@@ -353,11 +367,14 @@ namespace Ixsalin.WPF.Controls
             }
 
             var value = rangeHolder.Value.Value;
-            smartDouble.Value = value.TotalSeconds;
             var num = value.TotalSeconds.ToString();
-            textBox.Text = num;
+            if (!updatingFromText)
+            {
+                smartDouble.Value = value.TotalSeconds;
+                textBox.Text = num;
+            }
 
-            textBlock.Text = textBox.Text;
+            textBlock.Text = num;
         }
 
         private void OnRangeControlIsEnabledChanged(object sender, DependencyPropertyChangedEventArgs e)
