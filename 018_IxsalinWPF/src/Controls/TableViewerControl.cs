@@ -144,8 +144,8 @@ namespace Ixsalin.WPF.Controls
 		private void SetTable(ITable value)
 		{
 			//unhook the old value, else we'll be pulling props from both controls.
-			if (Table != null)
-				Table.SearchComplete -= OnTableSearchComplete;
+			if (updateHandler.Source != null)
+				updateHandler.Source.SearchComplete -= OnTableSearchComplete;
 
 			updateHandler.Set(value);
 
