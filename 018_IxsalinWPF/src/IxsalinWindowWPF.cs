@@ -49,6 +49,8 @@ namespace Ixsalin.WPF
             // Unsubscribed after base.OnClosing, so later toggle updates no longer change this
             // window's Visibility.
             this.window.ShowHideToggle.IsOn.Updated -= OnWindowVisiblityChanged;
+            if (this.Owner != null)
+                this.Owner.Closing -= new CancelEventHandler(Owner_Closing);
         }
 
         private void OnWindowVisiblityChanged()
