@@ -30,6 +30,7 @@ internal class FilterWheelState
         copy.filterCount = filterCount;
         copy.filterPositionCommand = filterPositionCommand;
         copy.filterPositionCommandPending = filterPositionCommandPending;
+        copy.controllerState = controllerState;
         return copy;
     }
 
