@@ -60,7 +60,7 @@ namespace Ixsalin.Core
             sendMessage.AddData<int>(this.cameraID);
             sendMessage.AddData<string>(password);
             sendMessage.AddData<int>(address);
-            sendMessage.AddBytes(data, data.Count);
+            sendMessage.AddBytes(data, (length > 0 && length < data.Count) ? length : data.Count);
 
             IIxsalinMessage received = this.serverCaller.WaitForResponse(sendMessage);
             if (received == null)
