@@ -19,7 +19,7 @@ namespace Ixsalin.Core
                     }
                     catch(Exception e)
                     {
-                        ex = e;
+                        CrashReporter.WriteException("AwaitHelper", e);
                         return default(T);
                     }
                 });
