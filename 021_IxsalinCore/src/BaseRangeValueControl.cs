@@ -88,13 +88,13 @@ namespace Ixsalin.Core
             {
                 value = this.max;
             }
+            canGoBack = value > this.min;
+            canGoForward = value < this.max;
             if (!ignoreCurrent && this.value == value)
             {
                 return;
             }
             this.value = value;
-            canGoBack = this.value > this.min;
-            canGoForward = this.value < this.max;
             valueSetter.SetValue(value);
             InternalUpdateValue(value);
             FireUpdated();
