@@ -212,7 +212,8 @@ namespace Ixsalin.Core
                 case KnownType.Enum:
                     return (T)(object)ReadInt(data, ref index);
                 case KnownType.Array:
-                    return (T)(object)ReadArray<T>(data, ref index);
+                    IItemHelper arrayHelper = ObtainItemHelper(typeof(T));
+                    return arrayHelper == null ? default(T) : (T)(object)arrayHelper.Read(data, ref index);
                 default:
                     Type type = typeof(T);
                     if(Tools.TypeImplementsInterface<IBytesSetable>(type))
