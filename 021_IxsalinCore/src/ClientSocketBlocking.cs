@@ -192,6 +192,7 @@ namespace Ixsalin.Core
                     catch (Exception ex)
                     {
                         CrashReporter.WriteException("ClientSocketBlocking-SocketThread-Thread_Main", ex);
+                        isConnected.Value = socket != null && socket.Connected;
                     }
                 }
             }
@@ -246,7 +247,7 @@ namespace Ixsalin.Core
                     onBytes(bytes);
                 }
 
-                isConnected.Value = socket.Connected;
+                isConnected.Value = lastReceive > 0 && socket.Connected;
             }
 
             /// <summary>
