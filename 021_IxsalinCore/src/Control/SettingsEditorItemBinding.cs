@@ -39,7 +39,7 @@ namespace Ixsalin.Core.Control
         {
             this.source = source;
             propertyInfo = PropertyHelper.GetPropertyInfo(source, property);
-            string value = propertyInfo.GetValue(source, null).ToString();
+            string value = System.Convert.ToString(propertyInfo.GetValue(source, null));
             bool canEdit = allowEdit&&propertyInfo.CanWrite;
 
             item = new SettingsEditorTextItem(property, title, OnItemChanged, value, canEdit, true);
@@ -51,7 +51,7 @@ namespace Ixsalin.Core.Control
         }
         public void RefreshValue()
         {
-            item.Value = propertyInfo.GetValue(source, null).ToString();
+            item.Value = System.Convert.ToString(propertyInfo.GetValue(source, null));
         }
         public SettingsEditorTextItem Item
         {
