@@ -168,7 +168,7 @@ namespace Ixsalin.Core.DORVILIA
     public static extern int DORVILIA_GetDescription(UInt32 handle, StringBuilder pBuffer, Int32 bufferLength);
 
     [DllImport(QSIPInvoke.DLLPath, CallingConvention = CallingConvention.Cdecl)]
-    public static extern int DORVILIA_GetDriverInfo(UInt32 handle, [In, Out] string pBuffer, Int32 bufferLength);
+    public static extern int DORVILIA_GetDriverInfo(UInt32 handle, StringBuilder pBuffer, Int32 bufferLength);
 
     [DllImport(QSIPInvoke.DLLPath, CallingConvention = CallingConvention.Cdecl)]
     public static extern int DORVILIA_GetElectronsPerADU(UInt32 handle, out Double pValue);
@@ -204,7 +204,7 @@ namespace Ixsalin.Core.DORVILIA
     public static extern int DORVILIA_GetIsPulseGuiding(UInt32 handle, out Int32 pValue);
 
     [DllImport(QSIPInvoke.DLLPath, CallingConvention = CallingConvention.Cdecl)]
-    public static extern int DORVILIA_GetLastError(UInt32 handle, [In, Out] string pBuffer, Int32 bufferLength);
+    public static extern int DORVILIA_GetLastError(UInt32 handle, StringBuilder pBuffer, Int32 bufferLength);
 
     [DllImport(QSIPInvoke.DLLPath, CallingConvention = CallingConvention.Cdecl)]
     public static extern int DORVILIA_GetLastExposureDuration(UInt32 handle, out Double pValue);
@@ -246,7 +246,7 @@ namespace Ixsalin.Core.DORVILIA
     public static extern int DORVILIA_GetPowerOfTwoBinning(UInt32 handle, out Int32 pValue);
 
     [DllImport(QSIPInvoke.DLLPath, CallingConvention = CallingConvention.Cdecl)]
-    public static extern int DORVILIA_GetSelectedFilterWheelName(UInt32 handle, [In, Out] string pBuffer, Int32 bufferLength);
+    public static extern int DORVILIA_GetSelectedFilterWheelName(UInt32 handle, StringBuilder pBuffer, Int32 bufferLength);
 
     [DllImport(QSIPInvoke.DLLPath, CallingConvention = CallingConvention.Cdecl)]
     public static extern int DORVILIA_GetHasFX3FPGAFirmwareVersion(UInt32 handle, out bool pValue);
