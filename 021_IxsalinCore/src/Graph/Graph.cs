@@ -231,6 +231,10 @@ namespace Ixsalin.Core.Graph
 
             foreach (var d in dataSet.Data)
             {
+                if (d.X < xMin)
+                    xMin = d.X;
+                if (d.X > xMax)
+                    xMax = d.X;
                 double val = d.Y;
                 if (val < yMin)
                     yMin = val;
