@@ -171,6 +171,9 @@ namespace Ixsalin.Core
 				return;
 			}
 			isValid = false;
+			startOfData = null;
+			endOfData = null;
+			iMaxBucket = null;
 			var ibMax = buckets.Length;
 			for (var ib = 0; ib < ibMax; ib++)
 			{
@@ -194,6 +197,10 @@ namespace Ixsalin.Core
 				return;
 			}
 			this.bucketSize = bucketSize;
+			isValid = false;
+			startOfData = null;
+			endOfData = null;
+			iMaxBucket = null;
 			var nMax = nMaxValue == -1 ? 65535 : nMaxValue;
 			var bucketMax = nMax / bucketSize + 1;
 			buckets = new int[bucketMax];
