@@ -52,6 +52,12 @@ namespace Ixsalin.Tests.CameraRegister
         }
 
         [Fact]
+        public void AnUnreachableRegistrationServerComesBackFailed()
+        {
+            Register("", (client, web) => Poll.Until(() => client.RegState.Value == RegistrationState.Failed));
+        }
+
+        [Fact]
         public void TheClientWindowRegistersThroughItsViewModel()
         {
             CameraRegisterClientVM vm = null;
@@ -121,7 +127,8 @@ namespace Ixsalin.Tests.CameraRegister
 
             var dataDir = Environment.GetEnvironmentVariable(Tools.DataDirVariable);
             var server = Environment.GetEnvironmentVariable("IXSALIN_REGISTER_SERVER");
-            using (var web = refusal == null ? new StandIn("CameraRegisterWeb.exe", port) : new StandIn("CameraRegisterWeb.exe", port, refusal))
+            // An empty refusal starts no web stand-in, so nothing answers at the server's address.
+            using (var web = refusal == null ? new StandIn("CameraRegisterWeb.exe", port) : refusal == "" ? null : new StandIn("CameraRegisterWeb.exe", port, refusal))
             {
                 Environment.SetEnvironmentVariable(Tools.DataDirVariable, ProgramRunner.TempDir());
                 Environment.SetEnvironmentVariable("IXSALIN_REGISTER_SERVER", "http://127.0.0.1:" + port);

@@ -92,6 +92,24 @@ namespace Ixsalin.Tests.Core
             Assert.Equal("NGC 7000", Item<ISettingsEditorTextItem>(editor, "FileName").Value);
         }
 
+        public class FileHolder
+        {
+            IIxsalinFile dark = new IxsalinFile("a.fit");
+            public int Sets;
+            public IIxsalinFile Dark { get { return dark; } set { Sets++; dark = value; } }
+        }
+
+        [Fact]
+        public void PickingAFileInABoundFileItemWritesTheFileBack()
+        {
+            var holder = new FileHolder();
+            var original = holder.Dark;
+            new SettingsEditor().AddFileItem("Dark", holder, "Dark");
+            holder.Dark.Path.Value = Path.Combine(Path.GetTempPath(), "b.fit");
+            Assert.Equal(1, holder.Sets);
+            Assert.Same(original, holder.Dark);
+        }
+
         [Fact]
         public void SaveWindowShowsModeAndEightBitOnlyForTheFileTypesThatAllowThem()
         {

@@ -17,7 +17,11 @@ namespace Ixsalin.Tests.Image
             var pixels = T.Frame(40, 30, (x, y) => 1000 + x * 31 + y * 7);
             var image = new MonoImage(details, pixels);
             var path = Path.Combine(T.Dir(), "a.fit");
-            image.Save(path, ImageSaveType.FIT);
+            // written where the decimal separator is a comma, read where it is a point
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try { image.Save(path, ImageSaveType.FIT); }
+            finally { System.Threading.Thread.CurrentThread.CurrentCulture = culture; }
             ushort[] raw = null;
 
             var read = new FITSReader(HotPixelRemoversMono.None, Debayer.Empty).ReadImage(path, ref raw, -1);
@@ -138,7 +142,32 @@ namespace Ixsalin.Tests.Image
             add(150, 1);
             T.Until(timing, () => s.Stats.NmrRejected == 1);
             Assert.Equal(1, s.Stats.NmrImages);
+
+            // the rejected frame takes no share of the mean
+            s.RejectFWHM.Value = false;
+            add(150, 2000);
+            T.Until(timing, () => s.Stats.NmrImages == 2);
+            Assert.InRange(((IMonoImage)stacker.StackedImage.Value).Pixels[5, 5], 1990, 2010);
             stacker.Shutdown();
+        }
+    }
+
+    public class SequenceTests
+    {
+        [Fact]
+        public void ASequenceFileThatCannotBeReadIsSkippedAndLeftAsItWas()
+        {
+            var dir = T.Dir();
+            Directory.CreateDirectory(Path.Combine(dir, "Sequences"));
+            var id = Guid.NewGuid();
+            var file = Path.Combine(dir, "Sequences", "S_" + id + ".xml");
+            var text = "<Sequence><Info><ID>" + id + "</ID><Name>S</Name></Info></Sequence>";
+            File.WriteAllText(file, text);
+
+            var manager = new SequenceManager(dir);
+            Assert.Equal(1, manager.Count);
+            manager.Shutdown();
+            Assert.Equal(text, File.ReadAllText(file));
         }
     }
 
