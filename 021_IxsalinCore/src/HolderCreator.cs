@@ -29,7 +29,7 @@ namespace Ixsalin.Core
             Type holderType;
             if (holders.TryGetValue(type, out holderType))
             {
-                return Activator.CreateInstance(holderType) as T;
+                return Activator.CreateInstance(holderType);
             }
 
             AssemblyName asemName = new AssemblyName("IxsalinHolders");
