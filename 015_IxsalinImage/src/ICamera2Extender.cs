@@ -32,7 +32,7 @@ namespace Ixsalin.Image
             {
                 remaining = TimeSpan.Zero;
             }
-            return string.Format("{0:00}:{1:00}", remaining.Minutes, remaining.Seconds);
+            return string.Format("{0:00}:{1:00}", (int)remaining.TotalMinutes, remaining.Seconds);
         }
 
         public static double ExposurePercent(this ICamera2 camera)

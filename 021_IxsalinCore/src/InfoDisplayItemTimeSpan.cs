@@ -15,7 +15,7 @@ namespace Ixsalin.Core
         public InfoDisplayItemTimeSpan(string title, TimeSpan value)
             : base(title)
         {
-            SetValue(string.Format("{0:00}:{1:00}", value.Minutes, value.Seconds));
+            SetValue(string.Format("{0:00}:{1:00}", (int)value.TotalMinutes, value.Seconds));
         }
 
         /// <summary>
@@ -28,7 +28,7 @@ namespace Ixsalin.Core
         {
             AddListen(value, () =>
             {
-                SetValue(string.Format("{0:00}:{1:00}", value.Value.Minutes, value.Value.Seconds));
+                SetValue(string.Format("{0:00}:{1:00}", (int)value.Value.TotalMinutes, value.Value.Seconds));
             }, true);
         }
     }
