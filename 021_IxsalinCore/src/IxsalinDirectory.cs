@@ -45,6 +45,8 @@ namespace Ixsalin.Core
                     }
                 }
             }
+            else
+                isValid.Value = false;
         }
         public string[] GetFiles()
         {
