@@ -27,6 +27,13 @@ namespace Ixsalin.Core
             {
                 return true;
             }
+            foreach (var subClass in subClasses.Values)
+            {
+                if (subClass.ProcessMessage(message))
+                {
+                    return true;
+                }
+            }
             return false;
         }
 
@@ -136,6 +143,8 @@ namespace Ixsalin.Core
             int methodID;
             SmartHandler<T> handler;
           
+            bool isUpdating;
+
             public SetableSmartHandlerMethodInfo(int classID, int methodID, IIxsalinMessageSender messageSender)
             {
                 this.methodID = methodID;
@@ -143,6 +152,10 @@ namespace Ixsalin.Core
 
                 AddListen(handler, delegate(T m)
                 {
+                    if (isUpdating)
+                    {
+                        return;
+                    }
                     messageSender.Send(new IxsalinMessage<T>(classID, methodID, m));
                 }, false);
             }
@@ -150,7 +163,10 @@ namespace Ixsalin.Core
             public bool Process(IIxsalinMessage message)
             {
                 var index = 0;
-                handler.Value = IxsalinMessageHelper.Read<T>(message, ref index);
+                var value = IxsalinMessageHelper.Read<T>(message, ref index);
+                isUpdating = true;
+                handler.Value = value;
+                isUpdating = false;
                 return true;
             }
 
