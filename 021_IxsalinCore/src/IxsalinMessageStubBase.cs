@@ -31,7 +31,14 @@ namespace Ixsalin.Core
                     return methodInfo.Process(message);
                 }
             }
-            return true;
+            foreach (var subClass in subClasses.Values)
+            {
+                if (subClass.ProcessMessage(message))
+                {
+                    return true;
+                }
+            }
+            return false;
         }
 
         protected T AddClass<T>(int classID, T t) where T : IxsalinMessageStubBase
@@ -363,6 +370,7 @@ namespace Ixsalin.Core
                 AddListen(smartRange.Min, Send, false);
                 AddListen(smartRange.Max, Send, false);
                 AddListen(smartRange.Value, Send, false);
+                Send();
             }
 
             public bool Process(IIxsalinMessage message)
