@@ -82,11 +82,12 @@ namespace Ixsalin.Core
             public void SetValue(object result, IIxsalinRawObject rawObject)
             {
                 var stringValue = rawObject.GetString(property.Name);
-                object value = Enum.Parse(property.PropertyType, stringValue, true);
-
-                if (value != null)
+                if (!string.IsNullOrEmpty(stringValue))
                 {
+                    var enumType = Nullable.GetUnderlyingType(property.PropertyType) ?? property.PropertyType;
+                    object value = Enum.Parse(enumType, stringValue, true);
                     property.SetValue(result, value, null);
+                    return;
                 }
 
                 if (isNullable)
@@ -351,6 +352,7 @@ namespace Ixsalin.Core
         {
             this.type = type;
             this.propertySetters = new SimpleArray<IPropertySetter>();
+            constructors[type] = this;
             
             var properties = ReflectionHelper.GetProperties(type);
             foreach (var property in properties)
@@ -424,8 +426,16 @@ namespace Ixsalin.Core
                 return result;
             }
 
-            result = new IxsalinObjectConstructor(type);
-            constructors.Add(type, result);
+            try
+            {
+                result = new IxsalinObjectConstructor(type);
+            }
+            catch
+            {
+                constructors.Remove(type);
+                throw;
+            }
+            constructors[type] = result;
 
             return result;
         }
