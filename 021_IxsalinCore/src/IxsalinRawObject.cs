@@ -73,7 +73,7 @@ namespace Ixsalin.Core
                     continue;
                 }
 
-                values.Add(property.Name, new IxsalinRawObjectValue(title, value.ToString()));
+                values.Add(property.Name, new IxsalinRawObjectValue(title, value == null ? string.Empty : value.ToString()));
             }
         }
 
