@@ -86,13 +86,20 @@ namespace Ixsalin.Core
                 default:
                     var colonIndex = line.IndexOf(':');
 
-                    if (colonIndex < 0)
+                    if (colonIndex < 0 || itemStack[0].IsArray)
                     {
                         if (itemStack[0].IsArray)
                         {
                             var addable = itemStack[0];
 
-                            itemStack[1].AddSingle(new JSONItemSingle(addable.Title, line));
+                            var element = line.TrimEnd(',').Trim();
+
+                            if (element.Length > 1 && element[0] == '"')
+                            {
+                                element = element.Substring(1, element.Length - 2);
+                            }
+
+                            itemStack[1].AddSingle(new JSONItemSingle(addable.Title, element));
                         }
                         else
                         {
@@ -171,7 +178,7 @@ namespace Ixsalin.Core
         {
             foreach (var property in properties)
             {
-                if (property.CanWrite)
+                if (property.CanWrite || (property.CanRead && typeof(IAddable).IsAssignableFrom(property.PropertyType)))
                 {
                     if (property.PropertyType == KnownTypes.TypeString)
                     {
@@ -253,7 +260,7 @@ namespace Ixsalin.Core
                         {
                             var subMulti = multi.TryGetMulti(property.Name);
 
-                            if (subMulti != null)
+                            if (subMulti != null && property.CanWrite)
                             {
                                 var subProperties = ReflectionHelper.GetProperties(property.PropertyType);
 
