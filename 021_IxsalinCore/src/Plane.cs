@@ -51,8 +51,8 @@ namespace Ixsalin.Core
             b = normal.Y;
             c = normal.Z;
             d = -a * point.X - b * point.Y - c * point.Z;
-            pythag = 1;
-            uNormal = normal;
+            pythag = Equation.Pythag(a, b, c);
+            uNormal = new Point3D(a / pythag, b / pythag, c / pythag);
         }
 
         public Angle AngleBetweenPlane(IPlane plane)
