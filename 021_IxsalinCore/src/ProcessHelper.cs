@@ -23,7 +23,7 @@ namespace Ixsalin.Core
             builder.Length = 0;
 
             // Start the child process.
-            var proc = new Process
+            using (var proc = new Process
                 {
                     StartInfo =
                         {
@@ -34,15 +34,16 @@ namespace Ixsalin.Core
                             RedirectStandardError = true,
                             CreateNoWindow = CreateNoWindow
                         }
-                };
+                })
+            {
+                proc.OutputDataReceived += OnOutputDataReceived;
+                proc.ErrorDataReceived += OnOutputDataReceived;
 
-            proc.OutputDataReceived += OnOutputDataReceived;
-            proc.ErrorDataReceived += OnOutputDataReceived;
-
-            proc.Start();
-            proc.BeginOutputReadLine();
-            proc.BeginErrorReadLine();
-            proc.WaitForExit();
+                proc.Start();
+                proc.BeginOutputReadLine();
+                proc.BeginErrorReadLine();
+                proc.WaitForExit();
+            }
 
             return builder.ToString();
         }
@@ -74,7 +75,10 @@ namespace Ixsalin.Core
         {
             if (e.Data != null)
             {
-                builder.AppendLine(e.Data);
+                lock (builder)
+                {
+                    builder.AppendLine(e.Data);
+                }
             }
         }
 
