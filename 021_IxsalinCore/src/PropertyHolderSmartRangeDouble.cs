@@ -1,6 +1,7 @@
 using System.Reflection;
 using System.Xml.Linq;
 using System.Xml;
+using System.Globalization;
 
 namespace Ixsalin.Core
 {
@@ -20,7 +21,7 @@ namespace Ixsalin.Core
             {
                 return;
             }
-            writer.WriteElementString( Name, obj.Value.Value.ToString() );
+            writer.WriteElementString( Name, obj.Value.Value.ToString( CultureInfo.InvariantCulture ) );
         }
         /// <summary>
         /// Read from XML.
@@ -38,7 +39,8 @@ namespace Ixsalin.Core
                 return;
             }
             double num;
-            if( false == double.TryParse( child.Value, out num ) )
+            if( false == double.TryParse( child.Value, NumberStyles.Float, CultureInfo.InvariantCulture, out num )
+                && false == double.TryParse( child.Value, out num ) )
             {
                 return;
             }
