@@ -22,7 +22,7 @@ namespace Ixsalin.Core
                 var toSetProperty = (setProperties[i]);
                 var first = properties.FirstOrDefault(p => p.Name == toSetProperty.Name);
                 if (first == null) continue;
-                if (first.MemberType != toSetProperty.MemberType) continue;
+                if (first.CanWrite && !first.PropertyType.IsAssignableFrom(toSetProperty.PropertyType)) continue;
                 if (first.CanWrite)
                 {
                     first.SetValue(host, toSetProperty.GetValue(toSet, null), null);
