@@ -123,7 +123,7 @@ namespace Ixsalin.Core {
 		}
 		protected void Insert(int index,T t,bool fireUpdated = true) {
 			if (index > Count) {
-				Add (t, true);
+				Add (t, false);
 			} else {
 				array.Insert (index, t);
 			}
