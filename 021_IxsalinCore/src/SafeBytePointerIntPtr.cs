@@ -15,7 +15,7 @@ namespace Ixsalin.Core
         /// <param name="i">The i.</param>
         public unsafe SafeBytePointerIntPtr(IntPtr intPtr, int i = 0)
         {
-            pointer = (byte*)intPtr.ToPointer();
+            pointer = (byte*)intPtr.ToPointer() + i;
         }
         #endregion
 
