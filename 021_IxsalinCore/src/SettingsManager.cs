@@ -35,6 +35,11 @@ namespace Ixsalin.Core
 
         private void Load()
         {
+            var details = new SettingsManagerDetails();
+            if (XMLHelper.ReadFromXML(typeof(ISettingsManagerDetails), configFile, XnSettingsManager, details))
+            {
+                mode = details.Mode;
+            }
             LoadConfig();
         }
         private bool LoadConfig()
