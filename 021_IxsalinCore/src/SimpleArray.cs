@@ -38,10 +38,12 @@ namespace Ixsalin.Core {
 			return TryAddObject (toAdd, true);
 		}
 		public bool TryAddObject(object toAdd,bool fireUpdated = true) {
+			if (!(toAdd is T))
+				return false;
 			var t = (T)toAdd;
 			if (t == null)
 				return false;
-			Add (t);
+			base.Add (t);
 			if (fireUpdated)
 				FireUpdated ();
 			return true;
@@ -57,7 +59,7 @@ namespace Ixsalin.Core {
 				}
 			}
 
-			Add (t);
+			base.Add (t);
 			if (fireUpdated)
 				FireUpdated ();
 			return t;
