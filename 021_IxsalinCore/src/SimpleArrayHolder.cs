@@ -11,7 +11,7 @@ namespace Ixsalin.Core {
 				SetFrom (array);
 			}
 		}
-		public void Clear() {
+		public virtual void Clear() {
 			SetFrom(null);
 		}
 		public void SetFrom(IArray<T> array) {
@@ -72,14 +72,12 @@ namespace Ixsalin.Core {
 			this.array = array;
 		}
 
+		public override void Clear() {
+			SetFrom((IEditableArray<T>)null);
+		}
+
 		public void SetFrom(IEditableArray<T> array) {
-			if (this.array != null) {
-				this.array.Updated -= base.FireUpdated;
-			}
 			this.array = array;
-			if (this.array != null) {
-				this.array.Updated += base.FireUpdated;
-			}
 			base.SetFrom (array);
 			base.FireUpdated ();
 		}
