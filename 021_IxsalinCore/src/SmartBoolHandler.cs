@@ -41,6 +41,7 @@ namespace Ixsalin.Core
             AddListen(one, AssertValue, false);
             AddListen(two, AssertValue, false);
             value = new SmartHandler<bool>();
+            AssertValue();
             AddListen(value, OnValueChanged, false);
         }
 
