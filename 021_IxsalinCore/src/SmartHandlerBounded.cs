@@ -22,7 +22,7 @@ namespace Ixsalin.Core
 			this.min = min;
 			this.max = max;
 			this.initValue = initValue;
-			this.value = initValue;
+			this.value = maths.Bound( initValue, min.Value, max.Value );
 			this.maths = maths;
 
 			AddListen( min, () => { SetValue( value ); }, false );

@@ -25,7 +25,7 @@ namespace Ixsalin.Core
 			this.min = min;
 			this.max = max;
 			this.initValue = initValue;
-			this.value.Value = initValue;
+			this.value.Value = maths.Bound( initValue, min.Value, max.Value );
 			this.maths = maths;
 
 			AddListen( min, () => { SetValue( value.Value ); }, false );
