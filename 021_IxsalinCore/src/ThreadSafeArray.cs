@@ -24,6 +24,7 @@ namespace Ixsalin.Core {
 				hasChanged = false;
 			}
 			live.FireUpdated ();
+			FireUpdated ();
 		}
 
 		public void Add(T t) {
