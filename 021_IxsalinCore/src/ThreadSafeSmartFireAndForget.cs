@@ -41,7 +41,6 @@ namespace Ixsalin.Core
         {
             lock (padlock)
             {
-                Tools.SwapClasses<T>(ref one, ref two);
                 isFirst = !isFirst;
                 readyToFire = true;
             }
