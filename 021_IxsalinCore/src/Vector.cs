@@ -28,7 +28,7 @@ namespace Ixsalin.Core
     {
       int nmrRow = v1.Size;
 
-      if (v1.Size != nmrRow)
+      if (v2.Size != nmrRow)
       {
         throw new ArgumentException ("Cannot perform vector subtraction. Vectors have different sizes");
       }
@@ -51,7 +51,7 @@ namespace Ixsalin.Core
     {
       int nmrRow = v1.Size;
 
-      if (v1.Size != nmrRow)
+      if (v2.Size != nmrRow)
       {
         throw new ArgumentException ("Cannot perform vector subtraction. Vectors have different sizes");
       }
