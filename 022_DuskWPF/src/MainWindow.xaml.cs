@@ -38,8 +38,8 @@ namespace Dusk.WPF
 		private readonly WindowPositionHelper positionHelper;
 
 		/// <summary>
-		/// Position before going full screen; only written when the window was not maximized,
-		/// otherwise values from any earlier call remain.
+		/// Position before going full screen; taken from the restore bounds when the window was
+		/// maximized.
 		/// </summary>
 		private double oldLeft;
 		private double oldTop;
@@ -190,6 +190,14 @@ namespace Dusk.WPF
 				this.oldLeft = this.Left;
 				this.oldTop = this.Top;
 				}
+			else
+				{
+				var r = this.RestoreBounds;
+				this.OldWidth = r.Width;
+				this.OldHeight = r.Height;
+				this.oldLeft = r.Left;
+				this.oldTop = r.Top;
+				}
 
 			this.TitleBar.Visibility = Visibility.Collapsed;
 
@@ -202,10 +210,13 @@ namespace Dusk.WPF
 
 			// Example: with the cursor on a 1920x1080 screen whose bounds start at 1920,0, the
 			// window becomes Left 1920, Top 0, Width 1920, Height 1080.
-			this.Left = s.Bounds.X;
-			this.Top = s.Bounds.Y;
-			this.Width = s.Bounds.Width;
-			this.Height = s.Bounds.Height;
+			var fromDevice = PresentationSource.FromVisual(this).CompositionTarget.TransformFromDevice;
+			var topLeft = fromDevice.Transform(new System.Windows.Point(s.Bounds.X, s.Bounds.Y));
+			var size = fromDevice.Transform(new System.Windows.Vector(s.Bounds.Width, s.Bounds.Height));
+			this.Left = topLeft.X;
+			this.Top = topLeft.Y;
+			this.Width = size.X;
+			this.Height = size.Y;
 			}
 
 		/// <summary>
@@ -230,7 +241,7 @@ namespace Dusk.WPF
 		/// </summary>
 		private void Exit(object sender, RoutedEventArgs e)
 			{
-			this.OnClosed(e);
+			this.Close();
 			}
 		#endregion
 
