@@ -60,6 +60,7 @@ namespace Dusk.WPF.Views {
             if(graph != null) {
                 graph.Updated += OnDataCollectionUpdated;
             }
+            Redraw();
         }
         private void OnDataCollectionUpdated(object sender, EventArgs e) {
             Redraw();
@@ -212,6 +213,9 @@ namespace Dusk.WPF.Views {
             //Want to end up with 5 increments, but different sizes increments
             //10^exponent *mantissa
             int xInc = Equation.ClosestInt(range / 5.0);
+            if(xInc < 1) {
+                xInc = 1;
+            }
             int exponent = Equation.ClosestInt(Math.Log10(xInc));
             double pow10 = Math.Pow(10.0, exponent);
             int mantissa = Equation.ClosestInt(xInc / pow10);
