@@ -53,12 +53,12 @@ namespace Dusk.WPF.Views
 
 
         /// <summary>
-        /// Registered under the name Resizeable; SetMaximisable shows or collapses the Max button,
+        /// Registered under the name Maximisable; SetMaximisable shows or collapses the Max button,
         /// and OnDoubleClick checks the same flag, so hiding the button also disables double-click
         /// maximising.
         /// </summary>
         public static readonly DependencyProperty MaximisableProperty =
-         DependencyProperty.RegisterAttached("Resizeable", typeof(bool),
+         DependencyProperty.RegisterAttached("Maximisable", typeof(bool),
             typeof(DuskTitleBar), new PropertyMetadata(true, SetMaximisable));
         public bool Maximisable {
             get { return (bool)GetValue(MaximisableProperty); }
