@@ -323,11 +323,16 @@ namespace Ixsalin.WPF.Controls
 
 
 		/// <summary>
-		/// Moves are applied without checking mouseDown, so the image follows the mouse whenever
-		/// this mode gets moves.
+		/// Moves are applied only while a press started here is held, so the image follows the
+		/// mouse during a drag.
 		/// </summary>
 		private void UpdateDragLocation(System.Windows.Input.MouseEventArgs e)
 		{
+			if (!this.mouseDown)
+			{
+				return;
+			}
+
 			Point p = e.GetPosition(controlElement);
 
 			double dx = (p.X - this.dragMouseStart.X);

@@ -224,6 +224,8 @@ namespace Dusk.WPF.Views
 
         private void UpdateSubFrame(MouseEventArgs e)
         {
+            if (!mouseDown || subFrameRect == null)
+                return;
             var point = e.GetPosition(subFrameCanvas);
             point = new Point(point.X, point.Y);
 
@@ -265,13 +267,15 @@ namespace Dusk.WPF.Views
         private void StartSubFrameDrag(MouseEventArgs e)
         {
 
+            mouseDown = true;
             subframeDragMouseStart = e.GetPosition(subFrameCanvas);
             dXY = new Point(subframeDragMouseStart.X-subframeXYDrag.X, subframeDragMouseStart.Y-subframeXYDrag.Y);
         }
 
         private void UpdateSubFrameDrag(MouseEventArgs e)
         {
-
+            if (!mouseDown)
+                return;
             var point = e.GetPosition(subFrameCanvas);
             var diffX = point.X - subframeDragMouseStart.X;
             var diffY = point.Y - subframeDragMouseStart.Y;
@@ -282,7 +286,7 @@ namespace Dusk.WPF.Views
 
         private void EndSubFrameDrag(MouseEventArgs e)
         {
-            
+            mouseDown = false;
         }
 
         private void StartCustomClick(MouseEventArgs e)
@@ -377,6 +381,8 @@ namespace Dusk.WPF.Views
 
         private void UpdateDragLocation(MouseEventArgs e)
         {
+            if (!mouseDown)
+                return;
             var pt = e.GetPosition(controlElement);
             var diffX = pt.X - dragMouseStart.X;
             var diffY = pt.Y - dragMouseStart.Y;
@@ -461,7 +467,7 @@ namespace Dusk.WPF.Views
             {
                 diffX = (diffY * x) / y;
             }
-            if (xabs)
+            if (!xabs)
             {
                 System.Windows.Controls.Canvas.SetLeft(zoomBoxRectangle, mouseStart.X);
             }
@@ -469,7 +475,7 @@ namespace Dusk.WPF.Views
             {
                 System.Windows.Controls.Canvas.SetLeft(zoomBoxRectangle, mouseStart.X - diffX);
             }
-            if (yabs)
+            if (!yabs)
             {
                 System.Windows.Controls.Canvas.SetTop(zoomBoxRectangle, mouseStart.Y);
             }
@@ -512,8 +518,8 @@ namespace Dusk.WPF.Views
             var top = System.Windows.Controls.Canvas.GetTop(zoomBoxRectangle);
             var nx = postFilterImage.Details.Width;
             var zoomFac = (nx*zoom)/width;
-            mt.OffsetX = -(zoomFac*imageStart.X);
-            mt.OffsetY = -(zoomFac*imageStart.Y);
+            mt.OffsetX = -(zoomFac*(imageStart.X + (left - mouseStart.X)/zoom));
+            mt.OffsetY = -(zoomFac*(imageStart.Y + (top - mouseStart.Y)/zoom));
             mt.M11 = zoomFac;
             mt.M22 = zoomFac;
 
