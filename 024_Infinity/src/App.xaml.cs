@@ -71,6 +71,8 @@ namespace Infinity
                     this.MainWindow.WindowState = System.Windows.WindowState.Normal;
                     this.MainWindow.Topmost = false;
                 }
+
+                throw;
             }
         }
 
