@@ -33,7 +33,7 @@ namespace Infinity.Model
     ///   Creates an instance of this class
     /// </summary>
     /// <param name="details">The details</param>
-    public InfinitySettingsDetails(IInfinitySettingsDetails details)
+    public InfinitySettingsDetails(IInfinitySettingsDetails details) : this()
     {            
       base.SetFrom(details);
     }
