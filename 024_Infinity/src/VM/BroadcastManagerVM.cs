@@ -186,6 +186,7 @@ namespace Infinity.VM
                     }
                 case BroadcastManagerPage.RTMP:
                     {
+                        this.Title = "RTMP";
                         break;
                     }
                 case BroadcastManagerPage.Local:
