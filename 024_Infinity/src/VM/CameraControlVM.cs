@@ -266,7 +266,7 @@ namespace Infinity.VM {
 				"ReplayText"
 			);
 			
-			this.UpdateStruct(ref this.replayProgress, (double)this.replayControl.File.Value.Value/(0.01*this.replayControl.File.Max.Value), "ReplayProgress");
+			this.UpdateStruct(ref this.replayProgress, this.replayControl.File.Max.Value == 0 ? 0.0 : (double)this.replayControl.File.Value.Value/(0.01*this.replayControl.File.Max.Value), "ReplayProgress");
 		}
 
 		private SimpleCommand record = null;
