@@ -195,6 +195,8 @@ namespace Infinity.VM
             this.liveChat.IsRunningChanged -= OnLiveChatIsRunningChanged;
             this.liveChat.MessagesUpdated -= OnLiveChatMessagesUpdated;
             this.fullScreenControl.IsFullScreenUpdated -= OnFullScreenControlIsFullScreenUpdated;
+            this.cameraSettings.Cameras.ItemsChanged -= AssertCameras;
+            this.cameraSettings.Cameras.Selected.Updated -= OnSelectedCameraChanged;
         }
 
         private void OnFullScreenControlIsFullScreenUpdated(object sender, EventArgs e)
