@@ -58,10 +58,14 @@ namespace Infinity.View
 
             circle = Template.FindName("Circle", this) as Ellipse;
             info = Template.FindName("InfoTB", this) as TextBlock;
+            Assert();
+            AssertInfo();
         }
 
         public void Assert()
         {
+            if (circle == null)
+                return;
             switch (Status)
             {
                 case CameraStatus.NotConnected:
@@ -80,6 +84,8 @@ namespace Infinity.View
 
         public void AssertInfo()
         {
+            if (info == null)
+                return;
             info.Text = Info;
         }
     }
