@@ -51,9 +51,12 @@ namespace ASCOM.IxsalinCameras
 
         internal static TraceLogger tl;
 
+        private static int instanceCount;
+
         #endregion
         public Camera()
         {
+            System.Threading.Interlocked.Increment(ref instanceCount);
             tl = new TraceLogger("", "IxsalinCameras");
             var regPath = Path.Combine("ASCOM.IxsalinCameras", progID);
             cameraChooser = new CameraChooser(regPath, SharedResources.DLL, tl);
@@ -128,10 +131,18 @@ namespace ASCOM.IxsalinCameras
 
         public void Dispose()
         {
+            if (IsConnected)
+            {
+                cameraChooser.Disconnect();
+                connectedState = false;
+            }
             // Clean up the tracelogger and util objects
-            tl.Enabled = false;
-            tl.Dispose();
-            tl = null;
+            if (System.Threading.Interlocked.Decrement(ref instanceCount) == 0)
+            {
+                tl.Enabled = false;
+                tl.Dispose();
+                tl = null;
+            }
             utilities.Dispose();
             utilities = null;
             astroUtilities.Dispose();
@@ -203,8 +214,8 @@ namespace ASCOM.IxsalinCameras
             // set by the driver wizard
             get
             {
-                LogMessage("InterfaceVersion Get", "2");
-                return Convert.ToInt16("2");
+                LogMessage("InterfaceVersion Get", "3");
+                return Convert.ToInt16("3");
             }
         }
 
@@ -267,7 +278,7 @@ namespace ASCOM.IxsalinCameras
             set
             {
                 if (value > cameraChooser.Camera.MaxBinX || value < 1)
-                    throw new ValueNotSetException();
+                    throw new InvalidValueException();
 
                 cameraChooser.Camera.BinX = value;
             }
@@ -284,7 +295,7 @@ namespace ASCOM.IxsalinCameras
             set
             {
                 if (value > cameraChooser.Camera.MaxBinY || value < 1)
-                    throw new ValueNotSetException();
+                    throw new InvalidValueException();
 
                 cameraChooser.Camera.BinY = value;
             }

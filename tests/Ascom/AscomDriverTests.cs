@@ -175,7 +175,7 @@ namespace Ixsalin.Tests.Ascom
             var camera = ConnectIxsalinCameras("1001");
             try
             {
-                Assert.Throws<ASCOM.ValueNotSetException>(() => camera.BinX = 9);
+                Assert.Throws<ASCOM.InvalidValueException>(() => camera.BinX = 9);
                 camera.BinX = camera.BinY = 1;
                 camera.StartX = 1300;
                 camera.NumX = 100;
