@@ -51,9 +51,8 @@ namespace BraroTro.Core.App {
             if (File.Exists(this.saveFile) && Environment.OSVersion.Platform == PlatformID.Win32NT) {
                 var fi = File.GetAccessControl(this.saveFile);
                 var everyoneID = new SecurityIdentifier(WellKnownSidType.WorldSid, null);
-                var currentUserOwnerID = WindowsIdentity.GetCurrent().Owner;
-
                 using (var wicp = WindowsIdentity.GetCurrent()) {
+                    var currentUserOwnerID = wicp.Owner;
                     var wp = new WindowsPrincipal(wicp);
 
                     foreach (AuthorizationRule ar in fi.GetAccessRules(true, true, typeof(SecurityIdentifier))) {
