@@ -171,7 +171,7 @@ namespace BraroTro.Core.App
                 nToCheck = 256 * roots.Count;
                 foreach (string root in roots)
                 {
-                    if (threadInfo.HasBeenCancelled) return;
+                    if (threadInfo.HasBeenCancelled) break;
                     ScanRoot(threadInfo, root);
                 }
                 foreach (ConnectToValsaRexCalculation calc in calculations)
