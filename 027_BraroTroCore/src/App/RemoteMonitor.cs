@@ -82,7 +82,7 @@ namespace BraroTro.Core.App {
             if (DateTime.Now > this.nextScanTime) {
                 this.networkScanner.Scan();
 
-                this.nextScanTime = this.nextScanTime.AddMinutes(1);
+                this.nextScanTime = DateTime.Now.AddMinutes(1);
             }
         }
 
@@ -106,13 +106,16 @@ namespace BraroTro.Core.App {
 
                     default:
                     // favour wifi connections!
+                    var chosen = connections[0];
                     foreach (var c in connections) {
                         if (c.ConnectionType != ValsaRexConnectionType.Wifi) {
                             continue;
                         }
 
-                        this.SetHost(c.Host); // we found 1, set it as the host name!
+                        chosen = c; // we found 1, use it as the host name!
+                        break;
                     }
+                    this.SetHost(chosen.Host);
                     break;
                 }
                 break;
