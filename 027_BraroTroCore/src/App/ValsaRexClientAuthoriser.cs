@@ -12,7 +12,7 @@ namespace BraroTro.Core.App
 			WaitingForConfirmation,
 			Finished
 		}
-		private bool authorised;
+		private volatile bool authorised;
 		private string host;
 		private IIxsalinSocket socket;
 		private Stage stage;
