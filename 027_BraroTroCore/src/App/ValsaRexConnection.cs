@@ -28,6 +28,7 @@ namespace BraroTro.Core.App
 
         public void Set(string host, int port)
         {
+            this.host = host;
             if (wifiConnection.SetEthernetConnection(host, port))
             {
                 SetState(ValsaRexConnectionState.Set);
