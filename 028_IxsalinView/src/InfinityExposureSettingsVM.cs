@@ -78,6 +78,8 @@ namespace Ixsalin.View
             AddListen(settings.Gain.Value, AssertGainVisiblity, false);
             AddListen(settings.Offset.Value, AssertOffsetVisiblity, false);
             AddListen(settings.Preset, AssertGainAndOffsetVisibility, false);
+            AddListen(settings.HasGain, AssertGainVisiblity, false);
+            AddListen(settings.HasOffset, AssertOffsetVisiblity, false);
         }
         #endregion
         #region Functions
