@@ -1440,7 +1440,7 @@ namespace CameraDriver.Core.Model
                 
                 // Formatted from the UTC time captured just before the exposure started, with
                 // milliseconds and no time-zone suffix.
-                return this.lastExposureStartTime.HasValue ? this.lastExposureStartTime.Value.ToString("yyyy-MM-ddTHH:mm:ss.fff") : null;
+                return this.lastExposureStartTime.HasValue ? this.lastExposureStartTime.Value.ToString("yyyy-MM-ddTHH:mm:ss.fff", CultureInfo.InvariantCulture) : null;
             }
         }
 
