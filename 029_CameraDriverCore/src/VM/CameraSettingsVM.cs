@@ -144,7 +144,7 @@ namespace CameraDriver.Core.VM
         private void Regen()
         {
             SimpleArray<string> sa;
-            if (camera.CameraSpecificOptions.ExposureSpeed.Value.Options.Count > 2)
+            if (camera.CameraSpecificOptions.ExposureSpeed.Value.Options.Count >= 2)
             {
                 sa = new SimpleArray<string>();
                 sa.Add(camera.CameraSpecificOptions.ExposureSpeed.Value.Options[0], true);
