@@ -34,6 +34,16 @@ namespace ValsaRex
       Hide();
 
       NotifyIcon notifyIcon = new NotifyIcon();
+      System.Windows.Application.Current.Exit += (s, args) =>
+      {
+        if (vm != null)
+          vm.Shutdown();
+
+        if (app != null)
+          app.Shutdown();
+
+        notifyIcon.Dispose();
+      };
 
       Stream stream = System.Windows.Application.GetResourceStream(new Uri("pack://application:,,,/ValsaRex;component/Images/Ixsalin.ico")).Stream;
       notifyIcon.Icon = new Icon(stream);
@@ -48,8 +58,8 @@ namespace ValsaRex
 
 		try {
 			// If creating the service app throws UnauthorizedAccessException, the timer is
-			// stopped, the application shuts down and vm stays null. That is why OnClosing checks
-			// for null.
+			// stopped, the application shuts down and vm stays null. That is why the exit handler
+			// checks for null.
 			app = new ValsaRexAppProxy(new ClientAppConnection(timingHelper, "localhost", 1720).Socket);
 		} catch (UnauthorizedAccessException) {
 			System.Windows.Forms.MessageBox.Show ("Please run ValsaRex once as an Administrator to allow your settings to be saved\n" +
@@ -74,14 +84,9 @@ namespace ValsaRex
     protected override void OnClosing(CancelEventArgs e)
     {
       // Cancelling the close keeps the window object, so a tray click can show it again. The view
-      // model and the app are still shut down on every close.
+      // model and the app are shut down when the application exits.
       e.Cancel = true;
       Visibility = Visibility.Hidden;
-      if (vm != null)
-        vm.Shutdown();
-
-      if (app != null)
-        app.Shutdown();
     }
 
     private void OnNotifyIconClick(object sender, EventArgs e)
