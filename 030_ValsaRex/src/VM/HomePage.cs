@@ -72,6 +72,7 @@ namespace ValsaRex.VM
     {
       app.TypeChanged -= OnAppTypeChanged;
       app.RemoteHostChanged -= OnRemoteIPChanged;
+      app.AutoScanChanged -= OnAutoScanChanged;
 
       remoteMonitor.StateChanged -= Assert;
     }
