@@ -67,8 +67,8 @@ namespace ValsaRex.VM
 
     void AssertConnections()
     {
-      // The list is shown only while the state is Searching and hidden in every other state.
-      SetShowConnection(app.WifiSetup.State == RemoteWifiSetupState.Searching);
+      // The list is hidden while the state is Searching and shown in every other state.
+      SetShowConnection(app.WifiSetup.State != RemoteWifiSetupState.Searching);
 
       this.connections.Clear();
 
@@ -78,12 +78,12 @@ namespace ValsaRex.VM
       foreach (var connection in app.WifiSetup.WifiConnections)
         this.connections.Add(new ConnectionVM(connection.Name, connection.NeedsPassword, true));
 
-      this.FireChange("Wifis");
+      this.FireChange("Connections");
 
       // Each rebuild clears the selection, because the old ConnectionVM instances are no longer in
       // the list.
-      this.selectedConnection = null;
-      this.FireChange("SelectedWifi");
+      SetSelectedWifi(null);
+      this.FireChange("SelectedConnection");
     }
 
     void SetSelectedWifi(ConnectionVM value)
@@ -134,6 +134,12 @@ namespace ValsaRex.VM
 
     void OnOKPassword()
     {
+      if (this.selectedConnection == null)
+      {
+        OnCancelPassword();
+        return;
+      }
+
       // The password field is cleared right after the password is handed to WifiSetup.
       app.WifiSetup.SetWifiWithPassword(this.selectedConnection.Name, this.password);
       OnCancelPassword();
