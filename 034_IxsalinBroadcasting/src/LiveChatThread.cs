@@ -166,7 +166,7 @@ namespace Ixsalin.Broadcasting
                 }
                 catch(Exception)
                 {
-
+                    this.messages.Add(new ChatMessage(String.Empty, "You", "Message not sent: " + messages[i].Snippet.TextMessageDetails.MessageText, true));
                 }
             }
         }
