@@ -157,7 +157,7 @@ namespace OsirisParamsCalculator
 		private void OnCalcMinDist(bool keepErrors)
 		{
 			this.ValidateMinDist(keepErrors);
-			if (this.validationErrors.Count == 0)
+			if (!this.validationErrors.ContainsKey("TargetField"))
 			{
 				double field;
 				if (!double.TryParse(this.TargetField, out field))
@@ -178,7 +178,7 @@ namespace OsirisParamsCalculator
 		private void OnCalcFocus(bool keepErrors)
 		{
 			this.ValidateFocus(keepErrors);
-			if (this.validationErrors.Count == 0)
+			if (!this.validationErrors.ContainsKey("Distance"))
 			{
 				double distance;
 				if (!double.TryParse(this.Distance, out distance))
@@ -200,7 +200,7 @@ namespace OsirisParamsCalculator
 		private void OnCalcFStop(bool keepErrors)
 		{
 			this.ValidateFStop(keepErrors);
-			if (this.validationErrors.Count == 0)
+			if (!this.validationErrors.ContainsKey("Distance") && !this.validationErrors.ContainsKey("TargetDepth"))
 			{
 				double dist;
 				if (!double.TryParse(this.Distance, out dist))
@@ -220,7 +220,7 @@ namespace OsirisParamsCalculator
 		private void ValidateMinDist(bool keepErrors = false)
 		{
 			if (!keepErrors)
-				this.validationErrors.Clear();
+				this.validationErrors.Remove("TargetField");
 			double field = -1;
 			if (!double.TryParse(this.TargetField, out field))
 				this.validationErrors.Add("TargetField", Resources.InvalidField);
@@ -235,7 +235,7 @@ namespace OsirisParamsCalculator
 		private void ValidateFocus(bool keepErrors = false)
 		{
 			if (!keepErrors)
-				this.validationErrors.Clear();
+				this.validationErrors.Remove("Distance");
 			double dist = -1;
 			if (!this.validationErrors.ContainsKey("Distance"))
 			{
@@ -253,7 +253,10 @@ namespace OsirisParamsCalculator
 		private void ValidateFStop(bool keepErrors = false)
 		{
 			if (!keepErrors)
-				this.validationErrors.Clear();
+			{
+				this.validationErrors.Remove("Distance");
+				this.validationErrors.Remove("TargetDepth");
+			}
 			double val = -1;
 			if (!this.validationErrors.ContainsKey("Distance"))
 			{
