@@ -459,9 +459,12 @@ namespace Dusk.WPF.Views
         private static void OnExposureParamsChanged(DependencyObject obj, DependencyPropertyChangedEventArgs args)
         {
             var self = obj as DuskImageControl;
-            if (self != null) 
+            if (self != null)
+            {
                 self.SetCamera(self.Camera);
-            self.Camera.ImageGenerated.Updated += self.ImageGenerated_Updated;
+                if (self.Camera != null)
+                    self.Camera.ImageGenerated.Updated += self.ImageGenerated_Updated;
+            }
         }
         private static void OnSubFramesChanged(DependencyObject obj, DependencyPropertyChangedEventArgs args)
         {
@@ -746,7 +749,8 @@ namespace Dusk.WPF.Views
             });
             AssertContextMenu();
 
-            this.camera.Connection.IsConnected.Updated += IsConnected_Updated;
+            if (this.camera != null)
+                this.camera.Connection.IsConnected.Updated += IsConnected_Updated;
         }
 
         private void IsConnected_Updated()
@@ -851,7 +855,8 @@ namespace Dusk.WPF.Views
                 {
                     this.subFrameRectCanvas.Children.Clear();
                 }
-                this.camera.SetFullFrame();
+                if (this.camera != null)
+                    this.camera.SetFullFrame();
             }
         }
         void AssertLeftCustomClick()
@@ -1166,8 +1171,17 @@ namespace Dusk.WPF.Views
         }
         private void SetCamera(ICamera2 value)
         {
+            if (this.camera != null)
+            {
+                this.camera.Subframe.SetFullFrame.Invoked -= OnSubframeFullFrame;
+                this.camera.ImageGenerated.Updated -= ImageGenerated_Updated;
+                this.camera.Connection.IsConnected.Updated -= IsConnected_Updated;
+            }
             this.camera = value;
+            if (this.camera == null) return;
             this.camera.Subframe.SetFullFrame.Invoked += OnSubframeFullFrame;
+            if (this.wpfImage != null)
+                this.camera.Connection.IsConnected.Updated += IsConnected_Updated;
         }
 
         private void OnSubframeFullFrame()
