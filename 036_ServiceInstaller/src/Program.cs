@@ -42,7 +42,7 @@ namespace ServiceInstaller
             }            
             Console.WriteLine("Updating Service...");
 
-            string filename = args[0];            
+            string filename = args.FirstOrDefault(a => a[0] != '-') ?? args[0];            
             Console.WriteLine(string.Format("Uninstalling:\t{0}", filename));
             try
             {
