@@ -34,6 +34,9 @@ namespace Ixsalin.Tests.Apps
             model.Distance = "x";
             model.CalcFocus.Execute(null);
             Assert.Equal("You must enter a valid distance ", model["Distance"]);
+            model.TargetField = "x";
+            model.Distance = "3";
+            Assert.False(string.IsNullOrEmpty(model["TargetField"]));
             Assert.NotEmpty((byte[])new ResourceManager("OsirisParamsCalculator.Properties.Resources", typeof(MainModel).Assembly).GetObject("HelpMain"));
         }
     }

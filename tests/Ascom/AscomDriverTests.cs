@@ -188,6 +188,23 @@ namespace Ixsalin.Tests.Ascom
         }
 
         [Fact]
+        public void IxsalinCamerasKeepsWorkingWhenAnotherInstanceIsReleased()
+        {
+            var camera = ConnectIxsalinCameras("1001");
+            try
+            {
+                new ASCOM.IxsalinCameras.Camera().Dispose();
+                Assert.Equal(3, camera.InterfaceVersion);
+                camera.BinX = 2;
+                Assert.Equal(2, camera.BinX);
+            }
+            finally
+            {
+                camera.Connected = false;
+            }
+        }
+
+        [Fact]
         public void FilterWheelCoreConnectsByNameAndSerialAndMoves()
         {
             var chooser = new FilterWheelDriver.Core.Model.FilterWheelChooser("Test", Ixsalin.Core.ArtemisDLL.Direct, FilterWheelDriver.Core.Model.TraceLoggerEmpty.Empty)

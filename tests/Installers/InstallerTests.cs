@@ -38,6 +38,9 @@ namespace Ixsalin.Tests.Installers
                 Assert.DoesNotContain("Installing:", output);
                 Assert.EndsWith("Done\n", output);
             }
+            var flagsFirst = ProgramRunner.Run("ServiceInstaller", "-u", "-p", "/opt/none/Thing.exe");
+            Assert.Contains("Uninstalling:\t/opt/none/Thing.exe\n", flagsFirst);
+            Assert.DoesNotContain("Installing:", flagsFirst);
         }
 
         [Fact]

@@ -169,6 +169,7 @@ namespace Ixsalin.Tests.RemoteLink
                     var wifiPage = window.SelectConnectionPage;
                     Assert.Equal(ValsaRexPage.SelectConnection, window.Page);
                     Poll.Until(() => app.WifiSetup.State == RemoteWifiSetupState.Idle && wifiPage.Connections.Count == 3);
+                    Assert.True(wifiPage.ShowConnections);
                     TimingCycle.Run(timing, () =>
                     {
                         Assert.Equal(new[] { "Ethernet", "Observatory", "Garden" }, wifiPage.Connections.Select(c => c.Name));
