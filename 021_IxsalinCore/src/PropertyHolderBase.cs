@@ -113,7 +113,7 @@ namespace Ixsalin.Core
             this.parse = parse;
         }
 
-        public void WriteToXML(XmlWriter writer, object host)
+        public virtual void WriteToXML(XmlWriter writer, object host)
         {
             var handler = GetValue<ISmartHandler<T>>(host);
             if (handler != null && handler.Value != null)

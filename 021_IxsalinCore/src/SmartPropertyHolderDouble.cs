@@ -16,7 +16,7 @@ namespace Ixsalin.Core
         /// <summary>
         /// Write to XML.
         /// </summary>
-        public new void WriteToXML( XmlWriter writer, object host )
+        public override void WriteToXML( XmlWriter writer, object host )
         {
             var handler = GetValue<ISmartHandler<double>>( host );
             if( handler != null )
