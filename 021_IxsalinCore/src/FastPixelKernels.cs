@@ -1,6 +1,6 @@
 using System.Runtime.InteropServices;
 
-internal class Module1
+internal class FastPixelKernels
 {
     internal unsafe static void IxsalinFastByteCopy(byte* source, byte* destination, int nByte)
     {
