@@ -8,12 +8,12 @@ namespace BraroTro.Core.Server
         private INetworkScanner networkScanner;
         private ProgressInfoServer progressInfo;
         public NetworkScannerServer(INetworkScanner networkScanner, IIxsalinSocket socket)
-            :base(13, socket)
+            :base(ValsaRexClassID.NetworkScanner, socket)
         {
             this.networkScanner = networkScanner;
-            AddSimpleMethod(101, networkScanner.Scan);
-            AddSimpleMethod(102, networkScanner.StopScan);
-            progressInfo = AddClass(new ProgressInfoServer(14, networkScanner.ScanProgress, socket));
+            AddSimpleMethod(NetworkScannerMessages.Scan, networkScanner.Scan);
+            AddSimpleMethod(NetworkScannerMessages.StopScan, networkScanner.StopScan);
+            progressInfo = AddClass(new ProgressInfoServer(ValsaRexClassID.NetworkScannerProgressInfo, networkScanner.ScanProgress, socket));
             networkScanner.StateChanged += OnNetworkScannerStateChanged;
 
         }
@@ -28,7 +28,7 @@ namespace BraroTro.Core.Server
         private void OnNetworkScannerStateChanged()
         {
             SendMessage<NetworkScannerState, IArray<IValsaRexConnectionInfo>>(
-                201, networkScanner.State, networkScanner.Connections);
+                NetworkScannerMessages.StateChanged, networkScanner.State, networkScanner.Connections);
         }
     }
 }

@@ -21,7 +21,7 @@ namespace BraroTro.Core.Server
 
         private void OnStateUpdated()
         {
-            SendMessage(101, remoteManager.Name, remoteManager.Host, remoteManager.State);
+            SendMessage(RemoteManagerMessages.StateUpdated, remoteManager.Name, remoteManager.Host, remoteManager.State);
         }
     }
 }

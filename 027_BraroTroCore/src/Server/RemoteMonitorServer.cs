@@ -8,13 +8,13 @@ namespace BraroTro.Core.Server
         private IRemoteMonitor monitor;
 
         public RemoteMonitorServer(IRemoteMonitor monitor, IIxsalinSocket socket)
-            : base(12, socket)
+            : base(ValsaRexClassID.RemoteMonitor, socket)
         {
             this.monitor = monitor;
-            AddSimpleMethod(201, monitor.Start);
-            AddSimpleMethod(202, monitor.Stop);
-            AddSimpleMethod(203, monitor.ShutdownRemote);
-            AddSimpleMethod<string>(204, host =>
+            AddSimpleMethod(RemoteMonitorMessages.Start, monitor.Start);
+            AddSimpleMethod(RemoteMonitorMessages.Stop, monitor.Stop);
+            AddSimpleMethod(RemoteMonitorMessages.ShutdownRemote, monitor.ShutdownRemote);
+            AddSimpleMethod<string>(RemoteMonitorMessages.SetHost, host =>
             {
                 monitor.Host = host;
             });
@@ -32,12 +32,12 @@ namespace BraroTro.Core.Server
 
         private void OnStateChanged()
         {
-            SendMessage<string, RemoteMonitorState>(101, monitor.Host, monitor.State);
+            SendMessage<string, RemoteMonitorState>(RemoteMonitorMessages.StateChanged, monitor.Host, monitor.State);
         }
 
         private void OnAutoScanStateChanged()
         {
-            SendMessage<RemoteMonitorAutoScanState>(102, monitor.AutoScanState);
+            SendMessage<RemoteMonitorAutoScanState>(RemoteMonitorMessages.AutoScanStateChanged, monitor.AutoScanState);
         }
     }
 }

@@ -8,14 +8,14 @@ namespace BraroTro.Core.Server
         private IRemoteWifiSetup wifiSetup;
 
         public RemoteWifiSetupServer(IRemoteWifiSetup wifiSetup, IIxsalinSocket socket)
-            : base(17, socket)
+            : base(ValsaRexClassID.ValsaRexConnectionRemoteWifiSetup, socket)
         {
             this.wifiSetup = wifiSetup;
-            AddSimpleMethod(101, wifiSetup.Search);
-            AddSimpleMethod(102, wifiSetup.SetToEthernet);
-            AddSimpleMethod<string>(103, wifiSetup.SetWifiNoPassword);
-            AddSimpleMethod<string, string>(104, wifiSetup.SetWifiWithPassword);
-            AddSimpleMethod(105, wifiSetup.Resend);
+            AddSimpleMethod(RemoteWifiSetupMessages.Search, wifiSetup.Search);
+            AddSimpleMethod(RemoteWifiSetupMessages.SetToEthernet, wifiSetup.SetToEthernet);
+            AddSimpleMethod<string>(RemoteWifiSetupMessages.SetWifiNoPassword, wifiSetup.SetWifiNoPassword);
+            AddSimpleMethod<string, string>(RemoteWifiSetupMessages.SetWifiWithPassword, wifiSetup.SetWifiWithPassword);
+            AddSimpleMethod(RemoteWifiSetupMessages.Resend, wifiSetup.Resend);
             OnWifiSetupStateChanged();
             wifiSetup.StateChanged += OnWifiSetupStateChanged;
         }
@@ -27,7 +27,7 @@ namespace BraroTro.Core.Server
 
         private void OnWifiSetupStateChanged()
         {
-            SendMessage(201, wifiSetup.State, wifiSetup.ConnectedWifiName, wifiSetup.ConnectedWifiIPAddress, wifiSetup.WifiConnections);
+            SendMessage(RemoteWifiSetupMessages.StateChanged, wifiSetup.State, wifiSetup.ConnectedWifiName, wifiSetup.ConnectedWifiIPAddress, wifiSetup.WifiConnections);
         }
     }
 }

@@ -10,7 +10,7 @@ namespace BraroTro.Core.Server
         private RemoteWifiSetupServer wifiSetup;
 
         public ValsaRexConnectionServer(IValsaRexConnection connection, IIxsalinSocket socket)
-            : base(15, socket)
+            : base(ValsaRexClassID.ValsaRexConnection, socket)
         {
             this.connection = connection;
             wifiSetup = AddClass(new RemoteWifiSetupServer(connection.WifiSetup, socket));
@@ -25,7 +25,7 @@ namespace BraroTro.Core.Server
         }
         private void OnConnectionStateChanged()
         {
-            SendMessage<string, string, ValsaRexConnectionState>(201,
+            SendMessage<string, string, ValsaRexConnectionState>(ValsaRexConnectionMessages.StateChanged,
                 connection.Name, connection.Host, connection.State);
         }
     }

@@ -31,13 +31,13 @@ namespace BraroTro.Server
         private RemoteMonitorServer remoteMonitor;
         private RemoteWifiSetupServer wifiSetup;
         public BraroTroAppServer(IValsaRexApp app, IIxsalinSocket socket)
-            : base(10, socket)
+            : base(ValsaRexClassID.ValsaRexApp, socket)
         {
             this.app = app;
-            AddSimpleMethod<ServiceType>(201, ServiceType => { app.Type = ServiceType; });
-            AddSimpleMethod<string>(202, host => { app.RemoteHost = host; });
-            AddSimpleMethod<string>(203, host => { app.SetConnection(host); });
-            AddSimpleMethod<bool>(204, autoScan => { app.AutoScan = autoScan; });
+            AddSimpleMethod<ServiceType>(ValsaRexAppMessages.SetServiceType, type => { app.Type = type; });
+            AddSimpleMethod<string>(ValsaRexAppMessages.SetRemoteIP, host => { app.RemoteHost = host; });
+            AddSimpleMethod<string>(ValsaRexAppMessages.SetConnection, host => { app.SetConnection(host); });
+            AddSimpleMethod<bool>(ValsaRexAppMessages.SetAutoScan, autoScan => { app.AutoScan = autoScan; });
             networkScanner = AddClass(new NetworkScannerServer(app.NetworkScanner, socket));
             remoteMonitor = AddClass(new RemoteMonitorServer(app.RemoteMonitor, socket));
             wifiSetup = AddClass(new RemoteWifiSetupServer(app.WifiSetup, socket));
@@ -59,17 +59,17 @@ namespace BraroTro.Server
         }
         private void OnTypeChanged()
         {
-            SendMessage<ServiceType>(101, app.Type);
+            SendMessage<ServiceType>(ValsaRexAppMessages.ServiceTypeUpdated, app.Type);
         }
 
         private void OnRemoteHostChanged()
         {
-            SendMessage<string>(102, app.RemoteHost);
+            SendMessage<string>(ValsaRexAppMessages.RemoteIPUpdated, app.RemoteHost);
         }
 
         private void OnAutoScanChanged()
         {
-            SendMessage<bool>(103, app.AutoScan);
+            SendMessage<bool>(ValsaRexAppMessages.AutoScanChanged, app.AutoScan);
         }
     }
 }
