@@ -19,12 +19,12 @@ namespace ValsaRex.Proxy
         private readonly ProgressInfoProxy progressInfo;
 
         public NetworkScannerProxy(IIxsalinSocket socket)
-            : base(13, socket)
+            : base(ValsaRexClassID.NetworkScanner, socket)
         {
             state = NetworkScannerState.Idle;
             connections = new SimpleArray<IValsaRexConnectionInfo>();
-            progressInfo = AddClass(new ProgressInfoProxy(14, socket));
-            AddMethod(201, OnStateChanged);
+            progressInfo = AddClass(new ProgressInfoProxy(ValsaRexClassID.NetworkScannerProgressInfo, socket));
+            AddMethod(NetworkScannerMessages.StateChanged, OnStateChanged);
         }
 
         protected override void DoShutdown() { progressInfo.Shutdown(); }
@@ -33,14 +33,14 @@ namespace ValsaRex.Proxy
         {
             Tools.UpdateStruct(ref state, NetworkScannerState.Scanning, StateChanged);
             progressInfo.Start();
-            SendMessage(101);
+            SendMessage(NetworkScannerMessages.Scan);
         }
 
         public void StopScan()
         {
             Tools.UpdateStruct(ref state, NetworkScannerState.Idle, StateChanged);
             progressInfo.Stop();
-            SendMessage(102);
+            SendMessage(NetworkScannerMessages.StopScan);
         }
 
         private Boolean OnStateChanged(IIxsalinMessage message)

@@ -24,7 +24,7 @@ namespace ValsaRex.Proxy
             state = new UpdateVal<RemoteManagerState>(RemoteManagerState.None);
 
             AddUpdateMethod<String, String, RemoteManagerState>(
-                101,
+                RemoteManagerMessages.StateUpdated,
                 name, host, state,
                 () => FireHandler(StateUpdated));
         }

@@ -24,27 +24,27 @@ namespace ValsaRex.Proxy
 
 
         public RemoteMonitorProxy(IIxsalinSocket socket)
-            : base(12, socket)
+            : base(ValsaRexClassID.RemoteMonitor, socket)
         {
             host = new UpdateVal<string>(String.Empty);
             state = new UpdateVal<RemoteMonitorState>(RemoteMonitorState.NotAvailable);
             autoScanState = new UpdateVal<RemoteMonitorAutoScanState>(RemoteMonitorAutoScanState.NotScanning);
             AddUpdateMethod<string, RemoteMonitorState>(
-                101,
+                RemoteMonitorMessages.StateChanged,
                 host, state, () => FireHandler(StateChanged));
             AddUpdateMethod(
-                102,
+                RemoteMonitorMessages.AutoScanStateChanged,
                 autoScanState, () => FireHandler(AutoScanStateChanged));
         }
 
-        public void Start() { SendMessage(201); }
-        public void Stop() { SendMessage(202); }
-        public void ShutdownRemote() { SendMessage(203); }
+        public void Start() { SendMessage(RemoteMonitorMessages.Start); }
+        public void Stop() { SendMessage(RemoteMonitorMessages.Stop); }
+        public void ShutdownRemote() { SendMessage(RemoteMonitorMessages.ShutdownRemote); }
 
         private void SetHost(String value)
         {
             if (!host.Set(value)) { return; }
-            SendMessage(204, value);
+            SendMessage(RemoteMonitorMessages.SetHost, value);
             Tools.FireHandler(StateChanged);
         }
     }

@@ -19,20 +19,20 @@ namespace ValsaRex.Proxy
         public String ConnectedWifiIPAddress { get { return connectedWifiIPAddress; } }
 
         public RemoteWifiSetupProxy(IIxsalinSocket socket)
-            : base(17, socket)
+            : base(ValsaRexClassID.ValsaRexConnectionRemoteWifiSetup, socket)
         {
             state = RemoteWifiSetupState.Idle;
             connectedWifiName = String.Empty;
             connectedWifiIPAddress = String.Empty;
             connections = new SimpleArray<IRemoteWifiConnection>();
-            AddMethod(201, OnStateChanged);
+            AddMethod(RemoteWifiSetupMessages.StateChanged, OnStateChanged);
         }
 
-        public void Search() { SendMessage(101); }
-        public void SetToEthernet() { SendMessage(102); }
-        public void SetWifiNoPassword(String name) { SendMessage(103, name); }
-        public void SetWifiWithPassword(String name, String password) { SendMessage(104, name, password); }
-        public void Resend() { SendMessage(105); }
+        public void Search() { SendMessage(RemoteWifiSetupMessages.Search); }
+        public void SetToEthernet() { SendMessage(RemoteWifiSetupMessages.SetToEthernet); }
+        public void SetWifiNoPassword(String name) { SendMessage(RemoteWifiSetupMessages.SetWifiNoPassword, name); }
+        public void SetWifiWithPassword(String name, String password) { SendMessage(RemoteWifiSetupMessages.SetWifiWithPassword, name, password); }
+        public void Resend() { SendMessage(RemoteWifiSetupMessages.Resend); }
 
         private Boolean OnStateChanged(IIxsalinMessage message)
         {

@@ -17,9 +17,9 @@ namespace ValsaRex.Proxy
         public event SimpleHandler RemoteHostChanged;
         public event SimpleHandler AutoScanChanged;
 
-        public ServiceType Type { get { return type; } set { Set(type, value, 201, TypeChanged); } }
-        public String RemoteHost { get { return remoteHost; } set { Set(remoteHost, value, 202, RemoteHostChanged); } }
-        public Boolean AutoScan { get { return autoScan; } set { Set(autoScan, value, 204, AutoScanChanged); } }
+        public ServiceType Type { get { return type; } set { Set(type, value, ValsaRexAppMessages.SetServiceType, TypeChanged); } }
+        public String RemoteHost { get { return remoteHost; } set { Set(remoteHost, value, ValsaRexAppMessages.SetRemoteIP, RemoteHostChanged); } }
+        public Boolean AutoScan { get { return autoScan; } set { Set(autoScan, value, ValsaRexAppMessages.SetAutoScan, AutoScanChanged); } }
 
         public INetworkScanner NetworkScanner { get { return networkScanner; } }
         public IRemoteMonitor RemoteMonitor { get { return remoteMonitor; } }
@@ -32,9 +32,9 @@ namespace ValsaRex.Proxy
             remoteHost = new UpdateVal<String>(String.Empty);
             autoScan = new UpdateVal<Boolean>(false);
 
-            AddUpdateMethod(101, type, () => FireHandler(TypeChanged));
-            AddUpdateMethod(102, remoteHost, () => FireHandler(RemoteHostChanged));
-            AddUpdateMethod(103, autoScan, () => FireHandler(AutoScanChanged));
+            AddUpdateMethod(ValsaRexAppMessages.ServiceTypeUpdated, type, () => FireHandler(TypeChanged));
+            AddUpdateMethod(ValsaRexAppMessages.RemoteIPUpdated, remoteHost, () => FireHandler(RemoteHostChanged));
+            AddUpdateMethod(ValsaRexAppMessages.AutoScanChanged, autoScan, () => FireHandler(AutoScanChanged));
 
             networkScanner = AddClass(new NetworkScannerProxy(socket));
             remoteMonitor = AddClass(new RemoteMonitorProxy(socket));
@@ -48,7 +48,7 @@ namespace ValsaRex.Proxy
             wifiSetup.Shutdown();
         }
 
-        public void SetConnection(String host) { SendMessage(203, host); }
+        public void SetConnection(String host) { SendMessage(ValsaRexAppMessages.SetConnection, host); }
 
         private void Set<T>(UpdateVal<T> val, T value, Int32 methodID, SimpleHandler changed)
         {

@@ -21,19 +21,19 @@ namespace ValsaRex.Proxy
         public IRemoteManager RemoteManager { get { return remoteManager; } }
 
         public ValsaRexConnectionProxy(IIxsalinSocket socket)
-            : base(15, socket)
+            : base(ValsaRexClassID.ValsaRexConnection, socket)
         {
             name = new UpdateVal<String>(String.Empty);
             host = new UpdateVal<string>(String.Empty);
             state = new UpdateVal<ValsaRexConnectionState>(ValsaRexConnectionState.NotSet);
 
             AddUpdateMethod<string, string, ValsaRexConnectionState>(
-                201,
+                ValsaRexConnectionMessages.StateChanged,
                 name, host, state,
                 () => FireHandler(StateChanged));
 
             wifiSetup = AddClass(new RemoteWifiSetupProxy(socket));
-            remoteManager = AddClass(new RemoteManagerProxy(16, socket));
+            remoteManager = AddClass(new RemoteManagerProxy(ValsaRexClassID.ValsaRexConnectionRemoteManager, socket));
         }
 
         protected override void DoShutdown()
