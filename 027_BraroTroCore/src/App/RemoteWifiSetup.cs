@@ -20,8 +20,8 @@ namespace BraroTro.Core.App {
                 this.wifiIPAddress = string.Empty;
                 this.connections = new SimpleArray<IRemoteWifiConnection>();
 
-                this.AddMethod(202, this.OnAvailableConnections);
-                this.AddMethod(205, this.OnWLAN0Address);
+                this.AddMethod(MessageID.AvailableWifiList, this.OnAvailableConnections);
+                this.AddMethod(MessageID.WLAN0Address, this.OnWLAN0Address);
             }
 
             public string WifiIPAddress { get { return this.wifiIPAddress; } }
@@ -128,7 +128,7 @@ namespace BraroTro.Core.App {
                 }
 
                 if (time > this.reconnectTime) {
-                    if (this.wifiConnection.TryOpen(this.remoteIPAddress, 1708)) {
+                    if (this.wifiConnection.TryOpen(this.remoteIPAddress, ValsaRexConstants.ValsaRexPort)) {
                         this.SetState(RemoteWifiSetupState.Connected);
                     }
                     else {

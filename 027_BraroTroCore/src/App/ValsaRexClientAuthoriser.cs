@@ -65,7 +65,7 @@ namespace BraroTro.Core.App
 					if (CheckWelcome(message))
 					{
 						stage = Stage.WaitingForConfirmation;
-						messageSender.Send(new IxsalinMessage<string>(1, 102, host));
+						messageSender.Send(new IxsalinMessage<string>(MessageID.ValsaRexAuthClassID, MessageID.WelcomeIPAddress, host));
 					}
 					break;
 				case Stage.WaitingForConfirmation:
@@ -79,7 +79,7 @@ namespace BraroTro.Core.App
 
 		private bool CheckWelcome(IIxsalinMessage message)
 		{
-			if (message.IsMatch(1, 101))
+			if (message.IsMatch(MessageID.ValsaRexAuthClassID, MessageID.WelcomeID))
 			{
 				var bytes = message.Bytes;
 				int index = 0;
@@ -93,7 +93,7 @@ namespace BraroTro.Core.App
 
 		private bool CheckConfirmation(IIxsalinMessage message)
 		{
-			if (message.IsMatch(1, 103))
+			if (message.IsMatch(MessageID.ValsaRexAuthClassID, MessageID.WelcomeConfirmation))
 			{
 				var bytes = message.Bytes;
 				int index = 0;
