@@ -207,7 +207,7 @@ namespace BraroTro.Core.App
                     for (int j = 0; j < NmrCalcs; j++)
                     {
                         string fullIP = string.Format("{0}.{1}", root, i + j);
-                        calculations[j].Set(fullIP, 1708, threadInfo);
+                        calculations[j].Set(fullIP, ValsaRexConstants.ValsaRexPort, threadInfo);
                     }
                     threadPool.Run();
                     foreach (var calc in calculations)

@@ -31,7 +31,7 @@ namespace BraroTro.Core.App
 					if (host != string.Empty)
 					{
 						ClientSocket socket = new ClientSocket(timing);
-						if (socket.TryOpen(host, 1708))
+						if (socket.TryOpen(host, ValsaRexConstants.ValsaRexPort))
 						{
 							SetState(RemoteManagerState.Connected);
 						}

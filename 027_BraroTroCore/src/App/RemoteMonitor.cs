@@ -53,7 +53,7 @@ namespace BraroTro.Core.App {
                 break; // we don't have a host to connect to do nothing!
 
                 case RemoteMonitorState.NotAvailable:
-                if (this.clientSocket.TryOpen(this.host, 1708)) {
+                if (this.clientSocket.TryOpen(this.host, ValsaRexConstants.ValsaRexPort)) {
                     this.SetState(RemoteMonitorState.Available);
                 }
                 break;
