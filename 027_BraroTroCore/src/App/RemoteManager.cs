@@ -24,8 +24,7 @@ namespace BraroTro.Core.App
 
 		public void Cycle()
 		{
-			var lstate = state;
-			switch (lstate)
+			switch (state)
 			{
 				case RemoteManagerState.Connecting:
 					if (host != string.Empty)
