@@ -13,7 +13,7 @@ namespace CameraRegisterService.Core.Client
         public CameraRegisterClientApp(ITimingHelper timing, Action shutdown)
         {
             this.shutdown = shutdown;
-            appConnection = new ClientAppConnection(timing, "localhost", 1721);
+            appConnection = new ClientAppConnection(timing, "localhost", ConnectionIDs.ServicePortID);
             messageHandler = new CameraRegisterClientAppMessageHandler(appConnection.Socket);
         }
 

@@ -1,4 +1,5 @@
 using Ixsalin.Core;
+using CameraRegisterService.Core.Defn;
 
 
 namespace CameraRegisterService.Core.Service
@@ -15,7 +16,7 @@ namespace CameraRegisterService.Core.Service
             this.timing = timing;
             this.app = new CameraRegisterApp(timing);
             this.serverSocket = this.AddChild(new ServerSocket(timing));
-            this.serverSocket.TryOpen(1721);
+            this.serverSocket.TryOpen(ConnectionIDs.ServicePortID);
             this.serverSocket.SetAppFactory(new CameraRegisterAppServerFactory(app));
         }
     }
