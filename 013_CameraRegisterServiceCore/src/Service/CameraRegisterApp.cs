@@ -85,7 +85,7 @@ namespace CameraRegisterService.Core.Service
             foreach (var camera in cameras.Cameras)
             {
                 if (camera.HasBeenRegistered) { continue; }
-                string str = string.Format("FirstName={0}&LastName={1}&Email={2}&CameraName={3}&CameraSerial={4}&IP={5}&CountryName={6}&Region={7}&City={8}&Latitude={9}&Longitude={10}&SignUp={11}&Date={12}",
+                string query = string.Format("FirstName={0}&LastName={1}&Email={2}&CameraName={3}&CameraSerial={4}&IP={5}&CountryName={6}&Region={7}&City={8}&Latitude={9}&Longitude={10}&SignUp={11}&Date={12}",
                     this.encoder.EncodeHex(this.userDetails.FirstName),
                     this.encoder.EncodeHex(this.userDetails.LastName),
                     this.encoder.EncodeHex(this.userDetails.Email),
@@ -99,7 +99,7 @@ namespace CameraRegisterService.Core.Service
                     this.encoder.EncodeHex(local.Longitude),
                     this.encoder.EncodeHex(this.userDetails.SignUpForEmail.ToString()),
                     this.encoder.EncodeHex(DateTime.Now.ToString()));
-                string address = (Environment.GetEnvironmentVariable("IXSALIN_REGISTER_SERVER") ?? "http://registration.example") + "/CameraRegister/index.php?" + str;
+                string address = (Environment.GetEnvironmentVariable("IXSALIN_REGISTER_SERVER") ?? "http://registration.example") + "/CameraRegister/index.php?" + query;
                 string data;
                 try { data = webClient.DownloadString(address); }
                 catch (WebException ex) { this.registrationComplete.FireUpdated(RegistrationState.Failed, ex.Message); return; }

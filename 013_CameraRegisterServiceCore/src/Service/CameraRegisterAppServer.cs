@@ -57,9 +57,9 @@ namespace CameraRegisterService.Core.Service
                 details.SignUpForEmail);
         }
 
-        private void OnRegistrationComplete(RegistrationState t1, string t2)
+        private void OnRegistrationComplete(RegistrationState state, string error)
         {
-            SendMessage(CameraRegisterMessageIDs.RegistrationComplete, t1, t2);
+            SendMessage(CameraRegisterMessageIDs.RegistrationComplete, state, error);
         }
     }
 }
