@@ -50,7 +50,7 @@ namespace ValsaRex
       notifyIcon.Visible = true;
       notifyIcon.Click += new EventHandler(OnNotifyIconClick);
 
-      IxsalinBallonTextHelper ballonTextHelper = new IxsalinBallonTextHelper(notifyIcon);
+      IxsalinBalloonTextHelper balloonTextHelper = new IxsalinBalloonTextHelper(notifyIcon);
 
       ShowInTaskbar = false;
 
@@ -70,7 +70,7 @@ namespace ValsaRex
 			return;
 		}
 
-      vm = new ValsaRexVM(app, ballonTextHelper);
+      vm = new ValsaRexVM(app, balloonTextHelper);
     
 
       DataContext = vm;

@@ -195,7 +195,7 @@ namespace Ixsalin.Tests.RemoteLink
             }
         }
 
-        class NoNotices : IIxsalinBallonTextHelper
+        class NoNotices : IIxsalinBalloonTextHelper
         {
             public void Notify(string title, string text)
             {

@@ -16,7 +16,7 @@ namespace ValsaRex.VM
   public class ValsaRexVM : VMBase, IValsaRexPageSelector
   {
     IValsaRexApp app;
-    IIxsalinBallonTextHelper ballonTextHelper;
+    IIxsalinBalloonTextHelper balloonTextHelper;
 
     ValsaRexPage page;
 
@@ -33,12 +33,12 @@ namespace ValsaRex.VM
     /// </summary>
     bool hasBeenAvailable;
 
-    public ValsaRexVM(IValsaRexApp app, IIxsalinBallonTextHelper ballonTextHelper)
+    public ValsaRexVM(IValsaRexApp app, IIxsalinBalloonTextHelper balloonTextHelper)
       : base(null)
     {
       this.app = app;
 
-      this.ballonTextHelper = ballonTextHelper;
+      this.balloonTextHelper = balloonTextHelper;
 
       // The start page is assigned directly, and Load is not called on it here.
       this.page = ValsaRexPage.Home;
@@ -80,13 +80,13 @@ namespace ValsaRex.VM
         case RemoteMonitorState.NotAvailable:
         if (hasBeenAvailable)
         {
-          ballonTextHelper.Notify("ValsaRex", "Remote Connection Lost");
+          balloonTextHelper.Notify("ValsaRex", "Remote Connection Lost");
         }
         break;
 
         case RemoteMonitorState.Available:
         hasBeenAvailable = true;
-        ballonTextHelper.Notify("ValsaRex", "Remote Connection Availble");
+        balloonTextHelper.Notify("ValsaRex", "Remote Connection Availble");
         break;
       }
     }
@@ -95,7 +95,7 @@ namespace ValsaRex.VM
     {
       if (app.RemoteMonitor.AutoScanState == RemoteMonitorAutoScanState.Scanning)
       {
-        ballonTextHelper.Notify("ValsaRex", "Auto Scan Started");
+        balloonTextHelper.Notify("ValsaRex", "Auto Scan Started");
       }
     }
 

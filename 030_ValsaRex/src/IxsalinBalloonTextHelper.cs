@@ -5,16 +5,16 @@ using System.Windows.Forms;
 
 namespace Ixsalin.WPF
 {
-  public interface IIxsalinBallonTextHelper
+  public interface IIxsalinBalloonTextHelper
   {
     void Notify(string title, string text);
   }
 
-  public class IxsalinBallonTextHelper : IIxsalinBallonTextHelper
+  public class IxsalinBalloonTextHelper : IIxsalinBalloonTextHelper
   {
     NotifyIcon notifyIcon;
 
-    public IxsalinBallonTextHelper(NotifyIcon notifyIcon)
+    public IxsalinBalloonTextHelper(NotifyIcon notifyIcon)
     {
       this.notifyIcon = notifyIcon;
     }
