@@ -37,6 +37,6 @@ namespace Ixsalin.Broadcasting
         public IVALBroadcaster VAL { get; private set; }
         public IRTMPBroadcaster RTMP { get; private set; }
         public ILocalBroadcaster Local { get { return this.local; } }
-        public IBroadcastConnectoin OpenBroadcaster { get; private set; }
+        public IBroadcastConnection OpenBroadcaster { get; private set; }
     }
 }

@@ -9,6 +9,6 @@ namespace Ixsalin.Broadcasting
         IVALBroadcaster VAL { get; }
         IRTMPBroadcaster RTMP { get; }
         ILocalBroadcaster Local { get; }
-        IBroadcastConnectoin OpenBroadcaster { get; }
+        IBroadcastConnection OpenBroadcaster { get; }
     }
 }

@@ -17,7 +17,7 @@ namespace Ixsalin.Broadcasting
     /// StreamName, and ended by Stop. IXSALIN_OPEN_BROADCASTER names the program when it is not installed
     /// in its usual place.
     /// </summary>
-    public class OpenBroadcasterManager : IOpenBroadcastManager, IBroadcastConnectoin
+    public class OpenBroadcasterManager : IOpenBroadcastManager, IBroadcastConnection
     {
         private bool record;
         private Process process;

@@ -7,9 +7,9 @@ namespace Ixsalin.Broadcasting
     /// </summary>
     public class VALBroadcaster : IVALBroadcaster
     {
-        private IBroadcastConnectoin openBroadcaster;
+        private IBroadcastConnection openBroadcaster;
 
-        public VALBroadcaster(IBroadcastConnectoin openBroadcaster)
+        public VALBroadcaster(IBroadcastConnection openBroadcaster)
         {
             this.openBroadcaster = openBroadcaster;
         }
@@ -39,9 +39,9 @@ namespace Ixsalin.Broadcasting
     /// </summary>
     public class RTMPBroadcaster : IRTMPBroadcaster
     {
-        private IBroadcastConnectoin openBroadcaster;
+        private IBroadcastConnection openBroadcaster;
 
-        public RTMPBroadcaster(IBroadcastConnectoin openBroadcaster)
+        public RTMPBroadcaster(IBroadcastConnection openBroadcaster)
         {
             this.openBroadcaster = openBroadcaster;
         }

@@ -14,11 +14,11 @@ namespace Ixsalin.Broadcasting
     public class YouTubeBroadcaster : IYouTubeBroadcaster
     {
         private YouTubeManager manager;
-        private IBroadcastConnectoin openBroadcaster;
+        private IBroadcastConnection openBroadcaster;
         private SimpleArray<IBroadcast> broadcasts = new SimpleArray<IBroadcast>();
         private IBroadcast active;
 
-        public YouTubeBroadcaster(YouTubeManager manager, IBroadcastConnectoin openBroadcaster)
+        public YouTubeBroadcaster(YouTubeManager manager, IBroadcastConnection openBroadcaster)
         {
             this.manager = manager;
             this.openBroadcaster = openBroadcaster;

@@ -5,7 +5,7 @@ namespace Ixsalin.Broadcasting
     /// <summary>
     /// Start and Stop change IsRunning, and that change raises IsRunningChanged.
     /// </summary>
-    public interface IBroadcastConnectoin
+    public interface IBroadcastConnection
     {
         bool IsRunning
         {

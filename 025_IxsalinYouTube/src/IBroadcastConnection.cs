@@ -1,7 +1,7 @@
 using System;
 
 namespace Ixsalin.YouTube {
-    public interface IBroadcastConnectoin {
+    public interface IBroadcastConnection {
         /// <summary>
         /// Gets whether or not the connection has been initiated.
         /// </summary>
