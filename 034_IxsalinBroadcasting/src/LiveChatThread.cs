@@ -24,7 +24,7 @@ namespace Ixsalin.Broadcasting
 
         private SwitchList<LiveChatMessage> toSend;
         private LiveChatSendHistory sendHistory;
-        private AutoResetEvent are;
+        private AutoResetEvent sendRequested;
 
 
         public LiveChatThread(YouTubeService youTubeService, string channelID, string liveChatID)
@@ -36,7 +36,7 @@ namespace Ixsalin.Broadcasting
 
             this.isRunning = true;
             // Created signalled, so the first loop pass sends at once without waiting.
-            this.are = new AutoResetEvent(true);
+            this.sendRequested = new AutoResetEvent(true);
             this.messages = new SwitchList<IChatMessage, ChatMessage>();
             this.receivedBuffer = new SimpleArray<ChatMessage>();
 
@@ -61,7 +61,7 @@ namespace Ixsalin.Broadcasting
 
                 // Waits at most 500 ms, so polling runs about twice a second. SendMessage's Set
                 // wakes it early to send first.
-                if (this.are.WaitOne(500))
+                if (this.sendRequested.WaitOne(500))
                 {
                     this.SendPending();
                 }
@@ -148,7 +148,7 @@ namespace Ixsalin.Broadcasting
             this.messages.Add(new ChatMessage(String.Empty, "You", message, true));
 
             // Wakes the worker so the queue is sent without waiting out the 500 ms.
-            this.are.Set();
+            this.sendRequested.Set();
         }
 
         private void SendPending()
