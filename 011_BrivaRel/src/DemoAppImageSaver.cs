@@ -80,8 +80,8 @@ namespace BrivaRel
                 // The extension is lower-cased, so "Raw.FITS" gives ".fits". Both ".fits" and
                 // ".fit" contain "fit" and take the stream branch, while ".tiff" or any other
                 // extension takes the path-based save.
-                string s = f.Extension.ToLower();
-                if(s.Contains("fits") || s.Contains("fit"))
+                string extension = f.Extension.ToLower();
+                if(extension.Contains("fits") || extension.Contains("fit"))
                 {
                     // FITS output goes through a FileStream opened with FileMode.Create, which
                     // replaces any existing file, and is written as 16-bit FITS; the other branch

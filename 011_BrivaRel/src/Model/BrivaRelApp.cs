@@ -223,26 +223,26 @@ namespace BrivaRel.Model
 				{
 					FileInfo f = new FileInfo(rawImageFile.Path.Value);
 					
-					string testString = f.Extension.ToLower();
-					IImage tmp;
+					string extension = f.Extension.ToLower();
+					IImage loadedImage;
 					
 					// Matching is by substring of the lowercased extension: "photo.FITS" gives
 					// ".fits" and "photo.Fit" gives ".fit", both read as FITS; anything else, such
 					// as ".png", is read as a plain image.
-					if(testString.Contains("fits") || testString.Contains("fit"))
+					if(extension.Contains("fits") || extension.Contains("fit"))
 					{
-						tmp = ImageObtainer.Mono.GetImage(rawImageFile.Path.Value, FileType.FITS);
+						loadedImage = ImageObtainer.Mono.GetImage(rawImageFile.Path.Value, FileType.FITS);
 					}
 					else
 					{
-						tmp = ImageObtainer.Mono.GetImage(rawImageFile.Path.Value, FileType.IMAGE);
+						loadedImage = ImageObtainer.Mono.GetImage(rawImageFile.Path.Value, FileType.IMAGE);
 					}
 					
-					if(tmp != null)
+					if(loadedImage != null)
 					{
 						// The loaded image is published first, then the demo camera is sized to
 						// it, and only then is revert enabled.
-						image = tmp;						
+						image = loadedImage;						
 						UpdateRawImage();
 						SetDemoCamDimensions(image.Width(), image.Height());
 						
