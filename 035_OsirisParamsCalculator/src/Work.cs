@@ -69,8 +69,7 @@ namespace OsirisParamsCalculator
 			double Wf = Settings.Default.FocusCoefB;
 			double F = Settings.Default.FocusF;
 			double L = distance - Wf;
-			double q = 0.5 * (L - Math.Sqrt(L * L - 4 * L * F)) - Wd + 5;
-			return q;
+			return 0.5 * (L - Math.Sqrt(L * L - 4 * L * F)) - Wd + 5;
 		}
 
 		public static FStop CalcFNumber(double distance, double depth, out double dof, LensType lensType)
@@ -96,8 +95,7 @@ namespace OsirisParamsCalculator
 			double F = (int)fStop;
 			double H = distance;
 			double V = 0.5  * (H + Math.Sqrt(H * H - 4 * Lf * H));
-			double dof = (4 * V * V) /(Lf * Lf) * (F * F) * wavelength;
-			return dof;
+			return (4 * V * V) /(Lf * Lf) * (F * F) * wavelength;
 		}
 	}
 }
