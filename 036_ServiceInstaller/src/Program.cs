@@ -46,8 +46,7 @@ namespace ServiceInstaller
             Console.WriteLine(string.Format("Uninstalling:\t{0}", filename));
             try
             {
-                var argu = new string[] { "/u", filename };
-                ManagedInstallerClass.InstallHelper(argu);
+                ManagedInstallerClass.InstallHelper(new string[] { "/u", filename });
                 Console.WriteLine("\tSuccess!!!");
             }
             catch (Exception x)
@@ -76,8 +75,7 @@ namespace ServiceInstaller
             Console.WriteLine(string.Format("Installing:\t{0}", filename));
             try
             {
-                var argu = new string[] { filename };
-                ManagedInstallerClass.InstallHelper(argu);
+                ManagedInstallerClass.InstallHelper(new string[] { filename });
                 Console.WriteLine("\tSuccess!!!");
             }
             catch (Exception x)
