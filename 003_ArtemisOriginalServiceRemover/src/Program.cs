@@ -20,18 +20,18 @@ namespace ArtemisOriginalServiceRemover
             try
             {
                 string keyName = @"SYSTEM\CurrentControlSet\Services\" + serviceName;
-                RegistryKey k = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Default).OpenSubKey(keyName);
-                if (k == null)
+                RegistryKey serviceKey = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Default).OpenSubKey(keyName);
+                if (serviceKey == null)
                 {
                     return;
                 }
-                string temp = k.GetValue("ImagePath").ToString();
-                k.Close();
-                if (temp.StartsWith("\""))
+                string rawImagePath = serviceKey.GetValue("ImagePath").ToString();
+                serviceKey.Close();
+                if (rawImagePath.StartsWith("\""))
                 {
-                    temp = Regex.Match(temp, @"""([^""]+)""").Groups[1].Value;
+                    rawImagePath = Regex.Match(rawImagePath, @"""([^""]+)""").Groups[1].Value;
                 }
-                string imagePath = Environment.ExpandEnvironmentVariables(temp);
+                string imagePath = Environment.ExpandEnvironmentVariables(rawImagePath);
                 FileVersionInfo fileVersion = FileVersionInfo.GetVersionInfo(imagePath);
                 if (fileVersion.FileMajorPart != 1)
                 {
