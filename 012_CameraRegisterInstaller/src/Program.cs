@@ -17,7 +17,7 @@ namespace CameraRegisterInstaller
                 return;
             }
             bool bInstallService = true;
-            bool bEnd = false;
+            bool bPause = false;
             StringBuilder sConfig = new StringBuilder();
             for (var i = 1; i < N; i++)
             {
@@ -32,7 +32,7 @@ namespace CameraRegisterInstaller
                             bInstallService = false;
                             break;
                         case "-P": //option for pausing  
-                            bEnd = true;
+                            bPause = true;
                             break;
                         default:
                             sConfig.Append(sParam);
@@ -74,7 +74,7 @@ namespace CameraRegisterInstaller
             if (!bInstallService)
             {
                 Console.WriteLine("Done");
-                if (bEnd)
+                if (bPause)
                     Console.Read();
                 return;
             }
@@ -94,7 +94,7 @@ namespace CameraRegisterInstaller
             }
 
             Console.WriteLine("Done");
-            if (bEnd)
+            if (bPause)
                 Console.Read();
         }
 
