@@ -184,14 +184,14 @@ namespace BraroTro.Core.App
             {
                 SimpleArray<string> roots = new SimpleArray<string>();
                 var host = System.Net.Dns.GetHostEntry(System.Net.Dns.GetHostName());
-                foreach (var ips in host.AddressList)
+                foreach (var address in host.AddressList)
                 {
-                    if (ips.AddressFamily == System.Net.Sockets.AddressFamily.InterNetwork)
+                    if (address.AddressFamily == System.Net.Sockets.AddressFamily.InterNetwork)
                     {
-                        int ilast = ips.ToString().LastIndexOf('.');
+                        int ilast = address.ToString().LastIndexOf('.');
                         if (ilast >= 0)
                         {
-                            string rootStr = ips.ToString().Substring(0, ilast);
+                            string rootStr = address.ToString().Substring(0, ilast);
                             roots.Add(rootStr);
                         }
                     }
