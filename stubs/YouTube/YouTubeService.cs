@@ -71,15 +71,15 @@ namespace Google.Apis.YouTube.v3
 
     public class LiveBroadcastsResource
     {
-        private readonly YouTubeService s;
-        internal LiveBroadcastsResource(YouTubeService service) { s = service; }
+        private readonly YouTubeService service;
+        internal LiveBroadcastsResource(YouTubeService service) { this.service = service; }
 
         public class TransitionRequest { public enum BroadcastStatusEnum { Testing, Live, Complete } }
 
         public YouTubeRequest<LiveBroadcastListResponse> List(string part)
         {
             YouTubeRequest<LiveBroadcastListResponse> r = null;
-            r = new YouTubeRequest<LiveBroadcastListResponse>(() => s.Call(c => new LiveBroadcastListResponse
+            r = new YouTubeRequest<LiveBroadcastListResponse>(() => service.Call(c => new LiveBroadcastListResponse
             {
                 Items = YouTubeService.AllBroadcasts.Where(b => (r.Id == null || b.Id == r.Id) && (r.Mine != true || b.Snippet.ChannelId == c)).ToList()
             }));
@@ -88,9 +88,9 @@ namespace Google.Apis.YouTube.v3
 
         public YouTubeRequest<LiveBroadcast> Insert(LiveBroadcast body, string part)
         {
-            return new YouTubeRequest<LiveBroadcast>(() => s.Call(c =>
+            return new YouTubeRequest<LiveBroadcast>(() => service.Call(c =>
             {
-                if (string.IsNullOrEmpty(body.Snippet?.Title) || body.Snippet.ScheduledStartTime == null) throw s.Error("Title and scheduled start time are required");
+                if (string.IsNullOrEmpty(body.Snippet?.Title) || body.Snippet.ScheduledStartTime == null) throw service.Error("Title and scheduled start time are required");
                 body.Id = YouTubeService.NewId("bc");
                 body.Snippet.ChannelId = c;
                 body.Snippet.LiveChatId = YouTubeService.NewId("chat");
@@ -104,10 +104,10 @@ namespace Google.Apis.YouTube.v3
         public YouTubeRequest<LiveBroadcast> Bind(string id, string part)
         {
             YouTubeRequest<LiveBroadcast> r = null;
-            r = new YouTubeRequest<LiveBroadcast>(() => s.Call(c =>
+            r = new YouTubeRequest<LiveBroadcast>(() => service.Call(c =>
             {
                 var b = Own(id, c);
-                if (r.StreamId != null && !YouTubeService.AllStreams.Any(x => x.Id == r.StreamId)) throw s.Error("Stream not found");
+                if (r.StreamId != null && !YouTubeService.AllStreams.Any(x => x.Id == r.StreamId)) throw service.Error("Stream not found");
                 b.ContentDetails.BoundStreamId = r.StreamId;
                 return b;
             }));
@@ -116,14 +116,14 @@ namespace Google.Apis.YouTube.v3
 
         public YouTubeRequest<LiveBroadcast> Transition(TransitionRequest.BroadcastStatusEnum broadcastStatus, string id, string part)
         {
-            return new YouTubeRequest<LiveBroadcast>(() => s.Call(c =>
+            return new YouTubeRequest<LiveBroadcast>(() => service.Call(c =>
             {
                 var b = Own(id, c);
                 var from = b.Status.LifeCycleStatus;
                 var to = broadcastStatus.ToString().ToLowerInvariant();
                 var allowed = to == "complete" ? from == "live" || from == "testing" : to == "live" ? from == "ready" || from == "testing" : from == "ready";
-                if (!allowed) throw s.Error("Invalid transition from " + from + " to " + to);
-                if (to != "complete" && b.ContentDetails.BoundStreamId == null) throw s.Error("No stream is bound to the broadcast");
+                if (!allowed) throw service.Error("Invalid transition from " + from + " to " + to);
+                if (to != "complete" && b.ContentDetails.BoundStreamId == null) throw service.Error("No stream is bound to the broadcast");
                 b.Status.LifeCycleStatus = to;
                 return b;
             }));
@@ -131,10 +131,10 @@ namespace Google.Apis.YouTube.v3
 
         public YouTubeRequest<string> Delete(string id)
         {
-            return new YouTubeRequest<string>(() => s.Call(c =>
+            return new YouTubeRequest<string>(() => service.Call(c =>
             {
                 var b = Own(id, c);
-                if (b.Status.LifeCycleStatus == "live" || b.Status.LifeCycleStatus == "testing") throw s.Error("A live broadcast cannot be deleted");
+                if (b.Status.LifeCycleStatus == "live" || b.Status.LifeCycleStatus == "testing") throw service.Error("A live broadcast cannot be deleted");
                 YouTubeService.AllBroadcasts.Remove(b);
                 return string.Empty;
             }));
@@ -143,21 +143,21 @@ namespace Google.Apis.YouTube.v3
         private LiveBroadcast Own(string id, string channel)
         {
             var b = YouTubeService.AllBroadcasts.FirstOrDefault(x => x.Id == id && x.Snippet.ChannelId == channel);
-            if (b == null) throw s.Error("Broadcast not found");
+            if (b == null) throw service.Error("Broadcast not found");
             return b;
         }
     }
 
     public class LiveStreamsResource
     {
-        private readonly YouTubeService s;
-        internal LiveStreamsResource(YouTubeService service) { s = service; }
+        private readonly YouTubeService service;
+        internal LiveStreamsResource(YouTubeService service) { this.service = service; }
 
         public YouTubeRequest<LiveStream> Insert(LiveStream body, string part)
         {
-            return new YouTubeRequest<LiveStream>(() => s.Call(c =>
+            return new YouTubeRequest<LiveStream>(() => service.Call(c =>
             {
-                if (body.Cdn == null) throw s.Error("Cdn settings are required");
+                if (body.Cdn == null) throw service.Error("Cdn settings are required");
                 body.Id = YouTubeService.NewId("st");
                 body.Cdn.IngestionInfo = new IngestionInfo { StreamName = Guid.NewGuid().ToString("N").Substring(0, 16) };
                 YouTubeService.AllStreams.Add(body);
@@ -168,7 +168,7 @@ namespace Google.Apis.YouTube.v3
         public YouTubeRequest<LiveStreamListResponse> List(string part)
         {
             YouTubeRequest<LiveStreamListResponse> r = null;
-            r = new YouTubeRequest<LiveStreamListResponse>(() => s.Call(c => new LiveStreamListResponse
+            r = new YouTubeRequest<LiveStreamListResponse>(() => service.Call(c => new LiveStreamListResponse
             {
                 Items = YouTubeService.AllStreams.Where(x => r.Id == null || x.Id == r.Id).ToList()
             }));
@@ -178,12 +178,12 @@ namespace Google.Apis.YouTube.v3
 
     public class LiveChatMessagesResource
     {
-        private readonly YouTubeService s;
-        internal LiveChatMessagesResource(YouTubeService service) { s = service; }
+        private readonly YouTubeService service;
+        internal LiveChatMessagesResource(YouTubeService service) { this.service = service; }
 
         public YouTubeRequest<LiveChatMessageListResponse> List(string liveChatId, string part)
         {
-            return new YouTubeRequest<LiveChatMessageListResponse>(() => s.Call(c => new LiveChatMessageListResponse
+            return new YouTubeRequest<LiveChatMessageListResponse>(() => service.Call(c => new LiveChatMessageListResponse
             {
                 Items = YouTubeService.AllMessages.Where(m => m.Snippet.LiveChatId == liveChatId).ToList()
             }));
@@ -191,9 +191,9 @@ namespace Google.Apis.YouTube.v3
 
         public YouTubeRequest<LiveChatMessage> Insert(LiveChatMessage body, string part)
         {
-            return new YouTubeRequest<LiveChatMessage>(() => s.Call(c =>
+            return new YouTubeRequest<LiveChatMessage>(() => service.Call(c =>
             {
-                if (!YouTubeService.AllBroadcasts.Any(b => b.Snippet.LiveChatId == body.Snippet.LiveChatId && b.Status.LifeCycleStatus == "live")) throw s.Error("The live chat is not active");
+                if (!YouTubeService.AllBroadcasts.Any(b => b.Snippet.LiveChatId == body.Snippet.LiveChatId && b.Status.LifeCycleStatus == "live")) throw service.Error("The live chat is not active");
                 body.Id = YouTubeService.NewId("msg");
                 body.Snippet.DisplayMessage = body.Snippet.TextMessageDetails.MessageText;
                 body.AuthorDetails = new LiveChatMessageAuthorDetails { ChannelId = c, DisplayName = c.Substring(2) };
@@ -205,12 +205,12 @@ namespace Google.Apis.YouTube.v3
 
     public class ChannelsResource
     {
-        private readonly YouTubeService s;
-        internal ChannelsResource(YouTubeService service) { s = service; }
+        private readonly YouTubeService service;
+        internal ChannelsResource(YouTubeService service) { this.service = service; }
 
         public YouTubeRequest<ChannelListResponse> List(string part)
         {
-            return new YouTubeRequest<ChannelListResponse>(() => s.Call(c => new ChannelListResponse
+            return new YouTubeRequest<ChannelListResponse>(() => service.Call(c => new ChannelListResponse
             {
                 Items = new List<Channel> { new Channel { Id = c, Snippet = new ChannelSnippet { Title = c.Substring(2) } } }
             }));
