@@ -8,28 +8,28 @@ namespace BraroTro.Core.App
         private ITimingHelper timing;
         private string host;
         private ValsaRexConnectionState state;
-        private RemoteWifiSetup wifiConnection;
+        private RemoteWifiSetup wifiSetup;
 
         public ValsaRexConnection(ITimingHelper timing)
         {
             this.timing = timing;
             this.host = string.Empty;
             this.state = ValsaRexConnectionState.NotSet;
-            this.wifiConnection = new RemoteWifiSetup(timing);
+            this.wifiSetup = new RemoteWifiSetup(timing);
         }
 
         #region IValsaRexConnection Members
 
         public void Clear()
         {
-            wifiConnection.CloseSockets();
+            wifiSetup.CloseSockets();
             SetState(ValsaRexConnectionState.NotSet);
         }
 
         public void Set(string host, int port)
         {
             this.host = host;
-            if (wifiConnection.SetEthernetConnection(host, port))
+            if (wifiSetup.SetEthernetConnection(host, port))
             {
                 SetState(ValsaRexConnectionState.Set);
             }
@@ -83,7 +83,7 @@ namespace BraroTro.Core.App
 
         public IRemoteWifiSetup WifiSetup
         {
-            get { return wifiConnection; }
+            get { return wifiSetup; }
         }
         #endregion
     }
