@@ -224,18 +224,18 @@ namespace BrivaRel.Model
 		/// its mean rounded to two decimals; for example a count of 12 with a mean of 3.456 becomes
 		/// "12 3.46".
 		/// </summary>
-		private void Update(Enum e, SmartHandler<string> value)
+		private void Update(Enum key, SmartHandler<string> value)
 		{
-			IPerformanceSection t = Ixsalin.Core.Performance.App.Find(e);
+			IPerformanceSection section = Ixsalin.Core.Performance.App.Find(key);
 			
 			// A section that has not been recorded leaves the handler's previous text untouched,
 			// which is empty until the first successful update.
-			if(t == null)
+			if(section == null)
 			{
 				return;
 			}
 			
-			value.Value = string.Format("{0} {1:f2}", t.Stats.Count, t.Stats.Mean);
+			value.Value = string.Format("{0} {1:f2}", section.Stats.Count, section.Stats.Mean);
 		}
 		
 		#region IBrivaRelAppStats implementation
