@@ -51,9 +51,9 @@ namespace BraroTro.Core.App {
             if (File.Exists(this.saveFile) && Environment.OSVersion.Platform == PlatformID.Win32NT) {
                 var fi = File.GetAccessControl(this.saveFile);
                 var everyoneID = new SecurityIdentifier(WellKnownSidType.WorldSid, null);
-                using (var wicp = WindowsIdentity.GetCurrent()) {
-                    var currentUserOwnerID = wicp.Owner;
-                    var wp = new WindowsPrincipal(wicp);
+                using (var identity = WindowsIdentity.GetCurrent()) {
+                    var currentUserOwnerID = identity.Owner;
+                    var principal = new WindowsPrincipal(identity);
 
                     foreach (AuthorizationRule ar in fi.GetAccessRules(true, true, typeof(SecurityIdentifier))) {
                         var far = (FileSystemAccessRule)ar;
@@ -70,7 +70,7 @@ namespace BraroTro.Core.App {
                             break;
                         }
                         else if (ar.IdentityReference == currentUserOwnerID) {
-                            if (wp.IsInRole(WindowsBuiltInRole.Administrator)) {
+                            if (principal.IsInRole(WindowsBuiltInRole.Administrator)) {
                                 continue; // admins can do this one so ignore check
                             }
                             if (far.AccessControlType == AccessControlType.Deny) {
@@ -86,7 +86,7 @@ namespace BraroTro.Core.App {
                     }
 
                     if (!permCorrect) {
-                        if (wp.IsInRole(WindowsBuiltInRole.Administrator)) {
+                        if (principal.IsInRole(WindowsBuiltInRole.Administrator)) {
                             var fAccessControl = new FileSecurity();
                             fAccessControl.AddAccessRule(new FileSystemAccessRule(new SecurityIdentifier(WellKnownSidType.WorldSid, null), FileSystemRights.FullControl, AccessControlType.Allow));
                             System.IO.File.SetAccessControl(this.saveFile, fAccessControl);
@@ -133,22 +133,22 @@ namespace BraroTro.Core.App {
                         if (items.Length == 2) {
                             switch (items[0]) {
                                 case XnAutoScan:
-                                bool r;
-                                if (!bool.TryParse(items[1], out r)) {
+                                bool autoScan;
+                                if (!bool.TryParse(items[1], out autoScan)) {
                                     break;
                                 }
 
-                                this.remoteMonitor.AutoScan = r;
+                                this.remoteMonitor.AutoScan = autoScan;
                                 break;
 
                                 case XnType:
-                                ServiceType t;
-                                if (!Enum.TryParse(items[1], out t)) {
+                                ServiceType serviceType;
+                                if (!Enum.TryParse(items[1], out serviceType)) {
                                     this.type = ServiceType.None;
                                     break;
                                 }
 
-                                this.type = t;
+                                this.type = serviceType;
                                 break;
 
                                 case XnRemoteHost:
