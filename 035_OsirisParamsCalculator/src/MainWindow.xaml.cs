@@ -71,8 +71,8 @@ namespace OsirisParamsCalculator
         {
             if (this.model != null)
             {
-                int v = (sender as ComboBox)?.SelectedIndex ?? 0;
-                switch (v)
+                int lensIndex = (sender as ComboBox)?.SelectedIndex ?? 0;
+                switch (lensIndex)
                 {
                     case 0:
                         this.model.LensType = LensType.Unset;
