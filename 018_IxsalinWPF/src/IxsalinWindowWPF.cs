@@ -31,7 +31,7 @@ namespace Ixsalin.WPF
             this.Owner = owner;
             this.window = window;
             this.positionHelper = new WindowPositionHelper(settingsDir, this, title);
-            this.window.ShowHideToggle.IsOn.Updated += OnWindowVisiblityChanged;
+            this.window.ShowHideToggle.IsOn.Updated += OnWindowVisibilityChanged;
             // This handler and OnClosing both call Shutdown, so it can run twice when the owner
             // closes and then this window closes.
             owner.Closing += new CancelEventHandler(Owner_Closing);
@@ -48,12 +48,12 @@ namespace Ixsalin.WPF
             base.OnClosing(e);
             // Unsubscribed after base.OnClosing, so later toggle updates no longer change this
             // window's Visibility.
-            this.window.ShowHideToggle.IsOn.Updated -= OnWindowVisiblityChanged;
+            this.window.ShowHideToggle.IsOn.Updated -= OnWindowVisibilityChanged;
             if (this.Owner != null)
                 this.Owner.Closing -= new CancelEventHandler(Owner_Closing);
         }
 
-        private void OnWindowVisiblityChanged()
+        private void OnWindowVisibilityChanged()
         {
             // The window is hidden, not closed, so it can reappear when the toggle turns back on.
             this.Visibility = window.ShowHideToggle.IsOn.Value ? Visibility.Visible : Visibility.Hidden;

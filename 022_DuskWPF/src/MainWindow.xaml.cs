@@ -91,7 +91,7 @@ namespace Dusk.WPF
 			this.DataContext = this.vm;
 
 			// Subscribed before any child window exists; both handlers only act on error states.
-			this.app.EquipmentManager.Connection.Status.Updated += new SimpleHandler(EquimentManagerStatusChanged);
+			this.app.EquipmentManager.Connection.Status.Updated += new SimpleHandler(EquipmentManagerStatusChanged);
 			this.app.EquipmentManager.MainImager.Sequencer.ScriptRunner.Error.State.Updated += new SimpleHandler(SequenceScriptStateChanged);
 
 			this.InitializeComponent();
@@ -135,7 +135,7 @@ namespace Dusk.WPF
 		/// Runs on every status update; only the FailedToConnect status shows a box, with the connection's
 		/// error message as text.
 		/// </summary>
-		private void EquimentManagerStatusChanged()
+		private void EquipmentManagerStatusChanged()
 			{
 			var conn = this.app.EquipmentManager.Connection;
 

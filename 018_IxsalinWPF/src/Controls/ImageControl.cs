@@ -1258,7 +1258,7 @@ namespace Ixsalin.WPF.Controls
             AssertButtonVisibility();
             // Reports the current display size to the filter; an ActualWidth of 0 before layout
             // produces a size of 0.
-            AssetImageFilterDisplayInfo();
+            AssertImageFilterDisplayInfo();
 
             // The zoom box is an orange-red 2-pixel dashed rectangle, hidden until a right-button
             // zoom box drag shows it.
@@ -1589,7 +1589,7 @@ namespace Ixsalin.WPF.Controls
             }
 
             // The zoom level changed, so the filter is told the new on-screen size of the image.
-            AssetImageFilterDisplayInfo();
+            AssertImageFilterDisplayInfo();
         }
 
         private void ZoomIn(Point screenPoint, double dScale)
@@ -1869,7 +1869,7 @@ namespace Ixsalin.WPF.Controls
             // Shows the new filter's current bitmap right away instead of waiting for its next
             // change.
             OnBitmapUpdated();
-            AssetImageFilterDisplayInfo();
+            AssertImageFilterDisplayInfo();
         }
 
         void PreFilterImage_Updated(IPreFilteredImage t)
@@ -1890,7 +1890,7 @@ namespace Ixsalin.WPF.Controls
             }
         }
 
-        private void AssetImageFilterDisplayInfo()
+        private void AssertImageFilterDisplayInfo()
         {
             if (this.imageFilter == null)
             {
@@ -2129,7 +2129,7 @@ namespace Ixsalin.WPF.Controls
 
             // Resizing changes the on-screen image size, so the filter receives the new display
             // size.
-            this.AssetImageFilterDisplayInfo();
+            this.AssertImageFilterDisplayInfo();
         }
 
         /// <summary>

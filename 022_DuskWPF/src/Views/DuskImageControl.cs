@@ -645,7 +645,7 @@ namespace Dusk.WPF.Views
             {
                 crossHairs.CrosshairMode = settings.CrosshairMode.Value;
             }
-            imageHolder.SizeChanged += OnimageHolderSizeChanged;
+            imageHolder.SizeChanged += OnImageHolderSizeChanged;
 
             wpfImageFlipTransform = new ScaleTransform();
             wpfImage.RenderTransform = wpfImageFlipTransform;
@@ -690,7 +690,7 @@ namespace Dusk.WPF.Views
             this.AssertFullScreenButtons();
             this.AssertPopOutButton();
             this.AssertButtonVisibility();
-            this.AssetImageFilterDisplayInfo();
+            this.AssertImageFilterDisplayInfo();
 
             //zoom rects
             this.zoomBoxRectangle = new Rectangle();
@@ -981,7 +981,7 @@ namespace Dusk.WPF.Views
                 this.ZoomIn(screenPoint, scale);
             else
                 this.ZoomOut(screenPoint, scale);
-            AssetImageFilterDisplayInfo();
+            AssertImageFilterDisplayInfo();
         }
         private void ZoomIn(Point screenPoint, double dScale)
         {
@@ -1109,7 +1109,7 @@ namespace Dusk.WPF.Views
                 imageFilter.PreFilterImage.Updated += PreFilterImage_Updated;
             }
             this.OnBitmapUpdated();
-            this.AssetImageFilterDisplayInfo();
+            this.AssertImageFilterDisplayInfo();
         }
 
         private void PreFilterImage_Updated(IPreFilteredImage t)
@@ -1128,7 +1128,7 @@ namespace Dusk.WPF.Views
             }
         }
 
-        private void AssetImageFilterDisplayInfo()
+        private void AssertImageFilterDisplayInfo()
         {
             if (imageFilter == null) return;
             if (wpfImage == null) return;
@@ -1380,7 +1380,7 @@ namespace Dusk.WPF.Views
             AssertWPFSize();
         }
 
-        private void OnimageHolderSizeChanged(object sender, SizeChangedEventArgs e)
+        private void OnImageHolderSizeChanged(object sender, SizeChangedEventArgs e)
         {
             this.AssertOffsets();
         }
@@ -1440,7 +1440,7 @@ namespace Dusk.WPF.Views
             double roundVal = ((int)gcd) * dConst;
             DebugReporter.WriteMessage(string.Format("WPFImageSize: {0} {1} {2:f2} {3:f2} {4:f2} {5:f2}",
                 wpfImage.ActualWidth, wpfImage.ActualHeight, gcd, diff, dConst, roundVal));
-            AssetImageFilterDisplayInfo();
+            AssertImageFilterDisplayInfo();
         }
         #region Assert Properties
 
