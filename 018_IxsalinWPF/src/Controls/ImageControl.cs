@@ -172,7 +172,7 @@ namespace Ixsalin.WPF.Controls
         /// </summary>
         public object ResizeButtonContent
         {
-            get { return (object)GetValue(ResizeButtonContentProperty); }
+            get { return GetValue(ResizeButtonContentProperty); }
             set { SetValue(ResizeButtonContentProperty, value); }
         }
 
@@ -181,7 +181,7 @@ namespace Ixsalin.WPF.Controls
         /// </summary>
         public object FullScreenButtonContent
         {
-            get { return (object)GetValue(FullScreenButtonContentProperty); }
+            get { return GetValue(FullScreenButtonContentProperty); }
             set { SetValue(FullScreenButtonContentProperty, value); }
         }
 
@@ -190,7 +190,7 @@ namespace Ixsalin.WPF.Controls
         /// </summary>
         public object UnFullScreenButtonContent
         {
-            get { return (object)GetValue(UnFullScreenButtonContentProperty); }
+            get { return GetValue(UnFullScreenButtonContentProperty); }
             set { SetValue(UnFullScreenButtonContentProperty, value); }
         }
 
@@ -208,7 +208,7 @@ namespace Ixsalin.WPF.Controls
         /// </summary>
         public object PopOutButtonContent
         {
-            get { return (object)GetValue(PopOutButtonContentProperty); }
+            get { return GetValue(PopOutButtonContentProperty); }
             set { SetValue(PopOutButtonContentProperty, value); }
         }
 
@@ -1625,7 +1625,7 @@ namespace Ixsalin.WPF.Controls
             // Prepending scales in the holder's local space about the given point, so that point
             // stays at the same place on screen; under the cursor, a wheel zoom keeps the pixel
             // under the pointer fixed.
-            m1.ScaleAtPrepend(dScale, dScale, (double)screenPoint.X, (double)screenPoint.Y);
+            m1.ScaleAtPrepend(dScale, dScale, screenPoint.X, screenPoint.Y);
 
             // A new MatrixTransform is assigned instead of editing the existing one, so each zoom
             // replaces the transform object.
@@ -1661,7 +1661,7 @@ namespace Ixsalin.WPF.Controls
 
             // Scaling by the reciprocal makes one out-step exactly undo one in-step with the same
             // factor and centre.
-            m1.ScaleAtPrepend(1.0 / dScale, 1.0 / dScale, (double)screenPoint.X, (double)screenPoint.Y);
+            m1.ScaleAtPrepend(1.0 / dScale, 1.0 / dScale, screenPoint.X, screenPoint.Y);
 
             imageHolder.RenderTransform = new MatrixTransform(m1);
 

@@ -1411,7 +1411,7 @@ namespace Dusk.WPF.Views
         {
             if (this.oldRect != null)
             {
-                this.diff = new Size((double)now.Width / (double)previous.Width, (double)now.Height / (double)previous.Height);
+                this.diff = new Size(now.Width / previous.Width, now.Height / previous.Height);
                 double scaling = Math.Min(diff.Width, diff.Height);
                 this.oldPoint.X *= scaling;
                 this.oldPoint.Y *= scaling;
