@@ -65,8 +65,8 @@ namespace Dusk.Core.VM
             : base(string.Empty, timing, isVisible:false)
         {
             this.app = app;
-            var mainCamera = app.EquipmentManager.MainImager;
-            var guideCamera = app.EquipmentManager.GuideImager;
+            var mainImager = app.EquipmentManager.MainImager;
+            var guideImager = app.EquipmentManager.GuideImager;
             // Each toggle's action makes its own tab the only one on, so the tab toggles behave as
             // a radio group.
             this.goMainCameraTab = new SmartToggle(new SmartAction(() => AssertTabPage(TabPage.MainCamera)), string.Empty, SmartAction.Empty, string.Empty);
@@ -88,10 +88,10 @@ namespace Dusk.Core.VM
             guideFWVM.SetSetup(this.setupTab);
             this.sequenceTabVM = sequenceWindowVM;
             this.mainCameraTab = new MainCameraTabVM(timing,  app.EquipmentManager.MainImager);
-            this.guideTab = new GuideTabVM(guideCamera, guideVM, guideDisplayVM);
-            this.cameraInfoVM = new CameraInfoVM(mainCamera.Camera, guideCamera.Camera);
-            this.mainFocusTab = new FocusTabVM(mainCamera, app.AdvancedSettings);
-            this.guideFocusTab = new FocusTabVM(guideCamera, app.AdvancedSettings);
+            this.guideTab = new GuideTabVM(guideImager, guideVM, guideDisplayVM);
+            this.cameraInfoVM = new CameraInfoVM(mainImager.Camera, guideImager.Camera);
+            this.mainFocusTab = new FocusTabVM(mainImager, app.AdvancedSettings);
+            this.guideFocusTab = new FocusTabVM(guideImager, app.AdvancedSettings);
 
             #region Advanced Hiding
             advancedSettings = app.AdvancedSettings;
