@@ -20,7 +20,7 @@ namespace Dusk.Core.Model
             // the process.
             Ixsalin.Image.PixelHistogram.DefaultBucketSize = 32;    // Change default histogram calculation
             // The black level default is 16 while the equipment manager and settings below are
-            // built, and 0 for everything created after line 42.
+            // built, and 0 for everything created after the reset further down.
             PixelStretcher.BlackLevelDefault = 16;
 
             DebugReporter.WriteMessage("Hello From Dusk");
