@@ -2121,11 +2121,11 @@ namespace Ixsalin.WPF.Controls
 
             const double GW = 4644;
 
-            double gN = GW / wpfImage.ActualWidth;
-            double gR = gN - (int)gN;
-            Equation.KeepLowest(ref gR, 1 - gR);
+            double gcd = GW / wpfImage.ActualWidth;
+            double diff = gcd - (int)gcd;
+            Equation.KeepLowest(ref diff, 1 - diff);
 
-            double g4 = 1 / gR;
+            double dConst = 1 / diff;
 
             // Resizing changes the on-screen image size, so the filter receives the new display
             // size.
