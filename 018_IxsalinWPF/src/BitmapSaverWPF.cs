@@ -297,8 +297,8 @@ namespace Ixsalin.WPF
         /// <summary>
         /// Creates a colour bitmap.
         /// </summary>
-        /// <param name="colourImae">Colour preview.</param>
-        /// <returns>Bitmpa containing data.</returns>
+        /// <param name="colourImage">Colour preview.</param>
+        /// <returns>Bitmap containing data.</returns>
         private unsafe BitmapSource CreateColourBitmap(IColourImage colourImage)
         {
             // Always Rgb48, with the red, green and blue planes interleaved here without going
@@ -343,22 +343,22 @@ namespace Ixsalin.WPF
 				// or 60000 at 16 bits.
 				buffer.SetSize(bytesPerPixel * nPixel);
 				// All four pointers are held at once because each loop step reads the three planes
-				// and writes the buffer together; bin is the red plane and bin2 the blue one.
-				using (var bin = redList.CreateBytesPointer())
+				// and writes the buffer together.
+				using (var redPointer = redList.CreateBytesPointer())
 				{
-					using (var gin = greenList.CreateBytesPointer())
+					using (var greenPointer = greenList.CreateBytesPointer())
 					{
-						using (var bin2 = blueList.CreateBytesPointer())
+						using (var bluePointer = blueList.CreateBytesPointer())
 						{
-							using (var bout = buffer.CreateBytePointer())
+							using (var outPointer = buffer.CreateBytePointer())
 							{
 								// rawOut walks the buffer while rawRed, rawGreen and rawBlue walk
 								// their planes; all of them advance together at the end of each
 								// step.
-								byte* rawOut = bout.Pointer;
-								byte* rawRed = bin.Pointer;
-								byte* rawBlue = bin2.Pointer;
-								byte* rawGreen = gin.Pointer;
+								byte* rawOut = outPointer.Pointer;
+								byte* rawRed = redPointer.Pointer;
+								byte* rawBlue = bluePointer.Pointer;
+								byte* rawGreen = greenPointer.Pointer;
 								// Each step handles two pixels, so n is half the pixel count.
 								var n = nPixel / 2;
 
