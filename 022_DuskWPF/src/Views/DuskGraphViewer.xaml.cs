@@ -156,15 +156,15 @@ namespace Dusk.WPF.Views {
             }
             double width = this.graphCanvasHolder.Width;
             double height = this.graphCanvasHolder.Height;
-            double su = width / this.graphParam.XRange();
-            double sv = height / this.graphParam.YRange();
+            double scaleX = width / this.graphParam.XRange();
+            double scaleY = height / this.graphParam.YRange();
 
-            this.scaleTransform.ScaleX = su;
-            this.scaleTransform.ScaleY = sv;
-            this.translateTransform.X = -(su * this.graphParam.XMin);
-            this.translateTransform.Y = sv * this.graphParam.YMax;
+            this.scaleTransform.ScaleX = scaleX;
+            this.scaleTransform.ScaleY = scaleY;
+            this.translateTransform.X = -(scaleX * this.graphParam.XMin);
+            this.translateTransform.Y = scaleY * this.graphParam.YMax;
 
-            this.strokeThicknessScale = 1.0 / sv;
+            this.strokeThicknessScale = 1.0 / scaleY;
 
             this.Redraw();
 
