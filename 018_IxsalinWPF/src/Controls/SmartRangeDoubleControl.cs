@@ -161,9 +161,9 @@ namespace Ixsalin.WPF.Controls
             }
         }
 
-        private static void OnDisplayTypeChanged(DependencyObject obug, DependencyPropertyChangedEventArgs args)
+        private static void OnDisplayTypeChanged(DependencyObject obj, DependencyPropertyChangedEventArgs args)
         {
-            var ctrl = obug as SmartRangeDoubleControl;
+            var ctrl = obj as SmartRangeDoubleControl;
             if(ctrl != null)
             {
                 ctrl.AssertDisplayType();
