@@ -235,8 +235,8 @@ namespace Ixsalin.WPF.Controls
 		private void OnPreviewTextInput( object sender, TextCompositionEventArgs e )
 		{
 			//all if, if OK, return, else check the next time
-			double hoge;
-			if( double.TryParse( e.Text, out hoge ) )
+			double parsed;
+			if( double.TryParse( e.Text, out parsed ) )
 			{
 				return;
 			}
