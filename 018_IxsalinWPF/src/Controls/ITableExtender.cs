@@ -16,8 +16,8 @@ namespace Ixsalin.WPF.Controls
         /// </summary>
         public static int GetColumnIDFromName(this ITable table, string columnTitle)
         {
-            var num = table.Columns.Count;
-            for (var index = 0; index < num; ++index)
+            var columnCount = table.Columns.Count;
+            for (var index = 0; index < columnCount; ++index)
             {
                 if (table.Columns[index].Title == columnTitle)
                 {

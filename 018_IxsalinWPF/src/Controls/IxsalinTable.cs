@@ -31,8 +31,8 @@ namespace Ixsalin.WPF.Controls
             // Rows receive this same array, so cell i of every row always belongs to column i,
             // whatever order GetProperties returns.
             this.properties = typeof (T).GetProperties();
-            var num = this.properties.Length;
-            for (var index = 0; index < num; ++index)
+            var propertyCount = this.properties.Length;
+            for (var index = 0; index < propertyCount; ++index)
             {
                 columns.Add(new TableColumn(index, this.properties[index].Name, true), true);
             }
@@ -53,8 +53,8 @@ namespace Ixsalin.WPF.Controls
             // nothing was selected. data must not be null.
             rows.Clear();
             SetSelectedRow(null);
-            var num = data.Count;
-            for (var index = 0; index < num; ++index)
+            var rowCount = data.Count;
+            for (var index = 0; index < rowCount; ++index)
             {
                 // Row IDs are positions in data, starting at 0.
                 rows.Add(new TableRow<T>(index, this.properties, data[index]), true);

@@ -24,20 +24,20 @@ namespace Ixsalin.WPF.Controls
             isVisible = true;
             cells = new SimpleArray<TableCell>();
             iCells = new PublicArray<ITableCell, TableCell>(this.cells);
-            var num = properties.Length;
-            for (var index = 0; index < num; ++index)
+            var propertyCount = properties.Length;
+            for (var index = 0; index < propertyCount; ++index)
             {
                 // A null property value becomes an empty cell, which TableRowComparer sorts last
                 // and which the pattern "*" still matches.
-                var str = string.Empty;
+                var text = string.Empty;
                 // Called with no index arguments, so a public indexer on T would make this throw.
-                var obj = properties[index].GetValue(item, null);
-                if (obj != null)
+                var value = properties[index].GetValue(item, null);
+                if (value != null)
                 {
-                    str = obj.ToString();
+                    text = value.ToString();
                 }
                 // Each cell carries the row ID and the property's position as its column ID.
-                cells.Add(new TableCell(id, index, str), true);
+                cells.Add(new TableCell(id, index, text), true);
             }
         }
 

@@ -88,8 +88,8 @@ namespace Ixsalin.WPF.Controls
                 return;
             }
             var index = 0;
-            var num = table.Columns.Count;
-            for (var i = 0; i < num; ++i)
+            var columnCount = table.Columns.Count;
+            for (var i = 0; i < columnCount; ++i)
             {
                 var column = table.Columns[i];
 
