@@ -131,11 +131,11 @@ namespace Ixsalin.WPF.Controls
                 // matches "Camera".
                 var regEx = new Regex(WildcardToRegex(pattern), RegexOptions.IgnoreCase);
 
-                var num = table.Rows.Count;
+                var count = table.Rows.Count;
                 // Percent per row: with 4 rows, progress is reported as 0, 25, 50 and 75. With no
                 // rows the division gives infinity, but the loop never runs.
-                var count = 100.0 / num;
-                for (var index = 0; index < num; ++index)
+                var progressStep = 100.0 / count;
+                for (var index = 0; index < count; ++index)
                 {
                     var row = table.Rows[index];
 
@@ -157,7 +157,7 @@ namespace Ixsalin.WPF.Controls
                     }
 
                     row.IsVisible = isValid;
-                    threadInfo.SetProgress(index * count);
+                    threadInfo.SetProgress(index * progressStep);
                 }
                 return table;
             }
