@@ -200,9 +200,9 @@ namespace Ixsalin.WPF.Controls
                     double value;
                     if (Double.TryParse(t, NumberStyles.Float, CultureInfo.InvariantCulture, out value))
                     {
-                        var num = tbox.CaretIndex;
+                        var caretIndex = tbox.CaretIndex;
                         tbox.Text = t;
-                        tbox.CaretIndex = Math.Min(num, tbox.Text.Length);
+                        tbox.CaretIndex = Math.Min(caretIndex, tbox.Text.Length);
                     }
                 }
             };
@@ -367,14 +367,14 @@ namespace Ixsalin.WPF.Controls
             }
 
             var value = rangeHolder.Value.Value;
-            var num = value.TotalSeconds.ToString();
+            var secondsText = value.TotalSeconds.ToString();
             if (!updatingFromText)
             {
                 smartDouble.Value = value.TotalSeconds;
-                textBox.Text = num;
+                textBox.Text = secondsText;
             }
 
-            textBlock.Text = num;
+            textBlock.Text = secondsText;
         }
 
         private void OnRangeControlIsEnabledChanged(object sender, DependencyPropertyChangedEventArgs e)
