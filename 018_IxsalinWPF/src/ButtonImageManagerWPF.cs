@@ -94,7 +94,7 @@ namespace Ixsalin.WPF
             {
                 // Application.Current must exist here; Dispatcher.Invoke blocks until the UI
                 // thread has built the image and hands it back as object.
-                var ret = Application.Current.Dispatcher.Invoke(new Func<object>(() =>
+                return Application.Current.Dispatcher.Invoke(new Func<object>(() =>
                 {
                     var aag = new AutoGreyImage
                     {
@@ -104,7 +104,6 @@ namespace Ixsalin.WPF
 
                     return aag;
                 }), new object[0]);
-                return ret;
             }
         }
 
