@@ -2236,7 +2236,7 @@ namespace Ixsalin.WPF.Controls
 
             // The holder is scaled by the ratio of new to old level; going from 1.3 to 2.6 gives a
             // factor of 2.
-            double d1 = newZoomValue / currentZoomLevel;
+            double dScale = newZoomValue / currentZoomLevel;
 
             currentZoomLevel = newZoomValue;
 
@@ -2248,7 +2248,7 @@ namespace Ixsalin.WPF.Controls
             Matrix m1 = imageHolder.RenderTransform.Value;
 
             // Levels set through the zoom level control are not checked against ZoomRange.
-            m1.ScaleAtPrepend(d1, d1, centerPointOfImage.X, centerPointOfImage.Y);
+            m1.ScaleAtPrepend(dScale, dScale, centerPointOfImage.X, centerPointOfImage.Y);
 
             imageHolder.RenderTransform = new MatrixTransform(m1);
             // Any level other than 1.0 changes the matrix and shows the resize button.
