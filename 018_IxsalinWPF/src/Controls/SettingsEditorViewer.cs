@@ -437,10 +437,10 @@ namespace Ixsalin.WPF.Controls
                         Style = SmartRangeTimeSpanStyle
                     }};
                 case SettingsEditorItemType.Enum:
-                    var isq = item as ISettingsEditorSimpleEnumItem;
+                    var enumItem = item as ISettingsEditorSimpleEnumItem;
                     // Enum items whose current value's text contains "DORVILIA_" get the DORVILIA view; all
                     // other enums get the plain enum view.
-                    if (isq.Value.ToString().Contains("DORVILIA_"))
+                    if (enumItem.Value.ToString().Contains("DORVILIA_"))
                     {
                         return new SettingsEditorDORVILIAEnumItemView();
                     }
