@@ -581,7 +581,7 @@ namespace Ixsalin.WPF.Controls
                 }
                 else if (index >= histogram.Buckets.Length)
                 {
-                    xValue = 65535;
+                    xValue = Pixel.PixelMax;
                     index = histogram.Buckets.Length - 1;
                 }
 
