@@ -2086,10 +2086,10 @@ namespace Ixsalin.WPF.Controls
                 var parent = VisualTreeHelper.GetParent(this.wpfImage) as UIElement;
                 // The image's top-left corner is mapped into its visual parent's coordinates to
                 // give the mouse controller its offset.
-                var wpfTPt = this.wpfImage.TranslatePoint(new Point(), parent);
+                var imageTopLeft = this.wpfImage.TranslatePoint(new Point(), parent);
 
                 // Only the left controller receives the offset and scale.
-                this.leftMouseControl.UpdateOffset(new Point2D(wpfTPt.X, wpfTPt.Y), new Point2D(xScale, yScale));
+                this.leftMouseControl.UpdateOffset(new Point2D(imageTopLeft.X, imageTopLeft.Y), new Point2D(xScale, yScale));
             }
         }
 

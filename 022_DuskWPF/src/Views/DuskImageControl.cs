@@ -1391,8 +1391,8 @@ namespace Dusk.WPF.Views
             var xImageRatio = wpfImage.ActualWidth / imageWidth;
             var yImageRatio = wpfImage.ActualHeight / imageHeight;
             var parentElement = VisualTreeHelper.GetParent(wpfImage) as UIElement;
-            var trTo = wpfImage.TranslatePoint(new Point(), parentElement);
-            leftMouseControl.UpdateOffset(new Ixsalin.Core.Point2D(trTo.X, trTo.Y),
+            var imageTopLeft = wpfImage.TranslatePoint(new Point(), parentElement);
+            leftMouseControl.UpdateOffset(new Ixsalin.Core.Point2D(imageTopLeft.X, imageTopLeft.Y),
                 new Ixsalin.Core.Point2D(xImageRatio, yImageRatio));
 
         }
