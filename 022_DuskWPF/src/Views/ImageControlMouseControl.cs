@@ -451,8 +451,8 @@ namespace Dusk.WPF.Views
             var diffX = pt.X - mouseStart.X;
             var diffY = pt.Y - mouseStart.Y;
 
-            bool xabs = Equation.GetAbs(ref diffX);
-            bool yabs = Equation.GetAbs(ref diffY);
+            bool xisneg = Equation.GetAbs(ref diffX);
+            bool yisneg = Equation.GetAbs(ref diffY);
 
             var x = postFilterImage.Details.Width;
             var y = postFilterImage.Details.Height;
@@ -467,7 +467,7 @@ namespace Dusk.WPF.Views
             {
                 diffX = (diffY * x) / y;
             }
-            if (!xabs)
+            if (!xisneg)
             {
                 System.Windows.Controls.Canvas.SetLeft(zoomBoxRectangle, mouseStart.X);
             }
@@ -475,7 +475,7 @@ namespace Dusk.WPF.Views
             {
                 System.Windows.Controls.Canvas.SetLeft(zoomBoxRectangle, mouseStart.X - diffX);
             }
-            if (!yabs)
+            if (!yisneg)
             {
                 System.Windows.Controls.Canvas.SetTop(zoomBoxRectangle, mouseStart.Y);
             }
