@@ -181,8 +181,8 @@ namespace Ixsalin.WPF
             streaminfo.dwSampleSize = 0;
             streaminfo.rect_top = 0;
             streaminfo.rect_left = 0;
-            streaminfo.rect_bottom = (uint)this.height;
-            streaminfo.rect_right = (uint)this.width;
+            streaminfo.rect_bottom = this.height;
+            streaminfo.rect_right = this.width;
             streaminfo.dwEditCount = 0;
             streaminfo.dwFormatChangeCount = 0;
             streaminfo.szName0 = 0;
@@ -283,8 +283,8 @@ namespace Ixsalin.WPF
             streaminfo.dwSampleSize = 0;
             streaminfo.rect_top = 0;
             streaminfo.rect_left = 0;
-            streaminfo.rect_bottom = (uint)height;
-            streaminfo.rect_right = (uint)width;
+            streaminfo.rect_bottom = height;
+            streaminfo.rect_right = width;
             streaminfo.dwEditCount = 0;
             streaminfo.dwFormatChangeCount = 0;
             streaminfo.szName0 = 0;
