@@ -101,7 +101,7 @@ namespace ASCOM.Ixsalin
 
             Log = new TraceLogger("", "Ixsalin");
             using (Profile profile = new Profile("Camera", true)) {
-                Log.Enabled = Boolean.Parse(((ASCOM.Utilities.Profile)profile).GetValue(DriverId, "TraceState", string.Empty, Boolean.FalseString));
+                Log.Enabled = Boolean.Parse(profile.GetValue(DriverId, "TraceState", string.Empty, Boolean.FalseString));
             }
 
             Log.LogMessage("Ixsalin Camera",
@@ -409,27 +409,27 @@ namespace ASCOM.Ixsalin
                     bool readCoolerInfo = true;
                     using (Profile profile = new Profile("Camera", true))
                     {
-                        Log.Enabled = Boolean.Parse(((ASCOM.Utilities.Profile)profile).GetValue(DriverId, "TraceState", string.Empty, Boolean.FalseString));
+                        Log.Enabled = Boolean.Parse(profile.GetValue(DriverId, "TraceState", string.Empty, Boolean.FalseString));
                         targetCcdTemperature = Double.Parse(
-                            ((ASCOM.Utilities.Profile)profile).GetValue(DriverId, "TargetCcdTemperature", string.Empty, "0.0"),
+                            profile.GetValue(DriverId, "TargetCcdTemperature", string.Empty, "0.0"),
                             System.Globalization.CultureInfo.InvariantCulture);
-                        setTemperatureEnablesCooling = Boolean.Parse(((ASCOM.Utilities.Profile)profile).GetValue(DriverId, "SetTemperatureEnablesCooling", string.Empty, Boolean.TrueString));
-                        checkExposureRange = Boolean.Parse(((ASCOM.Utilities.Profile)profile).GetValue(DriverId, "CheckExposureRange", string.Empty, Boolean.TrueString));
+                        setTemperatureEnablesCooling = Boolean.Parse(profile.GetValue(DriverId, "SetTemperatureEnablesCooling", string.Empty, Boolean.TrueString));
+                        checkExposureRange = Boolean.Parse(profile.GetValue(DriverId, "CheckExposureRange", string.Empty, Boolean.TrueString));
 
-                        readCoolerInfo = Boolean.Parse(((ASCOM.Utilities.Profile)profile).GetValue(DriverId, "ReadCoolerInfo", string.Empty, Boolean.TrueString));
+                        readCoolerInfo = Boolean.Parse(profile.GetValue(DriverId, "ReadCoolerInfo", string.Empty, Boolean.TrueString));
 
-                        usbSerial = ((ASCOM.Utilities.Profile)profile).GetValue(DriverId, "UsbSerial");
+                        usbSerial = profile.GetValue(DriverId, "UsbSerial");
 
-                        var a = ((ASCOM.Utilities.Profile)profile).GetValue(DriverId, "UsbSerial", usbSerial);
+                        var a = profile.GetValue(DriverId, "UsbSerial", usbSerial);
                         if( a == usbSerial )
                         {
-                            highPriority = Boolean.Parse(((ASCOM.Utilities.Profile)profile).GetValue(DriverId, "HighPriority", usbSerial, Boolean.FalseString));
+                            highPriority = Boolean.Parse(profile.GetValue(DriverId, "HighPriority", usbSerial, Boolean.FalseString));
 
-                            bool isColour = Boolean.Parse(((ASCOM.Utilities.Profile)profile).GetValue(DriverId, "IsColour", usbSerial, Boolean.FalseString));
+                            bool isColour = Boolean.Parse(profile.GetValue(DriverId, "IsColour", usbSerial, Boolean.FalseString));
                             IxsalinCamera.IsColour = isColour;
 
-                            IxsalinCamera.BayerOffsetX = Int16.Parse(((ASCOM.Utilities.Profile)profile).GetValue(DriverId, "BayerOffsetX", usbSerial, "0"));
-                            IxsalinCamera.BayerOffsetY = Int16.Parse(((ASCOM.Utilities.Profile)profile).GetValue(DriverId, "BayerOffsetY", usbSerial, "0"));
+                            IxsalinCamera.BayerOffsetX = Int16.Parse(profile.GetValue(DriverId, "BayerOffsetX", usbSerial, "0"));
+                            IxsalinCamera.BayerOffsetY = Int16.Parse(profile.GetValue(DriverId, "BayerOffsetY", usbSerial, "0"));
                         }
                     }
 
@@ -613,9 +613,9 @@ namespace ASCOM.Ixsalin
                             where = "write colour data to profile";
                             using (Profile profile = new Profile("Camera"))
                             {
-                                ((ASCOM.Utilities.Profile)profile).WriteValue(DriverId, "IsColour", IxsalinCamera.IsColour.ToString(), usbSerial);
-                                ((ASCOM.Utilities.Profile)profile).WriteValue(DriverId, "BayerOffsetX", IxsalinCamera.BayerOffsetX.ToString(System.Globalization.CultureInfo.InvariantCulture), usbSerial);
-                                ((ASCOM.Utilities.Profile)profile).WriteValue(DriverId, "BayerOffsetY", IxsalinCamera.BayerOffsetY.ToString(System.Globalization.CultureInfo.InvariantCulture), usbSerial);
+                                profile.WriteValue(DriverId, "IsColour", IxsalinCamera.IsColour.ToString(), usbSerial);
+                                profile.WriteValue(DriverId, "BayerOffsetX", IxsalinCamera.BayerOffsetX.ToString(System.Globalization.CultureInfo.InvariantCulture), usbSerial);
+                                profile.WriteValue(DriverId, "BayerOffsetY", IxsalinCamera.BayerOffsetY.ToString(System.Globalization.CultureInfo.InvariantCulture), usbSerial);
                                 Log.LogContinue(" profile updated");
                             }
                         }
@@ -1195,7 +1195,7 @@ namespace ASCOM.Ixsalin
                 targetCcdTemperature = value;
                 using (Profile profile = new Profile("Camera", true))
                 {
-                    ((ASCOM.Utilities.Profile)profile).WriteValue(DriverId, "TargetCCDTemperature", targetCcdTemperature.ToString(System.Globalization.CultureInfo.InvariantCulture));
+                    profile.WriteValue(DriverId, "TargetCCDTemperature", targetCcdTemperature.ToString(System.Globalization.CultureInfo.InvariantCulture));
                 }
                 if (setTemperatureEnablesCooling || CoolerOn)
                 {
