@@ -187,17 +187,17 @@ namespace ASCOM.Ixsalin
                 CheckConnected("CCDTemperature", true);
                 if (ccdTemperature.UpdateRequired)
                 {
-                    double txt = 0;
+                    double temperature = 0;
                     try {
                         lock (imageLock) {
-                            ArtemisDLL.Direct.GetTemperatureSensorInfo(hCamera, 0, out txt);
+                            ArtemisDLL.Direct.GetTemperatureSensorInfo(hCamera, 0, out temperature);
                         }
                     } catch (Exception e) {
                         Log.LogIssue("get CCDTemperature", "Exception {0}", e);
                         throw;
                     }
-                    ccdTemperature.Value = txt;
-                    Log.LogMessage("CCDTemperature ", "get {0}, LastCount {1}", txt, ccdTemperature.LastCount);
+                    ccdTemperature.Value = temperature;
+                    Log.LogMessage("CCDTemperature ", "get {0}, LastCount {1}", temperature, ccdTemperature.LastCount);
                 }
                 return ccdTemperature.Value;
             }
@@ -318,13 +318,11 @@ namespace ASCOM.Ixsalin
                 return;
             try
             {
-                var f = (ArtemisCoolerFlags)0;
                 lock (imageLock)
                 {
-                    int x;
-                    ArtemisDLL.Direct.CoolingInfo(hCamera, out x, out coolerdata.level, out coolerdata.minlvl, out coolerdata.maxlvl, out coolerdata.setpoint);
-                    f = (ArtemisCoolerFlags)x;
-                    coolerdata.flags = f;
+                    int flags;
+                    ArtemisDLL.Direct.CoolingInfo(hCamera, out flags, out coolerdata.level, out coolerdata.minlvl, out coolerdata.maxlvl, out coolerdata.setpoint);
+                    coolerdata.flags = (ArtemisCoolerFlags)flags;
                     coolerdata.isValid = true;
 
                     Log.LogMessage("GetCoolingInfo", "{0} - flags {1}, level {2}, minlvl {3}, maxlvl {4}, setpoint {5}",
@@ -420,8 +418,8 @@ namespace ASCOM.Ixsalin
 
                         usbSerial = profile.GetValue(DriverId, "UsbSerial");
 
-                        var a = profile.GetValue(DriverId, "UsbSerial", usbSerial);
-                        if( a == usbSerial )
+                        var subKeySerial = profile.GetValue(DriverId, "UsbSerial", usbSerial);
+                        if( subKeySerial == usbSerial )
                         {
                             highPriority = Boolean.Parse(profile.GetValue(DriverId, "HighPriority", usbSerial, Boolean.FalseString));
 
@@ -536,14 +534,14 @@ namespace ASCOM.Ixsalin
                         Log.LogContinue("set FIFO to true, ");
 
                         where = "artCamera.GetProcessing";
-                        ArtemisProcessing a = ArtemisDLLWrapper.GetProcessing(hCamera);
-                        Log.LogContinue("GetProcessing {0}, ", a);
+                        ArtemisProcessing processing = ArtemisDLLWrapper.GetProcessing(hCamera);
+                        Log.LogContinue("GetProcessing {0}, ", processing);
                         if( CheckBits( artProps.CCDFlags, (int) ArtemisCCDFlags.ARTEMIS_PROPERTIES_CCDFLAGS_COLOUR) )
                         {
-                            a = a | ArtemisProcessing.ARTEMIS_PROCESSING_INTERPOLATION;
+                            processing = processing | ArtemisProcessing.ARTEMIS_PROCESSING_INTERPOLATION;
                             where = "artCamera.SetProcessing";
-                            ArtemisDLLWrapper.SetProcessing(hCamera, a);
-                            Log.LogContinue("SetProcessing {0}, ", a);
+                            ArtemisDLLWrapper.SetProcessing(hCamera, processing);
+                            Log.LogContinue("SetProcessing {0}, ", processing);
                         }
 
                         where = "artCamera.GetMaxBin";
@@ -844,9 +842,9 @@ namespace ASCOM.Ixsalin
                 }
                 if (heatSinkTemperature.UpdateRequired)
                 {
-                    double txt = 0;
-                    ArtemisDLL.Direct.GetTemperatureSensorInfo(hCamera, 1, out txt);
-                    heatSinkTemperature.Value = txt;
+                    double temperature = 0;
+                    ArtemisDLL.Direct.GetTemperatureSensorInfo(hCamera, 1, out temperature);
+                    heatSinkTemperature.Value = temperature;
                     Log.LogMessage("HeatSinkTemperature", "get {0}, LastCount {1}", heatSinkTemperature.Value, heatSinkTemperature.LastCount);
                 }
                 return heatSinkTemperature.Value;
@@ -874,7 +872,7 @@ namespace ASCOM.Ixsalin
                             Array arr = new object[width, height];
 
                             where = "copy to array";
-                            ushort* pBuffer = (ushort*)(void*)(IntPtr)ArtemisDLL.Direct.ImageBuffer(hCamera);
+                            ushort* pBuffer = (ushort*)(void*)ArtemisDLL.Direct.ImageBuffer(hCamera);
                             for (int iy = 0; iy < width; iy++)
                             {
                                 ushort* p = pBuffer + iy;
@@ -973,8 +971,7 @@ namespace ASCOM.Ixsalin
                     case "":
                         throw new InvalidOperationException("LastError: No Error.");
                     default:
-                        string a = lastErrorMessage;
-                        return a;
+                        return lastErrorMessage;
                 }
             }
         }
@@ -984,11 +981,11 @@ namespace ASCOM.Ixsalin
             get
             {
                 CheckConnected("LastExposureDuration", true);
-                double a;
+                double duration;
 
                 try
                 {
-                    a = ArtemisDLLWrapper.LastExposureDuration(hCamera);
+                    duration = ArtemisDLLWrapper.LastExposureDuration(hCamera);
                 }
                 catch (Exception e)
                 {
@@ -996,12 +993,12 @@ namespace ASCOM.Ixsalin
                     throw;
                 }
 
-                if (a < 0 || exposureDuration < 0)
+                if (duration < 0 || exposureDuration < 0)
                 {
                     throw new InvalidOperationException("LastExposureDuration called before StartExposure");
                 }
-                Log.LogMessage("LastExposureDuration", "get {0}", a.ToString(System.Globalization.CultureInfo.CurrentCulture));
-                return a;
+                Log.LogMessage("LastExposureDuration", "get {0}", duration.ToString(System.Globalization.CultureInfo.CurrentCulture));
+                return duration;
             }
         }
 
@@ -1010,15 +1007,14 @@ namespace ASCOM.Ixsalin
             get
             {
                 CheckConnected("LastExposureStartTime", true);
-                var s = ArtemisDLLWrapper.LastStartTime(hCamera);
-                s = s.Replace(' ', 'T');
-                string a = s.ToString();
-                Log.LogMessage("LastExposureStartTime", "get {0}", a);
-                if (Int32.Parse(a.Substring(0, 4)) < 2000 || exposureDuration < 0)
+                var startTime = ArtemisDLLWrapper.LastStartTime(hCamera);
+                startTime = startTime.Replace(' ', 'T');
+                Log.LogMessage("LastExposureStartTime", "get {0}", startTime);
+                if (Int32.Parse(startTime.Substring(0, 4)) < 2000 || exposureDuration < 0)
                 {
                     throw new InvalidOperationException("LastExposureStartTime called before StartExposure");
                 }
-                return a;
+                return startTime;
             }
         }
 
@@ -1211,9 +1207,9 @@ namespace ASCOM.Ixsalin
             FormCollection col = Application.OpenForms;
             if (col.Count >= 1)
             {
-                var a = col[0];
+                var firstForm = col[0];
 
-                a.Invoke(
+                firstForm.Invoke(
                         IsConnected ? new MethodInvoker(ShowConnectedForm) : new MethodInvoker(ShowSetupDialog)
                     );
 
@@ -1518,8 +1514,7 @@ namespace ASCOM.Ixsalin
                 switch (CameraState)
                 {
                     case CameraStates.cameraDownload:
-                        short txt = (short)ArtemisDLL.Direct.DownloadPercent(hCamera);
-                        return txt;
+                        return (short)ArtemisDLL.Direct.DownloadPercent(hCamera);
 
                     case CameraStates.cameraExposing:
                         if (exposureDuration <= 0) return 0;
