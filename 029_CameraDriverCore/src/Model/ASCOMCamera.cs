@@ -324,21 +324,21 @@ namespace CameraDriver.Core.Model
             // at index 1.
             dll.GetNmrTemperatureSensors(handle, out nSensor);
             this.hasCooling = nSensor > 0;
-            int ef;
-            int att;
-            int rtm;
-            int tdiv;
-            int tunit;
+            int flags;
+            int level;
+            int minLevel;
+            int maxLevel;
+            int setPoint;
             // These flags are read once here for the capability booleans; later cooler members
             // call CoolingInfo again to get current flags. Power is readable if bit 8 or bit 16 is
-            // set, while setpoint control needs bit 16. For example, ef = 24 enables both, and ef
+            // set, while setpoint control needs bit 16. For example, flags = 24 enables both, and flags
             // = 8 enables power reading only.
-            dll.CoolingInfo(handle, out ef, out att, out rtm, out tdiv, out tunit);
+            dll.CoolingInfo(handle, out flags, out level, out minLevel, out maxLevel, out setPoint);
             this.canGetCoolerPower =
-                CheckBits(ef, 8) |
-                CheckBits(ef, 16);
+                CheckBits(flags, 8) |
+                CheckBits(flags, 16);
             this.canSetCCDTemperature =
-                CheckBits(ef, 16);
+                CheckBits(flags, 16);
             // The target starts at 0 and the cooler is considered off until CoolerOn or
             // SetCCDTemperature turns it on.
             this.targetCCDTemp = 0;
@@ -403,20 +403,20 @@ namespace CameraDriver.Core.Model
         private void SetCooler(bool value)
         {
             int flags;
-            int attachedFlags;
-            int runningMinutes;
-            int temperatureDiv;
-            int temperatureUnit;
+            int level;
+            int minLevel;
+            int maxLevel;
+            int setPoint;
 
             // Flags are re-read from the DLL on every call rather than taken from the constructor,
             // so the chosen branch follows the camera's current capabilities.
             dll.CoolingInfo(
                 handle,
                 out flags,
-                out attachedFlags,
-                out runningMinutes,
-                out temperatureDiv,
-                out temperatureUnit);
+                out level,
+                out minLevel,
+                out maxLevel,
+                out setPoint);
 
             if (value)
             {
@@ -430,13 +430,13 @@ namespace CameraDriver.Core.Model
                 else if (CheckBits(flags, 8))
                 {
                     // Set to maximum.
-                    dll.SetCooling(handle, temperatureDiv);
+                    dll.SetCooling(handle, maxLevel);
                 }
                 else if (CheckBits(flags, 4))
                 {
-                    // Without bit 16, both bit 8 and bit 4 send temperatureDiv itself as the
+                    // Without bit 16, both bit 8 and bit 4 send maxLevel itself as the
                     // SetCooling argument instead of a temperature.
-                    dll.SetCooling(handle, temperatureDiv);
+                    dll.SetCooling(handle, maxLevel);
                 }
                 else
                 {
@@ -944,10 +944,10 @@ namespace CameraDriver.Core.Model
                 this.CheckConnected();
 
                 int flags;
-                int attachedFlags;
-                int runningMinutes;
-                int temperatureDiv;
-                int temperatureUnit;
+                int level;
+                int minLevel;
+                int maxLevel;
+                int setPoint;
 
                 // Status comes from live flags rather than from isCooling. The cooler is on when
                 // bit 64 is set and bit 32 is clear: flags 64 gives true, 96 gives false, and 0
@@ -955,10 +955,10 @@ namespace CameraDriver.Core.Model
                 this.dll.CoolingInfo(
                     this.handle,
                     out flags,
-                    out attachedFlags,
-                    out runningMinutes,
-                    out temperatureDiv,
-                    out temperatureUnit);
+                    out level,
+                    out minLevel,
+                    out maxLevel,
+                    out setPoint);
 
                 return CheckBits(flags, 64) && !CheckBits(flags, 32);
             }
@@ -968,18 +968,18 @@ namespace CameraDriver.Core.Model
                 this.CheckConnected();
 
                 int flags;
-                int attachedFlags;
-                int runningMinutes;
-                int temperatureDiv;
-                int temperatureUnit;
+                int level;
+                int minLevel;
+                int maxLevel;
+                int setPoint;
 
                 this.dll.CoolingInfo(
                     this.handle,
                     out flags,
-                    out attachedFlags,
-                    out runningMinutes,
-                    out temperatureDiv,
-                    out temperatureUnit);
+                    out level,
+                    out minLevel,
+                    out maxLevel,
+                    out setPoint);
 
                 // Switching needs bit 2 in the current flags. Without it, the property is not
                 // implemented for this camera; with it, SetCooler chooses the actual command.
@@ -1004,25 +1004,25 @@ namespace CameraDriver.Core.Model
                 this.CheckConnected();
 
                 int flags;
-                int attachedFlags;
-                int runningMinutes;
-                int temperatureDiv;
-                int temperatureUnit;
+                int level;
+                int minLevel;
+                int maxLevel;
+                int setPoint;
 
                 this.dll.CoolingInfo(
                     this.handle,
                     out flags,
-                    out attachedFlags,
-                    out runningMinutes,
-                    out temperatureDiv,
-                    out temperatureUnit);
+                    out level,
+                    out minLevel,
+                    out maxLevel,
+                    out setPoint);
 
-                // The power is attachedFlags scaled by temperatureDiv into a percentage. For
+                // The power is level scaled by maxLevel into a percentage. For
                 // example, 128 * 100 / 255 gives about 50.2. It is only computed while bit 64 or
                 // bit 32 is set, and otherwise 0 is returned.
                 if (CheckBits(flags, 64) || CheckBits(flags, 32))
                 {
-                    return attachedFlags * 100.0 / temperatureDiv;
+                    return level * 100.0 / maxLevel;
                 }
                 
                 return 0;
@@ -1245,18 +1245,18 @@ namespace CameraDriver.Core.Model
                 this.CheckConnected();
 
                 int flags;
-                int attachedFlags;
-                int runningMinutes;
-                int temperatureDiv;
-                int temperatureUnit;
+                int level;
+                int minLevel;
+                int maxLevel;
+                int setPoint;
 
                 this.dll.CoolingInfo(
                     this.handle,
                     out flags,
-                    out attachedFlags,
-                    out runningMinutes,
-                    out temperatureDiv,
-                    out temperatureUnit);
+                    out level,
+                    out minLevel,
+                    out maxLevel,
+                    out setPoint);
 
                 // When bit 16 is clear, 0 is returned before the sensor count is looked at. Only
                 // cameras with that bit and fewer than two sensors throw not-implemented.
