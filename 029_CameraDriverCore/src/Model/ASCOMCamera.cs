@@ -247,19 +247,19 @@ namespace CameraDriver.Core.Model
             this.handle = handle;
             this.dll = dll;
 
-            global::ArtemisDLL.NET.ArtemisPropertiesWrapper pw;
+            global::ArtemisDLL.NET.ArtemisPropertiesWrapper properties;
 
             // Properties fills the wrapper once. Sensor size, pixel pitch and the preview,
             // guide-port and shutter capabilities are copied from it here and are never re-read by
             // this class.
-            dll.Properties(handle, out pw);
-            this.cameraXSize = pw.NPixelsX;
-            this.cameraYSize = pw.NPixelsY;
-            this.pixelSizeX = pw.PixelMicronsX;
-            this.pixelSizeY = pw.PixelMicronsY;
-            this.canFastReadout = ArtemisPropertiesHelper.HasPreview(pw);
-            this.canPulseGuide = ArtemisPropertiesHelper.HasGuidePort(pw);
-            this.hasShutter = ArtemisPropertiesHelper.HasShutter(pw);
+            dll.Properties(handle, out properties);
+            this.cameraXSize = properties.NPixelsX;
+            this.cameraYSize = properties.NPixelsY;
+            this.pixelSizeX = properties.PixelMicronsX;
+            this.pixelSizeY = properties.PixelMicronsY;
+            this.canFastReadout = ArtemisPropertiesHelper.HasPreview(properties);
+            this.canPulseGuide = ArtemisPropertiesHelper.HasGuidePort(properties);
+            this.hasShutter = ArtemisPropertiesHelper.HasShutter(properties);
             // Cameras with a shutter get a 0.2 s minimum and others 0.001 s. The same value is
             // returned as ExposureResolution and is the lower bound StartExposure enforces for
             // light frames.
@@ -286,7 +286,7 @@ namespace CameraDriver.Core.Model
 
             // The sensor name is derived from the description string by substring matching. It
             // must be computed before GetSensorType, which depends on it.
-            GetSensorName(pw.Description, out sensorName);
+            GetSensorName(properties.Description, out sensorName);
             
             // Exposure > 0-> Normal exposure 
             // EXposure < 0-> Exposure not initiated
@@ -295,25 +295,25 @@ namespace CameraDriver.Core.Model
             this.highPriority = false;
 
             // Other properties.
-            global::ArtemisDLL.NET.ArtemisColourType act;
-            int ox, oy, dsub, cw;
+            global::ArtemisDLL.NET.ArtemisColourType colourType;
+            int normalOffsetX, normalOffsetY, previewOffsetX, previewOffsetY;
             // Of the six outputs, only the colour type and the two Bayer offsets are kept in
             // fields.
             dll.ColourProperties(
                 handle,
-                out act,
-                out ox,
-                out oy,
-                out dsub,
-                out cw);
+                out colourType,
+                out normalOffsetX,
+                out normalOffsetY,
+                out previewOffsetX,
+                out previewOffsetY);
             // Only the Bayer colour type counts as colour. Any other type makes the camera
             // monochrome, and the BayerOffset getters then return 0 whatever offsets were read.
-            this.isColour = act == global::ArtemisDLL.NET.ArtemisColourType.ARTEMIS_COLOUR_RGGB;
+            this.isColour = colourType == global::ArtemisDLL.NET.ArtemisColourType.ARTEMIS_COLOUR_RGGB;
             // Uses the name set just above, so the order of these two calls matters.
             GetSensorType(sensorName, isColour, out sensorType);
             // The offsets are narrowed to short to match the ASCOM property type.
-            this.bayerOffsetX = (short)ox;
-            this.bayerOffsetY = (short)oy;
+            this.bayerOffsetX = (short)normalOffsetX;
+            this.bayerOffsetY = (short)normalOffsetY;
 
             // Forces 1x1 binning so that the full-sensor NumX and NumY defaults set above are
             // consistent with the camera's actual binning.
@@ -782,15 +782,15 @@ namespace CameraDriver.Core.Model
                     throw new ASCOM.InvalidValueException();
                 }
 
-                double temp;
+                double temperature;
                 // Sensor index 0 is taken as the CCD temperature, and a false return becomes
                 // InvalidValueException.
-                if (!this.dll.GetTemperatureSensorInfo(this.handle, 0, out temp))
+                if (!this.dll.GetTemperatureSensorInfo(this.handle, 0, out temperature))
                 {
                     throw new ASCOM.InvalidValueException();
                 }
 
-                return temp;
+                return temperature;
             }
         }
 
@@ -1270,10 +1270,10 @@ namespace CameraDriver.Core.Model
                     throw new ASCOM.PropertyNotImplementedException("HeatSinkTemperature", false);
                 }
 
-                double temp = 0;
+                double temperature = 0;
                 // Sensor index 1 is read as the heat-sink temperature.
-                this.dll.GetTemperatureSensorInfo(this.handle, 1, out temp);
-                return temp;
+                this.dll.GetTemperatureSensorInfo(this.handle, 1, out temperature);
+                return temperature;
             }
         }
 
