@@ -335,10 +335,10 @@ namespace CameraDriver.Core.Model
             // = 8 enables power reading only.
             dll.CoolingInfo(handle, out flags, out level, out minLevel, out maxLevel, out setPoint);
             this.canGetCoolerPower =
-                CheckBits(flags, 8) |
-                CheckBits(flags, 16);
+                CheckBits(flags, (int)ArtemisCoolerFlags.SelectablePower) |
+                CheckBits(flags, (int)ArtemisCoolerFlags.SetPointCooling);
             this.canSetCCDTemperature =
-                CheckBits(flags, 16);
+                CheckBits(flags, (int)ArtemisCoolerFlags.SetPointCooling);
             // The target starts at 0 and the cooler is considered off until CoolerOn or
             // SetCCDTemperature turns it on.
             this.targetCCDTemp = 0;
@@ -355,7 +355,7 @@ namespace CameraDriver.Core.Model
             // Option 6 is read as the offset with its limits. If the call does not return OK,
             // hasOffset stays false and the nullable limits stay null, so Offset, OffsetMin and
             // OffsetMax all throw not-implemented.
-            if (dll.CameraSpecificOptionGet(handle, 6, out offMin, out offMax, out off) == ArtemisError.OK)
+            if (dll.CameraSpecificOptionGet(handle, Ixsalin.Image.CameraSpecificOptions.ID_GOCustomOffset, out offMin, out offMax, out off) == ArtemisError.OK)
             {
                 this.hasOffset = true;
                 this.offsetMin = offMin;
@@ -365,7 +365,7 @@ namespace CameraDriver.Core.Model
 
             // Option 5 is handled the same way for gain. The ushort values are cast to short, so a
             // value above 32767, such as 40000, becomes negative (-25536).
-            if (dll.CameraSpecificOptionGet(handle, 5, out gainMin, out gainMax, out gain) == ArtemisError.OK)
+            if (dll.CameraSpecificOptionGet(handle, Ixsalin.Image.CameraSpecificOptions.ID_GOCustomGain, out gainMin, out gainMax, out gain) == ArtemisError.OK)
             {
                 this.hasGain = true;
                 this.gainMin = (short)gainMin;
@@ -423,16 +423,16 @@ namespace CameraDriver.Core.Model
                 // The branches are tried in priority order. When bit 16 is set, the stored target
                 // temperature, converted to an int by Equation.ClosestInt, is sent. That is why
                 // SetCCDTemperature stores targetCCDTemp before it calls this method.
-                if (CheckBits(flags, 16))
+                if (CheckBits(flags, (int)ArtemisCoolerFlags.SetPointCooling))
                 {
                     dll.SetCooling(handle, Ixsalin.Core.Equation.ClosestInt(this.targetCCDTemp));
                 }
-                else if (CheckBits(flags, 8))
+                else if (CheckBits(flags, (int)ArtemisCoolerFlags.SelectablePower))
                 {
                     // Set to maximum.
                     dll.SetCooling(handle, maxLevel);
                 }
-                else if (CheckBits(flags, 4))
+                else if (CheckBits(flags, (int)ArtemisCoolerFlags.OnOffControl))
                 {
                     // Without bit 16, both bit 8 and bit 4 send maxLevel itself as the
                     // SetCooling argument instead of a temperature.
@@ -449,7 +449,7 @@ namespace CameraDriver.Core.Model
             {
                 // Switching off only sends CoolerWarmUp when bit 64 is set. Otherwise nothing goes
                 // to the camera, but isCooling is still cleared below.
-                if (CheckBits(flags, 64))
+                if (CheckBits(flags, (int)ArtemisCoolerFlags.CoolerOn))
                 {
                     dll.CoolerWarmUp(handle);
                 }
@@ -960,7 +960,7 @@ namespace CameraDriver.Core.Model
                     out maxLevel,
                     out setPoint);
 
-                return CheckBits(flags, 64) && !CheckBits(flags, 32);
+                return CheckBits(flags, (int)ArtemisCoolerFlags.CoolerOn) && !CheckBits(flags, (int)ArtemisCoolerFlags.Warming);
             }
 
             set
@@ -983,7 +983,7 @@ namespace CameraDriver.Core.Model
 
                 // Switching needs bit 2 in the current flags. Without it, the property is not
                 // implemented for this camera; with it, SetCooler chooses the actual command.
-                if (CheckBits(flags, 2))
+                if (CheckBits(flags, (int)ArtemisCoolerFlags.Controllable))
                 {
                     this.SetCooler(value);
                 }
@@ -1020,7 +1020,7 @@ namespace CameraDriver.Core.Model
                 // The power is level scaled by maxLevel into a percentage. For
                 // example, 128 * 100 / 255 gives about 50.2. It is only computed while bit 64 or
                 // bit 32 is set, and otherwise 0 is returned.
-                if (CheckBits(flags, 64) || CheckBits(flags, 32))
+                if (CheckBits(flags, (int)ArtemisCoolerFlags.CoolerOn) || CheckBits(flags, (int)ArtemisCoolerFlags.Warming))
                 {
                     return level * 100.0 / maxLevel;
                 }
@@ -1161,7 +1161,7 @@ namespace CameraDriver.Core.Model
                     // The short is cast to ushort, so -1 becomes 65535. It is not compared with
                     // GainMin or GainMax here, and the cache is only updated when the DLL returns
                     // OK.
-                    if (dll.CameraSpecificOptionSet(this.handle, 5, (ushort)value) == ArtemisError.OK)
+                    if (dll.CameraSpecificOptionSet(this.handle, Ixsalin.Image.CameraSpecificOptions.ID_GOCustomGain, (ushort)value) == ArtemisError.OK)
                     {
                         this.gain = value;
                         return;
@@ -1260,7 +1260,7 @@ namespace CameraDriver.Core.Model
 
                 // When bit 16 is clear, 0 is returned before the sensor count is looked at. Only
                 // cameras with that bit and fewer than two sensors throw not-implemented.
-                if (!CheckBits(flags, 16))
+                if (!CheckBits(flags, (int)ArtemisCoolerFlags.SetPointCooling))
                 {
                     return 0;
                 }
@@ -1940,7 +1940,7 @@ namespace CameraDriver.Core.Model
                     ushort offMax;
                     // Unlike Gain, the offset is re-read from the camera on each get and the cache
                     // is refreshed. A non-OK result becomes DriverException.
-                    if (dll.CameraSpecificOptionGet(this.handle, 6, out offMin, out offMax, out off) == ArtemisError.OK)
+                    if (dll.CameraSpecificOptionGet(this.handle, Ixsalin.Image.CameraSpecificOptions.ID_GOCustomOffset, out offMin, out offMax, out off) == ArtemisError.OK)
                     {
                         this.offset = off;
                         return this.offset;
@@ -1962,7 +1962,7 @@ namespace CameraDriver.Core.Model
                     // The int is cast to ushort, so a value outside 0..65535 wraps. It is not
                     // compared with OffsetMin or OffsetMax, and the cache is only changed after an
                     // OK result.
-                    if (this.dll.CameraSpecificOptionSet(handle, 6, (ushort)value) == ArtemisError.OK)
+                    if (this.dll.CameraSpecificOptionSet(handle, Ixsalin.Image.CameraSpecificOptions.ID_GOCustomOffset, (ushort)value) == ArtemisError.OK)
                     {
                         this.offset = value;
                         return;
