@@ -1315,14 +1315,14 @@ namespace CameraDriver.Core.Model
                         Array imageArray = new object[xSize, ySize];
                         // The buffer is treated as row-major 16-bit pixels, so pixel (x, y) lies
                         // at element y * xSize + x. It must hold at least xSize * ySize values.
-                        var bufferPtr = (ushort*)(void*)(IntPtr)this.dll.ImageBuffer(this.handle);
+                        var bufferPtr = (ushort*)(void*)this.dll.ImageBuffer(this.handle);
 
                         for (int x = 0; x < xSize; ++x)
                         {
                             // Each column starts at element x of row 0 and moves down by adding
                             // xSize. With xSize 4 and x 1, the elements read are 1, 5, 9 and so
                             // on.
-                            var p = (ushort*)(bufferPtr + x);
+                            var p = bufferPtr + x;
                             for (int y = 0; y < ySize; ++y)
                             {
                                 // Any exception raised while reading or storing pixels is wrapped
