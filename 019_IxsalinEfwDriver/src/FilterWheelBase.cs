@@ -233,10 +233,10 @@ public class FilterWheelBase : IXmlSerializable
 
             short filterCount;
             short filterPosition;
-            bool filterWheelRunning;
+            bool filterWheelStopped;
             lock (usbLink)
             {
-                if (!usbLink.GetStatus(out filterCount, out filterPosition, out filterWheelRunning))
+                if (!usbLink.GetStatus(out filterCount, out filterPosition, out filterWheelStopped))
                     return false;
             }
 
@@ -245,7 +245,7 @@ public class FilterWheelBase : IXmlSerializable
                 wheelState.filterCount = filterCount;
                 wheelState.filterPosition = filterPosition;
                 FilterWheelState.ControllerStates prevControllerState = wheelState.controllerState;
-                wheelState.controllerState = filterWheelRunning ? FilterWheelState.ControllerStates.Stopped :
+                wheelState.controllerState = filterWheelStopped ? FilterWheelState.ControllerStates.Stopped :
                     FilterWheelState.ControllerStates.Undefined;
                 if (wheelState.controllerState != prevControllerState)
                     System.Diagnostics.Debug.WriteLine("UpdateStatus: wheelState.controllerState changed to " + wheelState.controllerState);
