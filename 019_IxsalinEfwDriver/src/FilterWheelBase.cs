@@ -503,8 +503,7 @@ public class FilterWheelBase : IXmlSerializable
                 if (!System.IO.Directory.Exists(ixsalinApplicationDataDir))
                     System.IO.Directory.CreateDirectory(ixsalinApplicationDataDir);
 
-                string configFileName = System.IO.Path.Combine(ixsalinApplicationDataDir, "FilterwheelData.xml");
-                return configFileName;
+                return System.IO.Path.Combine(ixsalinApplicationDataDir, "FilterwheelData.xml");
             }
         }
 
@@ -544,13 +543,13 @@ public class FilterWheelBase : IXmlSerializable
 
         void ConstrainConfigurations(int filterCount)
         {
-            List<FilterWheelConfiguration> tmp = new List<FilterWheelConfiguration>();
+            List<FilterWheelConfiguration> matchingConfigurations = new List<FilterWheelConfiguration>();
             foreach (FilterWheelConfiguration configuration in configurations)
             {
                 if (configuration.Count == filterCount)
-                    tmp.Add(configuration);
+                    matchingConfigurations.Add(configuration);
             }
-            configurations = tmp;
+            configurations = matchingConfigurations;
         }
 
         public bool ValidConfigurationName(string name, bool newConfiguration)
