@@ -36,20 +36,20 @@ internal abstract class FilterWheelLinkEfw : IFilterWheelLink
         kept = IntPtr.Zero;
         for (int i = 0; Dll.EFWIsPresent(i); i++)
         {
-            IntPtr h = Dll.EFWConnect(i);
-            if (h == IntPtr.Zero) continue;
-            ArtemisExternalFilterWheelType t;
-            string s;
-            if (Dll.EFWGetDetails(h, out t, out s) && t == type)
+            IntPtr wheelHandle = Dll.EFWConnect(i);
+            if (wheelHandle == IntPtr.Zero) continue;
+            ArtemisExternalFilterWheelType wheelType;
+            string serial;
+            if (Dll.EFWGetDetails(wheelHandle, out wheelType, out serial) && wheelType == type)
             {
-                serials.Add(s);
-                if (s == keep)
+                serials.Add(serial);
+                if (serial == keep)
                 {
-                    kept = h;
+                    kept = wheelHandle;
                     return serials;
                 }
             }
-            Dll.EFWDisconnect(h);
+            Dll.EFWDisconnect(wheelHandle);
         }
         return serials;
     }
