@@ -67,26 +67,26 @@ namespace Infinity.Model
 
         private static IInfinityModeSettingsDetails CreateFinder()
         {
-            InfinityModeSettingsDetails s = new InfinityModeSettingsDetails();
-            s.ExposureSettings.ExposureSecs.Value.Value = 1;
-            s.ExposureSettings.Binning.Value.Value = 4;
-            s.ImageSettings.AutoRange.Value = true;
-            s.ImageSettings.AutoRangeType.Value = AutoRangeCalculatorType.ConvolutionTemporalLinear;
+            InfinityModeSettingsDetails settings = new InfinityModeSettingsDetails();
+            settings.ExposureSettings.ExposureSecs.Value.Value = 1;
+            settings.ExposureSettings.Binning.Value.Value = 4;
+            settings.ImageSettings.AutoRange.Value = true;
+            settings.ImageSettings.AutoRangeType.Value = AutoRangeCalculatorType.ConvolutionTemporalLinear;
 
-            return s;
+            return settings;
         }
 
         private static IInfinityModeSettingsDetails CreateVideo()
         {
-            InfinityModeSettingsDetails s = new InfinityModeSettingsDetails();
-            s.ExposureSettings.ExposureSecs.Value.Value = 4;
-            s.ExposureSettings.Binning.Value.Value = 1;
-            s.StackingSettings.StackImage.Value = true;
-            s.StackingSettings.InfiniteStacking.Value = true;
-            s.ImageSettings.AutoRange.Value = true;
-            s.ImageSettings.AutoRangeType.Value = AutoRangeCalculatorType.ConvolutionTemporalCameraResponse;
+            InfinityModeSettingsDetails settings = new InfinityModeSettingsDetails();
+            settings.ExposureSettings.ExposureSecs.Value.Value = 4;
+            settings.ExposureSettings.Binning.Value.Value = 1;
+            settings.StackingSettings.StackImage.Value = true;
+            settings.StackingSettings.InfiniteStacking.Value = true;
+            settings.ImageSettings.AutoRange.Value = true;
+            settings.ImageSettings.AutoRangeType.Value = AutoRangeCalculatorType.ConvolutionTemporalCameraResponse;
 
-            return s;
+            return settings;
         }
     }
 

@@ -157,9 +157,9 @@ namespace Infinity.VM {
 		}
 
 		private void DoTakeImage() {
-			MainPageMode m = this.mode.Value;
+			MainPageMode pageMode = this.mode.Value;
 
-			if(m == MainPageMode.Finder || m == MainPageMode.Video) {
+			if(pageMode == MainPageMode.Finder || pageMode == MainPageMode.Video) {
 				this.camera.ExposureMode.Value = CameraExposureMode.LiveStream;
 				this.camera.StartExposure();
 			}
@@ -301,9 +301,9 @@ namespace Infinity.VM {
 		}
 
 		private void AssertRecordInfo() {
-			string s = this.recordControl.IsRecording.Value ? "RecordButtonOn" : "PlayButtonStyle";
+			string style = this.recordControl.IsRecording.Value ? "RecordButtonOn" : "PlayButtonStyle";
 			
-			this.UpdateString(ref this.recordButtonStyle, s, "RecordButtonStyle");
+			this.UpdateString(ref this.recordButtonStyle, style, "RecordButtonStyle");
 		}
 
 		private void AssertRecordOptionList() {
