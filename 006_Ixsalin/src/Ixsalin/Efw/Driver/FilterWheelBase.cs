@@ -516,8 +516,7 @@ namespace Ixsalin.Efw.Driver
                 {
                     System.IO.Directory.CreateDirectory(ixsalinPath);
                 }
-                string filename = System.IO.Path.Combine(ixsalinPath, "FilterwheelData.xml");
-                return filename;
+                return System.IO.Path.Combine(ixsalinPath, "FilterwheelData.xml");
             }
         }
 
