@@ -52,9 +52,9 @@ namespace FilterWheelDriver.Core.Model
 
         private void Thread_Main()
         {
-            var vm = new FilterWheelSetupWindow(appName, dll, traceLogger, true);
-            IDeviceManagerFilterWheel filterWheelManager = vm.App.FilterWheelManager;
-            this.result = vm.ShowDialog();
+            var window = new FilterWheelSetupWindow(appName, dll, traceLogger, true);
+            IDeviceManagerFilterWheel filterWheelManager = window.App.FilterWheelManager;
+            this.result = window.ShowDialog();
             // Name and serial are kept only on OK; cancel or close resets both to empty.
             if (this.result == true)
             {
