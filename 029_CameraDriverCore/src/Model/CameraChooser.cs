@@ -225,21 +225,21 @@ namespace CameraDriver.Core.Model
             for (int attempts = 0; attempts < 20; ++attempts)
             {
                 // Loop through valid devices.
-                for (int deviceHandle = 0; deviceHandle < 16; ++deviceHandle)
+                for (int deviceIndex = 0; deviceIndex < 16; ++deviceIndex)
                 {
                     // Indices run from 0 to 15, and scanning stops at the first absent one, so
                     // devices after a gap are never reached.
-                    if (!this.dll.DevicePresent(deviceHandle))
+                    if (!this.dll.DevicePresent(deviceIndex))
                     {
                         // Stop if not valid device.
                         break;
                     }
 
-                    if (this.dll.DeviceIsCamera(deviceHandle))
+                    if (this.dll.DeviceIsCamera(deviceIndex))
                     {
                         // Compare device name.
                         string cameraName;
-                        if (!this.dll.DeviceName(deviceHandle, out cameraName))
+                        if (!this.dll.DeviceName(deviceIndex, out cameraName))
                         {
                             continue;
                         }
@@ -253,7 +253,7 @@ namespace CameraDriver.Core.Model
 
                         // Compare device serial number.
                         string cameraSerial;
-                        if (!this.dll.DeviceSerial(deviceHandle, out cameraSerial))
+                        if (!this.dll.DeviceSerial(deviceIndex, out cameraSerial))
                         {
                             continue;
                         }
@@ -264,7 +264,7 @@ namespace CameraDriver.Core.Model
                         }
 
                         // Connect to the camera and store the DLL handle as a variable.
-                        var dllHandle = this.dll.Connect(deviceHandle);
+                        var dllHandle = this.dll.Connect(deviceIndex);
 
                         // Create new camera wrapper.
                         this.Camera = new ASCOMCamera(dllHandle, this.dll);
