@@ -127,9 +127,7 @@ namespace Infinity.VM
 
             this.errorDialogVM = this.AddChild(new ErrorDialogVM(this.infinityApp));
 
-            var iapp = (IActiveCameraApp)this.infinityApp;
-
-            var camera    = iapp.ActiveCamera;
+            var camera    = this.infinityApp.ActiveCamera;
             this.AddFireChange(camera.Connection.IsConnected, () => this.CameraButtonStyle, () => CameraName);
             this.AddFireChange(camera.Name, () => this.CameraName);
             this.AddFireChange(camera.ColourType, () => this.CameraName);

@@ -35,7 +35,7 @@ namespace Infinity.VM {
           
             // create
             this.cameraSettings = base.AddChild(new CameraSettingsVM(this.settings.CameraSettings));
-            this.ExposureSettings = base.AddChild(new ExposureSettingsVM(((IActiveCameraApp)infinityApp).ActiveCamera, false, false, false, false, true, false));
+            this.ExposureSettings = base.AddChild(new ExposureSettingsVM(infinityApp.ActiveCamera, false, false, false, false, true, false));
             this.DemoCamExposureSettings = base.AddChild(new DemoCamExposureSettingsVM(this.settings.DemoCamExposureSettings));
             this.coolingSettings = base.AddChild(new CoolerSettingsVM(this.settings.CoolerSettings));
             this.ImageSettings = base.AddChild(new ImageSettingsVM(this.settings.ImageSettings, infinityApp.ImageFilter));
