@@ -324,7 +324,7 @@ namespace Infinity.VM {
 				return;
 			}
 
-			this.replayControl.File.Value.Value = (int)i;
+			this.replayControl.File.Value.Value = i;
 		}
 	}
 }
