@@ -165,19 +165,19 @@ namespace CameraDriver.Core.VM
             var cso = camera.CameraSpecificOptions;
 
             // preview is not settable (e.g. always in shot mode)
-            Settings.SetVisibilityFunction(Tools.GetPropertyName((Expression<Func<ISetableSmartHandler<bool>>>)(()=>((SettingsClass)sc).Preview)), camera.PreviewModeControl.HasPreview);
-            Settings.SetVisibilityFunction(Tools.GetPropertyName((Expression<Func<ISetableSmartHandler<bool>>>)(()=>((SettingsClass)sc).CDC)), camera.ColumnRepair.HasColumnRepair);
-            Settings.SetVisibilityFunction(Tools.GetPropertyName((Expression<Func<ISetableSmartHandler<bool>>>)(()=>((SettingsClass)sc).PadData)), cso.PadData.HasOption);
-            Settings.SetVisibilityFunction(Tools.GetPropertyName((Expression<Func<ISetableSmartHandler<bool>>>)(()=>((SettingsClass)sc).EvenIllum)), cso.EvenIllumination.HasOption);
-            Settings.SetVisibilityFunction(Tools.GetPropertyName((Expression<Func<ISetableSmartHandler<CameraSpecificOptionsBitSendMode>>>)(()=>((SettingsClass)sc).BitSendMode)), cso.BitSendMode.HasOption);
-            Settings.SetVisibilityFunction(Tools.GetPropertyName((Expression<Func<ISmartHandlerOptions<ushort>>>)(()=>((SettingsClass)sc).ExposureMode)), cso.ExposureSpeed.HasOption);
-            Settings.SetVisibilityFunction(Tools.GetPropertyName((Expression<Func<ISmartRangeInt>>)(() => ((SettingsClass)sc).CoolingPower)), camera.CoolingControl.PowerBased);
-            Settings.SetVisibilityFunction(Tools.GetPropertyName((Expression<Func<ISmartHandlerOptions<ushort>>>)(()=>((SettingsClass)sc).ReadoutMode)), cso.E2VReadoutMode.HasOption);
-            Settings.SetVisibilityFunction(Tools.GetPropertyName((Expression<Func<ISmartHandlerOptions<ushort>>>)(()=>((SettingsClass)sc).Preset)), ()=>GOPresetVisible(cso.GOPresetMode.HasOption, camera.CameraFamily.Value == ArtemisCameraFamily.HX));
-            Settings.SetVisibilityFunction(Tools.GetPropertyName((Expression<Func<ISmartRangeInt>>)(()=>((SettingsClass)sc).Gain)), ()=>GainOffsetVisible(cso.CustomGain, camera.CameraFamily.Value == ArtemisCameraFamily.HX));
-            Settings.SetVisibilityFunction(Tools.GetPropertyName((Expression<Func<ISmartRangeInt>>)(()=>((SettingsClass)sc).Offset)), ()=>GainOffsetVisible(cso.CustomOffset, camera.CameraFamily.Value == ArtemisCameraFamily.HX));
-            Settings.SetVisibilityFunction(Tools.GetPropertyName((Expression<Func<ISmartRangeInt>>)(()=>((SettingsClass)sc).Offset_)), ()=>ADC1SettingsVisible(cso.E2VReadoutMode, camera.CameraFamily.Value == ArtemisCameraFamily.HX));
-            Settings.SetEnabledFunction(Tools.GetPropertyName((Expression<Func<ISmartHandlerOptions<ushort>>>)(()=>((SettingsClass)sc).ExposureMode)), expSpeedEnabled);
+            Settings.SetVisibilityFunction(Tools.GetPropertyName((Expression<Func<ISetableSmartHandler<bool>>>)(()=>sc.Preview)), camera.PreviewModeControl.HasPreview);
+            Settings.SetVisibilityFunction(Tools.GetPropertyName((Expression<Func<ISetableSmartHandler<bool>>>)(()=>sc.CDC)), camera.ColumnRepair.HasColumnRepair);
+            Settings.SetVisibilityFunction(Tools.GetPropertyName((Expression<Func<ISetableSmartHandler<bool>>>)(()=>sc.PadData)), cso.PadData.HasOption);
+            Settings.SetVisibilityFunction(Tools.GetPropertyName((Expression<Func<ISetableSmartHandler<bool>>>)(()=>sc.EvenIllum)), cso.EvenIllumination.HasOption);
+            Settings.SetVisibilityFunction(Tools.GetPropertyName((Expression<Func<ISetableSmartHandler<CameraSpecificOptionsBitSendMode>>>)(()=>sc.BitSendMode)), cso.BitSendMode.HasOption);
+            Settings.SetVisibilityFunction(Tools.GetPropertyName((Expression<Func<ISmartHandlerOptions<ushort>>>)(()=>sc.ExposureMode)), cso.ExposureSpeed.HasOption);
+            Settings.SetVisibilityFunction(Tools.GetPropertyName((Expression<Func<ISmartRangeInt>>)(() => sc.CoolingPower)), camera.CoolingControl.PowerBased);
+            Settings.SetVisibilityFunction(Tools.GetPropertyName((Expression<Func<ISmartHandlerOptions<ushort>>>)(()=>sc.ReadoutMode)), cso.E2VReadoutMode.HasOption);
+            Settings.SetVisibilityFunction(Tools.GetPropertyName((Expression<Func<ISmartHandlerOptions<ushort>>>)(()=>sc.Preset)), ()=>GOPresetVisible(cso.GOPresetMode.HasOption, camera.CameraFamily.Value == ArtemisCameraFamily.HX));
+            Settings.SetVisibilityFunction(Tools.GetPropertyName((Expression<Func<ISmartRangeInt>>)(()=>sc.Gain)), ()=>GainOffsetVisible(cso.CustomGain, camera.CameraFamily.Value == ArtemisCameraFamily.HX));
+            Settings.SetVisibilityFunction(Tools.GetPropertyName((Expression<Func<ISmartRangeInt>>)(()=>sc.Offset)), ()=>GainOffsetVisible(cso.CustomOffset, camera.CameraFamily.Value == ArtemisCameraFamily.HX));
+            Settings.SetVisibilityFunction(Tools.GetPropertyName((Expression<Func<ISmartRangeInt>>)(()=>sc.Offset_)), ()=>ADC1SettingsVisible(cso.E2VReadoutMode, camera.CameraFamily.Value == ArtemisCameraFamily.HX));
+            Settings.SetEnabledFunction(Tools.GetPropertyName((Expression<Func<ISmartHandlerOptions<ushort>>>)(()=>sc.ExposureMode)), expSpeedEnabled);
         }
 
         private void OnCameraStatusChanged()
