@@ -35,7 +35,7 @@ namespace Infinity.VM
         private PerformanceVM performanceVM;
         private ErrorDialogVM errorDialogVM;
 
-        private SimpleCommand openBradcastManager;
+        private SimpleCommand openBroadcastManager;
         private BroadcastManagerVM broadcastManagerVM;
         private MainPageModeControlVM mainPageModeControlVM;
 
@@ -123,7 +123,7 @@ namespace Infinity.VM
             this.infinityApp.BroadcastManager.VAL.StatusUpdated += OnBroadcastStatusUpdated;
             this.infinityApp.BroadcastManager.RTMP.StatusUpdated += OnBroadcastStatusUpdated;
 
-            this.openBradcastManager = new SimpleCommand(() => this.broadcastManagerVM.Open());
+            this.openBroadcastManager = new SimpleCommand(() => this.broadcastManagerVM.Open());
 
             this.errorDialogVM = this.AddChild(new ErrorDialogVM(this.infinityApp));
 
@@ -527,7 +527,7 @@ namespace Infinity.VM
 
         public ICommand OpenBroadcastManager
         {
-            get { return this.openBradcastManager; }
+            get { return this.openBroadcastManager; }
         }
 
         public bool ShowFWHM
