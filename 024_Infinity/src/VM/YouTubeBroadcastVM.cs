@@ -68,7 +68,7 @@ namespace Infinity.VM
             this.youTubeBroadcaster.StateChanged += OnYouTubeBroadcasterStateChanged;
             this.youTubeBroadcaster.BroadcastsChanged += OnBroadcastsChanged;
 
-            AssertYoutTubeState();
+            AssertYouTubeState();
         }
 
         protected override void DoShutdown()
@@ -85,10 +85,10 @@ namespace Infinity.VM
 
         private void OnYouTubeBroadcasterStateChanged(object sender, EventArgs e)
         {
-            AssertYoutTubeState();
+            AssertYouTubeState();
         }
 
-        private void AssertYoutTubeState()
+        private void AssertYouTubeState()
         {
             switch (youTubeBroadcaster.State)
             {
