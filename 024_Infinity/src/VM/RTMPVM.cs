@@ -23,14 +23,14 @@ namespace Infinity.VM {
 
 			this.AssertCanConnect();
 
-			this.rtmp.StatusUpdated += this.ValStatusUpdated;
+			this.rtmp.StatusUpdated += this.RtmpStatusUpdated;
 		}
 
 		protected override void DoShutdown() {
-			this.rtmp.StatusUpdated -= this.ValStatusUpdated;
+			this.rtmp.StatusUpdated -= this.RtmpStatusUpdated;
 		}
 
-		private void ValStatusUpdated(object sender, EventArgs e) {
+		private void RtmpStatusUpdated(object sender, EventArgs e) {
 			this.FireChange("Status");
 			this.FireStatusUpdated();
 		}
