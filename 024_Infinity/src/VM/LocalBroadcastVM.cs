@@ -18,9 +18,9 @@ namespace Infinity.VM {
 
 			var canChangePath = new SmartHandler<bool>(broadcaster.Status.Value == LocalBroadcastStatus.Idle);
 
-			this.AddListen<LocalBroadcastStatus>(broadcaster.Status, (LocalBroadcastStatus a) => {
-					canChangePath.Value = a == LocalBroadcastStatus.Idle;
-					this.Status = a;
+			this.AddListen<LocalBroadcastStatus>(broadcaster.Status, (LocalBroadcastStatus status) => {
+					canChangePath.Value = status == LocalBroadcastStatus.Idle;
+					this.Status = status;
 					this.FireChange("Status");
 					this.FireStatusUpdated();
 			});
