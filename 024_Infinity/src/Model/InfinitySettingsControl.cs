@@ -61,12 +61,12 @@ namespace Infinity.Model
       this.modeSettings.Add(SettingsMode.Finder, new InfinityModeSettingsDetails(InfinityModeSettingsFactory.App.CreatePreset(SettingsMode.Finder)));
       this.modeSettings.Add(SettingsMode.Video, new InfinityModeSettingsDetails(InfinityModeSettingsFactory.App.CreatePreset(SettingsMode.Video)));
 
-      foreach (InfinityModeSettingsDetails mode in this.modeSettings.Values)
+      foreach (InfinityModeSettingsDetails modeDetails in this.modeSettings.Values)
       {
         //this is default setting for IR based cameras for now we must force this off until we resolve the artemis stalling problem with long exposures
 
-        mode.ExposureSettings.AllowLongExposure.Value = false;
-        mode.ExposureSettings.UseExtraLongExposure.Value = false;
+        modeDetails.ExposureSettings.AllowLongExposure.Value = false;
+        modeDetails.ExposureSettings.UseExtraLongExposure.Value = false;
       }
 
       // The mode starts at Finder, matching the Finder copy applied to the live settings after
@@ -77,7 +77,7 @@ namespace Infinity.Model
 
       settings.SetFrom(this.modeSettings[SettingsMode.Finder]);
 
-      this.AddListen(this.modeSettings[SettingsMode.Finder].ImageSettings.AutoRange, this.OnTempChanged, false);
+      this.AddListen(this.modeSettings[SettingsMode.Finder].ImageSettings.AutoRange, this.OnFinderAutoRangeChanged, false);
       this.AddListen(camera.Connection.IsConnected, this.OnCameraConnected, false);
       this.AddListen(this.mode, this.OnModeChanged, false);
       this.AddAction(this.settings.AdvancedSettings.ResetAllSettings, this.ResetToFactorySettings);
@@ -91,7 +91,7 @@ namespace Infinity.Model
       this.Save();
     }
 
-    private void OnTempChanged()
+    private void OnFinderAutoRangeChanged()
     {
       
     }
