@@ -59,7 +59,7 @@ namespace ASCOM.Ixsalin
 
             // Every per-camera sensor control starts hidden and is wired here rather than in the
             // designer; cmboCameraType_SelectedIndexChanged and
-            // AssertIxsalinHorzionOptionsVisibility reveal only those the selected camera
+            // AssertIxsalinHorizonOptionsVisibility reveal only those the selected camera
             // supports.
             checkBoxCorrectColumns.Visible = false;
             checkBoxCorrectColumns.CheckedChanged += checkBoxCorrectColumns_CheckedChanged;
@@ -146,7 +146,7 @@ namespace ASCOM.Ixsalin
             var camIndex = cmboCameraType.SelectedIndex;
             if( camIndex < 0 ) return;
             cameras[camIndex].CameraSpecificOptions.IxsalinHorizonGOPresetMode.Value = ( global::Ixsalin.Image.IxsalinHorizonGOPresetMode )presetCombo.SelectedValue;
-            AssertIxsalinHorzionOptionsVisibility();
+            AssertIxsalinHorizonOptionsVisibility();
         }
 
         /// <summary>
@@ -156,7 +156,7 @@ namespace ASCOM.Ixsalin
         /// hides both even when ranges exist. Pad data and even illumination follow only their own
         /// HasOption flags.
         /// </summary>
-        private void AssertIxsalinHorzionOptionsVisibility()
+        private void AssertIxsalinHorizonOptionsVisibility()
         {
             var camIndex = cmboCameraType.SelectedIndex;
             if( camIndex < 0 ) return;
@@ -717,7 +717,7 @@ namespace ASCOM.Ixsalin
 
             var padOption = camOptions.IxsalinHorizonPadData;
             // The pad and even-illumination boxes keep their previous state when the camera lacks
-            // the option; AssertIxsalinHorzionOptionsVisibility then hides them.
+            // the option; AssertIxsalinHorizonOptionsVisibility then hides them.
             if( padOption.HasOption.Value ) padDataCheckBox.Checked = padOption.Value;
 
             var evenIlluminationOption = camOptions.IxsalinHorizonEvenIllumination;
@@ -725,7 +725,7 @@ namespace ASCOM.Ixsalin
 
             // Called here as well because the preset handler, which also calls it, runs only when
             // the preset selection actually changes.
-            AssertIxsalinHorzionOptionsVisibility();
+            AssertIxsalinHorizonOptionsVisibility();
             // OK is disabled in the designer and becomes usable only once a camera is chosen.
             cmdOK.Enabled = true;
         }
