@@ -132,17 +132,17 @@ namespace Infinity.VM {
 				this.stop.SetCanExecute(false);
 				this.takeImage.SetCanExecute(false);
 			} else {
-				var cstat = this.camera.Status.Value;
-				this.UpdateStruct(ref this.isPlaying, !(cstat == CameraStatus.Standby), "IsPlaying");
-				this.stop.SetCanExecute(!(cstat == CameraStatus.Standby));
-				this.takeImage.SetCanExecute(cstat == CameraStatus.Standby);
+				var cameraStatus = this.camera.Status.Value;
+				this.UpdateStruct(ref this.isPlaying, !(cameraStatus == CameraStatus.Standby), "IsPlaying");
+				this.stop.SetCanExecute(!(cameraStatus == CameraStatus.Standby));
+				this.takeImage.SetCanExecute(cameraStatus == CameraStatus.Standby);
 			}
 		}
 
 		private void AssertInfo() {
-			var cstat = this.camera.Status.Value;
+			var cameraStatus = this.camera.Status.Value;
 
-			if(cstat == CameraStatus.NotConnected || cstat == CameraStatus.Standby) {
+			if(cameraStatus == CameraStatus.NotConnected || cameraStatus == CameraStatus.Standby) {
 				this.UpdateString(ref this.timeToGo, string.Empty, "TimeToGo");
 				this.UpdateStruct(ref this.imagePercent, 0, "ImagePercent");
 				return;
