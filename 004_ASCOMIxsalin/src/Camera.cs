@@ -648,13 +648,13 @@ namespace ASCOM.Ixsalin
                 else
                 {
                     Log.LogMessage("Connected", "set to false");
-                    SharedResources.ConnectedCamera art;
-                    if (SharedResources.ConnectedCameras.TryGetValue(usbSerial, out art))
+                    SharedResources.ConnectedCamera cam;
+                    if (SharedResources.ConnectedCameras.TryGetValue(usbSerial, out cam))
                     {
-                        if ((System.Threading.Interlocked.Decrement(ref art.Connections) <= 0) && (art.Handle == hCamera))
+                        if ((System.Threading.Interlocked.Decrement(ref cam.Connections) <= 0) && (cam.Handle == hCamera))
                         {
                             ArtemisDLL.Direct.Disconnect(hCamera);
-                            SharedResources.ConnectedCameras.TryRemove(usbSerial, out art);
+                            SharedResources.ConnectedCameras.TryRemove(usbSerial, out cam);
                         }
                         hCamera = IntPtr.Zero;
                     }
