@@ -143,19 +143,19 @@ namespace CameraDriver.Core.VM
 
         private void Regen()
         {
-            SimpleArray<string> sa;
+            SimpleArray<string> exposureSpeedOptions;
             if (camera.CameraSpecificOptions.ExposureSpeed.Value.Options.Count >= 2)
             {
-                sa = new SimpleArray<string>();
-                sa.Add(camera.CameraSpecificOptions.ExposureSpeed.Value.Options[0], true);
-                sa.Add(camera.CameraSpecificOptions.ExposureSpeed.Value.Options[1], true);
+                exposureSpeedOptions = new SimpleArray<string>();
+                exposureSpeedOptions.Add(camera.CameraSpecificOptions.ExposureSpeed.Value.Options[0], true);
+                exposureSpeedOptions.Add(camera.CameraSpecificOptions.ExposureSpeed.Value.Options[1], true);
             }
             else
             {
-                sa = new SimpleArray<string>();
+                exposureSpeedOptions = new SimpleArray<string>();
 
             }
-            sc.SetExposureSpeed(new SmartHandlerOptions<ushort>(camera.CameraSpecificOptions.ExposureSpeed.Value.Value, sa));            
+            sc.SetExposureSpeed(new SmartHandlerOptions<ushort>(camera.CameraSpecificOptions.ExposureSpeed.Value.Value, exposureSpeedOptions));            
             Settings.RegenTypes();
             SetEnabledAndVis();
         }
