@@ -15,9 +15,9 @@ namespace Ixsalin.Image
             MaxFocus = 100;
         }
 
-        public void SetAperautre(int value)
+        public void SetAperture(int value)
         {
-            Aperature = Math.Max(MinAperture, Math.Min(MaxAperture, value));
+            Aperture = Math.Max(MinAperture, Math.Min(MaxAperture, value));
         }
 
         public void SetFocus(int value)
@@ -25,7 +25,7 @@ namespace Ixsalin.Image
             Focus = Math.Max(MinFocus, Math.Min(MaxFocus, value));
         }
 
-        public int Aperature { get; private set; }
+        public int Aperture { get; private set; }
         public int MaxAperture { get; private set; }
         public int MinAperture { get; private set; }
         public int Focus { get; private set; }
