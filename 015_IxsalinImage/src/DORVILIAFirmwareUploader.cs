@@ -6,7 +6,7 @@ namespace Ixsalin.Image
 {
     public class DORVILIAFirmwareUploader : IFirmwareUploader
     {
-        public ISmartHandler<bool> CanUploadFirmare
+        public ISmartHandler<bool> CanUploadFirmware
         {
             get { throw new System.NotSupportedException(); }
         }

@@ -51,7 +51,7 @@ namespace Ixsalin.Image
         }
 
         /// <inheritdocs />
-        public ISmartHandler<bool> CanUploadFirmare
+        public ISmartHandler<bool> CanUploadFirmware
         {
             get
             {

@@ -25,7 +25,7 @@ namespace Ixsalin.Image
             return false;
         }
 
-        public ISmartHandler<bool> CanUploadFirmare
+        public ISmartHandler<bool> CanUploadFirmware
         {
             get
             {

@@ -33,7 +33,7 @@ namespace Ixsalin.Image
             }
             else
             {
-                canUploadFirmware.SetHandler(value.CanUploadFirmare);
+                canUploadFirmware.SetHandler(value.CanUploadFirmware);
             }
         }
 
@@ -60,7 +60,7 @@ namespace Ixsalin.Image
         }
 
         /// <inheritdocs />
-        public ISmartHandler<bool> CanUploadFirmare
+        public ISmartHandler<bool> CanUploadFirmware
         {
             get
             {

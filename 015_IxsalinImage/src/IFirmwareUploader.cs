@@ -4,7 +4,7 @@ namespace Ixsalin.Image
 {
 	public interface IFirmwareUploader
 	{
-		ISmartHandler<bool> CanUploadFirmare { get; }
+		ISmartHandler<bool> CanUploadFirmware { get; }
 		bool UploadFirmware(string file, out ArtemisError error);
 		bool UploadFirmware(byte[] data, out ArtemisError error);
 	}
