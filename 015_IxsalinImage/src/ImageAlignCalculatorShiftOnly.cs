@@ -61,7 +61,7 @@ namespace Ixsalin.Image
             var usefulStars2 = RemoveStarsSmallerThan(stars2, 1.5D);
 
             //Match up the stars
-            var pairedStars = StarMatcher.CalulatePairs(usefulStars1, usefulStars2);
+            var pairedStars = StarMatcher.CalculatePairs(usefulStars1, usefulStars2);
             var topPairs = TrimPairs(pairedStars, 10);
 
             //Calculate the mean shift from image2 to image 1

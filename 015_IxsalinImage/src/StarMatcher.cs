@@ -15,7 +15,7 @@ namespace Ixsalin.Image
       /// <param name="setA"></param>
       /// <param name="setB"></param>
       /// <returns></returns>
-      public static IArray<IStarPair> CalulatePairs(IArray<IImageStar> setA, IArray<IImageStar> setB)
+      public static IArray<IStarPair> CalculatePairs(IArray<IImageStar> setA, IArray<IImageStar> setB)
       {
          Dictionary<int, IStarPair> pairs = new Dictionary<int, IStarPair>();
          int countA = setA.Count;
