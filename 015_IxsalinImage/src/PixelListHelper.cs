@@ -317,7 +317,7 @@ namespace Ixsalin.Image
         }
 
 
-        public static ushort[] ObtainNeightbours(ushort[] pixels, int iData, int width, int height, int nPixel)
+        public static ushort[] ObtainNeighbours(ushort[] pixels, int iData, int width, int height, int nPixel)
         {
             if (iData < width)
             {
@@ -408,7 +408,7 @@ namespace Ixsalin.Image
                     };
             }
         }
-        public unsafe static ushort[] ObtainNeightbours(ushort* pixels, int iData, int width, int height, int nPixel)
+        public unsafe static ushort[] ObtainNeighbours(ushort* pixels, int iData, int width, int height, int nPixel)
         {
             if (iData < width)
             {
@@ -502,26 +502,26 @@ namespace Ixsalin.Image
 
         public static double AverageNeighbour(ushort[] pixels, int iData, int width, int height, int nPixel)
         {
-            return Equation.Average(ObtainNeightbours(pixels, iData, width, height, nPixel));
+            return Equation.Average(ObtainNeighbours(pixels, iData, width, height, nPixel));
         }
 
         public unsafe static double AverageNeighbour(ushort* pixels, int iData, int width, int height, int nPixel)
         {
-            return Equation.Average(ObtainNeightbours(pixels, iData, width, height, nPixel));
+            return Equation.Average(ObtainNeighbours(pixels, iData, width, height, nPixel));
         }
         public static ushort AverageNeighbourUShort(ushort[] pixels, int iData, int width, int height, int nPixel)
         {
-            return (ushort)(Equation.Average(ObtainNeightbours(pixels, iData, width, height, nPixel)) + 0.5);
+            return (ushort)(Equation.Average(ObtainNeighbours(pixels, iData, width, height, nPixel)) + 0.5);
         }
 
         public unsafe static ushort AverageNeighbourUShort(ushort* pixels, int iData, int width, int height, int nPixel)
         {
-            return (ushort)(Equation.Average(ObtainNeightbours(pixels, iData, width, height, nPixel)) + 0.5);
+            return (ushort)(Equation.Average(ObtainNeighbours(pixels, iData, width, height, nPixel)) + 0.5);
         }
 
         public static double BoundedAverageNeighbour(ushort[] pixels, int iData, int width, int height, int nPixel, double maxValue)
         {
-            var array = ObtainNeightbours(pixels, iData, width, height, nPixel);
+            var array = ObtainNeighbours(pixels, iData, width, height, nPixel);
 
             var remaining = new ushort[array.Length];
             int n = 0;
