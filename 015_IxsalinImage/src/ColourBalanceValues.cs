@@ -121,7 +121,7 @@ namespace Ixsalin.Image
     /// </summary>
     public class ColourBalance : BaseSimpleUpdatable, IColourBalance
     {
-        public static AutoColourBalanceCalculatorType ColourBlanceTypeDefault = AutoColourBalanceCalculatorType.AutoAdjust;
+        public static AutoColourBalanceCalculatorType ColourBalanceTypeDefault = AutoColourBalanceCalculatorType.AutoAdjust;
         private IAutoColourBalanceCalculator autoBalanceCalculator;
 
         private ISmartFireAndForget<IPreFilteredImage> latestImage;
@@ -144,7 +144,7 @@ namespace Ixsalin.Image
             this.BlueStretch = SmartRangeDouble.CreateLinear(0.1, 5.0, 1.0, 0.01);
 
             this.UseOriginalCB = new SmartHandler<bool>(false);
-            this.ColourBalanceType = new SmartHandler<AutoColourBalanceCalculatorType>(ColourBlanceTypeDefault);
+            this.ColourBalanceType = new SmartHandler<AutoColourBalanceCalculatorType>(ColourBalanceTypeDefault);
             this.autoBalanceCalculator = AutoColourBalanceCalculators.AdjustStretch;
 
             AddListen(this.RedOffset.Value, CheckValues);

@@ -12,7 +12,7 @@ namespace Ixsalin.Image
             NmrSD = Core.SmartRangeDouble.CreateLinear(0.1, 10.0, 2.5, 0.1);
             BoundToRange = new Core.SmartHandler<bool>(true);
 
-            ColourBalType = new Core.SmartHandler<AutoColourBalanceCalculatorType>(ColourBalance.ColourBlanceTypeDefault);
+            ColourBalType = new Core.SmartHandler<AutoColourBalanceCalculatorType>(ColourBalance.ColourBalanceTypeDefault);
 
             Saturation = Core.SmartRangeInt.CreateLinear(-100, 100, 0, 1);
             Brightness = Core.SmartRangeInt.CreateLinear(-100, 100, 0, 1);
