@@ -92,7 +92,7 @@ namespace Ixsalin.Image
 			{
 				if (this.port.IsOpen)
 				{
-					if (this.isDataRecieved)
+					if (this.isDataReceived)
 					{
 						this.parseError = false;
 						this._getCurrent.Reset();
@@ -129,7 +129,7 @@ namespace Ixsalin.Image
 
 		public void ReceiveCurrentData(object sender, EventArgs e)
 		{
-			this.isDataRecieved = false;
+			this.isDataReceived = false;
 
 			if (!decimal.TryParse(((SerialPort)sender).ReadExisting(), out this.tCurrent))
 			{
@@ -140,7 +140,7 @@ namespace Ixsalin.Image
 				this.current.Value = this.tCurrent;
 			}
 
-			this.isDataRecieved = true;
+			this.isDataReceived = true;
 			this._getCurrent.Set();
 		}
 		#endregion
@@ -158,7 +158,7 @@ namespace Ixsalin.Image
 		private AutoResetEvent _getCurrent;
 		private SmartHandler<string> psuName;
 		private ThreadSafeSmartHandler<decimal> current;
-		private bool isDataRecieved = true;
+		private bool isDataReceived = true;
 		private bool parseError;
 		private bool isPsuRunning;
 
