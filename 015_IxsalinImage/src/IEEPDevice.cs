@@ -8,6 +8,6 @@ namespace Ixsalin.Image
 
         ArtemisError WriteToEEPROM(int address, IArray<byte> data);
 
-        ArtemisError ReadFromEEPROM(int addresss, int length, out IArray<byte> data);
+        ArtemisError ReadFromEEPROM(int address, int length, out IArray<byte> data);
     }  
 }
