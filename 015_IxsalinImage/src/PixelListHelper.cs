@@ -657,11 +657,11 @@ namespace Ixsalin.Image
             ushort[] merged = new ushort[nPixel];
 
             using (var redP = red.CreatePixelPointer())
-            using (var greeP = green.CreatePixelPointer())
+            using (var greenP = green.CreatePixelPointer())
             using (var blueP = blue.CreatePixelPointer())
             {
                 ushort* pRed = redP.Pointer;
-                ushort* pGreen = greeP.Pointer;
+                ushort* pGreen = greenP.Pointer;
                 ushort* pBlue = blueP.Pointer;
 
                 int miR = -1, iB = width - 1;
