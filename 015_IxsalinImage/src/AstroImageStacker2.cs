@@ -313,7 +313,7 @@ namespace Ixsalin.Image
 
                 IImageAlignParameters alignParameters;
                 IImageCombinerParameters combineParameters;
-                IImageAlignCalculatorItermediateResults result;
+                IImageAlignCalculatorIntermediateResults result;
                 bool aligned = (this.t_Settings.UseImageAligner.Value ? this.t_AlignCalculator : ImageAlignCalculator.NoMovement).Calculate(
                     this.t_StackedImage, 
                     this.t_Image, out alignParameters, out result, null, stars);

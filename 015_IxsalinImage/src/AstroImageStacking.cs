@@ -239,7 +239,7 @@ namespace Ixsalin.Image
                 return stackedImage.Value;
             }
 
-            IImageAlignCalculatorItermediateResults alignIntermediateResults;
+            IImageAlignCalculatorIntermediateResults alignIntermediateResults;
             IImageAlignParameters alignParams;
             IImageAlignCalculator calculator = UseImageAligner.Value ? alignCalculator : ImageAlignCalculator.NoMovement;
 

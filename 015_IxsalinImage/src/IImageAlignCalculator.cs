@@ -10,7 +10,7 @@ namespace Ixsalin.Image
 			IImage one, 
 			IImage two, 
 			out IImageAlignParameters param,
-			out IImageAlignCalculatorItermediateResults results,
+			out IImageAlignCalculatorIntermediateResults results,
 			IArray<IImageStar> oneStars = null,
 			IArray<IImageStar> twoStars = null);
 

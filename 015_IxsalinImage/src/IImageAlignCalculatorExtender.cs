@@ -15,7 +15,7 @@ namespace Ixsalin.Image
         /// <returns>System.Boolean.</returns>
         public static bool Calculate(this IImageAlignCalculator calculator, IImage one, IImage two, out IImageAlignParameters param)
         {
-            IImageAlignCalculatorItermediateResults results;
+            IImageAlignCalculatorIntermediateResults results;
             return calculator.Calculate(one, two, out param, out results);
         }
     }

@@ -10,6 +10,6 @@ namespace Ixsalin.Image
 		double FWHM { get; }
 		IArray<IImageStar> RawStars { get; }
 		IImageQualityEvaluatorIntermediateResults QualityResults { get; }
-		IImageAlignCalculatorItermediateResults AlignResults { get; }
+		IImageAlignCalculatorIntermediateResults AlignResults { get; }
 	}
 }

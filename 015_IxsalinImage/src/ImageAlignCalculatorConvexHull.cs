@@ -9,7 +9,7 @@ namespace Ixsalin.Image
     {
         private IStarExtractor starExtractor;
 
-        private ImageAlignCalculatorItermediateImageResults image1Results;
+        private ImageAlignCalculatorIntermediateImageResults image1Results;
 
         public ImageAlignCalculatorConvexHull(IStarExtractor starExtractor)
         {
@@ -21,7 +21,7 @@ namespace Ixsalin.Image
             image1Results = null;
         }
 
-        public bool Calculate(IImage one, IImage two, out IImageAlignParameters param, out IImageAlignCalculatorItermediateResults results, IArray<IImageStar> oneStars = null, IArray<IImageStar> twoStars = null)
+        public bool Calculate(IImage one, IImage two, out IImageAlignParameters param, out IImageAlignCalculatorIntermediateResults results, IArray<IImageStar> oneStars = null, IArray<IImageStar> twoStars = null)
         {
             Stopwatch sw = Stopwatch.StartNew();
 
@@ -74,7 +74,7 @@ namespace Ixsalin.Image
             return true;
         }
 
-        private bool CalculateMatchedPairs(IArray<Point2D> points1, IArray<Point2D> points2, ImageAlignCalculatorItermediateImageResults image2Results, IMatchedPointsChecker checker)
+        private bool CalculateMatchedPairs(IArray<Point2D> points1, IArray<Point2D> points2, ImageAlignCalculatorIntermediateImageResults image2Results, IMatchedPointsChecker checker)
         {
             //first pass - use all the points
             var hullPoints1 = ConvexHullCalculator.Calculate(points1);
@@ -146,7 +146,7 @@ namespace Ixsalin.Image
             return newPairs;
         }
 
-        private ImageAlignCalculatorItermediateImageResults CalcImageResults(IImage image, IArray<IImageStar> stars)
+        private ImageAlignCalculatorIntermediateImageResults CalcImageResults(IImage image, IArray<IImageStar> stars)
         {
             var s1 = stars ?? starExtractor.ExtractStars(image);
             IArray<IImageStar> s2;
@@ -154,7 +154,7 @@ namespace Ixsalin.Image
             var useful1 = ImageStar.RemoveStarsSmallerThan(s2, 1.5);
 
             //create intermediate results
-            return new ImageAlignCalculatorItermediateImageResults(s1, hotPixels1, useful1);
+            return new ImageAlignCalculatorIntermediateImageResults(s1, hotPixels1, useful1);
         }
     }
 
@@ -163,11 +163,11 @@ namespace Ixsalin.Image
     public class ImageAlignParamCalculator : IMatchedPointsChecker
     {
         private ImageAlignParameters param;
-        private ImageAlignCalculatorItermediateResults intermediateResults;
-        private ImageAlignCalculatorItermediateImageResults image1Results;
-        private ImageAlignCalculatorItermediateImageResults image2Results;
+        private ImageAlignCalculatorIntermediateResults intermediateResults;
+        private ImageAlignCalculatorIntermediateImageResults image1Results;
+        private ImageAlignCalculatorIntermediateImageResults image2Results;
 
-        public ImageAlignParamCalculator(ImageAlignCalculatorItermediateImageResults image1Results, ImageAlignCalculatorItermediateImageResults image2Results)
+        public ImageAlignParamCalculator(ImageAlignCalculatorIntermediateImageResults image1Results, ImageAlignCalculatorIntermediateImageResults image2Results)
         {
             this.image1Results = image1Results;
             this.image2Results = image2Results;
@@ -196,7 +196,7 @@ namespace Ixsalin.Image
 
             //update our val
             param = new ImageAlignParameters(rotation, centre1, shift, 1.0);
-            intermediateResults = new ImageAlignCalculatorItermediateResults(image1Results, image2Results, starPairs, param);
+            intermediateResults = new ImageAlignCalculatorIntermediateResults(image1Results, image2Results, starPairs, param);
 
             //now let sure all points now match
             return CheckParamsAreGood(matchedPairs, param);
@@ -359,7 +359,7 @@ namespace Ixsalin.Image
             get { return param; }
         }
 
-        public IImageAlignCalculatorItermediateResults IntermediateResults
+        public IImageAlignCalculatorIntermediateResults IntermediateResults
         {
             get { return intermediateResults; }
         }

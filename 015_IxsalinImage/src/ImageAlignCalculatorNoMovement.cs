@@ -24,10 +24,10 @@ namespace Ixsalin.Image
         /// <param name="oneStars">The one stars.</param>
         /// <param name="twoStars">The two stars.</param>
         /// <returns><c>true</c> if succeeded, <c>false</c> otherwise.</returns>
-        public bool Calculate(IImage one, IImage two, out IImageAlignParameters param, out IImageAlignCalculatorItermediateResults results, IArray<IImageStar> oneStars = null, IArray<IImageStar> twoStars = null)
+        public bool Calculate(IImage one, IImage two, out IImageAlignParameters param, out IImageAlignCalculatorIntermediateResults results, IArray<IImageStar> oneStars = null, IArray<IImageStar> twoStars = null)
         {
             param = new ImageAlignParameters(Angle.Zero, Point2D.Zero, DPoint2D.Zero, 1.0);
-            results = ImageAlignCalculatorItermediateResults.Empty;
+            results = ImageAlignCalculatorIntermediateResults.Empty;
             return true;
         }
     }

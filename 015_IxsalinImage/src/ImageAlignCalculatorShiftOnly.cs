@@ -37,7 +37,7 @@ namespace Ixsalin.Image
             usefulStars1 = null;
         }
 
-        public bool Calculate(IImage image1, IImage image2, out IImageAlignParameters param, out IImageAlignCalculatorItermediateResults results, IArray<IImageStar> oneStars = null, IArray<IImageStar> twoStars = null)
+        public bool Calculate(IImage image1, IImage image2, out IImageAlignParameters param, out IImageAlignCalculatorIntermediateResults results, IArray<IImageStar> oneStars = null, IArray<IImageStar> twoStars = null)
         {
             App.Start(IxsalinImagePerformanceSections.ImageAlign);
 
@@ -68,8 +68,8 @@ namespace Ixsalin.Image
             var avShift = StarCalculator.CalculateAverageShift(topPairs);
 
             //set up return values
-            var one = new ImageAlignCalculatorItermediateImageResults(stars1, hotPixels1, usefulStars1);
-            var two = new ImageAlignCalculatorItermediateImageResults(stars2, hotPixels2, usefulStars2);
+            var one = new ImageAlignCalculatorIntermediateImageResults(stars1, hotPixels1, usefulStars1);
+            var two = new ImageAlignCalculatorIntermediateImageResults(stars2, hotPixels2, usefulStars2);
 
             //Calculate new Sigmas
             var newSigma1 = new Stats();
@@ -88,7 +88,7 @@ namespace Ixsalin.Image
 
             App.Stop(IxsalinImagePerformanceSections.ImageAlign);
             param = new ImageAlignParameters(Angle.Zero, Point2D.Zero, avShift, 1.0);
-            results = new ImageAlignCalculatorItermediateResults(one, two, pairedStars, param);
+            results = new ImageAlignCalculatorIntermediateResults(one, two, pairedStars, param);
             return true;
         }
 

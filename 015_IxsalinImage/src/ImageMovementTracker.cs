@@ -31,8 +31,8 @@ namespace Ixsalin.Image {
             if (prevImage != null) {
                 imageAlignCalc.Reset();
                 IImageAlignParameters result;
-                IImageAlignCalculatorItermediateResults itermed;
-                if (!imageAlignCalc.Calculate(image, prevImage, out result, out itermed, stars, prevStars)) {
+                IImageAlignCalculatorIntermediateResults intermediateResults;
+                if (!imageAlignCalc.Calculate(image, prevImage, out result, out intermediateResults, stars, prevStars)) {
                     double bestRadius = 0;
                     IImageStar star = null;
                     foreach (IImageStar s in stars) {

@@ -9,7 +9,7 @@ namespace Ixsalin.Image
         /// <summary>
         /// Creates a new ImagePlus
         /// </summary>
-        public ImagePlus(IImage image, double fwhm, IArray<IImageStar> rawStars, IImageQualityEvaluatorIntermediateResults qualityResults, IImageAlignCalculatorItermediateResults alignResults)
+        public ImagePlus(IImage image, double fwhm, IArray<IImageStar> rawStars, IImageQualityEvaluatorIntermediateResults qualityResults, IImageAlignCalculatorIntermediateResults alignResults)
         {
             this.Image = image;
             this.FWHM = fwhm;
@@ -30,7 +30,7 @@ namespace Ixsalin.Image
 
         public IImageQualityEvaluatorIntermediateResults QualityResults { get; private set; }
 
-        public IImageAlignCalculatorItermediateResults AlignResults { get; private set; }
+        public IImageAlignCalculatorIntermediateResults AlignResults { get; private set; }
 
         public IImagePlus Clone()
         {

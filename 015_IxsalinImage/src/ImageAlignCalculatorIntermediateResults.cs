@@ -5,18 +5,18 @@ namespace Ixsalin.Image
     /// <summary>
     /// Interface that returns intermediate results.
     /// </summary>
-    public class ImageAlignCalculatorItermediateResults : IImageAlignCalculatorItermediateResults
+    public class ImageAlignCalculatorIntermediateResults : IImageAlignCalculatorIntermediateResults
     {
-        private static ImageAlignCalculatorItermediateResults empty = new ImageAlignCalculatorItermediateResults(
-                    ImageAlignCalculatorItermediateImageResults.Empty, 
-                    ImageAlignCalculatorItermediateImageResults.Empty,
+        private static ImageAlignCalculatorIntermediateResults empty = new ImageAlignCalculatorIntermediateResults(
+                    ImageAlignCalculatorIntermediateImageResults.Empty, 
+                    ImageAlignCalculatorIntermediateImageResults.Empty,
                     SimpleArray<IStarPair>.Empty, 
                     ImageAlignParameters.Empty);
 
         /// <summary>
-        /// Gets an empty instance of <see cref="IImageAlignCalculatorItermediateResults"/>
+        /// Gets an empty instance of <see cref="IImageAlignCalculatorIntermediateResults"/>
         /// </summary>
-        public static IImageAlignCalculatorItermediateResults Empty
+        public static IImageAlignCalculatorIntermediateResults Empty
         {
             get
             {
@@ -25,13 +25,13 @@ namespace Ixsalin.Image
         }
 
         /// <summary>
-        /// Initializes a new instance of the <see cref="ImageAlignCalculatorItermediateResults"/> class.
+        /// Initializes a new instance of the <see cref="ImageAlignCalculatorIntermediateResults"/> class.
         /// </summary>
         /// <param name="image1">The image1.</param>
         /// <param name="image2">The image2.</param>
         /// <param name="pairs">The pairs.</param>
         /// <param name="alignParams">The align params.</param>
-        public ImageAlignCalculatorItermediateResults(IImageAlignCalculatorItermediateImageResults image1, IImageAlignCalculatorItermediateImageResults image2, IArray<IStarPair> pairs, IImageAlignParameters alignParams)
+        public ImageAlignCalculatorIntermediateResults(IImageAlignCalculatorIntermediateImageResults image1, IImageAlignCalculatorIntermediateImageResults image2, IArray<IStarPair> pairs, IImageAlignParameters alignParams)
         {
             this.Image1 = image1;
             this.Image2 = image2;
@@ -42,12 +42,12 @@ namespace Ixsalin.Image
         /// <summary>
         /// Gets or sets the image1.
         /// </summary>
-        public IImageAlignCalculatorItermediateImageResults Image1 { get; set; }
+        public IImageAlignCalculatorIntermediateImageResults Image1 { get; set; }
 
         /// <summary>
         /// Gets or sets the image2.
         /// </summary>
-        public IImageAlignCalculatorItermediateImageResults Image2 { get; set; }
+        public IImageAlignCalculatorIntermediateImageResults Image2 { get; set; }
 
         /// <summary>
         /// Gets or sets the pairs.

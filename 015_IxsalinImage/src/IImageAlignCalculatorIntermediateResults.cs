@@ -2,7 +2,7 @@ using Ixsalin.Core;
 
 namespace Ixsalin.Image
 {
-	public interface IImageAlignCalculatorItermediateImageResults
+	public interface IImageAlignCalculatorIntermediateImageResults
 	{
 		IArray<IImageStar> RawStars { get; }
 		IArray<IHotPixel> HotPixels { get; }
@@ -10,13 +10,13 @@ namespace Ixsalin.Image
 		IConvexHull ConvexHull { get; }
 	}
 
-	public interface IImageAlignCalculatorItermediateResults
+	public interface IImageAlignCalculatorIntermediateResults
 	{
-		IImageAlignCalculatorItermediateImageResults Image1
+		IImageAlignCalculatorIntermediateImageResults Image1
 		{
 			get;
 		}
-		IImageAlignCalculatorItermediateImageResults Image2
+		IImageAlignCalculatorIntermediateImageResults Image2
 		{
 			get;
 		}

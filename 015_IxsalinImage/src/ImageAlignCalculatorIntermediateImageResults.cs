@@ -5,14 +5,14 @@ namespace Ixsalin.Image
     /// <summary>
     /// Interface that returns intermediate image results.
     /// </summary>
-    public class ImageAlignCalculatorItermediateImageResults : IImageAlignCalculatorItermediateImageResults
+    public class ImageAlignCalculatorIntermediateImageResults : IImageAlignCalculatorIntermediateImageResults
     {
-        private static ImageAlignCalculatorItermediateImageResults empty = new ImageAlignCalculatorItermediateImageResults(SimpleArray<IImageStar>.Empty, SimpleArray<IHotPixel>.Empty, SimpleArray<IImageStar>.Empty);
+        private static ImageAlignCalculatorIntermediateImageResults empty = new ImageAlignCalculatorIntermediateImageResults(SimpleArray<IImageStar>.Empty, SimpleArray<IHotPixel>.Empty, SimpleArray<IImageStar>.Empty);
 
         /// <summary>
         /// Gets an empty image results object.
         /// </summary>
-        public static IImageAlignCalculatorItermediateImageResults Empty
+        public static IImageAlignCalculatorIntermediateImageResults Empty
         {
             get
             {
@@ -21,12 +21,12 @@ namespace Ixsalin.Image
         }
 
         /// <summary>
-        /// Initializes a new instance of the <see cref="ImageAlignCalculatorItermediateImageResults"/> class.
+        /// Initializes a new instance of the <see cref="ImageAlignCalculatorIntermediateImageResults"/> class.
         /// </summary>
         /// <param name="rawStars">The raw stars.</param>
         /// <param name="hotPixels">The hot pixels.</param>
         /// <param name="usefulStars">The useful stars.</param>
-        public ImageAlignCalculatorItermediateImageResults(IArray<IImageStar> rawStars, IArray<IHotPixel> hotPixels, IArray<IImageStar> usefulStars)
+        public ImageAlignCalculatorIntermediateImageResults(IArray<IImageStar> rawStars, IArray<IHotPixel> hotPixels, IArray<IImageStar> usefulStars)
         {
             this.RawStars = rawStars;
             this.HotPixels = hotPixels;
