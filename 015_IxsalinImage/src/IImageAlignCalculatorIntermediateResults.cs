@@ -6,7 +6,7 @@ namespace Ixsalin.Image
 	{
 		IArray<IImageStar> RawStars { get; }
 		IArray<IHotPixel> HotPixels { get; }
-		IArray<IImageStar> UsefullStars { get; }
+		IArray<IImageStar> UsefulStars { get; }
 		IConvexHull ConvexHull { get; }
 	}
 

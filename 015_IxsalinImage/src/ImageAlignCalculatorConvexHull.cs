@@ -35,8 +35,8 @@ namespace Ixsalin.Image
             var image2Results = CalcImageResults(two, twoStars);
 
             //convert the array of stars into an array of points
-            var points1 = image1Results.UsefullStars.Convert<Point2D, IImageStar>(s => s.Position);
-            var points2 = image2Results.UsefullStars.Convert<Point2D, IImageStar>(s => s.Position);
+            var points1 = image1Results.UsefulStars.Convert<Point2D, IImageStar>(s => s.Position);
+            var points2 = image2Results.UsefulStars.Convert<Point2D, IImageStar>(s => s.Position);
 
             //calculate our params checker
             var params1 = new ImageAlignParamCalculator(image1Results, image2Results);
@@ -178,8 +178,8 @@ namespace Ixsalin.Image
             IArray<IImageStar> stars1, stars2;
             IArray<IStarPair> starPairs = CreateStarPairs(matchedPairs, out stars1, out stars2);
 
-            image1Results.UsefullStars = stars1;
-            image2Results.UsefullStars = stars2;
+            image1Results.UsefulStars = stars1;
+            image2Results.UsefulStars = stars2;
 
             //now calculate params
             var centre1 = CalculateCentreAverage(stars1);

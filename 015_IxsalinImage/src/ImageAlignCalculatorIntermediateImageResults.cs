@@ -30,7 +30,7 @@ namespace Ixsalin.Image
         {
             this.RawStars = rawStars;
             this.HotPixels = hotPixels;
-            this.UsefullStars = usefulStars;
+            this.UsefulStars = usefulStars;
         }
 
         /// <summary>
@@ -46,7 +46,7 @@ namespace Ixsalin.Image
         /// <summary>
         /// Gets or sets the useful stars.
         /// </summary>
-        public IArray<IImageStar> UsefullStars { get; set; }
+        public IArray<IImageStar> UsefulStars { get; set; }
 
         /// <summary>
         /// Gets or sets the convex hull.

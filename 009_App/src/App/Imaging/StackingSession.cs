@@ -84,7 +84,7 @@ namespace App.Imaging
                     return null;
                 }
 
-                return this.alignment.Image1.UsefullStars;
+                return this.alignment.Image1.UsefulStars;
             }
         }
 

@@ -6,11 +6,11 @@ namespace App.Imaging
         /// <summary>
         /// Creates a <see cref="StarField"/>.
         /// </summary>
-        public StarField(IItemList<IFrameStatistics> rawStars, IItemList<IHotPixel> hotPixels, IItemList<IFrameStatistics> usefullStars)
+        public StarField(IItemList<IFrameStatistics> rawStars, IItemList<IHotPixel> hotPixels, IItemList<IFrameStatistics> usefulStars)
         {
             this.RawStars = rawStars;
             this.HotPixels = hotPixels;
-            this.UsefullStars = usefullStars;
+            this.UsefulStars = usefulStars;
         }
         /// <summary>
         /// Empty <see cref="StarField"/>.
@@ -59,15 +59,15 @@ namespace App.Imaging
         /// <summary>
         /// Gets or sets the useful <see cref="IFrameStatistics"/>s contained in this <see cref="StarField"/>.
         /// </summary>
-        public IItemList<IFrameStatistics> UsefullStars
+        public IItemList<IFrameStatistics> UsefulStars
         {
             get
             {
-                return usefullStars;
+                return usefulStars;
             }
             set
             {
-                usefullStars = value;
+                usefulStars = value;
             }
         }
         /// <summary>
@@ -89,7 +89,7 @@ namespace App.Imaging
 
         private IItemList<IFrameStatistics> rawStars;
         private IItemList<IHotPixel> hotPixels;
-        private IItemList<IFrameStatistics> usefullStars;
+        private IItemList<IFrameStatistics> usefulStars;
         private IHullData convexHull;
 
         #endregion

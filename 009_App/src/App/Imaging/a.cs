@@ -204,7 +204,7 @@ namespace App.Imaging
 			get;
 		}
 
-		IItemList<IFrameStatistics> UsefullStars
+		IItemList<IFrameStatistics> UsefulStars
 		{
 			get;
 		}
