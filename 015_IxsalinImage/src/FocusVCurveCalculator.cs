@@ -50,9 +50,9 @@ namespace Ixsalin.Image
 		public bool IsValid { get; private set; }
 	}
 	
-	public static class IFocusVCurveCalcualtorExtender
+	public static class IFocusVCurveCalculatorExtender
 	{
-		public static double BestFocusPosition(this IFocusVCurveCalcualtor calculator)
+		public static double BestFocusPosition(this IFocusVCurveCalculator calculator)
 		{
 			return calculator.Result.C;
 		}
@@ -61,7 +61,7 @@ namespace Ixsalin.Image
 	/// <summary>
 	/// Calculates best expected focus position when given a list of focus positions s.t. the minimum value is at the focus position.
 	/// </summary>
-	public class FocusVCurveCalculator : IFocusVCurveCalcualtor
+	public class FocusVCurveCalculator : IFocusVCurveCalculator
 	{
 		private struct Params
 		{

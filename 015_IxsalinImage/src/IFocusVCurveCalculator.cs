@@ -1,6 +1,6 @@
 namespace Ixsalin.Image
 {
-	public interface IFocusVCurveCalcualtor
+	public interface IFocusVCurveCalculator
 	{
 		IFocusVCurveParams Result { get; }
 	}
