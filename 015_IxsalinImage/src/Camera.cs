@@ -12,7 +12,7 @@ namespace Ixsalin.Image
     /// <summary>
     /// Implements <see cref="ICamera"/>
     /// </summary>
-    public class Camera : CameraBase, IManagableRealCamera
+    public class Camera : CameraBase, IManageableRealCamera
     {
         #region Static data
         static EmptyCamera empty = new EmptyCamera();
@@ -20,11 +20,11 @@ namespace Ixsalin.Image
         #endregion
 
         #region Static Members
-        public static IManagableCamera Empty
+        public static IManageableCamera Empty
         {
             get { return empty; }
         }
-        public static IManagableRealCamera EmptyReal
+        public static IManageableRealCamera EmptyReal
         {
             get { return emptyReal; }
         }

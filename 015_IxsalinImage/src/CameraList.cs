@@ -30,9 +30,9 @@ namespace Ixsalin.Image
 		private class CameraCounter
 		{
 			private int count;
-			private IManagableCamera camera;
+			private IManageableCamera camera;
 
-			public CameraCounter(IManagableCamera camera)
+			public CameraCounter(IManageableCamera camera)
 			{
 				this.camera = camera;
 				camera.Connect();
@@ -69,7 +69,7 @@ namespace Ixsalin.Image
 				return true;
 			}
 
-			public IManagableCamera Camera { get { return this.camera; } }
+			public IManageableCamera Camera { get { return this.camera; } }
 		}
 
 		private IArtemisDLL artemisDLL;
@@ -275,7 +275,7 @@ namespace Ixsalin.Image
 			return result;
 		}
 
-		private IManagableCamera CreateCamera(CameraType type, int deviceNumber)
+		private IManageableCamera CreateCamera(CameraType type, int deviceNumber)
 		{
 			switch (type)
 			{

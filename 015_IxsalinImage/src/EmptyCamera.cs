@@ -4,7 +4,7 @@ using Ixsalin.Core;
 
 namespace Ixsalin.Image
 {
-    public class EmptyCamera : CameraBase, IManagableCamera, IAvailableCamera
+    public class EmptyCamera : CameraBase, IManageableCamera, IAvailableCamera
     {
         #region Construction
         public EmptyCamera()

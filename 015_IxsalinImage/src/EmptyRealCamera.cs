@@ -6,7 +6,7 @@ namespace Ixsalin.Image
     /// <summary>
     /// An object that represents an empty real camera.
     /// </summary>
-    public class EmptyRealCamera : EmptyCamera, IManagableRealCamera
+    public class EmptyRealCamera : EmptyCamera, IManageableRealCamera
     {
         /// <summary>
         /// Constructor

@@ -4,7 +4,7 @@ namespace Ixsalin.Image
     {
     }
 
-    public interface IManagableRealCamera : IRealCamera, IManagableCamera
+    public interface IManageableRealCamera : IRealCamera, IManageableCamera
     {
     }
 

@@ -42,7 +42,7 @@ namespace Ixsalin.Image
         ISetableSmartHandler<bool> IsBinning { get; }
     }
 
-    public interface IDemoCamEditor : IManagableCamera
+    public interface IDemoCamEditor : IManageableCamera
     {
         bool IsOn { get; set; }
         

@@ -50,7 +50,7 @@ namespace Ixsalin.Image
     /// <summary>
     /// Defines a multi-camera connection factory.
     /// </summary>
-    public interface IMultiCameraConnectionFactory<T> where T : IManagableCameraConnection
+    public interface IMultiCameraConnectionFactory<T> where T : IManageableCameraConnection
     {
         T Create(ITimingHelper timing, IntPtr handle);
     }
@@ -62,7 +62,7 @@ namespace Ixsalin.Image
     /// <summary>
     /// Defines a multi-camera connection object.
     /// </summary>
-    public interface IMultiCameraConnection<T> where T : IManagableCameraConnection
+    public interface IMultiCameraConnection<T> where T : IManageableCameraConnection
     {
         /// <summary>
         /// Gets the API version of the dll.

@@ -1,6 +1,6 @@
 namespace Ixsalin.Image
 {
-    public interface IManagableCameraConnection : ICameraConnection
+    public interface IManageableCameraConnection : ICameraConnection
     {
         void ShutdownConnection();
     }

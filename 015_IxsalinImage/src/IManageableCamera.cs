@@ -1,6 +1,6 @@
 namespace Ixsalin.Image
 {
-    public interface IManagableCamera : IControlableCamera, ICamera
+    public interface IManageableCamera : IControlableCamera, ICamera
     {
         void Reconnect();
         void Shutdown();
