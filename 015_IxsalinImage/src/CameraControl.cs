@@ -5,7 +5,7 @@ using ArtemisDLL.NET;
 
 namespace Ixsalin.Image
 {
-    public class CameraControlBase<TCam> : BaseTimeListener, ICameraControlBase<TCam> where TCam : IControlableCamera
+    public class CameraControlBase<TCam> : BaseTimeListener, ICameraControlBase<TCam> where TCam : IControllableCamera
     {
         private static int Counter;
 
@@ -251,7 +251,7 @@ namespace Ixsalin.Image
         #endregion
     }
 
-    public class CameraControl : CameraControlBase<IControlableCamera>, ICameraControl
+    public class CameraControl : CameraControlBase<IControllableCamera>, ICameraControl
     {
         public CameraControl(ITimingHelper timing)
             : base(timing, null, Ixsalin.Image.Camera.Empty)

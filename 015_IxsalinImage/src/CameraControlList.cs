@@ -91,7 +91,7 @@ namespace Ixsalin.Image
 
             cameraList.RemoveCamera(type.CameraSerialNumber.Value);
 
-            IControlableCamera camera = cameraList.CreateCamera(serialNumber);
+            IControllableCamera camera = cameraList.CreateCamera(serialNumber);
             type.SetCamera(camera);
 
             return true;

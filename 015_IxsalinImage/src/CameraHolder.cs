@@ -3,7 +3,7 @@ using Ixsalin.Core;
 
 namespace Ixsalin.Image
 {
-    public class CameraHolderBase<ICam> : BaseHolder, IControlableCamera where ICam : IControlableCamera
+    public class CameraHolderBase<ICam> : BaseHolder, IControllableCamera where ICam : IControllableCamera
     {
         private ICam empty;
 
@@ -125,14 +125,14 @@ namespace Ixsalin.Image
         #endregion
     }
 
-    public class CameraHolder : CameraHolderBase<IControlableCamera>, IControlableCamera
+    public class CameraHolder : CameraHolderBase<IControllableCamera>, IControllableCamera
     {
         public CameraHolder()
             : base(Ixsalin.Image.Camera.Empty)
         {
         }
 
-        public new bool SetCamera(IControlableCamera value)
+        public new bool SetCamera(IControllableCamera value)
         {
             return base.SetCamera(value);
         }

@@ -18,7 +18,7 @@ namespace Ixsalin.Image
 			return list.None;
 		}
 
-		public static IControlableCamera CreateFirstOfType(this ICameraList list, CameraType type)
+		public static IControllableCamera CreateFirstOfType(this ICameraList list, CameraType type)
 		{
 			var result = list.AvailableCameras.FirstOrDefault(a => a.Type == type);
 			return list.CreateFirstOfType(result.Type);
@@ -238,7 +238,7 @@ namespace Ixsalin.Image
 			return false;
 		}
 
-		public IControlableCamera CreateCamera(string serialNumber)
+		public IControllableCamera CreateCamera(string serialNumber)
 		{
 			CameraCounter counter;
 			if (this.counters.TryGetValue(serialNumber, out counter))

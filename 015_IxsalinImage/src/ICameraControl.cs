@@ -1,6 +1,6 @@
 namespace Ixsalin.Image
 {
-    public interface ICameraControl : IManageableCameraControlBase<IControlableCamera>
+    public interface ICameraControl : IManageableCameraControlBase<IControllableCamera>
     {
     }
 

@@ -4,7 +4,7 @@ using Ixsalin.Core;
 
 namespace Ixsalin.Image
 {
-    public interface ICameraControlBase<TCam> where TCam:IControlableCamera
+    public interface ICameraControlBase<TCam> where TCam:IControllableCamera
     {
         int ID { get; }
         /// <summary>

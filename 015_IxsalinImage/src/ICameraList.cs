@@ -17,7 +17,7 @@ namespace Ixsalin.Image
     {
         IDemoCamEditor DemoCam { get; }
 
-        IControlableCamera CreateCamera(String serialNumber);
+        IControllableCamera CreateCamera(String serialNumber);
         IRealCamera CreateRealCamera(String serialNumber);
         bool RemoveCamera(String serialNumber);
         void SetColourMode(String serialNumber, CameraColourMode mode);

@@ -1,6 +1,6 @@
 namespace Ixsalin.Image
 {
-    public interface IManageableCamera : IControlableCamera, ICamera
+    public interface IManageableCamera : IControllableCamera, ICamera
     {
         void Reconnect();
         void Shutdown();

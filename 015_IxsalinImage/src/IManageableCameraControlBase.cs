@@ -1,6 +1,6 @@
 namespace Ixsalin.Image
 {
-    public interface IManageableCameraControlBase<TCam> : ICameraControlBase<TCam> where TCam : IControlableCamera
+    public interface IManageableCameraControlBase<TCam> : ICameraControlBase<TCam> where TCam : IControllableCamera
     {
         void Shutdown();
     }

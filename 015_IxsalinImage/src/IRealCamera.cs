@@ -3,7 +3,7 @@ using Ixsalin.Core;
 
 namespace Ixsalin.Image
 {
-    public interface IRealCamera : IControlableCamera, ICamera
+    public interface IRealCamera : IControllableCamera, ICamera
     {
         ISmartAction ClearHotPixels { get; }
         ISmartAction ReCalcHotPixels { get; }

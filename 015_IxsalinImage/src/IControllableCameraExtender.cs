@@ -3,9 +3,9 @@ using Ixsalin.Core;
 
 namespace Ixsalin.Image
 {
-	public static class IControlableCameraExtender
+	public static class IControllableCameraExtender
 	{
-		public static void TakeImage(this IControlableCamera camera,
+		public static void TakeImage(this IControllableCamera camera,
 			TimeSpan exposureTime, int binning)
 		{
 			camera.TakeImage(new ExposureParams(exposureTime, binning));

@@ -1,6 +1,6 @@
 namespace Ixsalin.Image
 {
-    public interface IControlableCamera : ICamera
+    public interface IControllableCamera : ICamera
     {
         bool Connect();
         void Disconnect();
