@@ -201,15 +201,15 @@ namespace Ixsalin.Image
                 return;
             }
 
-            ushort value = Equation.ClosestUShort(this.autoRangeCalculator.BlackLevel);
-            ushort value2 = Equation.ClosestUShort(this.autoRangeCalculator.WhiteLevel);
-            ushort value3 = Equation.ClosestUShort(this.autoRangeCalculator.GrayLevel);
+            ushort blackLevel = Equation.ClosestUShort(this.autoRangeCalculator.BlackLevel);
+            ushort whiteLevel = Equation.ClosestUShort(this.autoRangeCalculator.WhiteLevel);
+            ushort grayLevel = Equation.ClosestUShort(this.autoRangeCalculator.GrayLevel);
             this.isLocalUpdate = true;
 
-            this.black.SetLinear(PixelStretcher.BlackLevelDefault, value2 - 2, (int)value, 1);
-            this.white.SetLinear(value + 2, PixelStretcher.WhiteLevelDefault, (int)value2, 1);
+            this.black.SetLinear(PixelStretcher.BlackLevelDefault, whiteLevel - 2, (int)blackLevel, 1);
+            this.white.SetLinear(blackLevel + 2, PixelStretcher.WhiteLevelDefault, (int)whiteLevel, 1);
 
-            this.gray.SetLinear(value + 1, value2 - 1, (int)value3, 1);
+            this.gray.SetLinear(blackLevel + 1, whiteLevel - 1, (int)grayLevel, 1);
 
             this.isLocalUpdate = false;
             this.FireValuesChanged();
