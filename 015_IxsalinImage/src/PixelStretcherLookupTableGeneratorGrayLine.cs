@@ -51,7 +51,7 @@ namespace Ixsalin.Image
 
             for (int i = (int)white; i < UInt16.MaxValue + 1; i++)
             {
-                table[i] = (ushort)UInt16.MaxValue;
+                table[i] = UInt16.MaxValue;
             }
 
             double range = white - black;
