@@ -141,13 +141,13 @@ namespace Ixsalin.Image
                 var nmrPixel = pixels.NmrPixel;
                 if (toAdd > 0)
                 {
-                    ushort maxValueForAdding = (ushort)(65535 - toAdd);
+                    ushort maxValueForAdding = (ushort)(ushort.MaxValue - toAdd);
                     for (int i = 0; i < nmrPixel; i++)
                     {
                         ushort val = pixelsRaw[i];
                         if (val >= maxValueForAdding)
                         {
-                            pixelsRaw[i] = 65535;
+                            pixelsRaw[i] = ushort.MaxValue;
                         }
                         else
                         {
