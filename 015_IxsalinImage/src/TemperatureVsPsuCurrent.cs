@@ -10,8 +10,8 @@ namespace Ixsalin.Image
 
 	public class TemperatureVsPsuCurrent : ITemperatureVsPsuCurrent, IShutdown
 	{
-		private SmartHandler<bool> tSequencing;
-		private SmartHandler<int> tSequencerNumber;
+		private SmartHandler<bool> isSequencing;
+		private SmartHandler<int> sequencerNumber;
 		private Thread retrieveValues;
 		private Thread takeImageSequence;
 		private Thread pollValues;
@@ -37,8 +37,8 @@ namespace Ixsalin.Image
 			Psu = psu;
 			Camera = camera;
 
-			tSequencing = new SmartHandler<bool>();
-			tSequencerNumber = new SmartHandler<int>();
+			isSequencing = new SmartHandler<bool>();
+			sequencerNumber = new SmartHandler<int>();
 
 			psuCurrentValues = new SimpleArray<decimal>();
 		}
@@ -65,12 +65,12 @@ namespace Ixsalin.Image
 		{
 			while (isRunning)
 			{
-				tSequencing.Value = true;
+				isSequencing.Value = true;
 				tImageNum = 0;
 
 				while (tImageNum < imageNumber)
 				{
-					tSequencerNumber.Value = tImageNum + 1;
+					sequencerNumber.Value = tImageNum + 1;
 
 					Camera.StartExposure();
 
@@ -90,7 +90,7 @@ namespace Ixsalin.Image
 
 			AutoSaveToFile();
 
-			tSequencing.Value = false;
+			isSequencing.Value = false;
 		}
 
 		public void BeginValuesCycle(bool toggleOn, int pollingFrequency)
@@ -238,7 +238,7 @@ namespace Ixsalin.Image
 		{
 			get
 			{
-				return tSequencing;
+				return isSequencing;
 			}
 		}
 
@@ -246,7 +246,7 @@ namespace Ixsalin.Image
 		{
 			get
 			{
-				return tSequencerNumber;
+				return sequencerNumber;
 			}
 		}
 
