@@ -7,7 +7,7 @@ namespace Ixsalin.Image
     {
         void SaveToFile();
 
-        void BeginValuesCycle(bool toggleOn, int readFrequency);
+        void BeginValuesCycle(bool toggleOn, int readDelay);
 
         void BeginSequencingCycle(int num, int delay);
 

@@ -93,7 +93,7 @@ namespace Ixsalin.Image
 			isSequencing.Value = false;
 		}
 
-		public void BeginValuesCycle(bool toggleOn, int pollingFrequency)
+		public void BeginValuesCycle(bool toggleOn, int pollingDelay)
 		{
 			if (toggleOn)
 			{
@@ -101,7 +101,7 @@ namespace Ixsalin.Image
 				pollValues = thread;
 				
 				isRunning = true;
-				readDelay = pollingFrequency;
+				readDelay = pollingDelay;
 
 				thread.Start();
 			}
