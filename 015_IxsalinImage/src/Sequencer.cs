@@ -53,13 +53,13 @@ namespace Ixsalin.Image
 
             var canRunSequence = CreateSmartBoolHandler(manager.Sequence.Rows, i => { return i.Count > 0; });
             var cameraConnected = CreateSmartBoolHandler(camera.Connection.IsConnected, i => { return i; });
-            var stateIsDifferent = CreateSmartBoolHandler(state, i => { return i != SequencerState.Running; });
-            var executeAction = new SmartActionPlus(StartSequence, canRunSequence, cameraConnected, stateIsDifferent);
+            var isSequenceNotRunning = CreateSmartBoolHandler(state, i => { return i != SequencerState.Running; });
+            var startAction = new SmartActionPlus(StartSequence, canRunSequence, cameraConnected, isSequenceNotRunning);
 
-            var stateIsDifferentAlt = CreateSmartBoolHandler(state, i => { return i == SequencerState.Running; });
-            var sto = new SmartAction(StopSequence, stateIsDifferentAlt);
+            var isSequenceRunning = CreateSmartBoolHandler(state, i => { return i == SequencerState.Running; });
+            var stopAction = new SmartAction(StopSequence, isSequenceRunning);
 
-            this.ToggleSequencer = new ThreadSafeSmartToggle(timing, executeAction, null, sto, System.String.Empty);
+            this.ToggleSequencer = new ThreadSafeSmartToggle(timing, startAction, null, stopAction, System.String.Empty);
 
             this.isRunning = true;
             this.padlock = new object();
