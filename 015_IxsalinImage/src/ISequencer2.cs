@@ -13,7 +13,7 @@ namespace Ixsalin.Image
 
         IScriptRunner ScriptRunner { get; }
 
-        ISmartHandler<int> IToDo { get; }
+        ISmartHandler<int> ToDoIndex { get; }
 
         IArray<SequenceRowProgress> ToDoList { get; }
 

@@ -17,7 +17,7 @@ namespace Ixsalin.Image
         public ISetableSmartHandler<bool> AllowScripting { get; private set; }
         public IScriptRunner ScriptRunner { get { return scriptRunner; } }
 
-        public ISmartHandler<int> IToDo { get { return iToDo; } }
+        public ISmartHandler<int> ToDoIndex { get { return toDoIndex; } }
         public IArray<SequenceRowProgress> ToDoList { get { return toDoList; } }
         private TimeSpan pauseWait = TimeSpan.FromMilliseconds(1);
         private ITimingHelper timing;
@@ -28,7 +28,7 @@ namespace Ixsalin.Image
         private Progress progress;
 
         private PublicArray<ISequenceRowProgress, SequenceRowProgress> progressRows;
-        private SmartHandler<int> iToDo;
+        private SmartHandler<int> toDoIndex;
         private SimpleArray<SequenceRowProgress> toDoList;
         private SequenceRowProgress current;
         private IRawImage rawImage;
@@ -48,7 +48,7 @@ namespace Ixsalin.Image
             this.sequence = sequence;
             this.progress = new Progress();
             this.progressRows = new PublicArray<ISequenceRowProgress, SequenceRowProgress>();
-            this.iToDo = new SmartHandler<int>(0);
+            this.toDoIndex = new SmartHandler<int>(0);
             this.toDoList = new SimpleArray<SequenceRowProgress>();
             this.canRunSequence = new SmartHandler<bool>(false);
             this.canPauseSequence = new SmartHandler<bool>(false);
@@ -101,7 +101,7 @@ namespace Ixsalin.Image
             }
             progressRows.FireUpdated();
 
-            this.iToDo.Value = 0;
+            this.toDoIndex.Value = 0;
             this.toDoList.Clear();
 
             switch (sequence.SeqType.Value)
@@ -218,14 +218,14 @@ namespace Ixsalin.Image
                     WaitFor(sequence.DelayBeforeStart.Value.Value);
                     return Sequencer2State.StartRow;
                 case Sequencer2State.StartRow:
-                    if (this.iToDo.Value >= this.toDoList.Count)
+                    if (this.toDoIndex.Value >= this.toDoList.Count)
                     {
                         this.progress.Complete();
                         Stop();
                         return Sequencer2State.Finished;
                     }
 
-                    this.current = toDoList[iToDo.Value++];
+                    this.current = toDoList[toDoIndex.Value++];
                     this.current.StartRow();
 
                     if (this.filterWheel != null)
@@ -272,7 +272,7 @@ namespace Ixsalin.Image
                     return Sequencer2State.WaitForScript;
                 case Sequencer2State.WaitBetweenRow:
                     current.EndRow();
-                    this.progress.UpdatePercent(this.iToDo.Value, this.toDoList.Count);
+                    this.progress.UpdatePercent(this.toDoIndex.Value, this.toDoList.Count);
 
                     WaitFor(sequence.DelayBetweenExposures.Value.Value);
                     return Sequencer2State.StartRow;

@@ -19,7 +19,7 @@ namespace Ixsalin.Image
             AddFireChange(sequencer.Progress.IsRunning, () => ShowProgress);
             AddFireChange(sequencer.Progress.IsRunning, () => PauseVisible);
             AddFireChange(sequencer.Progress.ProgressPercent, () => Progress);
-            AddFireChange(sequencer.IToDo, () => ProgressString);
+            AddFireChange(sequencer.ToDoIndex, () => ProgressString);
             AddFireChange(sequencer.ToDoList, () => ProgressString);
             AddFireChange(sequencer.CurrentState, () => CurrentState);
             
@@ -36,7 +36,7 @@ namespace Ixsalin.Image
         public string CurrentState { get { return sequencer.CurrentState.Value.ToString().RemoveCamelCase(); } }
 
         public int Progress { get { return (int)Equation.ClosestInt(sequencer.Progress.ProgressPercent.Value); }}
-        public string ProgressString { get { return sequencer.IToDo + " / " + sequencer.ToDoList.Count; } }
+        public string ProgressString { get { return sequencer.ToDoIndex + " / " + sequencer.ToDoList.Count; } }
 
 
 
