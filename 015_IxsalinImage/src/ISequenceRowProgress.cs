@@ -17,9 +17,9 @@ namespace Ixsalin.Image
 
         String Script { get; }
 
-        Int32 I { get; }
+        Int32 RepeatsDone { get; }
 
-        Int32 N { get; }
+        Int32 Repeats { get; }
 
         IProgress Progress { get; }
 

@@ -6,8 +6,8 @@ namespace Ixsalin.Image
     public class SequenceRowProgress : BaseTimeListener, ISequenceRowProgress
     {
         public int RowNumber { get; private set; }
-        public int I { get { return i; } }
-        public int N { get { return n; } }
+        public int RepeatsDone { get { return repeatsDone; } }
+        public int Repeats { get { return repeats; } }
         public bool On { get { return row.On.Value; } }
         public string Filename { get { return row.Filename.Value; } }
         public TimeSpan ExposureTime { get { return row.ExposureTime.Value.Value; } }
@@ -17,8 +17,8 @@ namespace Ixsalin.Image
         public IProgress Progress { get { return progress; } }
         public ISmartHandler<SequencerRowProgressStatus> Status { get { return status; } }
 
-        private int n;
-        private int i;
+        private int repeats;
+        private int repeatsDone;
 
         private ISequenceRow row;
         private Progress progress;
@@ -27,14 +27,14 @@ namespace Ixsalin.Image
 
         private ICamera2 camera;
 
-        public SequenceRowProgress(ISequenceRow row, int rowNumber, int n, ITimingHelper timing, ICamera2 camera)
+        public SequenceRowProgress(ISequenceRow row, int rowNumber, int repeats, ITimingHelper timing, ICamera2 camera)
             : base(timing)
         {
-            this.n = n;
+            this.repeats = repeats;
             this.row = row;
             this.RowNumber = rowNumber;
 
-            this.i = 0;
+            this.repeatsDone = 0;
             this.progress = new Progress();
 
             if(On)
@@ -61,10 +61,10 @@ namespace Ixsalin.Image
             switch (camera.Status.Value)
             {
                 case CameraStatus.TakingImage:
-                    progress.UpdatePercent(((camera.ExposurePercent() * 0.5d) / n) + (100d * ((double)i / (double)n)));
+                    progress.UpdatePercent(((camera.ExposurePercent() * 0.5d) / repeats) + (100d * ((double)repeatsDone / (double)repeats)));
                     break;
                 case CameraStatus.DownloadingImage:
-                    progress.UpdatePercent(((50d + camera.DownloadPercent.Value * 0.5d) / n) + (100d * ((double)i / (double)n)));
+                    progress.UpdatePercent(((50d + camera.DownloadPercent.Value * 0.5d) / repeats) + (100d * ((double)repeatsDone / (double)repeats)));
                     break;
                 default:
                     break;
@@ -86,16 +86,16 @@ namespace Ixsalin.Image
             if (!On)
                 return;
 
-            i++;
+            repeatsDone++;
 
-            if (i == n)
+            if (repeatsDone == repeats)
             {
                 this.progress.Complete();
                 status.Value = SequencerRowProgressStatus.Finished;
             }
             else
             {
-                progress.UpdatePercent(i, n);
+                progress.UpdatePercent(repeatsDone, repeats);
                 status.Value = SequencerRowProgressStatus.Waiting;
             }
         }

@@ -37,7 +37,7 @@ namespace Ixsalin.Image
         public int FilterWheel { get; private set; }
         public string Script { get; private set; }
 
-        public string ProgressString { get { return row.I + " / " + row.N; } }
+        public string ProgressString { get { return row.RepeatsDone + " / " + row.Repeats; } }
         public double Progress { get { return progress.ProgressPercent.Value; } }
         public string Status { get { return status.Value.ToString(); } }
     }

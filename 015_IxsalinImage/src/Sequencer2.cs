@@ -258,7 +258,7 @@ namespace Ixsalin.Image
                     if (raw == null)
                         return Sequencer2State.WaitForImage;
                     this.rawImage = null;
-                    raw.SaveFITS(System.IO.Path.Combine(sequence.ImageSaveLocation.Path.Value, String.Format("{0}_{1}_{2}_of_{3}.fit", current.Filename, current.RowNumber, current.I + 1, current.N)), false);
+                    raw.SaveFITS(System.IO.Path.Combine(sequence.ImageSaveLocation.Path.Value, String.Format("{0}_{1}_{2}_of_{3}.fit", current.Filename, current.RowNumber, current.RepeatsDone + 1, current.Repeats)), false);
 
                     if (this.AllowScripting.Value == true)
                         return Sequencer2State.RunScript;
