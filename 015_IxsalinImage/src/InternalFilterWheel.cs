@@ -86,7 +86,7 @@ namespace Ixsalin.Image
                 dll.FilterWheelGetSpeed(handle, out speed);
 
                 this.acceleration.SetFrom(SmartRangeUInt.CreateLinear(0, uint.MaxValue, acceleration));
-                this.accelerationCount.SetFrom(SmartRangeInt.CreateLinear(0, 65535, accelerationCount));
+                this.accelerationCount.SetFrom(SmartRangeInt.CreateLinear(0, ushort.MaxValue, accelerationCount));
                 this.speed.SetFrom(SmartRangeUInt.CreateLinear(0, uint.MaxValue, speed));
             }
 
