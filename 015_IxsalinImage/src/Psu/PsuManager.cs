@@ -14,7 +14,7 @@ namespace Ixsalin.Image.Psu
 
         private TenmaPsu psu;
 
-        List<string> tList;
+        List<string> portDescriptions;
 
         bool found;
 
@@ -39,7 +39,7 @@ namespace Ixsalin.Image.Psu
         public PsuManager(ITimingHelper timing)
             : base(timing)
         {
-            tList = new List<string>();
+            portDescriptions = new List<string>();
             //setup repeat
             AddRepeat(OnCycle, "PsuManager-Cycle");
         }
@@ -56,11 +56,11 @@ namespace Ixsalin.Image.Psu
                 {
                     var objects = results.Cast<System.Management.ManagementBaseObject>().ToList();
                     var ports = objects.Select(p => p["Caption"].ToString()).ToList();
-                    tList = portNames.Select(n => n + " | " + ports.FirstOrDefault(s => s.Contains(n))).ToList();
+                    portDescriptions = portNames.Select(n => n + " | " + ports.FirstOrDefault(s => s.Contains(n))).ToList();
                     objects.ForEach(o => o.Dispose());
                 }
 
-                foreach (string data in tList)
+                foreach (string data in portDescriptions)
                 {
                     if (data.Contains("USB-K-R"))
                     {
