@@ -125,11 +125,11 @@ namespace Ixsalin.Image
             }
             else
             {
-                int d = 1 + nPixels / this.nCalc;
+                int pixelsPerCalc = 1 + nPixels / this.nCalc;
                 for (int i = 0; i < nCalc; i++)
                 {
-                    int start = i * d;
-                    int end = (i + 1) * d;
+                    int start = i * pixelsPerCalc;
+                    int end = (i + 1) * pixelsPerCalc;
                     if (end >= nPixels)
                     {
                         end = nPixels;
@@ -158,11 +158,11 @@ namespace Ixsalin.Image
             }
             else
             {
-                int d = 1 + nPixels / this.nCalc;
+                int pixelsPerCalc = 1 + nPixels / this.nCalc;
                 for (int i = 0; i < nCalc; i++)
                 {
-                    int start = i * d;
-                    int end = (i + 1) * d;
+                    int start = i * pixelsPerCalc;
+                    int end = (i + 1) * pixelsPerCalc;
                     if (end >= nPixels)
                     {
                         end = nPixels;
