@@ -273,13 +273,13 @@ namespace Ixsalin.Image
                 {
                     for (int i = 0; i < p; i++)
                     {
-                        bytes[0] = (byte)(blue[1]);
-                        bytes[1] = (byte)(green[1]);
-                        bytes[2] = (byte)(red[1]);
+                        bytes[0] = blue[1];
+                        bytes[1] = green[1];
+                        bytes[2] = red[1];
 
-                        bytes[3] = (byte)(blue[3]);
-                        bytes[4] = (byte)(green[3]);
-                        bytes[5] = (byte)(red[3]);
+                        bytes[3] = blue[3];
+                        bytes[4] = green[3];
+                        bytes[5] = red[3];
 
                         bytes += 6;
 
@@ -292,23 +292,23 @@ namespace Ixsalin.Image
                 {
                     for (int i = 0; i < p; i++)
                     {
-                        bytes[0] = (byte)(red[0]);
-                        bytes[1] = (byte)(red[1]);
+                        bytes[0] = red[0];
+                        bytes[1] = red[1];
 
-                        bytes[2] = (byte)(green[0]);
-                        bytes[3] = (byte)(green[1]);
+                        bytes[2] = green[0];
+                        bytes[3] = green[1];
 
-                        bytes[4] = (byte)(blue[0]);
-                        bytes[5] = (byte)(blue[1]);
+                        bytes[4] = blue[0];
+                        bytes[5] = blue[1];
 
-                        bytes[6] = (byte)(red[2]);
-                        bytes[7] = (byte)(red[3]);
+                        bytes[6] = red[2];
+                        bytes[7] = red[3];
 
-                        bytes[8] = (byte)(green[2]);
-                        bytes[9] = (byte)(green[3]);
+                        bytes[8] = green[2];
+                        bytes[9] = green[3];
 
-                        bytes[10] = (byte)(blue[2]);
-                        bytes[11] = (byte)(blue[3]);
+                        bytes[10] = blue[2];
+                        bytes[11] = blue[3];
 
 
                         bytes += 12;
@@ -324,20 +324,20 @@ namespace Ixsalin.Image
                 {
                     if (is8Bit)
                     {
-                        bytes[0] = (byte)(blue[1]);
-                        bytes[1] = (byte)(green[1]);
-                        bytes[2] = (byte)(red[1]);
+                        bytes[0] = blue[1];
+                        bytes[1] = green[1];
+                        bytes[2] = red[1];
                     }
                     else
                     {
-                        bytes[0] = (byte)(red[0]);
-                        bytes[1] = (byte)(red[1]);
+                        bytes[0] = red[0];
+                        bytes[1] = red[1];
 
-                        bytes[2] = (byte)(green[0]);
-                        bytes[3] = (byte)(green[1]);
+                        bytes[2] = green[0];
+                        bytes[3] = green[1];
 
-                        bytes[4] = (byte)(blue[0]);
-                        bytes[5] = (byte)(blue[1]);
+                        bytes[4] = blue[0];
+                        bytes[5] = blue[1];
                     }
                 }
             }
