@@ -35,7 +35,7 @@ namespace Ixsalin.Image
 
         public string CurrentState { get { return sequencer.CurrentState.Value.ToString().RemoveCamelCase(); } }
 
-        public int Progress { get { return (int)Equation.ClosestInt(sequencer.Progress.ProgressPercent.Value); }}
+        public int Progress { get { return Equation.ClosestInt(sequencer.Progress.ProgressPercent.Value); }}
         public string ProgressString { get { return sequencer.ToDoIndex + " / " + sequencer.ToDoList.Count; } }
 
 
