@@ -99,11 +99,11 @@ namespace Ixsalin.Image
       {
          double width = xMax - xMin;
          double height = endLine - startLine;
-         double x = 0.5*width;
-         double y = 0.5*height;
-         double starX = ((double) xMin) + x;
-         double starY = ((double) startLine) + y;
-         double r = Math.Sqrt(x*x + y*y);
+         double halfWidth = 0.5*width;
+         double halfHeight = 0.5*height;
+         double starX = ((double) xMin) + halfWidth;
+         double starY = ((double) startLine) + halfHeight;
+         double r = Math.Sqrt(halfWidth*halfWidth + halfHeight*halfHeight);
          return new ImageStar(starX, starY, width, height, r, xStart, xEnd);
       }
 
