@@ -40,14 +40,14 @@ namespace Ixsalin.Core
 
 		protected void AddSimpleMethod<T>( int methodID, Action<T> action )
 		{
-            Func<IIxsalinMessage, bool> action2 = delegate(IIxsalinMessage message) { T t = IxsalinMessageHelper.MultiRead<T>(message.Bytes); action.Invoke(t); return true; };
+            Func<IIxsalinMessage, bool> func = delegate(IIxsalinMessage message) { T t = IxsalinMessageHelper.MultiRead<T>(message.Bytes); action.Invoke(t); return true; };
 			
-			AddMethod( methodID, new IxsalinMessageProcessorMethodBase( methodID, action2) );
+			AddMethod( methodID, new IxsalinMessageProcessorMethodBase( methodID, func) );
 		}
 
 	    protected void AddSimpleMethod<T, T2>(int methodID, Action<T, T2> action)
 	    {
-	        Func<IIxsalinMessage, bool> action2 =
+	        Func<IIxsalinMessage, bool> func =
 	            delegate(IIxsalinMessage message)
 	                {
 	                    T2 t2;
@@ -56,12 +56,12 @@ namespace Ixsalin.Core
 	                    return true;
 	                };
 
-	        AddMethod(methodID, new IxsalinMessageProcessorMethodBase(methodID, action2));
+	        AddMethod(methodID, new IxsalinMessageProcessorMethodBase(methodID, func));
 	    }
 
 	    protected void AddSimpleMethod<T, T2, T3>(int methodID, Action<T, T2, T3> action)
 		{
-            Func<IIxsalinMessage, bool> action2 =
+            Func<IIxsalinMessage, bool> func =
                 delegate(IIxsalinMessage message)
                     {
                         T2 t2;
@@ -71,12 +71,12 @@ namespace Ixsalin.Core
                         return true;
                     };
 	        
-	        AddMethod(methodID, new IxsalinMessageProcessorMethodBase(methodID, action2));
+	        AddMethod(methodID, new IxsalinMessageProcessorMethodBase(methodID, func));
 		}
 
 		protected void AddSimpleMethod<T, T2, T3, T4>( int methodID, Action<T, T2, T3, T4 > action )
 		{
-            Func<IIxsalinMessage, bool> action2 =
+            Func<IIxsalinMessage, bool> func =
                 delegate(IIxsalinMessage message)
                     {
                         T2 t2;
@@ -87,38 +87,38 @@ namespace Ixsalin.Core
                         return true;
                     };
 
-	        AddMethod( methodID, new IxsalinMessageProcessorMethodBase( methodID, action2 ) );
+	        AddMethod( methodID, new IxsalinMessageProcessorMethodBase( methodID, func ) );
 		}
 
 		protected void AddUpdateMethod<T>( int methodID, IUpdateVal<T> t, Action updated )
 		{
-            Func<IIxsalinMessage, bool> action2 =
+            Func<IIxsalinMessage, bool> func =
                 delegate(IIxsalinMessage message)
                     {
-                        T t2 = IxsalinMessageHelper.MultiRead<T>(message.Bytes);
-                        if (t.Set(t2))
+                        T value = IxsalinMessageHelper.MultiRead<T>(message.Bytes);
+                        if (t.Set(value))
                         {
                             updated.Invoke();
                         }
                         return true;
                     };
 
-	        AddMethod( methodID, new IxsalinMessageProcessorMethodBase( methodID, action2 ) );
+	        AddMethod( methodID, new IxsalinMessageProcessorMethodBase( methodID, func ) );
 		}
 
 		protected void AddUpdateMethod<T, T2>( int methodID, IUpdateVal<T> t, IUpdateVal<T2> t2, Action updated )
 		{
-            Func<IIxsalinMessage, bool> action2 =
+            Func<IIxsalinMessage, bool> func =
                             delegate(IIxsalinMessage message)
                             {
-                                T2 t22;
-                                T t3 = IxsalinMessageHelper.MultiRead<T, T2>(message.Bytes, out t22);
+                                T2 value2;
+                                T value = IxsalinMessageHelper.MultiRead<T, T2>(message.Bytes, out value2);
                                 bool hasChanged = false;
-                                if (t.Set(t3))
+                                if (t.Set(value))
                                 {
                                     hasChanged = true;
                                 }
-                                if (t2.Set(t22))
+                                if (t2.Set(value2))
                                 {
                                     hasChanged = true;
                                 }
@@ -130,48 +130,48 @@ namespace Ixsalin.Core
                                 return true;
                             };
 
-	        AddMethod(methodID, new IxsalinMessageProcessorMethodBase(methodID, action2));
+	        AddMethod(methodID, new IxsalinMessageProcessorMethodBase(methodID, func));
 		}
 
 		protected void AddUpdateMethod<T, T2>( int methodID, IUpdateVal<T> t, IUpdateVal<T2> t2, Action tUpdated, Action t2Updated )
 		{
-            Func<IIxsalinMessage, bool> action2 =
+            Func<IIxsalinMessage, bool> func =
                 delegate(IIxsalinMessage message)
                     {
-                        T2 t22;
-                        T t3 = IxsalinMessageHelper.MultiRead<T, T2>(message.Bytes, out t22);
-                        if (t.Set(t3))
+                        T2 value2;
+                        T value = IxsalinMessageHelper.MultiRead<T, T2>(message.Bytes, out value2);
+                        if (t.Set(value))
                         {
                             tUpdated.Invoke();
                         }
-                        if (t2.Set(t22))
+                        if (t2.Set(value2))
                         {
                             t2Updated.Invoke();
                         }
                         return true;
                     };
 
-		    AddMethod( methodID, new IxsalinMessageProcessorMethodBase( methodID, action2 ) );
+		    AddMethod( methodID, new IxsalinMessageProcessorMethodBase( methodID, func ) );
 		}
 
 		protected void AddUpdateMethod<T, T2, T3>( int methodID, IUpdateVal<T> t, IUpdateVal<T2> t2, IUpdateVal<T3> t3, Action updated )
 		{
-            Func<IIxsalinMessage, bool> action2 =
+            Func<IIxsalinMessage, bool> func =
              delegate(IIxsalinMessage message)
              {
-                 T2 t22;
-                 T3 t32;
-                 T t1 = IxsalinMessageHelper.MultiRead<T, T2, T3>(message.Bytes, out t22, out t32);
+                 T2 value2;
+                 T3 value3;
+                 T value = IxsalinMessageHelper.MultiRead<T, T2, T3>(message.Bytes, out value2, out value3);
                  bool hasChanged = false;
-                 if (t.Set(t1))
+                 if (t.Set(value))
                  {
                      hasChanged = true;
                  }
-                 if (t2.Set(t22))
+                 if (t2.Set(value2))
                  {
                      hasChanged = true;
                  }
-                 if (t3.Set(t32))
+                 if (t3.Set(value3))
                  {
                      hasChanged = true;
                  }
@@ -183,32 +183,32 @@ namespace Ixsalin.Core
                  return true;
              };
             
-            AddMethod( methodID, new IxsalinMessageProcessorMethodBase( methodID, action2 ) );
+            AddMethod( methodID, new IxsalinMessageProcessorMethodBase( methodID, func ) );
 		}
 
 		protected void AddUpdateMethod<T, T2, T3, T4>( int methodID, IUpdateVal<T> t, IUpdateVal<T2> t2, IUpdateVal<T3> t3, IUpdateVal<T4> t4, Action updated )
 		{
-            Func<IIxsalinMessage, bool> action2 = 
+            Func<IIxsalinMessage, bool> func = 
              delegate(IIxsalinMessage message)
              {
-                 T2 t22;
-                 T3 t32;
-                 T4 t42;
-                 T t1 = IxsalinMessageHelper.MultiRead<T, T2, T3, T4>(message.Bytes, out t22, out t32, out t42);
+                 T2 value2;
+                 T3 value3;
+                 T4 value4;
+                 T value = IxsalinMessageHelper.MultiRead<T, T2, T3, T4>(message.Bytes, out value2, out value3, out value4);
                  bool hasChanged = false;
-                 if (t.Set(t1))
+                 if (t.Set(value))
                  {
                      hasChanged = true;
                  }
-                 if (t2.Set(t22))
+                 if (t2.Set(value2))
                  {
                      hasChanged = true;
                  }
-                 if (t3.Set(t32))
+                 if (t3.Set(value3))
                  {
                      hasChanged = true;
                  }
-                 if (t4.Set(t42))
+                 if (t4.Set(value4))
                  {
                      hasChanged = true;
                  }
@@ -220,91 +220,91 @@ namespace Ixsalin.Core
                  return true;
              };
 
-		    AddMethod( methodID, new IxsalinMessageProcessorMethodBase( methodID, action2 ) );
+		    AddMethod( methodID, new IxsalinMessageProcessorMethodBase( methodID, func ) );
 		}
 
 		protected void AddUpdateMethod<T>(int methodID, ISetableSmartHandler<T> t)
 		{
-		    Func<IIxsalinMessage, bool> action2 = delegate(IIxsalinMessage message)
+		    Func<IIxsalinMessage, bool> func = delegate(IIxsalinMessage message)
 		    {
-		        T t2 = IxsalinMessageHelper.MultiRead<T>(message.Bytes);
-		        t.Value = t2;
+		        T value = IxsalinMessageHelper.MultiRead<T>(message.Bytes);
+		        t.Value = value;
 		        return true;
 		    };
 
-		    AddMethod( methodID, new IxsalinMessageProcessorMethodBase( methodID, action2 ) );
+		    AddMethod( methodID, new IxsalinMessageProcessorMethodBase( methodID, func ) );
 		}
 
 		protected void AddUpdateMethod<T, T2>(int methodID, ISetableSmartHandler<T> t, ISetableSmartHandler<T2> t2)
 		{
-		    Func<IIxsalinMessage, bool> action2 = delegate(IIxsalinMessage message)
+		    Func<IIxsalinMessage, bool> func = delegate(IIxsalinMessage message)
 		                                           {
-		                                               T2 t22;
-		                                               T t3 = IxsalinMessageHelper.MultiRead<T, T2>(message.Bytes, out t22);
-		                                               t.Value = t3;
-		                                               t2.Value = t22;
+		                                               T2 value2;
+		                                               T value = IxsalinMessageHelper.MultiRead<T, T2>(message.Bytes, out value2);
+		                                               t.Value = value;
+		                                               t2.Value = value2;
 		                                               return true;
 		                                           };
 
 
-		    AddMethod( methodID, new IxsalinMessageProcessorMethodBase( methodID, action2 ) );
+		    AddMethod( methodID, new IxsalinMessageProcessorMethodBase( methodID, func ) );
 		}
 
 		protected void AddUpdateMethod<T, T2, T3>(int methodID, ISetableSmartHandler<T> t, ISetableSmartHandler<T2> t2, ISetableSmartHandler<T3> t3)
 		{
-		    Func<IIxsalinMessage, bool> action2 =
+		    Func<IIxsalinMessage, bool> func =
 		        delegate(IIxsalinMessage message)
 		            {
-		                T2 t22;
-		                T3 t32;
-		                T t1 = IxsalinMessageHelper.MultiRead<T, T2, T3>(message.Bytes, out t22, out t32);
-		                t.Value = t1;
-		                t2.Value = t22;
-		                t3.Value = t32;
+		                T2 value2;
+		                T3 value3;
+		                T value = IxsalinMessageHelper.MultiRead<T, T2, T3>(message.Bytes, out value2, out value3);
+		                t.Value = value;
+		                t2.Value = value2;
+		                t3.Value = value3;
 		                return true;
 		            };
 
-		    AddMethod( methodID, new IxsalinMessageProcessorMethodBase( methodID, action2 ) );
+		    AddMethod( methodID, new IxsalinMessageProcessorMethodBase( methodID, func ) );
 		}
 
 		protected void AddUpdateMethod<T, T2, T3, T4>(int methodID, ISetableSmartHandler<T> t, ISetableSmartHandler<T2> t2, ISetableSmartHandler<T3> t3, ISetableSmartHandler<T4> t4)
 		{
-		    Func<IIxsalinMessage, bool> action2 =
+		    Func<IIxsalinMessage, bool> func =
 		        delegate(IIxsalinMessage message)
 		            {
-		                T2 t22;
-		                T3 t32;
-		                T4 t42;
-		                T t1 = IxsalinMessageHelper.MultiRead<T, T2, T3, T4>(message.Bytes, out t22, out t32, out t42);
-		                t.Value = t1;
-		                t2.Value = t22;
-		                t3.Value = t32;
-		                t4.Value = t42;
+		                T2 value2;
+		                T3 value3;
+		                T4 value4;
+		                T value = IxsalinMessageHelper.MultiRead<T, T2, T3, T4>(message.Bytes, out value2, out value3, out value4);
+		                t.Value = value;
+		                t2.Value = value2;
+		                t3.Value = value3;
+		                t4.Value = value4;
 		                return true;
 		            };
 
-		    AddMethod( methodID, new IxsalinMessageProcessorMethodBase( methodID, action2 ) );
+		    AddMethod( methodID, new IxsalinMessageProcessorMethodBase( methodID, func ) );
 		}
 
 		protected void AddUpdateMethod<T, T2, T3, T4, T5>(int methodID, ISetableSmartHandler<T> t, ISetableSmartHandler<T2> t2, ISetableSmartHandler<T3> t3, ISetableSmartHandler<T4> t4, ISetableSmartHandler<T5> t5)
 		{
-		    Func<IIxsalinMessage, bool> action2 =
+		    Func<IIxsalinMessage, bool> func =
 		        delegate(IIxsalinMessage message)
 		            {
-		                T2 t22;
-		                T3 t32;
-		                T4 t42;
-		                T5 t52;
-		                T t1 = IxsalinMessageHelper.MultiRead<T, T2, T3, T4, T5>(message.Bytes, out t22, out t32, out t42, out t52);
-		                t.Value = t1;
-		                t2.Value = t22;
-		                t3.Value = t32;
-		                t4.Value = t42;
-		                t5.Value = t52;
+		                T2 value2;
+		                T3 value3;
+		                T4 value4;
+		                T5 value5;
+		                T value = IxsalinMessageHelper.MultiRead<T, T2, T3, T4, T5>(message.Bytes, out value2, out value3, out value4, out value5);
+		                t.Value = value;
+		                t2.Value = value2;
+		                t3.Value = value3;
+		                t4.Value = value4;
+		                t5.Value = value5;
 		                return true;
 		            };
 
-		    AddMethod( methodID, new IxsalinMessageProcessorMethodBase( methodID, action2 ) );
+		    AddMethod( methodID, new IxsalinMessageProcessorMethodBase( methodID, func ) );
 		}
 
 		void AddMethod( int methodID, IIxsalinMessageProcessorMethod method )
