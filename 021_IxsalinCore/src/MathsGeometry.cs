@@ -61,7 +61,7 @@ namespace Ixsalin.Core
     /// <summary>
     /// Arithmetic on <see cref="IPoint3D"/>.
     /// </summary>
-    public static class IPont3DExtender
+    public static class IPoint3DExtender
     {
         /// <summary>
         /// The vector from two to one, one - two.

@@ -34,8 +34,8 @@ namespace Ixsalin.Core
 
         public void Set(IPoint3D one, IPoint3D two, IPoint3D three)
         {
-            IPoint3D A = IPont3DExtender.Minus(two, one);
-            IPoint3D B = IPont3DExtender.Minus(three, one);
+            IPoint3D A = IPoint3DExtender.Minus(two, one);
+            IPoint3D B = IPoint3DExtender.Minus(three, one);
             IPoint3D N = A.CrossProduct(B);
             a = N.X;
             b = N.Y;
@@ -69,8 +69,8 @@ namespace Ixsalin.Core
 
         public IPoint3D FindPointOnPlaneXY(Double x, Double y)
         {
-            Double z2 = -(a * x + b * y + d) / c;
-            return new Point3D(x, y, z2);
+            Double z = -(a * x + b * y + d) / c;
+            return new Point3D(x, y, z);
         }
     }
 }
