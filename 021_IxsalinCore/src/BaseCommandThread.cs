@@ -33,7 +33,7 @@ namespace Ixsalin.Core
 		}
 		protected void AddStandardCommand(Action action)
 		{
-			commandThread.AddComamnd(new StandardCommandThreadCommand(action));
+			commandThread.AddCommand(new StandardCommandThreadCommand(action));
 		}
 	}
 }

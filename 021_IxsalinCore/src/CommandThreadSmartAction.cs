@@ -71,7 +71,7 @@ namespace Ixsalin.Core
 
         public void Perform()
         {
-            commandThread.AddComamnd(new StandardCommandThreadCommand(action.Perform));
+            commandThread.AddCommand(new StandardCommandThreadCommand(action.Perform));
         }
         public ISmartHandler<bool> CanPerform
         {

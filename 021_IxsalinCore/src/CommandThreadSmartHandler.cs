@@ -109,7 +109,7 @@ namespace Ixsalin.Core
         private void SetValue(T t)
         {
             this.currentValue = t;
-            commandThread.AddComamnd(new StandardCommandThreadCommand(()=>
+            commandThread.AddCommand(new StandardCommandThreadCommand(()=>
             {
                 handler.Value = t;
             }));
@@ -119,7 +119,7 @@ namespace Ixsalin.Core
         public void ClearValue()
         {
             currentValue = default(T);
-            commandThread.AddComamnd(new StandardCommandThreadCommand(handler.ClearValue));
+            commandThread.AddCommand(new StandardCommandThreadCommand(handler.ClearValue));
             FireUpdated();
         }
 

@@ -125,7 +125,7 @@ namespace Ixsalin.Core
 
 	public interface ICommandThread
 	{
-		void AddComamnd(ICommandThreadCommand command);
+		void AddCommand(ICommandThreadCommand command);
 	}
 
 	/// <summary>

@@ -259,7 +259,7 @@ namespace Ixsalin.Core
 			thread.Start();
 		}
 
-		public void AddComamnd(ICommandThreadCommand command)
+		public void AddCommand(ICommandThreadCommand command)
 		{
 			if (!commands.IsAddingCompleted)
 				commands.Add(command);

@@ -17,7 +17,7 @@ namespace Ixsalin.Broadcasting
         public void Add(Func<Action> perform, Action failed = null)
         {
             IYouTubeConnectionCommand command = new Command(this, perform, failed);
-            this.thread.AddComamnd(new StandardCommandThreadCommand(() => this.results.Add(command.Perform())));
+            this.thread.AddCommand(new StandardCommandThreadCommand(() => this.results.Add(command.Perform())));
         }
 
         public void Cycle()
