@@ -7,7 +7,7 @@ namespace Ixsalin.Core
     {
         private ICommandThread commandThread;
         private ISmartAction action;
-        private SmartHandler<bool> canPeform;
+        private SmartHandler<bool> canPerform;
         private bool canPerformChanged;
         private bool canPerformNewValue;
         private bool hasInvoked;
@@ -18,7 +18,7 @@ namespace Ixsalin.Core
         {
             this.commandThread = commandThread;
             this.action = action;
-            this.canPeform = new SmartHandler<bool>(action.CanPerform.Value);
+            this.canPerform = new SmartHandler<bool>(action.CanPerform.Value);
             this.canPerformChanged = false;
             this.hasInvoked = false;
             this.padlock = new object();
@@ -45,7 +45,7 @@ namespace Ixsalin.Core
                     canPerformChanged = false;
                 }
 
-                canPeform.Value = canP;
+                canPerform.Value = canP;
             }
             if (hasInvoked)
             {
@@ -75,7 +75,7 @@ namespace Ixsalin.Core
         }
         public ISmartHandler<bool> CanPerform
         {
-            get { return canPeform; }
+            get { return canPerform; }
         }
         public event SimpleHandler Invoked;
     }
