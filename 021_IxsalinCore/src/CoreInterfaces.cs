@@ -106,7 +106,7 @@ namespace Ixsalin.Core
 	{
 		string Run(string file);
 		string Results { get; }
-		bool UseShellExcecute { get; set; }
+		bool UseShellExecute { get; set; }
 		bool CreateNoWindow { get; set; }
 	}
 

@@ -11,7 +11,7 @@ namespace Ixsalin.Core
         public ProcessHelper()
         {
             builder = new StringBuilder();
-            UseShellExcecute = false;
+            UseShellExecute = false;
             CreateNoWindow = true;
         }
         public string Run(string file)
@@ -29,7 +29,7 @@ namespace Ixsalin.Core
                         {
                             FileName = file,
                             Arguments = args,
-                            UseShellExecute = UseShellExcecute,
+                            UseShellExecute = UseShellExecute,
                             RedirectStandardOutput = true,
                             RedirectStandardError = true,
                             CreateNoWindow = CreateNoWindow
@@ -58,7 +58,7 @@ namespace Ixsalin.Core
         /// Gets or sets a value indicating whether [use shell execute].
         /// </summary>
         /// <value><c>true</c> if [use shell execute]; otherwise, <c>false</c>.</value>
-        public bool UseShellExcecute { get; set; }
+        public bool UseShellExecute { get; set; }
 
         /// <summary>
         /// Gets or sets a value indicating whether [create no window].
