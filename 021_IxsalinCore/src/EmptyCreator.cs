@@ -20,8 +20,8 @@ namespace Ixsalin.Core
                 return obj as T;
             }
 
-            AssemblyName asemName = new AssemblyName("IxsalinHolders");
-            AssemblyBuilder assembly = AppDomain.CurrentDomain.DefineDynamicAssembly(asemName, AssemblyBuilderAccess.RunAndSave);
+            AssemblyName assemblyName = new AssemblyName("IxsalinHolders");
+            AssemblyBuilder assembly = AppDomain.CurrentDomain.DefineDynamicAssembly(assemblyName, AssemblyBuilderAccess.RunAndSave);
             ModuleBuilder dynamicModule = assembly.DefineDynamicModule("EmitMethods", "EmitMethods.dll");
             TypeBuilder typeBuilder = dynamicModule.DefineType(string.Format("{0}Holder", type.Name), TypeAttributes.Public, typeof(BaseEmpty));
 

@@ -32,8 +32,8 @@ namespace Ixsalin.Core
                 return Activator.CreateInstance(holderType);
             }
 
-            AssemblyName asemName = new AssemblyName("IxsalinHolders");
-            AssemblyBuilder assembly = AppDomain.CurrentDomain.DefineDynamicAssembly(asemName, AssemblyBuilderAccess.Run);
+            AssemblyName assemblyName = new AssemblyName("IxsalinHolders");
+            AssemblyBuilder assembly = AppDomain.CurrentDomain.DefineDynamicAssembly(assemblyName, AssemblyBuilderAccess.Run);
             ModuleBuilder dynamicModule = assembly.DefineDynamicModule("EmitMethods");
             TypeBuilder typeBuilder = dynamicModule.DefineType(string.Format("{0}Holder", type.Name), TypeAttributes.Public, typeof(BaseHolder));
 
