@@ -79,10 +79,10 @@ namespace Ixsalin.Core
 
         public void AddLine(String line)
         {
-            String[] line2 = line.Split('\\');
-            if (line2.Length != 2)
+            String[] parts = line.Split('\\');
+            if (parts.Length != 2)
                 return;
-            values.Add(line2[0], line2[1].Substring(1));
+            values.Add(parts[0], parts[1].Substring(1));
         }
 
         public Boolean TryGetValue(String id, out String value)

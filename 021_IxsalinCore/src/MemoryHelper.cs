@@ -36,8 +36,8 @@ namespace Ixsalin.Core
 
         public static unsafe void Copy(IArray<Byte> source, Byte[] destination, Int32 iStartSource, Int32 iStartDestination, Int32 nByte)
         {
-            RawArray<byte> source2 = source as RawArray<byte>;
-            if (source2 == null)
+            RawArray<byte> rawSource = source as RawArray<byte>;
+            if (rawSource == null)
             {
                 using (IBytePointer destPointer = new SafeBytePointer(destination, iStartDestination))
                 {
@@ -48,7 +48,7 @@ namespace Ixsalin.Core
             }
             else
             {
-                using (IBytePointer srcPointer = new SafeBytePointer(source2.Raw, iStartSource))
+                using (IBytePointer srcPointer = new SafeBytePointer(rawSource.Raw, iStartSource))
                 {
                     using (IBytePointer destPointer = new SafeBytePointer(destination, iStartDestination))
                     {

@@ -406,10 +406,10 @@ namespace Ixsalin.Core.Control
         }
         else if (Tools.TypeImplementsInterface<ISetableSmartHandler>(prop.PropertyType))
         {
-          var type1 = Tools.GetGenericArgument(prop.PropertyType, 0);
-          if (type1 != null)
+          var argumentType = Tools.GetGenericArgument(prop.PropertyType, 0);
+          if (argumentType != null)
           {
-            if (type1.IsEnum)
+            if (argumentType.IsEnum)
             {
               // For an enum argument, SmartHandlerHelper.CreateSmartEnumHandler is closed over the enum type
               // through reflection and given the property's value. The result is cast to
@@ -419,7 +419,7 @@ namespace Ixsalin.Core.Control
               var method = typeof(SmartHandlerHelper).GetMethod("CreateSmartEnumHandler");
               if (method != null)
               {
-                method = method.MakeGenericMethod(type1);
+                method = method.MakeGenericMethod(argumentType);
                 if (method != null)
                 {
                   var o = prop.GetValue(this.settings, null);
@@ -428,7 +428,7 @@ namespace Ixsalin.Core.Control
                     prop.Name,
                     Tools.RemoveCamelCase(prop.Name),
                     handler,
-                    type1);
+                    argumentType);
                 }
               }
             }
@@ -436,17 +436,17 @@ namespace Ixsalin.Core.Control
             {
               // Only String and Bool arguments produce entries here; a settable handler of any
               // other argument type is skipped without an entry.
-              var knownType = KnownTypes.GetKnownType(type1);
+              var knownType = KnownTypes.GetKnownType(argumentType);
               switch (knownType)
               {
                 case KnownType.String:
-                  var item1 = AddTextItem(
+                  var textItem = AddTextItem(
                     prop.Name,
                     Tools.RemoveCamelCase(prop.Name),
                     prop.GetValue(this.settings, null) as ISetableSmartHandler<string>);
                   break;
                 case KnownType.Bool:
-                  var item3 = AddBoolItem(
+                  var boolItem = AddBoolItem(
                     prop.Name,
                     Tools.RemoveCamelCase(prop.Name),
                     prop.GetValue(this.settings, null) as ISetableSmartHandler<bool>);
@@ -457,10 +457,10 @@ namespace Ixsalin.Core.Control
         }
         else if (Tools.TypeImplementsInterface<ISmartHandler>(prop.PropertyType))
         {
-          var type1 = Tools.GetGenericArgument(prop.PropertyType, 0);
-          if (type1 != null)
+          var argumentType = Tools.GetGenericArgument(prop.PropertyType, 0);
+          if (argumentType != null)
           {
-            var knownType = KnownTypes.GetKnownType(type1);
+            var knownType = KnownTypes.GetKnownType(argumentType);
             switch (knownType)
             {
               // Read-only handlers become display-only label entries, and only for String and
@@ -472,7 +472,7 @@ namespace Ixsalin.Core.Control
                   prop.GetValue(this.settings, null) as ISmartHandler<string>);
                 break;
               case KnownType.Double:
-                var item2 = this.AddLabelItem(
+                var doubleItem = this.AddLabelItem(
                   prop.Name,
                   Tools.RemoveCamelCase(prop.Name),
                   prop.GetValue(this.settings, null) as ISmartHandler<double>);
@@ -485,14 +485,14 @@ namespace Ixsalin.Core.Control
           // Last resort for other generic properties. When the first generic argument is an enum,
           // the value is converted through SmartHandlerHelper.CreateSmartEnumHandler exactly as in the
           // settable-handler branch. Any other generic type adds nothing.
-          var type1 = prop.PropertyType.GetGenericArguments()[0];
-          if (type1.IsEnum)
+          var argumentType = prop.PropertyType.GetGenericArguments()[0];
+          if (argumentType.IsEnum)
           {
             var helper = new SmartHandlerHelper();
             var method = typeof(SmartHandlerHelper).GetMethod("CreateSmartEnumHandler");
             if (method != null)
             {
-              method = method.MakeGenericMethod(type1);
+              method = method.MakeGenericMethod(argumentType);
               if (method != null)
               {
                 var o = prop.GetValue(this.settings, null);
@@ -501,7 +501,7 @@ namespace Ixsalin.Core.Control
                   prop.Name,
                   Tools.RemoveCamelCase(prop.Name),
                   handler,
-                  type1);
+                  argumentType);
               }
             }
           }
