@@ -663,9 +663,9 @@ namespace Ixsalin.Core
                     return;
                 }
                 AddInt(casted.Count, bytes);
-                foreach (bool boo in casted)
+                foreach (bool value in casted)
                 {
-                    AddBool(boo, bytes);
+                    AddBool(value, bytes);
                 }
             }
 
@@ -803,9 +803,9 @@ namespace Ixsalin.Core
                     return;
                 }
                 AddInt(casted.Count, bytes);
-                foreach (string number in casted)
+                foreach (string text in casted)
                 {
-                    AddString(number, bytes);
+                    AddString(text, bytes);
                 }
             }
 
@@ -894,7 +894,7 @@ namespace Ixsalin.Core
 
             public IArray Read(IArray<byte> data, ref int index)
             {
-                object lObject = Activator.CreateInstance(listType);
+                object list = Activator.CreateInstance(listType);
                 int length = ReadLength(data, ref index, minItemSize);
                 for (int a = 0; a < length; ++a)
                 {
@@ -923,10 +923,10 @@ namespace Ixsalin.Core
                         }
                     }
 
-                    addMethod.Invoke(lObject, new object[] { anObject });
+                    addMethod.Invoke(list, new object[] { anObject });
 
                 }
-                return lObject as IArray;
+                return list as IArray;
             }
         }
     }
