@@ -107,8 +107,7 @@ namespace Ixsalin.Core
 		public static Ret MultiRead<Ret>(IArray<byte> data)
 		{
 			int index = 0;
-			Ret ret = Read<Ret>(data, ref index);
-			return ret;
+			return Read<Ret>(data, ref index);
 		}
 
 		public static Ret MultiRead<Ret, T1>(IArray<byte> data, out T1 t1)
