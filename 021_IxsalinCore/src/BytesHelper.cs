@@ -414,7 +414,7 @@ namespace Ixsalin.Core
         /// <returns></returns>
         public static UInt32 GetUInt32MSB(ref int position, Byte[] bytes)
         {
-            UInt32 value = (UInt32)((((uint)bytes[position]) << 24) | (((uint)bytes[position + 1]) << 16) | (((uint)bytes[position + 2]) << 8) + (bytes[position + 3]));
+            UInt32 value = (((uint)bytes[position]) << 24) | (((uint)bytes[position + 1]) << 16) | (((uint)bytes[position + 2]) << 8) + (bytes[position + 3]);
             position += 4;
             return value;
         }
@@ -427,7 +427,7 @@ namespace Ixsalin.Core
         /// <returns></returns>
         public static int GetInt16LSB(int position, Byte [] bytes)
         {
-            return (int)((((int)bytes[position])) | (((int)bytes[position + 1]) << 8));
+            return (((int)bytes[position])) | (((int)bytes[position + 1]) << 8);
         }
 
         public static int GetInt16LSB(ref int position, Byte [] bytes)
@@ -445,7 +445,7 @@ namespace Ixsalin.Core
         /// <returns></returns>
         public static int GetInt32LSB(int position, Byte [] bytes)
         {
-            return (int)((((int)bytes[position])) | (((int)bytes[position + 1]) << 8) | ((((int)bytes[position + 2]) << 16) + ((int)(bytes[position + 3]) << 24)));
+            return (((int)bytes[position])) | (((int)bytes[position + 1]) << 8) | ((((int)bytes[position + 2]) << 16) + ((int)(bytes[position + 3]) << 24));
         }
 
         /// <summary>
@@ -456,7 +456,7 @@ namespace Ixsalin.Core
         /// <returns></returns>
         public static int GetInt32LSB(ref int position, Byte [] bytes)
         {
-            int value = (int)((((int)bytes[position])) | (((int)bytes[position + 1]) << 8) | ((((int)bytes[position + 2]) << 16) + ((int)(bytes[position + 3]) << 24)));
+            int value = (((int)bytes[position])) | (((int)bytes[position + 1]) << 8) | ((((int)bytes[position + 2]) << 16) + ((int)(bytes[position + 3]) << 24));
             position += 4;
             return value;
         }
@@ -469,7 +469,7 @@ namespace Ixsalin.Core
         /// <returns></returns>
         public static UInt32 GetUInt16LSB(int position, Byte [] bytes)
         {
-            return (UInt32)((((uint)bytes[position])) | (((uint)bytes[position + 1]) << 8));
+            return (((uint)bytes[position])) | (((uint)bytes[position + 1]) << 8);
         }
 
         /// <summary>
@@ -480,7 +480,7 @@ namespace Ixsalin.Core
         /// <returns></returns>
         public static UInt32 GetUInt16LSB(ref int position, Byte [] bytes)
         {
-            UInt32 value = (UInt32)((((uint)bytes[position])) | (((uint)bytes[position + 1]) << 8));
+            UInt32 value = (((uint)bytes[position])) | (((uint)bytes[position + 1]) << 8);
             position += 2;
             return value;
         }
@@ -493,8 +493,7 @@ namespace Ixsalin.Core
         /// <returns></returns>
         public static UInt32 GetUInt32LSB(int position, Byte [] bytes)
         {
-            UInt32 value = (UInt32)((((uint)bytes[position])) | (((uint)bytes[position + 1]) << 8) | ((((uint)bytes[position + 2]) << 16) + ((uint)(bytes[position + 3]) << 24)));
-            return value;
+            return (((uint)bytes[position])) | (((uint)bytes[position + 1]) << 8) | ((((uint)bytes[position + 2]) << 16) + ((uint)(bytes[position + 3]) << 24));
         }
 
         /// <summary>
@@ -505,7 +504,7 @@ namespace Ixsalin.Core
         /// <returns></returns>
         public static UInt32 GetUInt32LSB(ref int position, Byte [] bytes)
         {
-            UInt32 value = (UInt32)((((uint)bytes[position])) | (((uint)bytes[position + 1]) << 8) | ((((uint)bytes[position + 2]) << 16) + ((uint)(bytes[position + 3]) << 24)));
+            UInt32 value = (((uint)bytes[position])) | (((uint)bytes[position + 1]) << 8) | ((((uint)bytes[position + 2]) << 16) + ((uint)(bytes[position + 3]) << 24));
             position += 4;
             return value;
         }
