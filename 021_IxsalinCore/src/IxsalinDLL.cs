@@ -76,7 +76,7 @@ namespace Ixsalin.Core {
             if (minPower == maxPower) {
                 return false;
             }
-            percent = 100.0 * ((double)(power - minPower) / (double)(maxPower - minPower));
+            percent = 100.0 * ((double)(power - minPower) / (maxPower - minPower));
             return true;
         }
 

@@ -11,8 +11,8 @@ namespace Ixsalin.Core
 		{
 			bytes = new SimpleArray<byte>();
 
-			bytes.Add((byte)13, true);
-			bytes.Add((byte)10, true);
+			bytes.Add(13, true);
+			bytes.Add(10, true);
 		}
 
 		public IxsalinMessageFooter( IIxsalinMessageFooter footer )

@@ -160,7 +160,7 @@ namespace Ixsalin.Core
 					{
 						case 0:
 							{
-								if (b != (byte)13)
+								if (b != 13)
 								{
 									Reset();
 									break;
@@ -171,7 +171,7 @@ namespace Ixsalin.Core
 
 						case 1:
 							{
-								if (b != (byte)10)
+								if (b != 10)
 								{
 									Reset();
 									break;
@@ -232,8 +232,8 @@ namespace Ixsalin.Core
 			int newSize = nByte;
 			if( bytes != null )
 			{
-				long doubled = Math.Min( (long)nMessageByte, (long)bytes.Length * 2 );
-				newSize = (int)Math.Max( (long)nByte, doubled );
+				long doubled = Math.Min( nMessageByte, (long)bytes.Length * 2 );
+				newSize = (int)Math.Max( nByte, doubled );
 			}
 
 			byte[] newBytes = new byte[newSize];

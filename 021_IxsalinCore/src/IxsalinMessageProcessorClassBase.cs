@@ -322,7 +322,7 @@ namespace Ixsalin.Core
 		protected ISmartHandler<T> AddSmartHandler<T>(int methodID)
 		{
 			SmartHandler<T> t = new SmartHandler<T>();
-			AddUpdateMethod( methodID, (ISetableSmartHandler<T>)t );
+			AddUpdateMethod( methodID, t );
 
 			return t;
 		}

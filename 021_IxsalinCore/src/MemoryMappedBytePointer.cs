@@ -18,7 +18,7 @@ namespace Ixsalin.Core
             handle = accessor.SafeMemoryMappedViewHandle;
             byte* p = null;
             handle.AcquirePointer(ref p);
-            Pointer = (byte*)(p + accessor.PointerOffset);
+            Pointer = p + accessor.PointerOffset;
         }
         #endregion
 

@@ -225,7 +225,7 @@ namespace Ixsalin.Core.Control
             choices.ItemsChanged += AssertItems;
             AddListen(choices.Selected, OnValueChanged);
             AssertItems();
-            if (observable.Count != 0 && range.Value < observable.Count) choices.Selected.Value =observable[(int)range.Value];
+            if (observable.Count != 0 && range.Value < observable.Count) choices.Selected.Value =observable[range.Value];
         }
         protected override void DoShutdown()
         {
