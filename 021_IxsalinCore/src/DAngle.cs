@@ -11,7 +11,7 @@ namespace Ixsalin.Core {
 		}
 
 		public override string ToString () {
-			return string.Format ("{0:f2}°",57.29577951308232*dRad);
+			return string.Format ("{0:f2}°",Angle.RadiansToDegrees*dRad);
 		}
 	}
 }
