@@ -219,14 +219,14 @@ namespace Ixsalin.Core
 				return Histogram.Zero;
 			}
 
-			var hLast = histograms[0];
+			var first = histograms[0];
 			if (count == 1)
 			{
-				return hLast;
+				return first;
 			}
 
-			var bucketMax = hLast.Buckets.Length;
-			var bucketSize = hLast.BucketSize;
+			var bucketMax = first.Buckets.Length;
+			var bucketSize = first.BucketSize;
 			for (var i = 1; i < count; i++)
 			{
 				if (histograms[i].Buckets.Length != bucketMax)
