@@ -57,15 +57,15 @@ namespace Ixsalin.Core
         /// <param name="socket">This is the socket to decrement the reference count for.</param>
         public void Remove(IIxsalinSocket socket)
         {
-            for (int i = clients.Count, ii = 0; ii < i; ii++)
+            for (int count = clients.Count, i = 0; i < count; i++)
             {
-                var info = clients[ii];
+                var info = clients[i];
 
                 if (info.Socket == socket)
                 {
                     if (info.Dispose())
                     {
-                        clients.RemoveAt(ii);
+                        clients.RemoveAt(i);
                     }
 
                     break;
