@@ -12,7 +12,7 @@ namespace Ixsalin.Core
 		int					nMessageByte;
 		int					footerCount;
 
-		int					id1, id2;
+		int					classID, methodID;
 		SimpleArray<byte>	header;
 		int					iByte;
 		byte[]				bytes;
@@ -31,8 +31,8 @@ namespace Ixsalin.Core
 			state		= State.Searching;
 			footerCount = 0;
 
-			id1			= 0;
-			id2			= 0;
+			classID			= 0;
+			methodID			= 0;
 			nMessageByte	= 0;
 			header		= new SimpleArray<byte>();
 			bytes = null;
@@ -62,8 +62,8 @@ namespace Ixsalin.Core
 
 			footerCount = 0;
 
-			id1 = 0;
-			id2 = 0;
+			classID = 0;
+			methodID = 0;
 			nMessageByte = 0;
 			header.Clear();
 			iByte = 0;
@@ -179,7 +179,7 @@ namespace Ixsalin.Core
 
 								// Completed: Check 2-byte footer
 
-								parsedMessage.Set(id1, id2, new RawArray<byte>(bytes, nMessageByte));
+								parsedMessage.Set(classID, methodID, new RawArray<byte>(bytes, nMessageByte));
                                 IxsalinMessageHandlerHelper.FireHandler(MessageReceived, parsedMessage);
 
 								state = State.Searching;
@@ -193,13 +193,13 @@ namespace Ixsalin.Core
 		bool CheckHeader()
 		{
 			int index = 0;
-			id1 = IxsalinMessageHelper.ReadInt(header, ref index);
-			if (id1 < 0 || id1 > 10000 )
+			classID = IxsalinMessageHelper.ReadInt(header, ref index);
+			if (classID < 0 || classID > 10000 )
 			{
 				return false;
 			}
-			id2 = IxsalinMessageHelper.ReadInt(header, ref index);
-			if (id2 < 0 || id2 > 10000)
+			methodID = IxsalinMessageHelper.ReadInt(header, ref index);
+			if (methodID < 0 || methodID > 10000)
 			{
 				return false;
 			}
