@@ -39,11 +39,11 @@ namespace Ixsalin.Core {
 
         public static ArtemisCoolingStatus CoolingStatus(this IArtemisDLL dll, IntPtr handle) {
             int status;
-            int power1;
-            int threshold1;
-            int power2;
-            int threshold2;
-            ArtemisError error = dll.CoolingInfo(handle, out status, out power1, out threshold1, out power2, out threshold2);
+            int power;
+            int minPower;
+            int maxPower;
+            int setPoint;
+            ArtemisError error = dll.CoolingInfo(handle, out status, out power, out minPower, out maxPower, out setPoint);
             if (error != ArtemisError.OK) {
                 if (error == ArtemisError.NotImplemented) {
                     return ArtemisCoolingStatus.Unknown;
