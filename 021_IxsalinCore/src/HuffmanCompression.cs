@@ -164,8 +164,7 @@ namespace Ixsalin.Core
             /// </summary>
             public void Increment()
             {
-                var f = Frequency + 1;
-                Frequency = f;
+                Frequency++;
             }
 
             /// <summary>
@@ -179,8 +178,7 @@ namespace Ixsalin.Core
                     Code |= codeMask;
                 }
                 codeMask <<= 1;
-                var length = CodeLength + 1;
-                CodeLength = length;
+                CodeLength++;
             }
 
             /// <summary>
