@@ -14,15 +14,15 @@ namespace Ixsalin.Core
         public unsafe SafeIntPointer(int[] array, int i = 0)
             : base(array)
         {
-            var pfl = (int*)this.handle.AddrOfPinnedObject();
-            this.pointer = pfl + i;
+            var p = (int*)this.handle.AddrOfPinnedObject();
+            this.pointer = p + i;
         }
 
         public unsafe SafeIntPointer(byte[] bytes, int i = 0)
             : base(bytes)
         {
-            var pfl = (int*)this.handle.AddrOfPinnedObject();
-            this.pointer = pfl + i;
+            var p = (int*)this.handle.AddrOfPinnedObject();
+            this.pointer = p + i;
         }
         #endregion
 
