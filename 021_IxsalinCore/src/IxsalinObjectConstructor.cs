@@ -11,7 +11,7 @@ namespace Ixsalin.Core
         private interface IPropertySetter
         {
             void SetValue(object result, IIxsalinRawObject rawObject);
-            void AddToSkellington(IxsalinRawObject skellington);
+            void AddToSkeleton(IxsalinRawObject skeleton);
         }
 
         private class PropertySetterBase
@@ -23,9 +23,9 @@ namespace Ixsalin.Core
                 this.property = property;
             }
 
-            public virtual void AddToSkellington(IxsalinRawObject skellington)
+            public virtual void AddToSkeleton(IxsalinRawObject skeleton)
             {
-                skellington.AddValue(property.Name, string.Empty);
+                skeleton.AddValue(property.Name, string.Empty);
             }
         }
 
@@ -227,10 +227,10 @@ namespace Ixsalin.Core
                 constructor = ObtainConstructor(property.PropertyType);
             }
 
-            public override void AddToSkellington(IxsalinRawObject skellington)
+            public override void AddToSkeleton(IxsalinRawObject skeleton)
             {
-                IxsalinRawObject sub = skellington.AddSub(property.Name);
-                constructor.AddToSkellington(sub);
+                IxsalinRawObject sub = skeleton.AddSub(property.Name);
+                constructor.AddToSkeleton(sub);
             }
 
             public void SetValue(object result, IIxsalinRawObject rawObject)
@@ -310,10 +310,10 @@ namespace Ixsalin.Core
                 }
             }
 
-            public override void AddToSkellington(IxsalinRawObject skellington)
+            public override void AddToSkeleton(IxsalinRawObject skeleton)
             {
-                IxsalinRawObject itemTemplate = skellington.AddArray(property.Name).Add(new IxsalinRawObject(), true);
-                itemConstructor.AddToSkellington(itemTemplate);
+                IxsalinRawObject itemTemplate = skeleton.AddArray(property.Name).Add(new IxsalinRawObject(), true);
+                itemConstructor.AddToSkeleton(itemTemplate);
             }
         }
 
@@ -440,21 +440,21 @@ namespace Ixsalin.Core
             return result;
         }
 
-        public static IxsalinRawObject CreateSkellington<T>()
+        public static IxsalinRawObject CreateSkeleton<T>()
         {
             var constructor = ObtainConstructor(typeof(T));
 
             IxsalinRawObject result = new IxsalinRawObject();
-            constructor.AddToSkellington(result);
+            constructor.AddToSkeleton(result);
 
             return result;
         }
 
-        public void AddToSkellington(IxsalinRawObject skellington)
+        public void AddToSkeleton(IxsalinRawObject skeleton)
         {
             foreach (var propertySetter in propertySetters)
             {
-                propertySetter.AddToSkellington(skellington);
+                propertySetter.AddToSkeleton(skeleton);
             }
         }
 
