@@ -177,7 +177,7 @@ namespace Ixsalin.Core
         Boolean GetPID_I(IntPtr handle, out Single integral);
         Boolean GetPID_D(IntPtr handle, out Single diff);
         Boolean SetPID_P(IntPtr handle, Single proportional);
-        Boolean SetPID_I(IntPtr handle, Single intergral);
+        Boolean SetPID_I(IntPtr handle, Single integral);
         Boolean SetPID_D(IntPtr handle, Single differential);
         ArtemisError CoolingInfo(IntPtr handle, out Int32 flags, out Int32 level, out Int32 minLevel, out Int32 maxLevel, out Int32 setPoint);
         Boolean CoolerWarmUp(IntPtr handle);

@@ -809,9 +809,9 @@ namespace Ixsalin.Core
             return ArtemisHscNative.ArtemisSetPID_P(handle, proportional) == OK;
         }
 
-        public bool SetPID_I(IntPtr handle, float intergral)
+        public bool SetPID_I(IntPtr handle, float integral)
         {
-            return ArtemisHscNative.ArtemisSetPID_I(handle, intergral) == OK;
+            return ArtemisHscNative.ArtemisSetPID_I(handle, integral) == OK;
         }
 
         public bool SetPID_D(IntPtr handle, float differential)
