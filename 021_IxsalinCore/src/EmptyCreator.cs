@@ -39,16 +39,16 @@ namespace Ixsalin.Core
 
                 PropertyBuilder property = typeBuilder.DefineProperty(name, PropertyAttributes.HasDefault, returnType, null);
 
-                MethodAttributes getMethodAttributes = MethodAttributes.FamANDAssem | MethodAttributes.Family | MethodAttributes.Virtual | MethodAttributes.HideBySig | MethodAttributes.SpecialName;
+                MethodAttributes accessorAttributes = MethodAttributes.FamANDAssem | MethodAttributes.Family | MethodAttributes.Virtual | MethodAttributes.HideBySig | MethodAttributes.SpecialName;
                 MethodBuilder getMethod = typeBuilder.DefineMethod(string.Format("get_{0}", name), 
-                    getMethodAttributes, returnType, Type.EmptyTypes);
+                    accessorAttributes, returnType, Type.EmptyTypes);
                 ILGenerator getIl = getMethod.GetILGenerator();
                 getIl.Emit(OpCodes.Ldarg_0);
                 getIl.Emit(OpCodes.Ldfld, field);
                 getIl.Emit(OpCodes.Ret);
 
                 MethodBuilder setMethod = typeBuilder.DefineMethod(string.Format("set_{0}", name),
-                    getMethodAttributes, null, new Type[] { returnType });
+                    accessorAttributes, null, new Type[] { returnType });
                 ILGenerator setIl = setMethod.GetILGenerator();
                 setIl.Emit(OpCodes.Ldarg_0);
                 setIl.Emit(OpCodes.Ldarg_1);
