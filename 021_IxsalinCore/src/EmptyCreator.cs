@@ -7,7 +7,7 @@ namespace Ixsalin.Core
 {
     public static class EmptyCreator
     {
-        private static Dictionary<Type, object> emptys = new Dictionary<Type, object>();
+        private static Dictionary<Type, object> empties = new Dictionary<Type, object>();
 
         public static T Create<T>()
             where T : class
@@ -15,7 +15,7 @@ namespace Ixsalin.Core
             Type type = typeof(T);
             
             object obj;
-            if (emptys.TryGetValue(type, out obj))
+            if (empties.TryGetValue(type, out obj))
             {
                 return obj as T;
             }
@@ -61,7 +61,7 @@ namespace Ixsalin.Core
 
             obj = Activator.CreateInstance(typeBuilder.CreateType());
 
-            emptys.Add(type, obj);
+            empties.Add(type, obj);
 
             return obj as T;
         }
