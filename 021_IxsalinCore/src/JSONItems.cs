@@ -182,11 +182,11 @@ namespace Ixsalin.Core
         /// <returns>Returns true if the item is found and a value is set (otherwise false).</returns>
         public bool TryGetString(string title, out string value)
         {
-            var i = TryGetSingle(title);
+            var item = TryGetSingle(title);
 
-            if (i != null)
+            if (item != null)
             {
-                value = i.Value;
+                value = item.Value;
                 return true;
             }
 
@@ -202,11 +202,11 @@ namespace Ixsalin.Core
         /// <returns>Returns true if the item is found and a value is set (otherwise false).</returns>
         public bool TryGetBool(string title, out bool value)
         {
-            var i = TryGetSingle(title);
+            var item = TryGetSingle(title);
 
-            if (i != null)
+            if (item != null)
             {
-                return i.TryGetBool(out value);
+                return item.TryGetBool(out value);
             }
 
             value = false;
@@ -221,11 +221,11 @@ namespace Ixsalin.Core
         /// <returns>Returns true if the item is found and a value is set (otherwise false).</returns>
         public bool TryGetInt(string title, out int value)
         {
-            var i = TryGetSingle(title);
+            var item = TryGetSingle(title);
 
-            if (i != null)
+            if (item != null)
             {
-                return i.TryGetInt(out value);
+                return item.TryGetInt(out value);
             }
 
             value = 0;
@@ -240,11 +240,11 @@ namespace Ixsalin.Core
         /// <returns>Returns true if the item is found and a value is set (otherwise false).</returns>
         public bool TryGetDouble(string title, out double value)
         {
-            var i = TryGetSingle(title);
+            var item = TryGetSingle(title);
 
-            if (i != null)
+            if (item != null)
             {
-                return i.TryGetDouble(out value);
+                return item.TryGetDouble(out value);
             }
 
             value = 0.0;
@@ -259,11 +259,11 @@ namespace Ixsalin.Core
         /// <returns>Returns true if the item is found and a value is set (otherwise false).</returns>
         public bool TryGetDateTime(string title, out DateTime value)
         {
-            var i = TryGetSingle(title);
+            var item = TryGetSingle(title);
 
-            if (i != null)
+            if (item != null)
             {
-                return i.TryGetDateTime(out value);
+                return item.TryGetDateTime(out value);
             }
 
             value = DateTime.MinValue;
