@@ -41,7 +41,7 @@ namespace Ixsalin.Image
             var isolatedGreen1Pixels = new PixelList(newWidth, newHeight);
             var isolatedGreen2Pixels = new PixelList(newWidth, newHeight);
             var isolatedBluePixels = new PixelList(newWidth, newHeight);
-            SeperatePixels(rawPixels,
+            SeparatePixels(rawPixels,
                 xBayerOffset,
                 yBayerOffset,
                 isolatedRedPixels.RawArray,
@@ -105,7 +105,7 @@ namespace Ixsalin.Image
         #endregion
 
         #region single chip colour debayering
-        private static void SeperatePixels(
+        private static void SeparatePixels(
             ushort[] rawPixels,
             int xBayerOffset,
             int yBayerOffset,
@@ -124,7 +124,7 @@ namespace Ixsalin.Image
             {
                 if (yBayerOffset == 0)
                 {
-                    SeperatePixels(
+                    SeparatePixels(
                        rawPixels,
                        isolatedRedPixels,
                        isolatedGreen1Pixels,
@@ -135,7 +135,7 @@ namespace Ixsalin.Image
                 }
                 else
                 {
-                    SeperatePixels(
+                    SeparatePixels(
                        rawPixels,
                        isolatedGreen2Pixels,
                        isolatedBluePixels,
@@ -149,7 +149,7 @@ namespace Ixsalin.Image
             {
                 if (yBayerOffset == 0)
                 {
-                    SeperatePixels(
+                    SeparatePixels(
                        rawPixels,
                        isolatedGreen1Pixels,
                        isolatedRedPixels,
@@ -160,7 +160,7 @@ namespace Ixsalin.Image
                 }
                 else
                 {
-                    SeperatePixels(
+                    SeparatePixels(
                        rawPixels,
                        isolatedBluePixels,
                        isolatedGreen2Pixels,
@@ -687,7 +687,7 @@ namespace Ixsalin.Image
         /// <summary>
         /// Splits the mosaic into its four sites: x even/y even, x odd/y even, x even/y odd, x odd/y odd.
         /// </summary>
-        private static void SeperatePixels(ushort[] rawPixels, ushort[] pixels00, ushort[] pixels10, ushort[] pixels01, ushort[] pixels11, int width, int height)
+        private static void SeparatePixels(ushort[] rawPixels, ushort[] pixels00, ushort[] pixels10, ushort[] pixels01, ushort[] pixels11, int width, int height)
         {
             int halfWidth = width / 2;
             for (int row = 0; row < height / 2; row++)

@@ -69,7 +69,7 @@ namespace Ixsalin.Image
             /* *** Seperate the original pixels into their colour channels */
             using (var pointer = pixels.CreatePixelPointer())
             {
-                SeperatePixels(pointer,
+                SeparatePixels(pointer,
                                xBayerOffset, yBayerOffset,
                                isolatedRedPixels.RawArray,
                                isolatedGreen1Pixels.RawArray,
@@ -233,7 +233,7 @@ namespace Ixsalin.Image
             }
         }
 
-        private static void SeperatePixels(IUShortPointer pointer,
+        private static void SeparatePixels(IUShortPointer pointer,
              int xBayerOffset, int yBayerOffset,
              ushort[] isolatedRedPixels, ushort[] isolatedGreen1Pixels, ushort[] isolatedGreen2Pixels, ushort[] isolatedBluePixels,
              int width, int height,
@@ -282,13 +282,13 @@ namespace Ixsalin.Image
                 {
                     // RGGB PATTERN
                     // XY GOOD
-                    SeperatePixels(pointer, isolatedRedPixels, isolatedGreen1Pixels, isolatedGreen2Pixels, isolatedBluePixels, width, height, hasExtraColumn);
+                    SeparatePixels(pointer, isolatedRedPixels, isolatedGreen1Pixels, isolatedGreen2Pixels, isolatedBluePixels, width, height, hasExtraColumn);
                 }
                 else
                 {
                     // GRBG
                     // YX GOOD
-                    SeperatePixels(pointer, isolatedGreen2Pixels, isolatedBluePixels, isolatedRedPixels, isolatedGreen1Pixels, width, height, hasExtraColumn);
+                    SeparatePixels(pointer, isolatedGreen2Pixels, isolatedBluePixels, isolatedRedPixels, isolatedGreen1Pixels, width, height, hasExtraColumn);
                 }
             }
             else
@@ -296,12 +296,12 @@ namespace Ixsalin.Image
                 if (yBayerOffset == 0)
                 {
                     // YX GOOD
-                    SeperatePixels(pointer, isolatedGreen1Pixels, isolatedRedPixels, isolatedBluePixels, isolatedGreen2Pixels, width, height, hasExtraColumn);
+                    SeparatePixels(pointer, isolatedGreen1Pixels, isolatedRedPixels, isolatedBluePixels, isolatedGreen2Pixels, width, height, hasExtraColumn);
                 }
                 else
                 {
                     // XY GOOD
-                    SeperatePixels(pointer, isolatedBluePixels, isolatedGreen2Pixels, isolatedGreen1Pixels, isolatedRedPixels, width, height, hasExtraColumn);
+                    SeparatePixels(pointer, isolatedBluePixels, isolatedGreen2Pixels, isolatedGreen1Pixels, isolatedRedPixels, width, height, hasExtraColumn);
                 }
             }
         }
@@ -944,7 +944,7 @@ namespace Ixsalin.Image
         /// Splits the mosaic into its four sites: x even/y even, x odd/y even, x even/y odd, x odd/y odd.
         /// A mosaic with an extra column has rows one pixel longer than width.
         /// </summary>
-        private static unsafe void SeperatePixels(IUShortPointer pointer, ushort[] pixels00, ushort[] pixels10, ushort[] pixels01, ushort[] pixels11, int width, int height, bool hasExtraColumn)
+        private static unsafe void SeparatePixels(IUShortPointer pointer, ushort[] pixels00, ushort[] pixels10, ushort[] pixels01, ushort[] pixels11, int width, int height, bool hasExtraColumn)
         {
             ushort* raw = pointer.Pointer;
             int stride = width + (hasExtraColumn ? 1 : 0);

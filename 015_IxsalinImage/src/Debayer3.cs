@@ -157,7 +157,7 @@ namespace Ixsalin.Image
             }
         }
 
-        private static void SeperatePixels(IUShortPointer pointer, int xBayerOffset, int yBayerOffset,
+        private static void SeparatePixels(IUShortPointer pointer, int xBayerOffset, int yBayerOffset,
                                            ushort[] isolatedRedPixels, ushort[] isolatedGreen1Pixels,
                                            ushort[] isolatedGreen2Pixels, ushort[] isolatedBluePixels, int width, int height, bool hasExtraColumn)
         {
@@ -166,13 +166,13 @@ namespace Ixsalin.Image
                 if (yBayerOffset == 0)
                 {
                     //Almost norm
-                    SeperatePixels(pointer, isolatedRedPixels, isolatedGreen1Pixels, isolatedGreen2Pixels,
+                    SeparatePixels(pointer, isolatedRedPixels, isolatedGreen1Pixels, isolatedGreen2Pixels,
                                            isolatedBluePixels, width, height, hasExtraColumn);
                 }
                 else
                 {
                     //BG
-                    SeperatePixels(pointer, isolatedGreen2Pixels, isolatedBluePixels, isolatedRedPixels, isolatedGreen1Pixels,
+                    SeparatePixels(pointer, isolatedGreen2Pixels, isolatedBluePixels, isolatedRedPixels, isolatedGreen1Pixels,
                                        width, height, hasExtraColumn);
                 }
             }
@@ -181,13 +181,13 @@ namespace Ixsalin.Image
                 if (yBayerOffset == 0)
                 {
                     //GR
-                    SeperatePixels(pointer, isolatedGreen1Pixels, isolatedRedPixels, isolatedBluePixels, isolatedGreen2Pixels,
+                    SeparatePixels(pointer, isolatedGreen1Pixels, isolatedRedPixels, isolatedBluePixels, isolatedGreen2Pixels,
                                            width, height, hasExtraColumn);
                 }
                 else
                 {
                     //RG
-                    SeperatePixels(pointer, isolatedBluePixels, isolatedGreen2Pixels, isolatedGreen1Pixels, isolatedRedPixels, width, height, hasExtraColumn);
+                    SeparatePixels(pointer, isolatedBluePixels, isolatedGreen2Pixels, isolatedGreen1Pixels, isolatedRedPixels, width, height, hasExtraColumn);
                 }
             }
         }
@@ -674,7 +674,7 @@ namespace Ixsalin.Image
         /// Splits the mosaic into its four sites: x even/y even, x odd/y even, x even/y odd, x odd/y odd.
         /// A mosaic with an extra column has rows one pixel longer than width.
         /// </summary>
-        private static unsafe void SeperatePixels(IUShortPointer pointer, ushort[] pixels00, ushort[] pixels10, ushort[] pixels01, ushort[] pixels11, int width, int height, bool hasExtraColumn)
+        private static unsafe void SeparatePixels(IUShortPointer pointer, ushort[] pixels00, ushort[] pixels10, ushort[] pixels01, ushort[] pixels11, int width, int height, bool hasExtraColumn)
         {
             ushort* raw = pointer.Pointer;
             int stride = width + (hasExtraColumn ? 1 : 0);
