@@ -246,7 +246,7 @@ namespace Ixsalin.Image
                             readCount = MaxElementCount; // just in case
                         }
                         MemoryHelper.Copy(infoPointer, temp, 1, 1, readCount);
-                        fii.FramesDropped = (byte)temp[1];
+                        fii.FramesDropped = temp[1];
                     }
                 }
 

@@ -231,7 +231,7 @@ namespace Ixsalin.Image
                     pixelList.SetPixels(w, h);
                     using (var ptr = pixelList.CreatePixelPointer())
                     {
-                        dll.ReadImage(handle, ptr.Pointer, (Int32)(w * h));
+                        dll.ReadImage(handle, ptr.Pointer, w * h);
                     }
 
                     imgDetails = new ImageDetails(

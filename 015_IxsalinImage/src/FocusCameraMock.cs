@@ -73,10 +73,10 @@ namespace Ixsalin.Image
                     ushort min = stats.Mean.ClosestUShort();
 
                     Int32 lngIndex = 0;
-                    Int32 refPixelIndex = w * (Int32)y1;
-                    for (Int32 y = (Int32)y1; y < y2; y ++)
+                    Int32 refPixelIndex = w * y1;
+                    for (Int32 y = y1; y < y2; y ++)
                     {
-                        for(Int32 x = (Int32)x1; x < x2; x ++)
+                        for(Int32 x = x1; x < x2; x ++)
                         {
                             longPixels[lngIndex++] = pixelList[refPixelIndex + x];
                         }
