@@ -139,8 +139,7 @@ namespace Ixsalin.Image
             IxsalinMemoryMappedFileReader mmfr = new IxsalinMemoryMappedFileReader(file);
             try
             {
-                IRawImage img =fitsReader.ReadRawImage(mmfr, pixelList, -1, 0, 0);
-                return img;
+                return fitsReader.ReadRawImage(mmfr, pixelList, -1, 0, 0);
             }
             finally
             {
