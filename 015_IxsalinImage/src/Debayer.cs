@@ -6,8 +6,8 @@ namespace Ixsalin.Image
 {
     public partial class Debayer : IDebayer
     {
-        private const double Factor01 = 0.5;
-        private const double Factor02 = 0.25;
+        private const double OneHalf = 0.5;
+        private const double OneQuarter = 0.25;
         private const double OneThird = 1.0/3.0;
         private static readonly DebayerEmpty empty = new DebayerEmpty();
         private static readonly Debayer standard = new Debayer(null);
@@ -574,7 +574,7 @@ namespace Ixsalin.Image
             {
                 if (columnIsOdd)
                 {
-                    result[currentPosition] = (ushort)(Factor01 * (result[rightPixelPosition] + result[bottomPixelPosition]));
+                    result[currentPosition] = (ushort)(OneHalf * (result[rightPixelPosition] + result[bottomPixelPosition]));
                     leftPixelPosition += 2;
                     rightPixelPosition += 2;
                     topPixelPosition += 2;
@@ -595,7 +595,7 @@ namespace Ixsalin.Image
 
                 if (!columnIsOdd)
                 {
-                    result[currentPosition] = (ushort)(Factor01 * (result[leftPixelPosition] + result[bottomPixelPosition]));
+                    result[currentPosition] = (ushort)(OneHalf * (result[leftPixelPosition] + result[bottomPixelPosition]));
                     leftPixelPosition += 2;
                     rightPixelPosition += 2;
                     topPixelPosition += 2;
@@ -623,7 +623,7 @@ namespace Ixsalin.Image
                 }
                 for (int i = 0; i < endContiguousRowPosition; i += 2)
                 {
-                    result[currentPosition] = (ushort)(Factor02 *
+                    result[currentPosition] = (ushort)(OneQuarter *
                                                        (result[leftPixelPosition] + result[rightPixelPosition] + result[topPixelPosition] +
                                                         result[bottomPixelPosition]));
                     leftPixelPosition += 2;
@@ -653,7 +653,7 @@ namespace Ixsalin.Image
             {
                 if (columnIsOdd)
                 {
-                    result[currentPosition] = (ushort)(Factor01 * (result[rightPixelPosition] + result[topPixelPosition]));
+                    result[currentPosition] = (ushort)(OneHalf * (result[rightPixelPosition] + result[topPixelPosition]));
                     leftPixelPosition += 2;
                     rightPixelPosition += 2;
                     topPixelPosition += 2;
@@ -671,7 +671,7 @@ namespace Ixsalin.Image
                 }
                 if (!columnIsOdd)
                 {
-                    result[currentPosition] = (ushort)(Factor01 * (result[leftPixelPosition] + result[topPixelPosition]));
+                    result[currentPosition] = (ushort)(OneHalf * (result[leftPixelPosition] + result[topPixelPosition]));
                     leftPixelPosition += 2;
                     rightPixelPosition += 2;
                     topPixelPosition += 2;
