@@ -322,7 +322,7 @@ namespace Ixsalin.Image
             int halfContiguousRowPixelCount = width / 2 - 1;
             int endContiguousColumnPixelCount = height - 2;
 
-            result[0] = (ushort)(0.5 * (result[rightPixelPosition] + result[leftPixelPosition]));
+            result[0] = (ushort)(OneHalf * (result[rightPixelPosition] + result[leftPixelPosition]));
             currentPosition += 2;
             topPixelPosition += 2;
             rightPixelPosition += 2;
@@ -373,7 +373,7 @@ namespace Ixsalin.Image
 
                 for (int i = 0; i < halfContiguousRowPixelCount; i++)
                 {
-                    result[currentPosition] = (ushort)(0.25 * (result[bottomPixelPosition] + result[rightPixelPosition] + result[topPixelPosition] + result[leftPixelPosition]));
+                    result[currentPosition] = (ushort)(OneQuarter * (result[bottomPixelPosition] + result[rightPixelPosition] + result[topPixelPosition] + result[leftPixelPosition]));
                     currentPosition += 2;
                     topPixelPosition += 2;
                     rightPixelPosition += 2;
@@ -423,7 +423,7 @@ namespace Ixsalin.Image
             }
 
             //do last point
-            result[currentPosition] = (ushort)(0.5 * (result[topPixelPosition] + result[bottomPixelPosition]));
+            result[currentPosition] = (ushort)(OneHalf * (result[topPixelPosition] + result[bottomPixelPosition]));
         }
 
         private static void InterpolateGreenPixelsReverse(ushort[] result, ushort[] rawGreen1, ushort[] rawGreen2, int width, int height)
@@ -446,7 +446,7 @@ namespace Ixsalin.Image
                 bottomPixelPosition += 2;
                 leftPixelPosition += 2;
             }
-            result[currentPosition] = (ushort)(0.5 * (result[topPixelPosition] + result[leftPixelPosition]));
+            result[currentPosition] = (ushort)(OneHalf * (result[topPixelPosition] + result[leftPixelPosition]));
             currentPosition += 2;
             topPixelPosition += 2;
             rightPixelPosition += 2;
@@ -486,7 +486,7 @@ namespace Ixsalin.Image
 
                 for (int i = 0; i < halfContiguousRowPixelCount; i++)
                 {
-                    result[currentPosition] = (ushort)(0.25 * (result[bottomPixelPosition] + result[rightPixelPosition] + result[topPixelPosition] + result[leftPixelPosition]));
+                    result[currentPosition] = (ushort)(OneQuarter * (result[bottomPixelPosition] + result[rightPixelPosition] + result[topPixelPosition] + result[leftPixelPosition]));
                     currentPosition += 2;
                     topPixelPosition += 2;
                     rightPixelPosition += 2;
@@ -525,7 +525,7 @@ namespace Ixsalin.Image
                 leftPixelPosition++;
             }
 
-            result[currentPosition] = (ushort)(0.5 * (result[rightPixelPosition] + result[bottomPixelPosition]));
+            result[currentPosition] = (ushort)(OneHalf * (result[rightPixelPosition] + result[bottomPixelPosition]));
             currentPosition += 2;
             topPixelPosition += 2;
             rightPixelPosition += 2;
