@@ -1,6 +1,5 @@
 using System;
 using System.Text;
-using A = Ixsalin.Core;
 using Ixsalin.Core;
 
 namespace Ixsalin.Image
@@ -9,10 +8,10 @@ namespace Ixsalin.Image
     {
         private uint handle;
         private ITimingHelper timing;
-        private A.DORVILIA.IQSIDLL dll;
+        private Core.DORVILIA.IQSIDLL dll;
 
-        private A.ThreadSafeSmartToggle startStopImage;
-        private A.SmartHandler<Boolean> hasFastMode;
+        private Core.ThreadSafeSmartToggle startStopImage;
+        private Core.SmartHandler<Boolean> hasFastMode;
         private ExposureParams2 currentImageParams;
 
 
@@ -47,7 +46,7 @@ namespace Ixsalin.Image
         /// <param name="timing">The timing.</param>
         /// <param name="handle">The handle.</param>
         /// <param name="dll">The DLL.</param>
-        public DORVILIACamera(ITimingHelper timing, uint handle, A.DORVILIA.IQSIDLL dll, IFastModeStreamWriter fmsw) : base(timing)
+        public DORVILIACamera(ITimingHelper timing, uint handle, Core.DORVILIA.IQSIDLL dll, IFastModeStreamWriter fmsw) : base(timing)
         {
             this.handle = handle;
             this.timing = timing;
@@ -55,12 +54,12 @@ namespace Ixsalin.Image
 
             Boolean b;
             dll.GetCanSetReadoutSpeed(handle, out b);
-            this.hasFastMode = new A.SmartHandler<Boolean>(b);
+            this.hasFastMode = new Core.SmartHandler<Boolean>(b);
 
-            this.callback = new A.DORVILIA.QSIPInvoke.DORVILIACallback(this.OnFastImage);
+            this.callback = new Core.DORVILIA.QSIPInvoke.DORVILIACallback(this.OnFastImage);
             this.fmim = new CameraFastModeImageManager(null);
 
-            this.startStopImage = new A.ThreadSafeSmartToggle(this.timing,
+            this.startStopImage = new Core.ThreadSafeSmartToggle(this.timing,
                 this.StartImage, "Start Image",
                 this.StopImage, "Stop Image"
                 );
@@ -129,14 +128,14 @@ namespace Ixsalin.Image
                     this.RefreshConnected();
                     break;
                 case CameraStatus.WaitingToStartExposure:
-                    A.Performance.App.Start(IxsalinImagePerformanceSections.DORVILIA_WaitToStart);
+                    Core.Performance.App.Start(IxsalinImagePerformanceSections.DORVILIA_WaitToStart);
                     if (this.externalTrigger != null && this.externalTrigger.CanTakeImage.Value == false)
                     {
                         break;
                     }
-                    A.DORVILIA.DORVILIA_CameraState camState;
+                    Core.DORVILIA.DORVILIA_CameraState camState;
                     this.dll.GetCameraState(this.handle, out camState);
-                    if (camState == A.DORVILIA.DORVILIA_CameraState.DORVILIA_CAMERA_IDLE)
+                    if (camState == Core.DORVILIA.DORVILIA_CameraState.DORVILIA_CAMERA_IDLE)
                     {
                         DebugReporter.WriteMessage("Take Image!!");
                        
@@ -147,7 +146,7 @@ namespace Ixsalin.Image
                         DebugReporter.WriteMessage(string.Empty);
                     }
                     
-                    A.Performance.App.Stop(IxsalinImagePerformanceSections.DORVILIA_WaitToStart);
+                    Core.Performance.App.Stop(IxsalinImagePerformanceSections.DORVILIA_WaitToStart);
                     break;
                 case CameraStatus.TakingImage:
                     if (this.timing.GetTime() < this.exposureEndTime.Value)
@@ -156,7 +155,7 @@ namespace Ixsalin.Image
                         break;
                     }
                     Boolean imageReady;
-                    if (this.cameraSpecificOptions.DORVILIAReadoutSpeed.Value.Value == A.DORVILIA.DORVILIA_ReadoutSpeed.DORVILIA_READOUT_FAST)
+                    if (this.cameraSpecificOptions.DORVILIAReadoutSpeed.Value.Value == Core.DORVILIA.DORVILIA_ReadoutSpeed.DORVILIA_READOUT_FAST)
                     {
                         //the faster readout speed, which is only available on some models, does not use the DORVILIAIsImageReady function
                         //instead, the incoming data stream is constantly monitored with an internal subroutine called whenever a new image is available.
@@ -182,10 +181,10 @@ namespace Ixsalin.Image
                     {
                         DebugReporter.WriteMessage("Image Not Ready!!");
 
-                        A.DORVILIA.DORVILIA_CameraState camState2;
+                        Core.DORVILIA.DORVILIA_CameraState camState2;
                         this.dll.GetCameraState(this.handle, out camState2);
 
-                        if (camState2 == A.DORVILIA.DORVILIA_CameraState.DORVILIA_CAMERA_DOWNLOADING)
+                        if (camState2 == Core.DORVILIA.DORVILIA_CameraState.DORVILIA_CAMERA_DOWNLOADING)
                         {
                             DebugReporter.WriteMessage("Downloading!!");
                             this.status.Value = CameraStatus.DownloadingImage;
@@ -380,7 +379,7 @@ namespace Ixsalin.Image
             this.guiderControl.SetHandle(this.handle, canGuide);
             this.cameraSpecificOptions.SetHandle(this.handle);
 
-            this.callback = new A.DORVILIA.QSIPInvoke.DORVILIACallback(this.OnFastImage);
+            this.callback = new Core.DORVILIA.QSIPInvoke.DORVILIACallback(this.OnFastImage);
             dll.SetCallback(handle, callback);
 
             this.handlesSet.Value = true;
@@ -398,8 +397,8 @@ namespace Ixsalin.Image
         private void DoStartImage()
         {
             Performance.App.Start(IxsalinImagePerformanceSections.DORVILIA_DoStartImage);
-            A.DORVILIA.IQSIDLLExtender.Bin(this.dll, handle, XBin.Value.Value, YBin.Value.Value);
-            A.DORVILIA.IQSIDLLExtender.Subframe(this.dll, handle,
+            Core.DORVILIA.IQSIDLLExtender.Bin(this.dll, handle, XBin.Value.Value, YBin.Value.Value);
+            Core.DORVILIA.IQSIDLLExtender.Subframe(this.dll, handle,
                 this.Subframe.X.Value.Value / this.XBin.Value.Value,
                 this.Subframe.Y.Value.Value / this.YBin.Value.Value,
                 this.Subframe.Width.Value.Value / this.XBin.Value.Value,
@@ -407,16 +406,16 @@ namespace Ixsalin.Image
             switch (this.binningMode.Value)
             {
                 case Ixsalin.Image.BinningMode.Normal:
-                    A.DORVILIA.IQSIDLLExtender.Bin(this.dll, handle, XBin.Value.Value, YBin.Value.Value);
+                    Core.DORVILIA.IQSIDLLExtender.Bin(this.dll, handle, XBin.Value.Value, YBin.Value.Value);
                     break;
                 case Ixsalin.Image.BinningMode.Colour:
                     if (this.ColourType.Value == CameraColourType.Colour)
                     {
-                        A.DORVILIA.IQSIDLLExtender.Bin(this.dll, handle, 1, 1);
+                        Core.DORVILIA.IQSIDLLExtender.Bin(this.dll, handle, 1, 1);
                     }
                     else
                     {
-                        A.DORVILIA.IQSIDLLExtender.Bin(this.dll, handle, XBin.Value.Value, YBin.Value.Value);
+                        Core.DORVILIA.IQSIDLLExtender.Bin(this.dll, handle, XBin.Value.Value, YBin.Value.Value);
                     }
                     break;
             }
@@ -434,7 +433,7 @@ namespace Ixsalin.Image
             DebugReporter.WriteMessage("Stop Image");
             this.dll.AbortExposure(handle);
             this.status.Value = CameraStatus.Standby;
-            if (this.cameraSpecificOptions.DORVILIAReadoutSpeed.Value.Value == A.DORVILIA.DORVILIA_ReadoutSpeed.DORVILIA_READOUT_FAST)
+            if (this.cameraSpecificOptions.DORVILIAReadoutSpeed.Value.Value == Core.DORVILIA.DORVILIA_ReadoutSpeed.DORVILIA_READOUT_FAST)
             {
                 this.fmsw.Stop();
             }
@@ -485,7 +484,7 @@ namespace Ixsalin.Image
         }
 
         #region Overrides
-        public A.ISmartToggle StartStopImage
+        public Core.ISmartToggle StartStopImage
         {
             get
             {
@@ -496,7 +495,7 @@ namespace Ixsalin.Image
         /// Should return true if the camera has the fast readout mode available.
         /// </summary>
         /// <value></value>
-        public A.ISmartHandler<Boolean> HasFastMode
+        public Core.ISmartHandler<Boolean> HasFastMode
         {
             get
             {

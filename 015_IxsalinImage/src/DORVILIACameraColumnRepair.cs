@@ -1,5 +1,4 @@
 using Ixsalin.Core;
-using A = Ixsalin.Core;
 
 namespace Ixsalin.Image
 {

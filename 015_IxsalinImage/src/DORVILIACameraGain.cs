@@ -1,12 +1,11 @@
 using System;
 using Ixsalin.Core;
-using A = Ixsalin.Core;
 
 namespace Ixsalin.Image
 {
     public class DORVILIACameraGain : BaseListener, ICameraGain
     {
-        private A.DORVILIA.IQSIDLL dll;
+        private Core.DORVILIA.IQSIDLL dll;
         private uint handle;
 
         private SmartHandler<Boolean> hasGainControl;
@@ -15,7 +14,7 @@ namespace Ixsalin.Image
         private SmartRangeIntHolder offset;
         private SmartRangeIntHolder previewOffset;
 
-        public DORVILIACameraGain(A.DORVILIA.IQSIDLL dll)
+        public DORVILIACameraGain(Core.DORVILIA.IQSIDLL dll)
         {
             this.dll = dll;
             this.hasGainControl = new SmartHandler<Boolean>(false);
@@ -32,7 +31,7 @@ namespace Ixsalin.Image
             {
                 return;
             }
-            this.dll.SetGainMode(handle, (A.DORVILIA.DORVILIA_GainMode)this.Gain.Value.Value);
+            this.dll.SetGainMode(handle, (Core.DORVILIA.DORVILIA_GainMode)this.Gain.Value.Value);
         }
 
         public void SetHandle(UInt32 handle)

@@ -1,12 +1,11 @@
 using System;
 using Ixsalin.Core;
-using A = Ixsalin.Core;
 
 namespace Ixsalin.Image
 {
     public class DORVILIACameraShutterControl : ICameraShutterControl
     {
-        private A.DORVILIA.IQSIDLL dll;
+        private Core.DORVILIA.IQSIDLL dll;
         private uint handle;
 
         private SmartHandler<Boolean> hasShutterControl;
@@ -15,7 +14,7 @@ namespace Ixsalin.Image
         private SmartHandler<Boolean> hasShutterSpeed;
         private SmartHandler<Int32?> shutterSpeed;
 
-        public DORVILIACameraShutterControl(A.DORVILIA.IQSIDLL dll)
+        public DORVILIACameraShutterControl(Core.DORVILIA.IQSIDLL dll)
         {
             this.dll = dll;
 
