@@ -37,9 +37,9 @@ namespace Ixsalin.Image
             private IImage t_PrevImage;
             private AstroImageStackerSettingsDetails t_Settings;
             private Debayer3 t_Debayer;
-            private PixelList t_P1;
-            private PixelList t_P2;
-            private PixelList t_P3;
+            private PixelList t_Red;
+            private PixelList t_Green;
+            private PixelList t_Blue;
             private HotPixelRemoverMonoAreaBased t_MonoHotPixelRemover;
             private IPixelListCombiner t_Combiner;
             private IImageAlignCalculator t_AlignCalculator;
@@ -80,9 +80,9 @@ namespace Ixsalin.Image
                 this.t_Combiner = new PixelListCombinerShiftAndRotate();
                 this.t_Image = null;
                 this.t_Settings = new AstroImageStackerSettingsDetails();
-                this.t_P1 = new PixelList();
-                this.t_P2 = new PixelList();
-                this.t_P3 = new PixelList();
+                this.t_Red = new PixelList();
+                this.t_Green = new PixelList();
+                this.t_Blue = new PixelList();
                 this.t_Debayer = new Debayer3(null);
                 this.t_MonoHotPixelRemover = new HotPixelRemoverMonoAreaBased();
                 this.t_QualityEvaluator = new ImageQualityEvaluator()
@@ -210,7 +210,7 @@ namespace Ixsalin.Image
                         this.t_Image = new MonoImage(this.t_RawImage.Details, this.t_RawImage.Pixels, this.t_MonoHotPixelRemover);
                         break;
                     case ImageType.Colour:
-                        this.t_Image = this.t_Debayer.CreateImage(this.t_RawImage.Details, t_RawImage.BinningInfo, this.t_RawImage.Pixels, this.t_P1, this.t_P2, this.t_P3);
+                        this.t_Image = this.t_Debayer.CreateImage(this.t_RawImage.Details, t_RawImage.BinningInfo, this.t_RawImage.Pixels, this.t_Red, this.t_Green, this.t_Blue);
                         break;
                     default:
                         return null;
