@@ -42,11 +42,11 @@ namespace Ixsalin.Image
             this.ShowStats.Value = false;
             this.ShowGoodBadStarInfo.Value = false;
             this.ShowPixelValue.Value = false;
-            ((IClearableSmartHandler)this.DemoSaveRaw).ClearValue();
-            ((IClearableSmartHandler)this.DemoUseExpSets).ClearValue();
-            ((IClearableSmartHandler)this.DemoUseStackSets).ClearValue();
-            ((IClearableSmartHandler)this.DemoIgnoreExpTime).ClearValue();
-            ((IClearableSmartHandler)this.CameraColourMode).ClearValue();
+            this.DemoSaveRaw.ClearValue();
+            this.DemoUseExpSets.ClearValue();
+            this.DemoUseStackSets.ClearValue();
+            this.DemoIgnoreExpTime.ClearValue();
+            this.CameraColourMode.ClearValue();
         }
 
         #region Mono Members
