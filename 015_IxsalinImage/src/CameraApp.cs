@@ -24,8 +24,8 @@ namespace Ixsalin.Image
             // create the image + filter handler
             this.imageFilter = base.AddChild(new ImageFilter(timing, osHelper, null, base.MemoryMappedFileFactory, BitmapType.WritableBitmap));
             this.imageSettings = new ImageSettings(this.imageFilter.Filters);
-            ((IImageSettingsDetails)this.imageSettings).AutoRange.Value = true;
-            ((IImageSettingsDetails)this.imageSettings).AutoRangeType.Value = AutoRangeCalculatorType.Medium;
+            this.imageSettings.AutoRange.Value = true;
+            this.imageSettings.AutoRangeType.Value = AutoRangeCalculatorType.Medium;
 
             // link up listeners
             base.AddListen<IRawImage>(base.ActiveCamera.ImageGenerated, this.OnImageGenerated);
