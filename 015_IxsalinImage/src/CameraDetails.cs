@@ -56,8 +56,8 @@ namespace Ixsalin.Image
             this.nPixelsY = properties.NPixelsY;
             this.pixelMicronsX = properties.PixelMicronsX;
             this.pixelMicronsY = properties.PixelMicronsY;
-            this.ccdFlags = (int)properties.CCDFlags;
-            this.cameraflags = (int)properties.Cameraflags;
+            this.ccdFlags = properties.CCDFlags;
+            this.cameraflags = properties.Cameraflags;
             this.description = properties.Description;
             this.manufacturer = properties.Manufacturer;
         }
