@@ -48,7 +48,7 @@ namespace Ixsalin.Image
         {
             var nRawPixel = IImageExtender.NmrPixel(this);
 
-            App.TimeAction(IxsalinImagePerformanceSections.SetBytesColour, (Action) (() =>
+            App.TimeAction(IxsalinImagePerformanceSections.SetBytesColour, () =>
             {
                 var bytesPerPixel = is8Bit ? 3 : 6;
 
@@ -107,7 +107,7 @@ namespace Ixsalin.Image
                         bPtr += 4;
                     }
                 }
-            }));
+            });
         }
 
         public string GetPixelDescription(int x, int y)
