@@ -109,8 +109,8 @@ namespace Ixsalin.Image
             Int32 binx;
             Int32 biny;
             Double pixelx, pixely;
-            Int32 fw;
-            Double temp1, temp2;
+            Int32 filterWheelPosition;
+            Double ccdTemperature, ccdTemperatureSetpoint;
 
             IPixelListEditor pixelList;
             ImageDetails imgDetails;
@@ -200,7 +200,7 @@ namespace Ixsalin.Image
 
                 case CameraStatus.DownloadingImage:
                     x = y = w = h = binx = biny = 0;
-                    pixelx = pixely = temp1 = temp2 = 0.0;
+                    pixelx = pixely = ccdTemperature = ccdTemperatureSetpoint = 0.0;
 
                     this.dll.GetImageStartX(this.handle, out x);
                     this.dll.GetImageStartY(this.handle, out y);
@@ -210,9 +210,9 @@ namespace Ixsalin.Image
                     this.dll.GetBinY(this.handle, out biny);
                     this.dll.GetPixelSizeX(this.handle, ref pixelx);
                     this.dll.GetPixelSizeY(this.handle, ref pixely);
-                    this.dll.GetFilterWheelPosition(this.handle, out fw);
-                    this.dll.GetCCDTemperature(handle, ref temp1);
-                    this.dll.GetCCDTemperatureSetpoint(handle, out temp2);
+                    this.dll.GetFilterWheelPosition(this.handle, out filterWheelPosition);
+                    this.dll.GetCCDTemperature(handle, ref ccdTemperature);
+                    this.dll.GetCCDTemperatureSetpoint(handle, out ccdTemperatureSetpoint);
 
                     pixelList = null;
                     if (this.imagePixelList != null)
@@ -241,9 +241,9 @@ namespace Ixsalin.Image
                         this.ExposureTime.Value.Value,
                         this.timing.GetTime(),
                         0, 0, null, null,
-                        (ushort)fw,
-                        temp2,
-                        temp1
+                        (ushort)filterWheelPosition,
+                        ccdTemperatureSetpoint,
+                        ccdTemperature
                     );
 
                     //the binning info given is totally irrelavent
