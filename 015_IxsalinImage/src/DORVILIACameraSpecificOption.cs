@@ -42,9 +42,9 @@ namespace Ixsalin.Image
             this.handle = handle;
             if (this.canSetFunc != null)
             {
-                bool o;
-                this.canSetFunc(this.handle, out o);
-                this.hasOption.Value = o;
+                bool canSetOption;
+                this.canSetFunc(this.handle, out canSetOption);
+                this.hasOption.Value = canSetOption;
             }
 
             this.isUpdating = true;
