@@ -52,9 +52,9 @@ namespace Ixsalin.Image
             this.timing = timing;
             this.dll = dll;
 
-            Boolean b;
-            dll.GetCanSetReadoutSpeed(handle, out b);
-            this.hasFastMode = new Core.SmartHandler<Boolean>(b);
+            Boolean canSetReadoutSpeed;
+            dll.GetCanSetReadoutSpeed(handle, out canSetReadoutSpeed);
+            this.hasFastMode = new Core.SmartHandler<Boolean>(canSetReadoutSpeed);
 
             this.callback = new Core.DORVILIA.QSIPInvoke.DORVILIACallback(this.OnFastImage);
             this.fmim = new CameraFastModeImageManager(null);
@@ -349,9 +349,9 @@ namespace Ixsalin.Image
 
             this.colourType.Value = CameraColourType.Mono;
 
-            Boolean b;
-            this.dll.GetCanSetReadoutSpeed(handle, out b);
-            this.hasFastMode.Value = b;
+            Boolean canSetReadoutSpeed;
+            this.dll.GetCanSetReadoutSpeed(handle, out canSetReadoutSpeed);
+            this.hasFastMode.Value = canSetReadoutSpeed;
 
             this.cameraGain.SetHandle(this.handle);
             this.coolingControl.SetHandle(this.handle);
@@ -478,9 +478,9 @@ namespace Ixsalin.Image
 
         public Boolean Connected()
         {
-            Boolean c = false;
-            this.dll.GetConnectedState(this.handle, ref c);
-            return c;
+            Boolean connected = false;
+            this.dll.GetConnectedState(this.handle, ref connected);
+            return connected;
         }
 
         #region Overrides
