@@ -27,8 +27,8 @@ namespace Ixsalin.Image
         public void SetHandle(IntPtr handle)
         {
             this.handle = handle;
-            var b = this.artemisDLL.HasCameraSpecificOption(handle, this.id);
-            if (!b)
+            var hasCameraSpecificOption = this.artemisDLL.HasCameraSpecificOption(handle, this.id);
+            if (!hasCameraSpecificOption)
             {
                 this.major.ClearValue();
                 this.minor.ClearValue();
@@ -53,7 +53,7 @@ namespace Ixsalin.Image
                 }
             }
 
-            this.hasOption.Value = b;
+            this.hasOption.Value = hasCameraSpecificOption;
         }
 
 
