@@ -11,15 +11,15 @@ namespace Ixsalin.Image {
 
             int numberExcluded = Equation.ClosestInt(0.00001 * stats.Count);
             
-            int a = 0;
-            int b = 0;
+            int black = 0;
+            int white = 0;
             int nBuckets = histogram.Buckets.Length;
 
             int n = 0;
             for (int i = 0; i < nBuckets; ++i) {
                 n += histogram.Buckets[i];
                 if (n > numberExcluded) {
-                    a = histogram.BucketSize * i;
+                    black = histogram.BucketSize * i;
                     break;
                 }
             }
@@ -28,12 +28,12 @@ namespace Ixsalin.Image {
             for (int i = nBuckets - 1; i >= 0; --i) {
                 n += histogram.Buckets[i];
                 if (n > numberExcluded) {
-                    b = histogram.BucketSize * i;
+                    white = histogram.BucketSize * i;
                     break;
                 }
             }
 
-            Set(a, b, true);
+            Set(black, white, true);
             FireUpdated();
 
         }

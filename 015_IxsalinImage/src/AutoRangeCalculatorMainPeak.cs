@@ -21,10 +21,10 @@ namespace Ixsalin.Image {
             int[] buckets = histogram.Buckets;
             int nBuckets = buckets.Length;
             
-            int a = histogram.BucketSize * FindPeakEnd(maxValue, i, buckets, Iterators.BackwardLoop(i - 1, 0));
-            int b = histogram.BucketSize * FindPeakEnd(maxValue, i, buckets, Iterators.ForwardLoop(i + 1, nBuckets));
+            int black = histogram.BucketSize * FindPeakEnd(maxValue, i, buckets, Iterators.BackwardLoop(i - 1, 0));
+            int white = histogram.BucketSize * FindPeakEnd(maxValue, i, buckets, Iterators.ForwardLoop(i + 1, nBuckets));
             
-            Set(a, b, true);
+            Set(black, white, true);
             FireUpdated();
         }
 
