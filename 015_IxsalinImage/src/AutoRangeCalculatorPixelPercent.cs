@@ -35,10 +35,10 @@ namespace Ixsalin.Image {
             }
 
             int whiteLimit = Equation.ClosestInt(stats.Count * whitePercent);
-            int num = 0;
+            int pixelCount = 0;
             for (int i = nBuckets - 1; i >= 0; --i) {
-                num += buckets[i];
-                if (num > whiteLimit) {
+                pixelCount += buckets[i];
+                if (pixelCount > whiteLimit) {
                     WhiteLevel = i * bucketSize;
                     break;
                 }
