@@ -131,7 +131,7 @@ namespace Ixsalin.Image
             {
                 for (int column = 0; column < innerLimit; column += xBin)
                 {
-                    int a = 0;
+                    int sum = 0;
 
                     int rowPixelIndex = rowStart + column;
 
@@ -139,18 +139,18 @@ namespace Ixsalin.Image
                     {
                         for (int j = 0; j < xBin; j++)
                         {
-                            a += data[rowPixelIndex + j];
+                            sum += data[rowPixelIndex + j];
                         }
 
                         rowPixelIndex += width;
                     }
 
-                    if (a > ushort.MaxValue)
+                    if (sum > ushort.MaxValue)
                     {
-                        a = ushort.MaxValue;
+                        sum = ushort.MaxValue;
                     }
 
-                    data[pixelCount++] = (ushort)a;
+                    data[pixelCount++] = (ushort)sum;
                 }
 
                 rowStart += width * yBin;
