@@ -38,7 +38,7 @@ namespace Ixsalin.Image
         public IColourImage CreateImage(IImageDetails details, IPixelList pixels, IPixelListEditor red, IPixelListEditor green, IPixelListEditor blue)
         {
             App.Start(IxsalinImagePerformanceSections.DebayerCreateImage);
-            var s = Stopwatch.StartNew();
+            var stopwatch = Stopwatch.StartNew();
             int rawWidth = details.Width;
             int rawHeight = details.Height;
 
@@ -63,8 +63,8 @@ namespace Ixsalin.Image
             isolatedGreen2Pixels.SetPixels(isolatedPixelCountWidth, isolatedPixelCountHeight);
             isolatedBluePixels.SetPixels(isolatedPixelCountWidth, isolatedPixelCountHeight);
 
-            var setupTime = s.ElapsedMilliseconds;
-            s.Restart();
+            var setupTime = stopwatch.ElapsedMilliseconds;
+            stopwatch.Restart();
 
             /* *** Seperate the original pixels into their colour channels */
             using (var pointer = pixels.CreatePixelPointer())
@@ -80,8 +80,8 @@ namespace Ixsalin.Image
                                hasExtraColumn);
             }
 
-            var seperationTime = s.ElapsedMilliseconds;
-            s.Restart();
+            var separationTime = stopwatch.ElapsedMilliseconds;
+            stopwatch.Restart();
 
             if (null != hotPixelRemover)
             {
@@ -98,8 +98,8 @@ namespace Ixsalin.Image
                 });
             }
 
-            var hotPixelTime = s.ElapsedMilliseconds;
-            s.Restart();
+            var hotPixelTime = stopwatch.ElapsedMilliseconds;
+            stopwatch.Restart();
 
             /* *** We can now work with each array independenlty - so multi-thread this bit */
             var pool = new ThreadPoolHelper(true, false);
@@ -139,8 +139,8 @@ namespace Ixsalin.Image
 
             pool.Run();
 
-            var calcTime = s.ElapsedMilliseconds;
-            s.Restart();
+            var calcTime = stopwatch.ElapsedMilliseconds;
+            stopwatch.Restart();
 
             App.Stop(IxsalinImagePerformanceSections.DebayerCreateImage);
             return new ColourImage(
