@@ -86,7 +86,7 @@ namespace Ixsalin.Image
             {
                 case CycleState.CheckCameraCount:
                     cameraCount = 0;
-                    var t = new System.Threading.Thread(() =>
+                    var cameraCountThread = new System.Threading.Thread(() =>
                     {
                         int limit = 5000;
                         int timeout = 0;
@@ -99,7 +99,7 @@ namespace Ixsalin.Image
                         } while (cameraCount == prevCount && timeout < limit);
                         runCameraCount = true;
                     });
-                    t.Start();
+                    cameraCountThread.Start();
 
                     cycleState = CycleState.WaitForCameraCount;
                     break;
@@ -122,8 +122,8 @@ namespace Ixsalin.Image
                     break;
                 case CycleState.StartGetSerial:
                     GetSerialsRunning = true;
-                    var t1 = new System.Threading.Thread(() => GetSerials(cameraCount));
-                    t1.Start();
+                    var getSerialsThread = new System.Threading.Thread(() => GetSerials(cameraCount));
+                    getSerialsThread.Start();
                     cycleState = CycleState.WaitForSerial;
                     break;
                 case CycleState.WaitForSerial:
