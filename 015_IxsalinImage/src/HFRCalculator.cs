@@ -19,13 +19,13 @@ namespace Ixsalin.Image
 		
 		public unsafe double CalculateForStarImage(IImage image, out Point2D center)
 		{
-			IStats hp = image.GetUniStats();
+			IStats stats = image.GetUniStats();
 			
 			int width = image.Width();
 			int height = image.Height();
 			int size = image.NmrPixel();
 			
-			float mean = (float)hp.Mean;
+			float mean = (float)stats.Mean;
 			mmfFile.SetSize(4 * size);
 			
 			using (IFloatPointer pTmp = mmfFile.CreateFloatPointer())
