@@ -157,10 +157,10 @@ namespace Ixsalin.Image
             var img = this.latestImage;
             this.latestImage = null;
 
-            var p = this.focuser.Position.Value;
-            var h = this.hfrCalculator.CalculateForStarImage(img);
+            var focusPosition = this.focuser.Position.Value;
+            var imageHFR = this.hfrCalculator.CalculateForStarImage(img);
 
-            this.vCurveInfo.Add(new FocusVCurveInfo(p, h), true);
+            this.vCurveInfo.Add(new FocusVCurveInfo(focusPosition, imageHFR), true);
         }
 
         private void CalculateResults() 
