@@ -251,7 +251,7 @@ namespace Ixsalin.Image
                 return;
             }
 
-            //// We can have up to 3 hot pixels (real UsedStars just hot by virtue of their size). Try to check each one to see
+            //// We can have up to 3 hot pixels (real stars just hot by virtue of their size). Try to check each one to see
             //// how many hot neighbours they have. If there are more then two neighbours just remove the entire thing, it
             //// can't be a star.
             if (this.hotNeighbours.Count == 1)
