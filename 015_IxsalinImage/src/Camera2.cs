@@ -891,14 +891,14 @@ namespace Ixsalin.Image {
 			var csoOptions = new Dictionary<ushort, SimpleArray<string>>();
 
 			if (name.Value.Contains("ChemiMOS") || name.Value.Equals("iBright C9")) {
-				csoOptions.Add((ushort) 14, new SimpleArray<string> {
+				csoOptions.Add(Ixsalin.Image.CameraSpecificOptions.ID_ExposureSpeed, new SimpleArray<string> {
 					{"Long Exposure", true},
 					{"Short Exposure", true},
 					{"Fast", true},
 					{"Auto", true}
 				});
 
-				csoOptions.Add((ushort) 1, new SimpleArray<string> {
+				csoOptions.Add(Ixsalin.Image.CameraSpecificOptions.ID_GOPresetMode, new SimpleArray<string> {
 					{"Custom", true},
 					{"Maximise Full Well", true},
 					{"Optimise Sensitivity", true},
@@ -906,19 +906,19 @@ namespace Ixsalin.Image {
 				});
 			} else
 			if (name.Value.Contains("Apx") || name.Value.Contains("TFS") || name.Value.Equals("iBright C9R") || name.Value.Contains("DORVILIA")) {
-				csoOptions.Add((ushort)14, new SimpleArray<string> {
+				csoOptions.Add(Ixsalin.Image.CameraSpecificOptions.ID_ExposureSpeed, new SimpleArray<string> {
 					{"Long Exposure", true}, {"Short Exposure", true}, {"Fast", true}, {"Auto", true}});
 
-				csoOptions.Add((ushort)1, new SimpleArray<string> {
+				csoOptions.Add(Ixsalin.Image.CameraSpecificOptions.ID_GOPresetMode, new SimpleArray<string> {
 					{"Custom", true}, {"Low", true}, {"Med", true}, {"High", true}});
 			} else {
-				csoOptions.Add((ushort) 14, new SimpleArray<string> {
+				csoOptions.Add(Ixsalin.Image.CameraSpecificOptions.ID_ExposureSpeed, new SimpleArray<string> {
 					{"PowerSave", true},
 					{"Normal", true},
 					{"Fast", true}
 				});
 
-				csoOptions.Add((ushort) 1, new SimpleArray<string> {
+				csoOptions.Add(Ixsalin.Image.CameraSpecificOptions.ID_GOPresetMode, new SimpleArray<string> {
 					{"Custom", true},
 					{"Low", true},
 					{"Med", true},
@@ -926,7 +926,7 @@ namespace Ixsalin.Image {
 				});
 			}
 
-			csoOptions.Add((ushort)0x14, new SimpleArray<string>(new string[] { 
+			csoOptions.Add(Ixsalin.Image.CameraSpecificOptions.ID_ReadoutModeTE, new SimpleArray<string>(new string[] { 
                 "Lowest Noise", 
                 "Low Noise",
                 "Preview"
