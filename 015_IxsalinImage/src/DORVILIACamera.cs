@@ -459,7 +459,7 @@ namespace Ixsalin.Image
             this.fmim.Update(x, y, w, h, binx, biny, imageBuffer, info, isColour ? ImageType.Colour : ImageType.Mono,
                 this.pixelMicronsX, this.pixelMicronsY, this.ExposureTime.Value.Value, this.timing.GetTime(), this.bayerOffsetX, this.bayerOffsetY,
                 this.Gain.Value, 
-                this.Offset.Value, (ushort?)((ushort?)this.filter.Value + (ushort?)1), this.setTemp, this.ccdTemp);
+                this.Offset.Value, (ushort?)(this.filter.Value + 1), this.setTemp, this.ccdTemp);
         }
 
         public void Disconnect()
