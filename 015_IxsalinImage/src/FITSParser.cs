@@ -630,7 +630,7 @@ namespace Ixsalin.Image
                     byte* bPixels = bPointer.Pointer, uPixelBytePointer = uPointer.Pointer;
 
                     int lim = nPixel / 10;
-                    int test = nPixel % 10;
+                    int nRemainingPixels = nPixel % 10;
 
                     for (int i = 0; i < lim; i++)
                     {
@@ -666,7 +666,7 @@ namespace Ixsalin.Image
 
                         bPixels += 20; uPixelBytePointer += 20;
                     }
-                    for (int i = 0; i < test; i++)
+                    for (int i = 0; i < nRemainingPixels; i++)
                     {
                         *bPixels = uPixelBytePointer[1];
                         *(bPixels + 1) = *uPixelBytePointer;
@@ -785,7 +785,7 @@ namespace Ixsalin.Image
                         byte* bPixels = bPointer.Pointer, uPixelBytePointer = (byte*)pointer.Pointer;
 
                         int lim = nPixel / 10;
-                        int test = nPixel % 10;
+                        int nRemainingPixels = nPixel % 10;
 
                         for (int i = 0; i < lim; i++)
                         {
@@ -821,7 +821,7 @@ namespace Ixsalin.Image
 
                             bPixels += 20; uPixelBytePointer += 20;
                         }
-                        for (int i = 0; i < test; i++)
+                        for (int i = 0; i < nRemainingPixels; i++)
                         {
                             *bPixels = uPixelBytePointer[1];
                             bPixels[1] = *uPixelBytePointer;
