@@ -146,7 +146,7 @@ namespace Ixsalin.Image
 
 			Params p = new Params(1.0, 2.0, bestFocus, 1.0);
 
-			int n1 = 0;
+			int nStableIterations = 0;
 			for (int iter = 0; iter < 100; iter++)
 			{
 				Vector y = new Vector(n);
@@ -180,14 +180,14 @@ namespace Ixsalin.Image
 				p.D += c[3];
 				
 				if (Math.Abs(p.C - bestFocus) < 1)
-					n1++;
+					nStableIterations++;
 				else 
 				{ 
 					bestFocus = p.C;
-					n1 = 0;
+					nStableIterations = 0;
 				}
 
-				if (n1 > 4)
+				if (nStableIterations > 4)
 				{
 					result.Set(p.A, p.B, bestFocus, p.D);
 					return bestFocus;
