@@ -96,11 +96,11 @@ namespace Ixsalin.Image
                 {
                     if (nFilter > Count)
                     {
-                        int dff = nFilter - Count;
-                        int num = Count;
-                        for (int i = 0; i < dff; i++)
+                        int nMissing = nFilter - Count;
+                        int existingCount = Count;
+                        for (int i = 0; i < nMissing; i++)
                         {
-                            int n = num + 1 + i;
+                            int n = existingCount + 1 + i;
                             Add(new Filter(n, string.Format("Filter {0}", n), 0), true);
                         }
                     }
