@@ -356,20 +356,20 @@ namespace Ixsalin.Image {
 								switch (padMul) {
 									case 1:
 										for (int i = 0; i < nmrPix; i++) {
-											var ptr2 = ptr + i;
-											*ptr2 = (ushort) ((*ptr2)<<4);
+											var pixelPtr = ptr + i;
+											*pixelPtr = (ushort) ((*pixelPtr)<<4);
 										}
 										break;
 									case 4:
 										for (int i = 0; i < nmrPix; i++) {
-											var ptr2 = ptr + i;
-											*ptr2 = (ushort) ((*ptr2) << 2);
+											var pixelPtr = ptr + i;
+											*pixelPtr = (ushort) ((*pixelPtr) << 2);
 										}
 										break;
 									case 9:
 										for (int i = 0; i < nmrPix; i++) {
-											var ptr2 = ptr + i;
-											*ptr2 = (ushort) ((*ptr2)*9);
+											var pixelPtr = ptr + i;
+											*pixelPtr = (ushort) ((*pixelPtr)*9);
 										}
 										break;
 								}
