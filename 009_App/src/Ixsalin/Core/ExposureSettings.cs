@@ -17,33 +17,33 @@ namespace Ixsalin.Core
             BinningValues = new ReadOnlyArray<double>(new double[] { 1.0, 2.0, 4.0, 8.0 });
 
             ExtendedList<double> values = new ExtendedList<double>();
-            double num = values.Append(0.001);
-            double num2 = values.Append(0.005);
-            double num3 = values.Append(0.01);
-            double num4 = values.Append(0.05);
-            double num5 = values.Append(0.1);
-            double num6 = values.Append(0.5);
-            double num7 = values.Append(1.0);
-            double num8 = 1.0;
+            values.Append(0.001);
+            values.Append(0.005);
+            values.Append(0.01);
+            values.Append(0.05);
+            values.Append(0.1);
+            values.Append(0.5);
+            values.Append(1.0);
+            double exposure = 1.0;
             for (int i = 0; i < 0x12; i++)
             {
-                num8 += 0.5;
-                double num9 = values.Append(num8);
+                exposure += 0.5;
+                values.Append(exposure);
             }
             for (int j = 0; j < 10; j++)
             {
-                num8 += 1.0;
-                double num10 = values.Append(num8);
+                exposure += 1.0;
+                values.Append(exposure);
             }
             for (int k = 0; k < 6; k++)
             {
-                num8 += 5.0;
-                double num11 = values.Append(num8);
+                exposure += 5.0;
+                values.Append(exposure);
             }
             for (int m = 0; m < 7; m++)
             {
-                num8 += 10.0;
-                double num12 = values.Append(num8);
+                exposure += 10.0;
+                values.Append(exposure);
             }
 
             ExposureValues = values;

@@ -47,17 +47,17 @@ namespace Ixsalin.View.Settings.ViewModel
             if (imageQuality.Points.Count > 0) {
                 max = System.Linq.Enumerable.First<GraphPoint>(imageQuality.Points).X;
                 min = max + 10.0;
-                double val2 = System.Linq.Enumerable.Last<GraphPoint>(imageQuality.Points).X;
-                if (val2 > min) {
-                    min = val2;
+                double lastX = System.Linq.Enumerable.Last<GraphPoint>(imageQuality.Points).X;
+                if (lastX > min) {
+                    min = lastX;
                 }
             }
-            double num3 = this.monitor.MaxFWHM;
-            if (num3 < 10.0) {
-                num3 = 10.0;
+            double maxFWHM = this.monitor.MaxFWHM;
+            if (maxFWHM < 10.0) {
+                maxFWHM = 10.0;
             }
 
-            this.graphParam.Set(max, min, 0.0, num3);
+            this.graphParam.Set(max, min, 0.0, maxFWHM);
         }
 
         private void OnStackSettingsUpdated(object sender, EventArgs e)
