@@ -75,11 +75,11 @@ namespace Ixsalin.View
             settingsEditor.SetVisibilityFunction(() => settings.DarkMode, false);
             // Listening to the gain and offset values and to the preset keeps the visibility
             // handlers in step; a preset change rechecks both gain and offset together.
-            AddListen(settings.Gain.Value, AssertGainVisiblity, false);
-            AddListen(settings.Offset.Value, AssertOffsetVisiblity, false);
+            AddListen(settings.Gain.Value, AssertGainVisibility, false);
+            AddListen(settings.Offset.Value, AssertOffsetVisibility, false);
             AddListen(settings.Preset, AssertGainAndOffsetVisibility, false);
-            AddListen(settings.HasGain, AssertGainVisiblity, false);
-            AddListen(settings.HasOffset, AssertOffsetVisiblity, false);
+            AddListen(settings.HasGain, AssertGainVisibility, false);
+            AddListen(settings.HasOffset, AssertOffsetVisibility, false);
         }
         #endregion
         #region Functions
@@ -89,13 +89,13 @@ namespace Ixsalin.View
         /// </summary>
         private void AssertGainAndOffsetVisibility()
         {
-            AssertGainVisiblity();
-            AssertOffsetVisiblity();
+            AssertGainVisibility();
+            AssertOffsetVisibility();
         }
         /// <summary>
         /// Assert gain visibility
         /// </summary>
-        private void AssertGainVisiblity()
+        private void AssertGainVisibility()
         {
             // Gain is shown only if the camera has gain and the preset equals Custom; any other
             // preset hides it.
@@ -104,7 +104,7 @@ namespace Ixsalin.View
         /// <summary>
         /// Assert offset visibility
         /// </summary>
-        private void AssertOffsetVisiblity()
+        private void AssertOffsetVisibility()
         {
             canShowOffset.Value = (settings.HasOffset.Value && settings.Preset.Value==(int)CameraSpecificOptionsGOPresetMode.Custom);
         }
