@@ -122,7 +122,7 @@ namespace Ixsalin.Image
             filter.ActualValue = details.Filter;
             setTemp.ActualValue = details.SetTemp;
             ccdTemp.ActualValue = details.CCDTemp;
-            bZero.ActualValue = BZeroDefault;
+            bZero.ActualValue = is8Bit ? 0 : BZeroDefault;
             bScale.ActualValue = BScaleDefault;
         }
 

@@ -134,7 +134,7 @@ namespace Ixsalin.Image
                 }
             }
 
-            int nBlock = index / 2880 + 1;
+            int nBlock = (index + 2879) / 2880;
             index = nBlock * 2880;
 
             TimeSpan exposureTime = exposureSecs == -1 ? TimeSpan.FromSeconds(header.ExposureSecs) : TimeSpan.FromSeconds(exposureSecs);
@@ -173,7 +173,7 @@ namespace Ixsalin.Image
                 }
             }
 
-            int nBlock = index / 2880 + 1;
+            int nBlock = (index + 2879) / 2880;
             index = nBlock * 2880;
 
             TimeSpan exposureTime = exposureSecs == -1 ? TimeSpan.FromSeconds(header.ExposureSecs) : TimeSpan.FromSeconds(exposureSecs);
@@ -213,7 +213,7 @@ namespace Ixsalin.Image
                 }
             }
 
-            int nBlock = (index / 2880 + 1) * 2880;
+            int nBlock = (index + 2879) / 2880 * 2880;
             reader.ReadBytes(nBlock - index);
 
             details = new ImageDetails(x, y, header.Width, header.Height,
@@ -708,7 +708,7 @@ namespace Ixsalin.Image
                 }
                 outstream.Write(byteArray, 0, byteArray.Length);
                 // FITS requires a 2880 blocksize
-                int restCnt = 2880 - ((2 * nPixel) % 2880);
+                int restCnt = 2880 - (byteArray.Length % 2880);
 
                 // could be "new byte[restCnt]" if uninitialised (default) values accepted
                 byte[] restByteArray = new byte[restCnt];
@@ -868,7 +868,7 @@ namespace Ixsalin.Image
 
                     outstream.Write(byteArray, 0, byteArray.Length);
                     // FITS requires a 2880 blocksize
-                    int restCnt = 2880 - ((2 * nPixel) % 2880);
+                    int restCnt = 2880 - (byteArray.Length % 2880);
                     // could be "new byte[restCnt]" if uninitialised (default) values accepted
                     byte[] restByteArray = new byte[restCnt];
                     for (int i = 0; i < restCnt; i++)
