@@ -21,8 +21,8 @@ namespace Ixsalin.Image
 		}
 		void SetDetails(int width, int height)
 		{
-			int nmrPixel = width * height;
-			int nmrImageBytes = 3 * nmrPixel; 
+			// each row is padded to a multiple of four bytes, as the format requires
+			int nmrImageBytes = RowBytes(width) * height; 
 			
 			header.Offset = 54;
 			header.FileSize = header.Offset + nmrImageBytes;
@@ -95,15 +95,16 @@ namespace Ixsalin.Image
                             bytes[position++] = value;
                             bytes[position++] = value; 
                             bytes[position++] = value;
+                            if ((i + 1) % info.Width == 0) position += RowBytes(info.Width) - 3 * info.Width;
                         }
                     }
                     break;
                 case ImageType.Colour:
                     using (IBytePointer ptr = bytesFile.CreateBytePointer())
                     {
-                        using (IBytePointer ptr2 = new SafeBytePointer(bytes, position))
+                        for (int row = 0; row < info.Height; row++)
                         {
-                            MemoryHelper.Copy(ptr, ptr2, 3 * nPixel);
+                            MemoryHelper.Copy(ptr, bytes, 3 * info.Width * row, position + RowBytes(info.Width) * row, 3 * info.Width);
                         }
                     }
                     break;
@@ -130,8 +131,13 @@ namespace Ixsalin.Image
 					bytes[position++] = val;
 					bytes[position++] = val;
 					bytes[position++] = val;
+					if ((i + 1) % width == 0) position += RowBytes(width) - 3 * width;
 				}
 			}
+		}
+		static int RowBytes(int width)
+		{
+			return (3 * width + 3) / 4 * 4;
 		}
 		void AssertBytes(int nBytes)
 		{
@@ -163,6 +169,7 @@ namespace Ixsalin.Image
 						    bytes[position++] = (byte) (bluePixels[i] >> 8);
 						    bytes[position++] = (byte) (greenPixels[i] >> 8);
 						    bytes[position++] = (byte) (redPixels[i] >> 8);
+						    if ((i + 1) % info.Width == 0) position += RowBytes(info.Width) - 3 * info.Width;
 						}
 					}
 				}
@@ -212,7 +219,7 @@ namespace Ixsalin.Image
 				return null;
 			}
 			long nImageLong = (long)info.Width * info.Height;
-			if (nImageLong > int.MaxValue || header.Offset + 3L * nImageLong > size)
+			if (nImageLong > int.MaxValue || header.Offset + (long)RowBytes(info.Width) * info.Height > size)
 			{
 				return null;
 			}
@@ -237,6 +244,7 @@ namespace Ixsalin.Image
 			                bluePixels[i] = (ushort)(bytes[position++] << 8);
 			                greenPixels[i] = (ushort)(bytes[position++] << 8);
 			                redPixels[i] = (ushort)(bytes[position++] << 8);
+			                if ((i + 1) % info.Width == 0) position += RowBytes(info.Width) - 3 * info.Width;
 			            }
 			        }
 			    }
