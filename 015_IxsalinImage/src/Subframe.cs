@@ -98,6 +98,7 @@ namespace Ixsalin.Image
             this.h.Value.Value = height;
             isUpdating = false;
             AssertIsFullFrame();
+            FireUpdated();
         }
 
         private void OnX()
