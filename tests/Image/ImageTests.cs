@@ -58,6 +58,37 @@ namespace Ixsalin.Tests.Image
 
             Assert.All(new[] { "none.fit", "header.fit", "pixels.fit" }, f => Assert.Null(reader.ReadImage(Path.Combine(dir, f), ref raw)));
         }
+
+        [Fact]
+        public void HeaderThatFillsItsBlockExactlyIsFollowedByThePixels()
+        {
+            // 35 cards and END make one whole 2880-byte block; the pixels start in the next one
+            var cards = new[] { "SIMPLE  =                    T", "BITPIX  =                   16", "NAXIS   =                    2",
+                "NAXIS1  =                    4", "NAXIS2  =                    2", "BZERO   =                32768", "BSCALE  =                    1" }
+                .Concat(Enumerable.Repeat("COMMENT", 28)).Concat(new[] { "END" }).Select(c => c.PadRight(80));
+            var pixels = new ushort[] { 1, 2, 3, 4, 500, 600, 700, 40000 };
+            var bytes = System.Text.Encoding.ASCII.GetBytes(string.Concat(cards))
+                .Concat(pixels.SelectMany(p => new[] { (byte)((p - 32768) >> 8), (byte)(p - 32768) })).ToList();
+            bytes.AddRange(new byte[5760 - bytes.Count]);
+            var path = Path.Combine(T.Dir(), "block.fit");
+            File.WriteAllBytes(path, bytes.ToArray());
+            ushort[] raw = null;
+
+            var read = new FITSReader(HotPixelRemoversMono.None, Debayer.Empty).ReadImage(path, ref raw, -1);
+            Assert.Equal(pixels, ((IMonoImage)read).Pixels.ClonePixels());
+        }
+
+        [Fact]
+        public void EightBitFitsKeepsItsBytesUnshiftedInWholeBlocks()
+        {
+            var path = Path.Combine(T.Dir(), "8.fit");
+            new MonoImage(T.Details(40, 30), T.Frame(40, 30, (x, y) => 256 * x)).Save(path, null, ImageSaveType.FIT, true);
+            var bytes = File.ReadAllBytes(path);
+            var header = new FITSHeader();
+            for (int i = 0; header.TryAddLine(System.Text.Encoding.ASCII.GetString(bytes, i, 80)) != FITSHeaderAddStatus.End; i += 80) { }
+
+            Assert.Equal(new object[] { 8, 0.0, 0, (byte)39 }, new object[] { header.NmrDataBits, header.BZero, bytes.Length % 2880, bytes[2880 + 39] });
+        }
     }
 
     public class ProcessingTests
@@ -88,6 +119,12 @@ namespace Ixsalin.Tests.Image
             var colour = (IColourImage)processor.Image.Value;
             Assert.All(new[] { colour.RedPixels, colour.GreenPixels, colour.BluePixels }.Zip(new[] { 4000, 2000, 600 }, (p, v) => p.ClonePixels().All(q => Math.Abs(q - v) <= 1)), Assert.True);
             Assert.Equal(new byte[] { 0, 64, 191 }, bytes.Skip(54).Take(3));
+
+            // rows of a width that is no multiple of four are padded to whole words
+            processor.Update(RawImage.CreateMono(T.Details(6, 4, bin: 1), T.Frame(6, 4, (x, y) => x < 3 ? 500 : 6000), BinningInfo.Standard));
+            bytes = T.Bitmap(timing, filter, ImageType.Mono);
+            Assert.Equal(54 + 4 * 20, bytes.Length);
+            Assert.Equal(new byte[] { 0, 0, 0, 0, 0, 0, 0, 0, 0, 255, 255, 255, 255, 255, 255, 255, 255, 255, 0, 0 }, bytes.Skip(54 + 20).Take(20));
             processor.Shutdown(); filter.Shutdown(); mmf.Shutdown();
         }
     }
@@ -208,6 +245,21 @@ namespace Ixsalin.Tests.Image
                 new object[] { cam.Name.Value, cam.SerialNumber.Value, image.Details.Width, image.Details.Height, (int)image.Pixels[5, 6] });
             Assert.Equal(CameraStatus.Standby, cam.Status.Value);
             manager.Shutdown();
+        }
+    }
+
+    public class SubframeTests
+    {
+        [Fact]
+        public void FullFrameActionTellsTheSubframesListeners()
+        {
+            var subframe = new Subframe(100, 80);
+            subframe.X.Value.Value = 10;
+            int updates = 0;
+            subframe.Updated += () => updates++;
+
+            subframe.SetFullFrame.Perform();
+            Assert.Equal(new[] { 0, 100, 1 }, new[] { subframe.X.Value.Value, subframe.Width.Value.Value, updates });
         }
     }
 
