@@ -208,11 +208,11 @@ namespace Ixsalin.Image
 
     public ISmartHandler<Boolean> HasOffset
     {
-      get { return this.cameraSpecificOptions.CustomGain.HasOption; }
+      get { return this.cameraSpecificOptions.CustomOffset.HasOption; }
     }
     public ISmartRangeInt Offset
     {
-      get { return this.cameraSpecificOptions.CustomGain.Value; }
+      get { return this.cameraSpecificOptions.CustomOffset.Value; }
     }
 
     public ISmartHandler<Boolean> HasPreview
