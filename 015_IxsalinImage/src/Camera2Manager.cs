@@ -94,11 +94,11 @@ namespace Ixsalin.Image
 
                     if (quickConnection)
                     {
-                        handle = artemisDLL.Connect(deviceNumber);
+                        handle = artemisDLL.QuickConnect(deviceNumber);
                     }
                     else
                     {
-                        handle = artemisDLL.QuickConnect(deviceNumber);
+                        handle = artemisDLL.Connect(deviceNumber);
                     }
                    
 
