@@ -10,6 +10,7 @@ namespace Ixsalin.Image
         private IStarExtractor starExtractor;
 
         private ImageAlignCalculatorIntermediateImageResults image1Results;
+        private IArray<IImageStar> image1UsefulStars;
 
         public ImageAlignCalculatorConvexHull(IStarExtractor starExtractor)
         {
@@ -31,11 +32,12 @@ namespace Ixsalin.Image
             if (image1Results == null)
             {
                 image1Results = CalcImageResults(one, oneStars);
+                image1UsefulStars = image1Results.UsefulStars;
             }
             var image2Results = CalcImageResults(two, twoStars);
 
             //convert the array of stars into an array of points
-            var points1 = image1Results.UsefulStars.Convert<Point2D, IImageStar>(s => s.Position);
+            var points1 = image1UsefulStars.Convert<Point2D, IImageStar>(s => s.Position);
             var points2 = image2Results.UsefulStars.Convert<Point2D, IImageStar>(s => s.Position);
 
             //calculate our params checker
