@@ -102,11 +102,13 @@ namespace Ixsalin.Image
             //get the path
             //if its at then we are done.
             if (pathManager.IsAtEnd) {
+                isWaitingForImage = false;
                 SetStatus(CameraStatus.Standby);
                 return;
             }
             string path;
             if (!pathManager.TryGetNextFitFile(out path)) {
+                isWaitingForImage = false;
                 SetStatus(CameraStatus.Standby);
                 return;
             }
