@@ -261,9 +261,8 @@ namespace BrivaRel.Model
 				{
 					IxsalinMessageBox.ShowMessage("Error Loading Image", "There was an issue loading the file specified.\nPlease check the file is formatted correctly and try again.");
 					// The generic case, including failures inside UpdateRawImage or
-					// SetDemoCamDimensions, shows a message and then rethrows to the caller; a
-					// FileFormatException only shows its own message.
-					throw;
+					// SetDemoCamDimensions, shows this message; a FileFormatException only shows its
+					// own message.
 				}
 			}
 		}
