@@ -87,14 +87,16 @@ namespace ASCOM.Ixsalin
         }
 
         /// <summary>
-        /// Sends the column-repair choice to the camera through its stored handle as soon as the
-        /// box changes, instead of waiting for OK; it is ignored while no camera is selected (index
-        /// -1).
+        /// Sends the column-repair choice to the camera as soon as the box changes, instead of
+        /// waiting for OK, by connecting again to its device for the moment it takes, as the scan
+        /// disconnected it; it is ignored while no camera is selected (index -1).
         /// </summary>
         private void checkBoxCorrectColumns_CheckedChanged(object sender, EventArgs e) {
             var camIndex = cmboCameraType.SelectedIndex;
             if (camIndex < 0) return;
-            global::Ixsalin.Core.ArtemisDLLWrapper.SetColumnRepairFixColumns(cameras[camIndex].CameraHandle, checkBoxCorrectColumns.CheckState == CheckState.Checked);
+            var handle = global::Ixsalin.Core.ArtemisDLL.Direct.Connect(cameras[camIndex].Id);
+            global::Ixsalin.Core.ArtemisDLLWrapper.SetColumnRepairFixColumns(handle, checkBoxCorrectColumns.CheckState == CheckState.Checked);
+            global::Ixsalin.Core.ArtemisDLL.Direct.Disconnect(handle);
         }
 
         /// <summary>

@@ -106,7 +106,7 @@ namespace Ixsalin.Tests.Ascom
         {
             Environment.SetEnvironmentVariable(Tools.DataDirVariable, ProgramRunner.TempDir());
             new Profile { DeviceType = "Camera" }.WriteValue("ASCOM.Ixsalin2.Camera", "UsbSerial", "1001");
-            bool? shown = null;
+            bool? shown = null, chosen = null;
             Exception error = null;
             // As an ASCOM local server does: the dialog opens over the server's hidden form, on its thread.
             var ui = new Thread(() =>
@@ -118,7 +118,10 @@ namespace Ixsalin.Tests.Ascom
                     closer.Tick += (s, e) =>
                     {
                         var dialog = Application.OpenForms.OfType<ASCOM.Ixsalin.SetupDialogForm>().Single();
-                        shown = dialog.Controls.Find("checkBoxCorrectColumns", true).Single().Visible;
+                        var box = (CheckBox)dialog.Controls.Find("checkBoxCorrectColumns", true).Single();
+                        shown = box.Visible;
+                        box.Checked = !box.Checked;
+                        chosen = box.Checked;
                         dialog.Close();
                     };
                     closer.Start();
@@ -136,6 +139,12 @@ namespace Ixsalin.Tests.Ascom
             ui.Join();
             Assert.Null(error);
             Assert.True(shown);
+            // the choice reached the camera, which the dialog had left disconnected
+            var handle = Ixsalin.Core.ArtemisDLL.Direct.Connect(0);
+            bool onCamera = ArtemisDLLWrapper.GetColumnRepairFixColumns(handle);
+            ArtemisDLLWrapper.SetColumnRepairFixColumns(handle, false);
+            Ixsalin.Core.ArtemisDLL.Direct.Disconnect(handle);
+            Assert.Equal(chosen, onCamera);
         }
 
         static ASCOM.IxsalinCameras.Camera ConnectIxsalinCameras(string serial)
