@@ -13,7 +13,7 @@ namespace ASCOM.SelmeZa
     // The ClassInterface/None attribute prevents an empty interface called
     // _IxsalinFilterWheel from being created and used as the [default] interface
     //
-    [Guid("A3E09AC8-A743-4a26-9F34-320A0E2BC54D")]
+    [Guid("A0522E46-6B09-43E1-A1AC-259AD2133CA7")]
     [ClassInterface(ClassInterfaceType.None)]
     public class FilterWheel : FilterWheelBase, IFilterWheel
     {
