@@ -141,10 +141,11 @@ namespace Ixsalin.Core
             {
                 text = String.Empty;
             }
-            AddInt(text.Length, bytes);
-            foreach (char c in text)
+            byte[] encoded = Encoding.UTF8.GetBytes(text);
+            AddInt(encoded.Length, bytes);
+            foreach (byte b in encoded)
             {
-                bytes.Add((byte)c);
+                bytes.Add(b);
             }
         }
 
@@ -312,12 +313,12 @@ namespace Ixsalin.Core
         public static string ReadString(IArray<byte> data, ref int index)
         {
             int length = ReadLength(data, ref index, 1);
-            StringBuilder builder = new StringBuilder();
+            byte[] encoded = new byte[length];
             for (int a = 0; a < length; ++a)
             {
-                builder.Append((char)data[index++]);
+                encoded[a] = data[index++];
             }
-            return builder.ToString();
+            return Encoding.UTF8.GetString(encoded);
         }
 
         /// <summary>

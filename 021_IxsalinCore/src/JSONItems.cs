@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 
 namespace Ixsalin.Core
@@ -103,7 +104,7 @@ namespace Ixsalin.Core
         /// <returns>Returns true if the item is a double and a value is set (otherwise false).</returns>
         public bool TryGetDouble(out double value)
         {
-            return double.TryParse(this.value, out value);
+            return double.TryParse(this.value, NumberStyles.Float, CultureInfo.InvariantCulture, out value);
         }
 
         /// <summary>
