@@ -31,7 +31,7 @@ namespace Ixsalin.Core
 		#region public members
 		#region static members
 
-		public static ISmartRangeInt Empty
+		public static ISmartRangeTimeSpan Empty
 		{
 			get { return empty; }
 		}
@@ -77,7 +77,7 @@ namespace Ixsalin.Core
 		#endregion operations
 		#endregion public members
 		#region private members
-		private static ISmartRangeInt empty = new SmartRangeIntEmpty();
+		private static ISmartRangeTimeSpan empty = new SmartRangeTimeSpanEmpty();
 		#endregion private members
 	}
 	#endregion simple
