@@ -518,7 +518,7 @@ namespace Ixsalin.Image
                 return false;
             }
 
-            using (BinaryReader reader = new BinaryReader(File.Open(path, FileMode.Open)))
+            using (BinaryReader reader = new BinaryReader(File.Open(path, FileMode.Open, FileAccess.Read, FileShare.Read)))
             {
                 int index = 0;
                 FITSHeader header;
@@ -708,7 +708,7 @@ namespace Ixsalin.Image
                 }
                 outstream.Write(byteArray, 0, byteArray.Length);
                 // FITS requires a 2880 blocksize
-                int restCnt = 2880 - (byteArray.Length % 2880);
+                int restCnt = (2880 - byteArray.Length % 2880) % 2880;
 
                 // could be "new byte[restCnt]" if uninitialised (default) values accepted
                 byte[] restByteArray = new byte[restCnt];
@@ -868,7 +868,7 @@ namespace Ixsalin.Image
 
                     outstream.Write(byteArray, 0, byteArray.Length);
                     // FITS requires a 2880 blocksize
-                    int restCnt = 2880 - (byteArray.Length % 2880);
+                    int restCnt = (2880 - byteArray.Length % 2880) % 2880;
                     // could be "new byte[restCnt]" if uninitialised (default) values accepted
                     byte[] restByteArray = new byte[restCnt];
                     for (int i = 0; i < restCnt; i++)

@@ -89,6 +89,31 @@ namespace Ixsalin.Tests.Image
 
             Assert.Equal(new object[] { 8, 0.0, 0, (byte)39 }, new object[] { header.NmrDataBits, header.BZero, bytes.Length % 2880, bytes[2880 + 39] });
         }
+
+        [Fact]
+        public void FitsDataThatFillsWholeBlocksGetsNoExtraBlock()
+        {
+            // 36 x 40 pixels of 16 bits, and 48 x 60 of 8 bits, each fill one 2880-byte block
+            var dir = T.Dir();
+            new MonoImage(T.Details(36, 40), T.Frame(36, 40, (x, y) => x)).Save(Path.Combine(dir, "16.fit"), ImageSaveType.FIT);
+            RawImage.CreateMono(T.Details(48, 60), T.Frame(48, 60, (x, y) => x), BinningInfo.Standard).SaveFITS(Path.Combine(dir, "8.fit"), true);
+
+            Assert.All(new[] { "16.fit", "8.fit" }, f => Assert.Equal(5760L, new FileInfo(Path.Combine(dir, f)).Length));
+        }
+
+        [Fact]
+        public void FitsFileThatAnotherProgramHasOpenForReadingStillReads()
+        {
+            var path = Path.Combine(T.Dir(), "open.fit");
+            var pixels = T.Frame(40, 30, (x, y) => 1000 + x);
+            new MonoImage(T.Details(40, 30), pixels).Save(path, ImageSaveType.FIT);
+
+            using (File.Open(path, FileMode.Open, FileAccess.Read, FileShare.Read))
+            {
+                var read = new FITSReader(HotPixelRemoversMono.None, Debayer.Empty).ReadRawImage(path, new PixelList());
+                Assert.Equal(pixels, read.Pixels.ClonePixels());
+            }
+        }
     }
 
     public class ProcessingTests
