@@ -140,6 +140,9 @@ namespace Ixsalin.Image
     }
     public void SetFrom(IExposureSettingsDetails details)
     {
+      // The exposure range follows these two flags, so they are copied before the exposure.
+      this.AllowLongExposure.Value = details.AllowLongExposure.Value;
+      this.UseExtraLongExposure.Value = details.UseExtraLongExposure.Value;
       this.ExposureSecs.Value.Value = details.ExposureSecs.Value.Value;
       this.Binning.Value.Value = details.Binning.Value.Value;
 
@@ -152,8 +155,6 @@ namespace Ixsalin.Image
       this.CDC.Value = details.CDC.Value;
       this.PadData.Value = details.PadData.Value;
       this.HDRMode.Value = details.HDRMode.Value;
-      this.AllowLongExposure.Value = details.AllowLongExposure.Value;
-      this.UseExtraLongExposure.Value = details.UseExtraLongExposure.Value;
     }
     private void AssertExposureTimes()
     {

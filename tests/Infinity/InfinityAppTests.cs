@@ -215,6 +215,36 @@ namespace Ixsalin.Tests.Infinity
         }
 
         [Fact]
+        public void LongExposureStaysOffWhenAModeFileTurnsItOn()
+        {
+            var dir = ProgramRunner.TempDir();
+            Action tick;
+            Start(dir, out tick).Shutdown();
+            var file = Path.Combine(dir, "AppData", "Ixsalin", "Infinity", "Settings", "Finder", "Settings.txt");
+            var text = File.ReadAllText(file);
+            Assert.Contains("<AllowLongExposure>False</AllowLongExposure>", text);
+            File.WriteAllText(file, text.Replace(">False</AllowLongExposure>", ">True</AllowLongExposure>"));
+
+            var app = Start(dir, out tick);
+            Assert.False(app.Settings.Settings.ExposureSettings.AllowLongExposure.Value);
+            app.Shutdown();
+        }
+
+        [Fact]
+        public void CopiedSettingsWithALongExposureKeepTheExposure()
+        {
+            Action tick;
+            var app = Start(ProgramRunner.TempDir(), out tick);
+            var details = new ExposureSettingsDetails();
+            details.AllowLongExposure.Value = true;
+            details.ExposureSecs.Value.Value = 300;
+
+            ((global::Infinity.Model.InfinitySettings)app.Settings.Settings).SetExposureSettings(details);
+            Assert.Equal(300.0, app.Settings.Settings.ExposureSettings.ExposureSecs.Value.Value);
+            app.Shutdown();
+        }
+
+        [Fact]
         public void AModeWhoseFileCannotBeReadKeepsItsPreset()
         {
             var dir = ProgramRunner.TempDir();

@@ -61,6 +61,9 @@ namespace Infinity.Model
       this.modeSettings.Add(SettingsMode.Finder, new InfinityModeSettingsDetails(InfinityModeSettingsFactory.App.CreatePreset(SettingsMode.Finder)));
       this.modeSettings.Add(SettingsMode.Video, new InfinityModeSettingsDetails(InfinityModeSettingsFactory.App.CreatePreset(SettingsMode.Video)));
 
+      // Loaded before the long exposure flags are forced off below, so no mode file turns them on.
+      this.Load();
+
       foreach (InfinityModeSettingsDetails modeDetails in this.modeSettings.Values)
       {
         //this is default setting for IR based cameras for now we must force this off until we resolve the artemis stalling problem with long exposures
@@ -72,8 +75,6 @@ namespace Infinity.Model
       // The mode starts at Finder, matching the Finder copy applied to the live settings after
       // loading.
       this.mode = new SmartHandler<SettingsMode>(SettingsMode.Finder);
-
-      this.Load();
 
       settings.SetFrom(this.modeSettings[SettingsMode.Finder]);
 
