@@ -571,11 +571,12 @@ namespace ASCOM.Ixsalin
                 numericUpDownSetCCDTemperature.Enabled = true;
                 sb.AppendFormat(", SetCCDTemperature {0:F1}", AscomCamera.SetCCDTemperature);
 
-                // The timer is created only once and ticks every 1000 ms.
+                // The timer is created only once and ticks every 1000 ms, on this form's thread.
                 if ( coolerTimer == null )
                 {
                     coolerTimer = new System.Timers.Timer
                     {
+                        SynchronizingObject = this,
                         Interval = 1000,
                         Enabled = true
                     };

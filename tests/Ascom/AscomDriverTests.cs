@@ -147,6 +147,46 @@ namespace Ixsalin.Tests.Ascom
             Assert.Equal(chosen, onCamera);
         }
 
+        [Fact]
+        public void SetupDialogOnAConnectedCameraShowsItsTemperatureFromItsOwnThread()
+        {
+            var camera = Connect("1001");
+            string shown = null;
+            bool offThread = false;
+            Exception error = null;
+            var ui = new Thread(() =>
+            {
+                try
+                {
+                    var host = new Form { ShowInTaskbar = false, Opacity = 0 };
+                    host.Show();
+                    camera.SetupDialog();
+                    var label = Application.OpenForms.OfType<ASCOM.Ixsalin.SetupDialogForm>().Single().Controls.Find("lblCCDTemp", true).Single();
+                    label.TextChanged += (s, e) => offThread |= label.InvokeRequired;
+                    var closer = new System.Windows.Forms.Timer { Interval = 2500 };
+                    closer.Tick += (s, e) =>
+                    {
+                        shown = label.Text;
+                        closer.Stop();
+                        foreach (var form in Application.OpenForms.Cast<Form>().ToList()) form.Close();
+                    };
+                    closer.Start();
+                    Application.Run(host);
+                }
+                catch (Exception e)
+                {
+                    error = e;
+                }
+            });
+            ui.SetApartmentState(ApartmentState.STA);
+            ui.Start();
+            ui.Join();
+            camera.Connected = false;
+            Assert.Null(error);
+            Assert.Matches(@"^-?\d+[.,]\d$", shown);
+            Assert.False(offThread);
+        }
+
         static ASCOM.IxsalinCameras.Camera ConnectIxsalinCameras(string serial)
         {
             var profile = new Profile { DeviceType = "Camera" };
