@@ -161,8 +161,9 @@ namespace CameraDriver.Core.Model
             this.result = setup.ShowDialog();
             ((ISimpleUpdatable)connection.IsConnected).Updated -= this.OnCameraConnected;
 
-            // Only true, meaning confirmed, copies the selection. False or null clears the name,
-            // serial and preview, but ShowCameraSettings keeps its previous value.
+            // Only true, meaning confirmed, copies the selection. False or null from a choosing
+            // window clears the name, serial and preview, but ShowCameraSettings keeps its previous
+            // value; closing the settings-only window that Connect opens keeps them all.
             if (this.result == true)
             {
                 var device = this.cameraManager.SelectedDevice.Value;
@@ -171,7 +172,7 @@ namespace CameraDriver.Core.Model
                 this.IsPreview = this.cameraManager.Camera.PreviewModeControl.Preview.Value;
                 this.ShowCameraSettings = setup.App.ShowCameraSettings.Value;
             }
-            else
+            else if (canChoose)
             {
                 this.CameraName = string.Empty;
                 this.CameraSerial = string.Empty;
