@@ -204,9 +204,9 @@ namespace Ixsalin.Image
 						);
 					}
 				}
+
+				Clear();
 			}
-			
-			Clear();
 		}
 
 		public void Shutdown()
