@@ -159,6 +159,10 @@ namespace Ixsalin.WPF.Controls
 
             private void AssertSize()
             {
+                // Until the window has laid out the element, it has no place to measure from; its
+                // first SizeChanged places the list.
+                if (!this.parent.IsDescendantOf(Application.Current.MainWindow))
+                    return;
                 this.stackPanel.MinWidth = this.parent.ActualWidth;
                 var pt = this.parent
                     .TransformToAncestor(Application.Current.MainWindow)
